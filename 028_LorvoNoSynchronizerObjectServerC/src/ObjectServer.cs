@@ -1,0 +1,38 @@
+using System;
+using System.Threading;
+using LorvoNo.Synchronizer.Object.Server.Common.SuperOffice;
+using LorvoNo.Synchronizer.Object.Server.Interfaces;
+using LorvoNo.Synchronizer.Object.Server.Interfaces.SuperOffice;
+
+namespace LorvoNo.Synchronizer.Object.Server.Common
+{
+    public class ObjectServer : MarshalByRefObject, IObjectServer
+    {
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+
+        public ISuperOfficeDbService GetDbService()
+        {
+            return new SuperOfficeDbService();
+        }
+
+        public ISuperOfficeLicenseService GetLicenseService()
+        {
+            return new SuperOfficeLicenseService2();
+        }
+
+        public ISuperOfficeDictionaryService GetDictionaryService()
+        {
+            return new SuperOfficeDictionaryService();
+        }
+
+        public void Shutdown() {
+            ThreadPool.QueueUserWorkItem(_ => {
+                Thread.Sleep(TimeSpan.FromSeconds(3)); // allow time for this call to return
+                Environment.Exit(0);
+            });
+        }
+    }
+}
