@@ -1,0 +1,16 @@
+#!/usr/bin/env bash
+# Starts a program: ./start.sh "<program>" [arguments]
+# It runs bin/Debug/<program>.exe through a copy of the mono binary named <program>, so that the
+# process name and MainModule are the program's (PLAN.md), with MONO_IOMAP=all, under xvfb-run -a
+# when no display is set.
+set -euo pipefail
+cd "$(dirname "$0")"
+prog=${1:?usage: ./start.sh "<program>" [arguments]}; shift
+BIN=$(pwd)/bin/Debug
+[ -f "$BIN/$prog.exe" ] || bash build.sh
+cp -f "$(readlink -f "$(command -v mono)")" "$BIN/$prog"
+export MONO_IOMAP=all
+for s in stubs/*/start.sh; do [ -f "$s" ] && bash "$s"; done
+cd "$BIN"
+if [ -z "${DISPLAY:-}" ]; then exec xvfb-run -a "./$prog" "$prog.exe" "$@"; fi
+exec "./$prog" "$prog.exe" "$@"
