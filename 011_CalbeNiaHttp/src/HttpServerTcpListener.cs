@@ -46,11 +46,25 @@ namespace CalbeNia.Http
             base.Start();
         }
 
+        public override void Stop()
+        {
+            base.Stop();
+            listener.Stop();
+        }
+
         protected override void ListenerHandler()
         {
             while (running)
             {
-                TcpClient client = listener.AcceptTcpClient();
+                TcpClient client;
+                try
+                {
+                    client = listener.AcceptTcpClient();
+                }
+                catch (System.Exception) when (!running)
+                {
+                    break;
+                }
                 ThreadPool.QueueUserWorkItem(RequestHandler, client);
             }
         }

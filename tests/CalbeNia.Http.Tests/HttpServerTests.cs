@@ -80,5 +80,20 @@ namespace CalbeNia.Http.Tests
             Assert.Equal(System.Net.HttpStatusCode.InternalServerError, status);
             Assert.StartsWith("The server cannot serve your request!", answer);
         }
+
+        [Fact]
+        public void StopClosesTheListener()
+        {
+            int port = FreePort();
+            var server = new HttpServer(port);
+            server.Start();
+            server.Stop();
+            System.Threading.Thread.Sleep(200);
+
+            Assert.Throws<SocketException>(() => new TcpClient().Connect(IPAddress.Loopback, port));
+            var again = new TcpListener(IPAddress.Any, port);
+            again.Start();
+            again.Stop();
+        }
     }
 }
