@@ -15,12 +15,13 @@ if [ ${#need[@]} -gt 0 ]; then
 fi
 
 export MONO_IOMAP=all
-# The stand-ins' services (the CRM database and others) start here when they exist.
+dotnet build LorvoNo.sln -c Debug -nologo -v:q -clp:ErrorsOnly || { echo "build failed"; echo "tests: 0 passed, 1 failed"; exit 1; }
+
+# The stand-ins' services (the CRM database and others) start here, after the build, when they exist.
 for s in stubs/*/start.sh; do
   [ -f "$s" ] && { bash "$s" || { echo "stand-in failed: $s"; exit 1; }; }
 done
 
-dotnet build LorvoNo.sln -c Debug -nologo -v:q -clp:ErrorsOnly || { echo "build failed"; echo "tests: 0 passed, 1 failed"; exit 1; }
 
 RUNNER=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe 2>/dev/null | head -1)
 rm -rf .test-results && mkdir -p .test-results

@@ -1,11 +1,13 @@
 namespace LorvoNo.Connector
 {
 	/// <summary>
-	/// Lifecycle phase reported for an engine's worker thread.
+	/// Lifecycle phase reported for an engine's worker thread. Stopping is reported once the
+	/// worker has left its loop, so Stopped names the same state.
 	/// </summary>
 	public enum EngineThreadState
 	{
 		Starting,
-		Stopping
+		Stopping,
+		Stopped = Stopping
 	}
 }

@@ -1,12 +1,17 @@
 namespace LorvoNo.Connector
 {
 	/// <summary>
-	/// Queue state of a work item.
+	/// Queue state of a work item. Inbound and RetryInbound name the Queued and Retry lists;
+	/// Completed is an item whose processing has ended.
 	/// </summary>
 	public enum MessageStatus
 	{
 		Queued,
 		Processing,
-		Retry
+		Retry,
+		Completed,
+
+		Inbound = Queued,
+		RetryInbound = Retry
 	}
 }

@@ -27,7 +27,7 @@ namespace LorvoNo.Licensing.Client.SuperOffice
                 userPreferenceRowCustomSearch.RestrictionAnd(userPreferenceRowCustomSearch.TableInfo.Deflevel.Equal(GetDynArg((object)2)));
                 userPreferenceRowCustomSearch.RestrictionAnd(userPreferenceRowCustomSearch.TableInfo.Maxlevel.Equal(GetDynArg((object)5)));
                 userPreferenceRowCustomSearch.RestrictionAnd(userPreferenceRowCustomSearch.TableInfo.OwnerId.Equal(GetDynArg((object)0)));
-                userPreferenceRowCustomSearch.RestrictionAnd(userPreferenceRowCustomSearch.TableInfo.Prefsection.Equal(GetDynArg(this.prefsection)));
+                userPreferenceRowCustomSearch.RestrictionAnd(userPreferenceRowCustomSearch.TableInfo.Prefsection.Equal(GetDynArg(prefsection)));
                 userPreferenceRowCustomSearch.RestrictionAnd(userPreferenceRowCustomSearch.TableInfo.Prefkey.Equal(GetDynArg(key)));
                 dynamic userPreferenceRow = this.UserPreferenceRow.GetFromCustomSearch(userPreferenceRowCustomSearch);
                 // A search with no match may return a new, unsaved row instead of null, so IsNew
@@ -50,7 +50,7 @@ namespace LorvoNo.Licensing.Client.SuperOffice
             {
                 // Values are quoted as SQL literals, so single quotes are doubled to keep a key
                 // like "a'b" inside the literal.
-                ArrayList dbFirstRow = GetDbFirstRow(string.Format("SELECT userpreference_id FROM USERPREFERENCE WHERE deflevel = 2 AND maxlevel = 5 AND owner_id = 0 AND prefsection = '{0}' AND prefkey = '{1}'", EscapeSqlLiteral(this.prefsection), EscapeSqlLiteral(key)));
+                ArrayList dbFirstRow = GetDbFirstRow(string.Format("SELECT userpreference_id FROM USERPREFERENCE WHERE deflevel = 2 AND maxlevel = 5 AND owner_id = 0 AND prefsection = '{0}' AND prefkey = '{1}'", EscapeSqlLiteral(prefsection), EscapeSqlLiteral(key)));
                 ArrayList dbFirstRow2 = dbFirstRow;
                 if (dbFirstRow2 != null)
                 {

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.OleDb;
 using System.Reflection;
 
-using LorvoNo.License.Data;
 using LorvoNo.Licensing.Client;
 
 using SuperOffice.COM.Application;

@@ -1,11 +1,5 @@
 using LorvoNo.Licensing.Data;
 using SuperOffice;
-using SuperOffice.CRM;
-using SuperOffice.CRM.Logic;
-using SuperOffice.Logic;
-using SuperOffice.Services;
-using DotNetNsa = SuperOffice.CRM.Generic.DotNetNsa;
-using DotNsaCnv = SuperOffice.CRM.Generic.DotNetNsa.Conv;
 
 namespace LorvoNo.Licensing.Client.SuperOffice
 {

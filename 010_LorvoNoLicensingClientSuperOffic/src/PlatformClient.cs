@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LorvoNo.Licensing.Data;
-using SOCRM.Interop;
 using System.Reflection;
 
 namespace LorvoNo.Licensing.Client.SuperOffice
@@ -15,12 +14,12 @@ namespace LorvoNo.Licensing.Client.SuperOffice
         readonly VendorData platformVendor;
         PlatformClient.EConnectionType connectionType;
         System.Reflection.Assembly assemblySOCore;
-        object SoContext;
+        dynamic SoContext;
         System.Reflection.Assembly assemblySoDataBase;
-        object SoDatabase;
-        object Contact;
-        object UserPreferenceRow;
-        object TextRow;
+        dynamic SoDatabase;
+        dynamic Contact;
+        dynamic UserPreferenceRow;
+        dynamic TextRow;
         Type typeUserPreferenceRowCustomSearch;
         Type typeTextRowCustomSearch;
         Type typeS;
@@ -37,7 +36,7 @@ namespace LorvoNo.Licensing.Client.SuperOffice
             this.platformVendor = new VendorData()
             {
                 vendor_id = 2,
-                type = VendorData.EVendorType.crm,
+                type = VendorData.EVendorType.Platform,
                 name = "SuperOffice CRM",
                 description = "",
                 website = "http://www.superoffice.com/",
@@ -107,6 +106,21 @@ namespace LorvoNo.Licensing.Client.SuperOffice
             {
                 parameters[key] = value;
             }
+        }
+
+        /// <summary>
+        /// A licence is kept as a setting "L" + product id, the key 014 reads from the
+        /// userpreference cache; null when none is stored.
+        /// </summary>
+        public LicenseData LoadLicense(int product_id)
+        {
+            string text = LoadSetting("L" + product_id);
+            return text == null ? null : DataStatics.ImportData<LicenseData>(text);
+        }
+
+        public void SaveLicense(int product_id, LicenseData licenseData)
+        {
+            SaveSetting("L" + product_id, DataStatics.ExportData(licenseData));
         }
     }
 }

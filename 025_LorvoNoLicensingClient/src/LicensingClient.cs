@@ -137,7 +137,7 @@ namespace LorvoNo.Licensing.Client {
 			if(forceOnline || (allowOnline && (licenseData == null || licenseData.nextCheckDate <= DateTime.Now))) {
 				using(ServiceRef.LicensingServiceClient client = new ServiceRef.LicensingServiceClient()) {
 					licenseData = client.FetchLicense(productData.vendor_id_platform, customerData.identifier1, customerData.identifier2, customerData.identifier3, productData.product_id, true);
-					if(licenseData == null && allowRegister && (productData.type == LicenseData.ELicenseType.PAID || productData.allowTrial)) {
+					if(licenseData == null && allowRegister && (productData.type == LicenseData.ELicenseType.Paid || productData.allowTrial)) {
 						licenseData = client.RegisterLicense(customerData, productData.product_id);					
 					}
 					if(licenseData != null) {

@@ -31,6 +31,14 @@ namespace CalbeNia
             journal.AddRecord(CreateStatelessRecord());
         }
 
+        /// <summary>
+        /// A test record has no model of its own: it reads back as a reader over its values.
+        /// </summary>
+        public override object Deserialize(JournalRecord record)
+        {
+            return new JournalRecordReader(record);
+        }
+
         private JournalRecord CreateRecord()
         {
             return JournalRecord.Build(this, JournalRecordStatus.Build(42), new object[] { 0, "Test onderwerk", new byte[] { 1, 2, 3, 4 } });

@@ -1,4 +1,4 @@
-namespace LorvoNo.Connector.Plumbing
+namespace LorvoNo.Connector
 {
     /// <summary>
     /// Links a source agent to a sink agent.

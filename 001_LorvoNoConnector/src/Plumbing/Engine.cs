@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using LorvoNo.Connector.Exceptions;
 using LorvoNo.Connector.Messages;
+using LorvoNo.Connector.Plumbing;
 using LorvoNo.Connector.Queue;
 
-namespace LorvoNo.Connector.Plumbing
+namespace LorvoNo.Connector
 {
     /// <summary>
     /// Owns the agents, connectors, queue and router, and drives their lifecycle in a fixed order.

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
-namespace LorvoNo.Connector.Plumbing
+namespace LorvoNo.Connector
 {
     /// <summary>
     /// Process-wide file log, serialized by one lock and mirrored to Trace.
@@ -19,9 +19,18 @@ namespace LorvoNo.Connector.Plumbing
         public static int LogFileSuffixCounter { get; set; }  // Autoincrement
         /// <summary>
         /// An entry is kept when its level is at or below LoggingLevel, so the default Warning
-        /// keeps warnings only.
+        /// keeps warnings, errors and fatal entries. The other names the parts use are aliases
+        /// of these five tiers.
         /// </summary>
-        public enum Level { Warning, Info, Debug };
+        public enum Level
+        {
+            Fatal = -2, Error = -1, Warning = 0, Info = 1, Debug = 2,
+            Crash = Fatal,
+            ERROR = Error, error = Error, Rude = Error,
+            WARNING = Warning, Warn = Warning, WARN = Warning, warn = Warning, Minimal = Warning,
+            INFO = Info, info = Info, Information = Info, Informational = Info, Major = Info,
+            DEBUG = Debug, Verbose = Debug, VERBOSE = Debug, DebugInfo = Debug, Minor = Debug, Dev = Debug, Noise = Debug, perf_diag = Debug
+        };
         public static Level LoggingLevel = Level.Warning;
 
         private static object loglock = new object();
@@ -89,7 +98,7 @@ namespace LorvoNo.Connector.Plumbing
                     string threadname = AppDomain.GetCurrentThreadId().ToString("D8");
 
                     // Entry shape: <local sortable time> T00000042 WARNING Major[Minor]: text.
-                    string logentry = DateTime.Now.ToString("s") + " T" + threadname + " " + level.ToString().ToUpper() + " " + modulename + ": " + message;
+                    string logentry = DateTime.Now.ToString("s") + " T" + threadname + " " + TierName(level) + " " + modulename + ": " + message;
 
                     Trace.WriteLine(logentry);
 
@@ -123,6 +132,14 @@ namespace LorvoNo.Connector.Plumbing
                 }
                 
             }
+        }
+
+        /// <summary>
+        /// Aliases share a value, so an entry names the tier rather than the alias.
+        /// </summary>
+        private static string TierName(Level level)
+        {
+            return level <= Level.Fatal ? "FATAL" : level == Level.Error ? "ERROR" : level == Level.Warning ? "WARNING" : level == Level.Info ? "INFO" : "DEBUG";
         }
 
         public static void Log(Level level, string message)

@@ -1,6 +1,6 @@
 using System;
 
-namespace LorvoNo.Connector.Plumbing
+namespace LorvoNo.Connector
 {
     /// <summary>
     /// Immutable record of a message type and whether it can be read and written.

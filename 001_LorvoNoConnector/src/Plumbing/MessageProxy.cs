@@ -2,8 +2,9 @@ using System;
 using System.Reflection;
 using CalbeNia.Aspect;
 using CalbeNia.Aspect.ProxyBuilder;
+using LorvoNo.Connector.Plumbing;
 
-namespace LorvoNo.Connector.Plumbing
+namespace LorvoNo.Connector
 {
     public class MessageProxy
     {

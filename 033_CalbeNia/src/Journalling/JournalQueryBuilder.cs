@@ -160,8 +160,8 @@ namespace CalbeNia.Journalling
 
         public JournalQueryExpressionField Field
         {
-            get { return field; }
-            set { field = value; }
+            get { return this.field; }
+            set { this.field = value; }
         }
 
         public JournalQueryExpressionParameter Parameter

@@ -13,6 +13,12 @@ namespace CalbeNia.Journalling
         /// </summary>
         Integer,
         String,
-        Binary
+        Binary,
+
+        /// <summary>
+        /// Names that some sources use for the same types.
+        /// </summary>
+        INTEGER = Integer,
+        STRING = String
     }
 }
