@@ -18,7 +18,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Messages
         protected TaskMessage Task => (TaskMessage) _message;
 
         /// <summary>Id of message stored in Exchange.</summary>
-        public override IMessageId MessageId => _user.Session.Resolver.Resolve(_user, FolderType.Other, this);
+        public override IMessageId MessageId => _user.Session.Resolver.Resolve(_user, FolderType.Task, this);
 
         /// <summary>
         /// Tell Exchange to skip the reminder.

@@ -15,7 +15,22 @@ namespace LorvoNo.Connector.Exchange.Proxy.ChangeSet
 		
 		Moved, 
 		
-		Removed 
+		Removed,
+
+		// The same kinds under the names their callers use.
+		Insert = Added,
+
+		Create = Added,
+
+		Changed = Modified,
+
+		Modify = Modified,
+
+		HardDelete = Removed,
+
+		Deleted = Removed,
+
+		Delete = Removed
 	};
 
 	public interface IChangeSetProvider

@@ -5,7 +5,7 @@ namespace LorvoNo.Connector.Exchange.Proxy.Common
 	public static class TimeZoneWriter
 	{
 		/// <summary>
-		/// Writes the same byte layout TimeZoneReader parses, 66 bytes in all; int fields are cut
+		/// Writes the same byte layout TimeZoneReader parses, 48 bytes in all; int fields are cut
 		/// down to 16 or 32 bits.
 		/// </summary>
 		public static byte[] Write(TimeZoneEx timezone)

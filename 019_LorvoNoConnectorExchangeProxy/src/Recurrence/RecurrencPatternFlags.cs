@@ -9,6 +9,8 @@ namespace LorvoNo.Connector.Exchange.Proxy.Recurrence
 	public enum RecurrencePatternType
 	{
 		Minute = 0x0,		// Recurs e.g. Every 3300 minutes from <time>
+
+		Day = Minute,		// The same daily kind under the name the iterators use
    
 		Week = 0x1,			// Recurs e.g. Every 12 weeks on Mon, Wed and Fri
 		
