@@ -18,7 +18,16 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DictionarySDK
         public DictionaryManager()
         {
             Guid iid = new Guid("01CECC00-DB6A-4015-8AC7-D9E591F4457F");
-            Type type = System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(iid);
+            Type type;
+            try
+            {
+                type = System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(iid);
+            }
+            catch (PlatformNotSupportedException)
+            {
+                // No COM activation (Mono): the managed Dictionary class is created directly.
+                type = typeof(global::SuperOffice.COM.DictionarySDK.Dictionary);
+            }
             this.dictionary = (global::SuperOffice.COM.DictionarySDK.Dictionary)Activator.CreateInstance(type);
         }
 

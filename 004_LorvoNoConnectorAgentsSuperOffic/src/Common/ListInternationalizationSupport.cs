@@ -42,7 +42,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Common {
         /// </summary>
         /// <param name="value">String value max 1024 characters, or NULL if no value are stored.</param>
         /// <param name="language">Language code (two characters ISO).</param>
-        public static string ConvertItem(string value, string language) {
+        public static string ConvertItem(string value, string language = null) {
             if ((string.IsNullOrEmpty(value) || !value.Contains(":\""))) {
                 return value;
             }

@@ -59,7 +59,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             {
                 Rental.Command.Parameters[0].Value = personId;
                 TypeConvertParameters(Rental.Command);
-                OdbcDataReader odbcDataReader = Rental.Command.ExecuteReader();
+                OdbcDataReaderEx odbcDataReader = Rental.Command.ExecuteReader();
                 return ReadOneModel(odbcDataReader);
             }
         }
@@ -137,7 +137,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             {
                 Rental.Command.Parameters[0].Value = emailAddress;
                 TypeConvertParameters(Rental.Command);
-                OdbcDataReader odbcDataReader = Rental.Command.ExecuteReader();
+                OdbcDataReaderEx odbcDataReader = Rental.Command.ExecuteReader();
                 return ReadOneModel(odbcDataReader);
             }
         }

@@ -52,7 +52,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             {
                 Rental.Command.Parameters[0].Value = word;
                 TypeConvertParameters(Rental.Command);
-                OdbcDataReader odbcDataReader = Rental.Command.ExecuteReader();
+                OdbcDataReaderEx odbcDataReader = Rental.Command.ExecuteReader();
                 return ReadOneModel(odbcDataReader);
             }
         }

@@ -110,7 +110,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                 // run after all values are set and before execution.
                 TypeConvertParameters(lease.Command);
                 // Execute command
-                OdbcDataReader reader = lease.Command.ExecuteReader();
+                OdbcDataReaderEx reader = lease.Command.ExecuteReader();
                 // Read result
                 return ReadOneModel<Syncsocontact>(reader);
             }
@@ -155,7 +155,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 TypeConvertParameters(lease.Command);
                 // Execute command
-                OdbcDataReader reader = lease.Command.ExecuteReader();
+                OdbcDataReaderEx reader = lease.Command.ExecuteReader();
                 // Read result
                 IEnumerable<Syncsocontact> result = ReadManyModel<Syncsocontact>(reader);
                 // Results are streamed one by one while the reader is open, not buffered. Running
@@ -178,7 +178,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 TypeConvertParameters(lease.Command);
                 // Execute command
-                OdbcDataReader reader = lease.Command.ExecuteReader();
+                OdbcDataReaderEx reader = lease.Command.ExecuteReader();
                 // Read result
                 IEnumerable<Syncsocontact> result = ReadManyModel<Syncsocontact>(reader);
                 foreach (Syncsocontact model in result) yield return model;
@@ -201,7 +201,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 TypeConvertParameters(lease.Command);
                 // Execute command
-                OdbcDataReader reader = lease.Command.ExecuteReader();
+                OdbcDataReaderEx reader = lease.Command.ExecuteReader();
                 // Read result
                 IEnumerable<SyncsocontactDeleted> result = ReadManyModel<SyncsocontactDeleted>(reader);
                 foreach (SyncsocontactDeleted model in result) yield return model;
@@ -222,7 +222,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 TypeConvertParameters(lease.Command);
                 // Execute command
-                OdbcDataReader reader = lease.Command.ExecuteReader();
+                OdbcDataReaderEx reader = lease.Command.ExecuteReader();
                 // Read result
                 IEnumerable<SyncsocontactDeleted> result = ReadManyModel<SyncsocontactDeleted>(reader);
                 foreach (SyncsocontactDeleted model in result) yield return model;
@@ -241,7 +241,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 TypeConvertParameters(lease.Command);
                 // Execute command
-                OdbcDataReader reader = lease.Command.ExecuteReader();
+                OdbcDataReaderEx reader = lease.Command.ExecuteReader();
                 // Read result
                 IEnumerable<SyncsocontactDeleted> result = ReadManyModel<SyncsocontactDeleted>(reader);
                 foreach (SyncsocontactDeleted model in result) yield return model;
@@ -259,7 +259,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 TypeConvertParameters(lease.Command);
                 // Execute command
-                OdbcDataReader reader = lease.Command.ExecuteReader();
+                OdbcDataReaderEx reader = lease.Command.ExecuteReader();
                 // Read result
                 IEnumerable<SyncsocontactDeleted> result = ReadManyModel<SyncsocontactDeleted>(reader);
                 foreach (SyncsocontactDeleted model in result) yield return model;
@@ -282,7 +282,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 TypeConvertParameters(lease.Command);
                 // Execute command
-                OdbcDataReader reader = lease.Command.ExecuteReader();
+                OdbcDataReaderEx reader = lease.Command.ExecuteReader();
                 // Read result
                 IEnumerable<SyncsocontactDeleted> result = ReadManyModel<SyncsocontactDeleted>(reader);
                 foreach (SyncsocontactDeleted model in result) yield return model;
@@ -303,7 +303,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 TypeConvertParameters(lease.Command);
                 // Execute command
-                OdbcDataReader reader = lease.Command.ExecuteReader();
+                OdbcDataReaderEx reader = lease.Command.ExecuteReader();
                 // Read result
                 IEnumerable<SyncsocontactDeleted> result = ReadManyModel<SyncsocontactDeleted>(reader);
                 foreach (SyncsocontactDeleted model in result) yield return model;
@@ -323,7 +323,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 TypeConvertParameters(lease.Command);
                 // Execute command
-                OdbcDataReader reader = lease.Command.ExecuteReader();
+                OdbcDataReaderEx reader = lease.Command.ExecuteReader();
                 // Read result
                 IEnumerable<Syncsocontact> result = ReadManyModel<Syncsocontact>(reader);
                 foreach (Syncsocontact model in result) yield return model;
@@ -341,7 +341,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 TypeConvertParameters(lease.Command);
                 // Execute command
-                OdbcDataReader reader = lease.Command.ExecuteReader();
+                OdbcDataReaderEx reader = lease.Command.ExecuteReader();
                 // Read result
                 IEnumerable<Syncsocontact> result = ReadManyModel<Syncsocontact>(reader);
                 foreach (Syncsocontact model in result) yield return model;
@@ -365,7 +365,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 TypeConvertParameters(lease.Command);
                 // Execute command
-                OdbcDataReader reader = lease.Command.ExecuteReader();
+                OdbcDataReaderEx reader = lease.Command.ExecuteReader();
                 // Read result
                 return ReadOneModel<Syncsocontact>(reader);
             }
@@ -410,7 +410,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 TypeConvertParameters(lease.Command);
                 // Execute command
-                OdbcDataReader reader = lease.Command.ExecuteReader();
+                OdbcDataReaderEx reader = lease.Command.ExecuteReader();
                 // Read result
                 return ReadOneModel<Syncsocontact>(reader);
             }

@@ -6,6 +6,7 @@ using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
 using System.Data.Odbc;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Factories;
 using CalbeNia.DAL;
+using CalbeNia.DAL.Interface;
 
 namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 {

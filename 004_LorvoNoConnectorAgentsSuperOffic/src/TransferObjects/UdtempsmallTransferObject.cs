@@ -8,6 +8,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
   /// This is a transfer object class. It is used for transfering data into and out of
   /// the data repository (e.g. a database).
   /// </summary>
+  [System.Serializable]
+  [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506")]
   public class UdtempsmallTransferObject : CalbeNia.DAL.Interface.ITransferObject, CalbeNia.DAL.Interface.IPrimaryKeyAccessor
   {
     /// <summary>

@@ -4,6 +4,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
     /// Row object for a web link. GetObject and SetObject share one fixed column order, so adding
     /// or moving a field means changing both arrays at the same index.
     /// </summary>
+    [System.Serializable]
     public class UrlTransferObject : CalbeNia.DAL.Interface.ITransferObject, CalbeNia.DAL.Interface.IPrimaryKeyAccessor
     {
         protected CalbeNia.DAL.PrimaryKey _primaryKey;

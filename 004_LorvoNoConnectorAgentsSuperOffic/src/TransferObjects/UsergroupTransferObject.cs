@@ -3,6 +3,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
     /// <summary>
     /// Row object for a user group with eleven columns, written and read in the same index order.
     /// </summary>
+    [System.Serializable]
     public class UsergroupTransferObject : CalbeNia.DAL.Interface.ITransferObject, CalbeNia.DAL.Interface.IPrimaryKeyAccessor
     {
         protected CalbeNia.DAL.PrimaryKey _primaryKey;

@@ -3,6 +3,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
     /// <summary>
     /// Single-column row holding just an owner id, used for results where only owners are read.
     /// </summary>
+    [System.ComponentModel.DataObject]
+    [System.Serializable]
     public class UserpreferenceOwnerTupleTransferObject : CalbeNia.DAL.Interface.ITransferObject, CalbeNia.DAL.Interface.IPrimaryKeyAccessor
     {
         protected CalbeNia.DAL.PrimaryKey _primaryKey;

@@ -4,6 +4,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
     /// Row object for one user preference. Column order is shared by GetObject and both SetObject
     /// branches.
     /// </summary>
+    [System.Serializable]
     public class UserpreferenceTransferObject : CalbeNia.DAL.Interface.ITransferObject, CalbeNia.DAL.Interface.IPrimaryKeyAccessor
     {
         protected CalbeNia.DAL.PrimaryKey _primaryKey;

@@ -4,6 +4,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
     /// Row object for a visibility rule with sixteen columns. GetObject and SetObject must keep the
     /// same index for each field.
     /// </summary>
+    [System.Serializable]
     public class VisibleforTransferObject : CalbeNia.DAL.Interface.ITransferObject, CalbeNia.DAL.Interface.IPrimaryKeyAccessor
     {
         protected CalbeNia.DAL.PrimaryKey _primaryKey;

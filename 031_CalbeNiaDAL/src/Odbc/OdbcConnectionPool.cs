@@ -160,6 +160,15 @@ namespace CalbeNia.DAL.Odbc
         }
 
         /// <summary>
+        /// Acquires shared available connection context, waiting as long as it takes.
+        /// </summary>
+        /// <returns>Shared context.</returns>
+        public IConnectionContext AcquireShared()
+        {
+            return AcquireShared(-1);
+        }
+
+        /// <summary>
         /// Registers the command.
         /// </summary>
         /// <param name="command">The command.</param>

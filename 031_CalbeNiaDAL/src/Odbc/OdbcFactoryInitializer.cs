@@ -125,7 +125,7 @@ namespace CalbeNia.DAL.Odbc
             sql = Regex.Replace(sql, @",\s*,", ",");
             // Drops a trailing comma before SET, WHERE, FROM or a parenthesis. For example, "a, b,
             // FROM" becomes "a, b FROM".
-            sql = Regex.Replace(sql, @",\s*(SET|WHERE|FROM|[\(\)])", " ");
+            sql = Regex.Replace(sql, @",\s*(SET|WHERE|FROM|[\(\)])", " $1");
 
             // The hook runs after the built-in rewrites and can replace the text completely.
             if (settings.QueryBuilder != null)
