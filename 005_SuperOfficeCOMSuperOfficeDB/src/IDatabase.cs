@@ -5,11 +5,11 @@ namespace SuperOffice.COM.SuperOfficeDB
     using System.Runtime.InteropServices;
 
     /// <summary>
-    /// Embedded COM interop type matched to the registered interface by this GUID, so the GUID must
+    /// COM interop type matched to the registered interface by this GUID, so the GUID must
     /// not change. Members are dispatched by DispId, not by order or name, so each DispId must
     /// match the component's.
     /// </summary>
-    [Guid("A169B46D-F475-40FF-8F94-B2DE7EEEE2A0"), TypeIdentifier, ComImport]
+    [Guid("A169B46D-F475-40FF-8F94-B2DE7EEEE2A0"), ComImport]
     public interface IDatabase
     {
         [DispId(1)]

@@ -8,6 +8,9 @@ namespace LorvoNo.Synchronizer.Object.Server.Common
 {
     public class ObjectServer : MarshalByRefObject, IObjectServer
     {
+        /// <summary>Served in the caller's process: Shutdown leaves that process running.</summary>
+        internal bool Local;
+
         public override object InitializeLifetimeService()
         {
             return null;
@@ -29,6 +32,7 @@ namespace LorvoNo.Synchronizer.Object.Server.Common
         }
 
         public void Shutdown() {
+            if (Local) return;
             ThreadPool.QueueUserWorkItem(_ => {
                 Thread.Sleep(TimeSpan.FromSeconds(3)); // allow time for this call to return
                 Environment.Exit(0);

@@ -5,6 +5,7 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using LorvoNo.Synchronizer.Object.Server.Interfaces;
 
 namespace LorvoNo.Synchronizer.Object.Server.Common
@@ -15,13 +16,18 @@ namespace LorvoNo.Synchronizer.Object.Server.Common
         private static ObjectServerStartupParameters param = new ObjectServerStartupParameters();
         
         private static IObjectServer instance;
+
+        // Under Mono a named event is process-local, so the child's ready event is never seen: the server is served in-process there.
+        private static readonly bool namedEventsProcessLocal = Type.GetType("Mono.Runtime") != null;
+        private static Thread localWorker;
+
         public static IObjectServer CreateServer(bool serveLocal = false, string path = null)
         {
             try
             {
                 IObjectServer server = null;
                 // If serverLocal, create ObjectServer 
-                if (serveLocal) server = new ObjectServer();
+                if (serveLocal || namedEventsProcessLocal) server = ServeLocal();
                 else
                 {
                     // Init
@@ -62,6 +68,20 @@ namespace LorvoNo.Synchronizer.Object.Server.Common
             {
                 throw new Exception("Unable to start object server: " + ex.Message, ex);
             }
+        }
+
+        private static IObjectServer ServeLocal()
+        {
+            lock (param)
+            {
+                if (localWorker == null)
+                {
+                    localWorker = new Thread(() => Application.Run(new ObjectServerWorker())) { IsBackground = true };
+                    localWorker.SetApartmentState(ApartmentState.STA);
+                    localWorker.Start();
+                }
+            }
+            return new ObjectServer { Local = true };
         }
 
         public static void Initialize(bool serveLocal = false, string path = null)

@@ -59,7 +59,7 @@ namespace LorvoNo.Synchronizer.Object.Server.Common.SuperOffice
         }
 
         public bool CheckRegistration(string dsn, string uid, string pwd, string prefix, string adoString, string serial, string ownerId,
-                                      bool isLotusNotes, bool isPersonal, bool isGoogle, out short users, out short sites)
+                                      bool isLotusNotes, bool isPersonal, bool isGoogle, ref short users, ref short sites)
         {
             var result = GetProductHash(isLotusNotes, isPersonal, isGoogle);
             int productId = result.Item1;
@@ -83,7 +83,7 @@ namespace LorvoNo.Synchronizer.Object.Server.Common.SuperOffice
         }
 
 
-        public bool CheckRegistrationService(string customerName, string serialNo, string[] cache, bool isLotusNotes, bool isPersonal, bool isGoogle, out bool needsRevalidation, out short users, out short sites)
+        public bool CheckRegistrationService(string customerName, string serialNo, string[] cache, bool isLotusNotes, bool isPersonal, bool isGoogle, ref bool needsRevalidation, ref short users, ref short sites)
         {
             // Get Server Info
             var result = GetProductHash(isLotusNotes, isPersonal, isGoogle);

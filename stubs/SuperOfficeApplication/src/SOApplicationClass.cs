@@ -1,5 +1,5 @@
-// Stand-in for the SuperOffice Windows client's COM application object: the members that 010's
-// PlatformClient calls. No SuperOffice Windows client runs here and there is no COM, so creating
+// Stand-in for the SuperOffice Windows client's COM application object: the members that 010's PlatformClient and
+// 028's SuperOfficeDbSupport call. No SuperOffice Windows client runs here and there is no COM, so creating
 // it fails as COM does on a machine without the client ("class not registered").
 using System.Runtime.InteropServices;
 
@@ -19,6 +19,9 @@ namespace SuperOffice.COM.Application
     {
         public SODatabaseSettings Settings { get; private set; }
         public int OwnerContactId { get; private set; }
+        public int UserAssociateId { get; private set; }
+        public string Username { get; private set; }
+        public string Password { get; private set; }
         public string GetADOConnectionString() { return null; }
     }
 

@@ -3,6 +3,8 @@ using LorvoNo.Synchronizer.Administrator.Configuration.Provider;
 using LorvoNo.Synchronizer.Configuration;
 using LorvoNo.Connector;
 using LorvoNo.Connector.Messages;
+using LorvoNo.Connector.Plumbing;
+using HexStringConverter = LorvoNo.Connector.Exchange.Proxy.Common.HexStringConverter;
 using CalbeNia.DAL.Interface;
 using System;
 using System.Collections.Generic;
@@ -928,7 +930,7 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Entities
             // The snapshot comparison only works if GetObject returns a fresh array on each call.
             // If it returned a live view of the user, previous and current would always compare
             // equal.
-            object[] currentSyncUserData = syncUser.GetObject();
+            object[] currentSyncUserData = ((ITransferObject)syncUser).GetObject();
 
             bool flag = false;
             // When no earlier snapshot exists, the first call only records a baseline and reports
@@ -1390,7 +1392,7 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Entities
                         writer.Write(originalDateTime.Ticks);
                         writer.Write(newChildIdAsBytes);
                         writer.Flush();
-                        entity.ExternalInstanceId = HexStringConverter.ToByteString(stream.ToArray());
+                        entity.ExternalInstanceId = HexStringConverter.ToString(stream.ToArray());
                         entities1.Add(entity);
                     }
 #pragma warning restore 618
@@ -1429,7 +1431,7 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Entities
                         writer.Write(originalDateTime.Ticks);
                         writer.Write(newChildIdAsBytes);
                         writer.Flush();
-                        entity.ExternalInstanceId = HexStringConverter.ToByteString(stream.ToArray());
+                        entity.ExternalInstanceId = HexStringConverter.ToString(stream.ToArray());
                         entities2.Add(entity);
                     }
 #pragma warning restore 618
@@ -1572,7 +1574,7 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Entities
             {
                 // Taking the snapshot at assignment makes a value loaded from the store count as
                 // unchanged. Only edits made after this point are reported by HasUserDataChanged.
-                previousSyncUserData = user.GetObject();
+                previousSyncUserData = ((ITransferObject)user).GetObject();
             }
         }
 

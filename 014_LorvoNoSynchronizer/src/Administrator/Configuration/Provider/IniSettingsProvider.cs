@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
 
@@ -22,8 +26,17 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Provider
         [DllImport("kernel32.dll")]
         private static extern bool WritePrivateProfileString(string lpAppName, string lpKeyName, string lpString, string lpFileName);
 
+        // Where there is no Windows profile API (Mono on Linux), the file is read and written here.
+        private static readonly bool profileApi = Environment.OSVersion.Platform == PlatformID.Win32NT;
+
         public string Get(string section, string key, string defaultValue)
         {
+            if (!profileApi)
+            {
+                string[] lines = File.Exists(fileName) ? File.ReadAllLines(fileName) : new string[0];
+                int index = Find(lines, section, key);
+                return index < 0 ? defaultValue : lines[index].Substring(lines[index].IndexOf('=') + 1).Trim();
+            }
             // The buffer holds at most 511 characters plus the terminator; longer values come back
             // cut short without any error.
             var value = new StringBuilder(512);
@@ -38,8 +51,41 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Provider
 
         public void Set(string section, string key, string value)
         {
+            if (!profileApi)
+            {
+                List<string> lines = File.Exists(fileName) ? File.ReadAllLines(fileName).ToList() : new List<string>();
+                int index = Find(lines.ToArray(), section, key);
+                if (index >= 0)
+                    lines[index] = key + "=" + value;
+                else
+                {
+                    int start = lines.FindIndex(l => string.Equals(l.Trim(), "[" + section + "]", StringComparison.OrdinalIgnoreCase));
+                    if (start < 0)
+                        lines.Add("[" + section + "]");
+                    lines.Insert(start < 0 ? lines.Count : start + 1, key + "=" + value);
+                }
+                File.WriteAllLines(fileName, lines);
+                return;
+            }
             // The return value is ignored, so a failed write goes unreported.
             WritePrivateProfileString(section, key, value, fileName);
+        }
+
+        /// <summary>
+        /// The line of the key in the section (both without case), or -1.
+        /// </summary>
+        private static int Find(string[] lines, string section, string key)
+        {
+            bool inSection = false;
+            for (int i = 0; i < lines.Length; i++)
+            {
+                string line = lines[i].Trim();
+                if (line.StartsWith("[") && line.EndsWith("]"))
+                    inSection = string.Equals(line.Substring(1, line.Length - 2).Trim(), section, StringComparison.OrdinalIgnoreCase);
+                else if (inSection && line.IndexOf('=') > 0 && string.Equals(line.Substring(0, line.IndexOf('=')).Trim(), key, StringComparison.OrdinalIgnoreCase))
+                    return i;
+            }
+            return -1;
         }
 
         public int GetInt(string section, string key)
