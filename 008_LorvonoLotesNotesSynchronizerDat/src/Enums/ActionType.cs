@@ -1,7 +1,7 @@
 namespace Lorvono.LotesNotes.Synchronizer.Data.Entities.Enums
 {
     /// <summary>
-    /// Members have implicit values 0 to 14, so inserting one in the middle renumbers the rest.
+    /// Members have implicit values 0 to 19, so inserting one in the middle renumbers the rest.
     /// Append new members at the end.
     /// </summary>
     public enum ActionType
@@ -9,17 +9,22 @@ namespace Lorvono.LotesNotes.Synchronizer.Data.Entities.Enums
         StatusCheck,
         SOToDomStartup,
         QueueCheck,
-        ProcessQueue,
+        ProcessWorkQueue,
         GetConfig,
         AssignDominoUNID,
         AssignDominoUNIDRecurring,
-        RequestQueueProcessSOToDom,
-        ProcessQueueSOToDom,
-        ProcessQueueDomToSO,
+        RequestQueueProcessSOTODom,
+        ProcessSOToDom,
+        ProcessDomToSO,
         ProcessQueueCapture,
-        RequestQueueProcessDomToSO,
+        RequestQueueProcessDomTOSO,
         Housekeeping,
         HousekeepingStatus,
-        ReSyncUser
+        ReSyncUser,
+        AgentStart,
+        Startup,
+        Heartbeat,
+        Shutdown,
+        DomTOSOStartup
     }
 }

@@ -1,11 +1,11 @@
 namespace Lorvono.LotesNotes.Synchronizer.Data.Entities.Enums
 {
     /// <summary>
-    /// Calendar is 0, so an unset value reads as Calendar.
+    /// Appointment is 0, so an unset value reads as Appointment.
     /// </summary>
     public enum CalendarType
     {
-        Calendar,
+        Appointment,
         Task
     }
 }

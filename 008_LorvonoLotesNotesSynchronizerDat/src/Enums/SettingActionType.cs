@@ -6,7 +6,7 @@ namespace Lorvono.LotesNotes.Synchronizer.Data.Entities.Enums
     public enum SettingActionType
     {
         Add,
-        Change,
+        ModifySetting,
         Delete,
     }
 }

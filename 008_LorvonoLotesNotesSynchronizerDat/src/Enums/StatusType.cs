@@ -1,12 +1,12 @@
 namespace Lorvono.LotesNotes.Synchronizer.Data.Entities.Enums
 {
     /// <summary>
-    /// Ok is 0, so an unset value reads as Ok.
+    /// Success is 0, so an unset value reads as Success.
     /// </summary>
     public enum StatusType
     {
-        Ok,
-        Error,
+        Success,
+        Failure,
         ErrorTooMany
     }
 }

@@ -14,5 +14,6 @@ namespace Lorvono.LotesNotes.Synchronizer.Data.Entities.Enums
         UserSearch,
         ReSyncUser,
         ExcludeDbConfig,
+        FindUserResult,
     }
 }

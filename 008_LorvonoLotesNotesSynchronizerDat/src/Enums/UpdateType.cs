@@ -5,8 +5,8 @@ namespace Lorvono.LotesNotes.Synchronizer.Data.Entities.Enums
     /// </summary>
     public enum UpdateType
     {
-        Add = 0,
-        Change = 1,
+        Create = 0,
+        Update = 1,
         Delete = 2
     }
 }

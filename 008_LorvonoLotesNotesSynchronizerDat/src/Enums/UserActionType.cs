@@ -6,7 +6,7 @@ namespace Lorvono.LotesNotes.Synchronizer.Data.Entities.Enums
     /// </summary>
     public enum UserActionType
     {
-        Add = 0,
+        AddUser = 0,
         Change = 1,
         Delete = 2
     }

@@ -37,7 +37,7 @@ namespace Lorvono.LotesNotes.Synchronizer.Data.TransactionBuilder
 
         public static SonoTransaction ProcessQueue(SonoTransaction wrapper)
         {
-            return SimpleTransaction(wrapper, Entities.Enums.ActionType.ProcessQueue);
+            return SimpleTransaction(wrapper, Entities.Enums.ActionType.ProcessWorkQueue);
         }
 
         public static SonoTransaction GetConfig(SonoTransaction wrapper)
