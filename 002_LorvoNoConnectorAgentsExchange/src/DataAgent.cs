@@ -5,7 +5,6 @@ using LorvoNo.Connector;
 using System.Threading;
 using LorvoNo.Connector.Plumbing;
 using LorvoNo.Connector.Messages;
-using LorvoNo.Connector.Agents.Exchange.Plumbing;
 
 using LorvoNo.Connector.Exchange.Interface;
 using LorvoNo.Connector.Exchange.Proxy;
@@ -14,7 +13,6 @@ using LorvoNo.Connector.Exchange.Proxy.Messages;
 using LorvoNo.Connector.Exchange.Proxy.Factory;
 using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
 using CalbeNia.Journalling;
-using CalbeNia.Common;
 using LorvoNo.Connector.Agents.Exchange.MessageState;
 using LorvoNo.Connector.Agents.Exchange.Notification;
 
@@ -1051,7 +1049,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					}
 
 					IExchangeTask changedTask = user.Session.
-						OpenMessage<IExchangeTask>(FolderType.Tasks, changedTaskId, readWrite: false);
+						OpenMessage<IExchangeTask>(FolderType.Tasks, changedTaskId, isDelete: false);
 
 					if (changedTask == null)
 					{
@@ -1250,7 +1248,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					}
 
 					IExchangeAppointment changedAppointment = user.Session.
-						OpenMessage<IExchangeAppointment>(FolderType.Calendar, changedAppointmentId, readWrite: false);
+						OpenMessage<IExchangeAppointment>(FolderType.Calendar, changedAppointmentId, isDelete: false);
 
 					if (changedAppointment == null)
 					{
@@ -1292,7 +1290,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					try
 					{
 						deletedAppointment = user.Session.
-							OpenMessage<IExchangeAppointment>(FolderType.Calendar, deletedAppointmentId, readWrite: true);
+							OpenMessage<IExchangeAppointment>(FolderType.Calendar, deletedAppointmentId, isDelete: true);
 						if (deletedAppointment == null)
 						{
 							Log(Logger.Level.Information, "HandleApp", "Unable to locate appointment: " + deletedAppointmentId.ToString()
@@ -1406,7 +1404,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					ExchangeId id = user.Session.Resolve(FolderType.Contacts, contactMessageId);
 					// When the key resolves to no contact, the open returns null and the Add
 					// proceeds.
-					IExchangeContact contact = user.Session.OpenMessage<IExchangeContact>(FolderType.Contacts, id, readWrite: false);
+					IExchangeContact contact = user.Session.OpenMessage<IExchangeContact>(FolderType.Contacts, id, isDelete: false);
 					if (contact == null)
 					{
 						insert = true;
@@ -1470,7 +1468,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					}
 
 					IExchangeContact changedAppointment = user.Session.
-						OpenMessage<IExchangeContact>(FolderType.Contacts, changedAppointmentId, readWrite: false);
+						OpenMessage<IExchangeContact>(FolderType.Contacts, changedAppointmentId, isDelete: false);
 
 					if (changedAppointment == null)
 					{
@@ -1603,7 +1601,8 @@ namespace LorvoNo.Connector.Agents.Exchange
 				Log(Logger.Level.Verbose, "RegisterUser", "Using custom time zone for user: " + timeZone.DisplayName + " (server timezone: " + TimeZoneInfo.Local.DisplayName + ")");
 			}
 
-			IExchangeUserSession userSession = backend.OpenUserSession(userConfig.ExternalAccount, userConfig.ExternalAccountId,
+			// Over EWS the store id is the account's SMTP address, which has no hex form (and the session takes no id).
+			IExchangeUserSession userSession = backend.OpenUserSession(userConfig.ExternalAccount, EwsMode ? null : userConfig.ExternalAccountId,
 				new ExchangeUserState(this, userConfig), timeZone);
 
 			try

@@ -1,6 +1,4 @@
 using CalbeNia.Journalling;
-using LorvoNo.Connector.Journalling;
-using LorvoNo.Connector.Common;
 
 namespace LorvoNo.Connector.Agents.Exchange
 {

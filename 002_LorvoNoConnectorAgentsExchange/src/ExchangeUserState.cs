@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LorvoNo.Connector.Common;
 using LorvoNo.Connector.Exchange.Proxy;
 using LorvoNo.Connector.Messages;
 using System.IO;

@@ -11,5 +11,9 @@ namespace LorvoNo.Connector.Agents.Exchange
         None = 0,
         TrackingDisabled = 1,
         TrackingIcsOnly = 2,
+        /// <summary>
+        /// Tracked by change notifications as well as by the timed ICS runs: no flag set.
+        /// </summary>
+        NotificationsTimeBased = None,
     }
 }

@@ -5,7 +5,6 @@ using LorvoNo.Connector.Exchange.Proxy.ChangeSet;
 using LorvoNo.Connector.Exchange.Proxy.Common;
 using System.Threading;
 using LorvoNo.Connector.Exchange.Proxy.Messages;
-using LorvoNo.Connector.Common;
 using LorvoNo.Connector.Exchange.MessagingApi.ChangeSet;
 using LorvoNo.Connector.Agents.Exchange.Housekeeping;
 using LorvoNo.Connector.Agents.Exchange.Common;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using Connector.Exchange.Synchronization;
 using LorvoNo.Connector.Exchange.ExchangeWebServices.Common;
 using LorvoNo.Connector.Exchange.ExchangeWebServices.Identification;
 using LorvoNo.Connector.Exchange.ExchangeWebServices.Subscriptions;
@@ -11,7 +10,6 @@ using LorvoNo.Connector.Exchange.Proxy.Identification;
 using CalbeNia.Exchange.OfflineAddressBook;
 using Microsoft.Exchange.WebServices.Autodiscover;
 using Microsoft.Exchange.WebServices.Data;
-using Connector.Exchange.ExchangeWebServices;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.IO;
@@ -422,6 +420,113 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices
                 return (value ?? string.Empty).ToString();
             }
             return null;
+        }
+
+        /// <summary>
+        /// Asks Autodiscover for the EWS and Offline Address Book URLs of the account and returns
+        /// the first EWS URL (internal, then external) that answers, with its OAB URL.
+        /// </summary>
+        public string[] AutoDiscover()
+        {
+            EnsureAllowInvalidSSLCertificates();
+
+            var autoDiscoverService = new AutodiscoverService(ExchangeVersion.Exchange2007_SP1);
+            autoDiscoverService.Credentials = new NetworkCredential(_configuration.UserName, _configuration.Password, _configuration.Domain);
+            autoDiscoverService.RedirectionUrlValidationCallback = IsHttpsRedirectionUrl;
+
+            if (!string.IsNullOrEmpty(_configuration.Url))
+            {
+                string url = _configuration.Url;
+                if (url.EndsWith("autodiscover", StringComparison.OrdinalIgnoreCase))
+                {
+                    url += "/Autodiscover.svc";
+                }
+                else if (url.EndsWith("/"))
+                {
+                    url += "Autodiscover.svc";
+                }
+                autoDiscoverService.Url = new Uri(url);
+            }
+
+            // Ask for the internal and external EWS and Offline Address Book URLs
+            var response = autoDiscoverService.GetUserSettings(
+                _configuration.AccountEmailAddress,
+                new UserSettingName[]{
+                    UserSettingName.InternalEwsUrl,
+                    UserSettingName.ExternalEwsUrl,
+                    UserSettingName.InternalOABUrl,
+                    UserSettingName.ExternalOABUrl
+            });
+
+            var dictionary = response.Settings as IDictionary<UserSettingName, object>;
+            if (dictionary == null)
+            {
+                throw new ApplicationException("Unable to locate internal or external EWS or Offline Addressbook URLS");
+            }
+
+            // Find the best url to use
+            string internalEwsUrl = GetSetting(dictionary, UserSettingName.InternalEwsUrl);
+            string externalEwsUrl = GetSetting(dictionary, UserSettingName.ExternalEwsUrl);
+            string internalOabUrl = GetSetting(dictionary, UserSettingName.InternalOABUrl);
+            string externalOabUrl = GetSetting(dictionary, UserSettingName.ExternalOABUrl);
+
+            if (string.IsNullOrEmpty(internalEwsUrl) && string.IsNullOrEmpty(externalEwsUrl))
+            {
+                throw new ApplicationException("Unable to locate internal or external Exchange Web Services URL via Autodiscover");
+            }
+
+            string resultUrl = string.Empty;
+            string resultOabUrl = string.Empty;
+
+            // Test internal URL
+            if (!string.IsNullOrEmpty(internalEwsUrl))
+            {
+                try
+                {
+                    _configuration.Url = internalEwsUrl;
+                    _configuration.AutoDiscover = false;
+                    TestConnection();
+
+                    // We found a working URL: use it!
+                    resultUrl = internalEwsUrl;
+                    resultOabUrl = internalOabUrl;
+                }
+                catch (ServiceVersionException ex)
+                {
+                    Logger.Log(Logger.Level.Info, "Internal EWS: " + ex);
+                    throw new ApplicationException("Unsupported Exchange Server version, make sure you have installed the latest service packs: " + ex.Message);
+                }
+                catch (Exception ex)
+                {
+                    Logger.Log(Logger.Level.Info, "Internal EWS: " + ex);
+                }
+            }
+
+            // Test external URL
+            if (string.IsNullOrEmpty(resultUrl) && !string.IsNullOrEmpty(externalEwsUrl))
+            {
+                try
+                {
+                    _configuration.Url = externalEwsUrl;
+                    _configuration.AutoDiscover = false;
+                    TestConnection();
+
+                    // We found a working URL: use it!
+                    resultUrl = externalEwsUrl;
+                    resultOabUrl = externalOabUrl;
+                }
+                catch (ServiceVersionException ex)
+                {
+                    Logger.Log(Logger.Level.Info, "External EWS: " + ex);
+                    throw new ApplicationException("Unsupported Exchange Server version, make sure you have installed the latest service packs: " + ex.Message);
+                }
+                catch (Exception ex)
+                {
+                    Logger.Log(Logger.Level.Info, "External EWS: " + ex);
+                }
+            }
+
+            return new string[] { resultUrl, resultOabUrl };
         }
 
         public void TestOfflineAddressBook()

@@ -33,6 +33,12 @@ namespace CalbeNia.Exchange.OfflineAddressBook
             _domain = domain;
         }
 
+        /// <summary>The reader with no debug messages, as the converter (024) builds it.</summary>
+        public OfflineAddressBookReader(string url, string username, string password, string domain)
+            : this(null, url, username, password, domain)
+        {
+        }
+
         public OfflineAddressBookReader(
             Action<string, string> debugMessage,
             string url,
@@ -90,6 +96,7 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                     ExchangeAccount = account,
                     AccountName = alias,
                     Email = alias,
+                    ExchangeAccountAliases = arrAccount,
                 };
             }
         }

@@ -7,7 +7,6 @@ using LorvoNo.Connector.Exchange.Proxy.Messages;
 using LorvoNo.Connector.Messages;
 using LorvoNo.Connector.Plumbing;
 using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
-using LorvoNo.Synchronizer.Common;
 
 namespace LorvoNo.Connector.Agents.Exchange.Messages
 {

@@ -3,7 +3,6 @@ using LorvoNo.Connector.Exchange.Interface;
 using LorvoNo.Connector.Exchange.Proxy.Messages;
 using LorvoNo.Connector.Messages;
 using LorvoNo.Connector.Plumbing;
-using LorvoNo.Synchronizer.Common;
 
 namespace LorvoNo.Connector.Agents.Exchange.Messages
 {

@@ -3,24 +3,16 @@ using System;
 using LorvoNo.Connector.Exchange.Proxy;
 using LorvoNo.Connector.Exchange.Proxy.Common;
 using LorvoNo.Connector.Exchange.Proxy.Factory;
-using LorvoNo.Connector.Exchange.Proxy.Events;
 using LorvoNo.Connector.Exchange.Proxy.Messages;
-using LorvoNo.Connector.Exchange.Proxy.Connections;
-using LorvoNo.Connector.Duplication;
 using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
-using LorvoNo.Connector.PickupFolder;
 using LorvoNo.Connector.Agents.Exchange.Common;
 using System.Security.Cryptography;
 
-using CalbeNia.Constructs.Validation;
 
 using LorvoNo.Connector;
-using LorvoNo.Connector.Impl;
 using LorvoNo.Connector.Messages;
-using LorvoNo.Connector.Converters;
 using LorvoNo.Synchronizer.Administrator.Configuration;
 using LorvoNo.Connector.Plumbing;
-using CalbeNia.Constructs.ErrorHandling;
 
 
 namespace LorvoNo.Connector.Agents.Exchange.Messages
@@ -89,9 +81,9 @@ namespace LorvoNo.Connector.Agents.Exchange.Messages
 
                 RegisterFieldSource<int>("Sensitivity", delegate {
                     // When the user syncs tasks as private, every task is reported with
-                    // sensitivity 2 except one whose OriginalFromZenreTix field equals 1, which
+                    // sensitivity 2 except one whose OriginalFromSuperOffice field equals 1, which
                     // keeps its own value.
-                    if (workItem.UserStore.Config.ExternalSettings.SyncTasksAsPrivate && msg.GetCustomField("OriginalFromZenreTix") != 1)
+                    if (workItem.UserStore.Config.ExternalSettings.SyncTasksAsPrivate && msg.GetCustomField("OriginalFromSuperOffice") != 1)
                     {
                         return 2;
                     }

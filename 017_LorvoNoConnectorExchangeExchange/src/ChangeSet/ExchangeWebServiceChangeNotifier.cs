@@ -1,6 +1,7 @@
 using System;
 using LorvoNo.Connector.Exchange.Proxy.ChangeSet;
 using LorvoNo.Connector.Exchange.Proxy.Common;
+using LorvoNo.Connector.Exchange.ExchangeWebServices.Common;
 using LorvoNo.Connector.Exchange.ExchangeWebServices.Subscriptions;
 using EWS = Microsoft.Exchange.WebServices.Data;
 
@@ -22,6 +23,21 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.ChangeSet
 		{
 			_user = user;
 			_folder = folder;
+		}
+
+		/// <summary>
+		/// Subscribes to the folder's item events; the pump then raises TableChanged.
+		/// </summary>
+		public void Initialize()
+		{
+			var folderId = FolderHelper.GetWellKnownFolderName(_user.Service, _folder);
+			var impersonator = _user.UseDelegation ? null : new EWS.ImpersonatedUserId(EWS.ConnectingIdType.SmtpAddress, _user.AccountName);
+
+			_handler = new PullSubscriptionHandler(_user.Service, folderId,
+				new[] { EWS.EventType.Created, EWS.EventType.Modified, EWS.EventType.Deleted, EWS.EventType.Moved, EWS.EventType.Copied },
+				impersonator);
+			_handler.Changed += HandleTableChanged;
+			_user.Session.SubscriptionManager.Register(_handler);
 		}
 
 		private void HandleTableChanged(object sender, System.EventArgs e)

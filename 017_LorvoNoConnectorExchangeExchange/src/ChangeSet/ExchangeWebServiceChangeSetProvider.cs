@@ -6,6 +6,7 @@ using System.Threading;
 using System.Text;
 using LorvoNo.Connector.Exchange.Proxy.ChangeSet;
 using LorvoNo.Connector.Exchange.Proxy.Common;
+using LorvoNo.Connector.Exchange.ExchangeWebServices.Common;
 using EWS = Microsoft.Exchange.WebServices.Data;
 
 namespace LorvoNo.Connector.Exchange.ExchangeWebServices.ChangeSet

@@ -77,6 +77,24 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
             }
         }
 
+        public LorvoNo.Connector.Exchange.Proxy.Common.ExchangeId ChangeKey
+        {
+            get { return IdConverter.ConvertChangeKeyToExchangeId((OptionalUpdatedItem ?? Item).Id); }
+        }
+
+        /// <summary>
+        /// The item's MAPI source key (PR_SOURCE_KEY), when the server returned it
+        /// </summary>
+        public LorvoNo.Connector.Exchange.Proxy.Common.ExchangeId SourceKey
+        {
+            get
+            {
+                byte[] sourceKey;
+                return Item.TryGetProperty(new ExtendedPropertyDefinition(0x65E0, MapiPropertyType.Binary), out sourceKey) && sourceKey != null
+                    ? new LorvoNo.Connector.Exchange.Proxy.Common.ExchangeId(sourceKey) : null;
+            }
+        }
+
         public ExchangeWebServiceMessage(Common.ExchangeWebServiceWrapper wrapper, Item item, FolderId folderId)
         {
             _wrapper = wrapper;

@@ -24,6 +24,11 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Subscriptions
         public Mailbox Delegation { get { return _folder.Mailbox; } }
 
         /// <summary>
+        /// The subscription its pool polls
+        /// </summary>
+        internal PullSubscription Subscription { get { return _subscription; } }
+
+        /// <summary>
         /// Returns the event pump registrator
         /// </summary>
         public override SubscriptionEventPumpRegistrator SubscriptionEventPumpRegistrator

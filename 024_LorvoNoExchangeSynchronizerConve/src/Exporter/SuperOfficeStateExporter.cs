@@ -54,8 +54,10 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Exporter
 					}
             // AssociateId.Value throws if the column is null on a row that passes the filter.
             ranks.Add(server.AssociateId.Value);
-            // Level 5 preferences are per user, keyed by the row's AssociateId.
-            allPrefs.AddRange(provider.Catalog.Userpreference.SelectPreferenceSectionPattern(5, server.AssociateId.GetValueOrDefault(), "SO.Synchronizer%"));
+            // Level 5 preferences are per user, keyed by the row's AssociateId; a personal export
+            // clears only its associate's, as it does with the rows below.
+            if(includeSystemWideSettings || server.AssociateId == associateId)
+                allPrefs.AddRange(provider.Catalog.Userpreference.SelectPreferenceSectionPattern(5, server.AssociateId.GetValueOrDefault(), "SO.Synchronizer%"));
 				}
 
 		    ConversionLogger.Log("Delete: " + allPrefs.Count + " synchronizer preferences.");

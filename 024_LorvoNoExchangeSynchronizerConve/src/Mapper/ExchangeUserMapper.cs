@@ -4,9 +4,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
 
-    using LorvoNo.Connector.Exchange.DataAccessLayer;
     using LorvoNo.Connector.Exchange.Interface;
-    using LorvoNo.Exchange.Native;
     using LorvoNo.Exchange.Synchronizer.Conv;
     using LorvoNo.Exchange.Synchronizer.Conv.Definition;
     using LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper;
@@ -133,6 +131,8 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
 
                     // Prepare convert ids
                     List<AlternateId> entryIds = new List<AlternateId>();
+                    // The states sent, in the order of entryIds and so of the responses.
+                    List<ConversionState<AppointmentDefinition>> sent = new List<ConversionState<AppointmentDefinition>>();
                     for (int n = 0; n < appointments.Count; n++) {
                         // Items whose source key did not resolve to a non-empty entry id are not
                         // sent to the service.
@@ -140,21 +140,22 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
                             entryIds.Add(
                                 new AlternateId(
                                     IdFormat.HexEntryId, appointments[n].EntryId.ToString(), user.ConvertedUserStoreId));
+                            sent.Add(appointments[n]);
                         }
                     }
 
                     // Resolve them
                     var response = exchangeService.DoOnce(service => service.ConvertIds(entryIds.ToArray(), IdFormat.EwsId));
 
-                    // Each response is written back to the state at the same position.
+                    // Each response is written back to the sent state at the same position.
                     for (int n = 0; n < response.Count; n++) {
                         var id = response[n];
                         // Items whose conversion returned an error keep their previous
                         // ConvertedExternalId. They are not retried.
                         if (id.ErrorCode == ServiceError.NoError) {
                             // Convert to hex string
-                            appointments[n].Item.ConvertedExternalId = ConvertId(((AlternateId)id.ConvertedId).UniqueId);
-                            ConversionLogger.Log("Appointment: " + appointments[n].Item.AppointmentId + " -> " + appointments[n].Item.ConvertedExternalId);
+                            sent[n].Item.ConvertedExternalId = ConvertId(((AlternateId)id.ConvertedId).UniqueId);
+                            ConversionLogger.Log("Appointment: " + sent[n].Item.AppointmentId + " -> " + sent[n].Item.ConvertedExternalId);
                         }
                     }
                 }
@@ -199,11 +200,14 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
 
                     // Prepare convert ids
                     List<AlternateId> entryIds = new List<AlternateId>();
+                    // The states sent, in the order of entryIds and so of the responses.
+                    List<ConversionState<TaskDefinition>> sent = new List<ConversionState<TaskDefinition>>();
                     for (int n = 0; n < appointments.Count; n++) {
                         if (appointments[n].EntryId != null && appointments[n].EntryId.Id != null && appointments[n].EntryId.Id.Length > 0) {
                             entryIds.Add(
                                 new AlternateId(
                                     IdFormat.HexEntryId, appointments[n].EntryId.ToString(), user.ConvertedUserStoreId));
+                            sent.Add(appointments[n]);
                         }
                     }
 
@@ -215,8 +219,8 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
                         // Tasks whose conversion failed keep their previous ConvertedExternalId.
                         if (id.ErrorCode == ServiceError.NoError) {
                             // Convert to hex string
-                            appointments[n].Item.ConvertedExternalId = ConvertId(((AlternateId)id.ConvertedId).UniqueId);
-                            ConversionLogger.Log("Task: " + appointments[n].Item.AppointmentId + " -> " + appointments[n].Item.ConvertedExternalId);
+                            sent[n].Item.ConvertedExternalId = ConvertId(((AlternateId)id.ConvertedId).UniqueId);
+                            ConversionLogger.Log("Task: " + sent[n].Item.AppointmentId + " -> " + sent[n].Item.ConvertedExternalId);
                         }
                     }
                 }
@@ -260,11 +264,14 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
 
                     // Prepare convert ids
                     List<AlternateId> entryIds = new List<AlternateId>();
+                    // The states sent, in the order of entryIds and so of the responses.
+                    List<ConversionState<ContactDefinition>> sent = new List<ConversionState<ContactDefinition>>();
                     for (int n = 0; n < contacts.Count; n++) {
                         if (contacts[n].EntryId != null && contacts[n].EntryId.Id != null && contacts[n].EntryId.Id.Length > 0) {
                             entryIds.Add(
                                 new AlternateId(
                                     IdFormat.HexEntryId, contacts[n].EntryId.ToString(), user.ConvertedUserStoreId));
+                            sent.Add(contacts[n]);
                         }
                     }
 
@@ -277,8 +284,8 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
                         // ConvertedExternalId.
                         if (id.ErrorCode == ServiceError.NoError) {
                             // Convert to hex string
-                            contacts[n].Item.ConvertedExternalId = ConvertId(((AlternateId)id.ConvertedId).UniqueId);
-                            ConversionLogger.Log("Contact: " + contacts[n].Item.ContactId + "," + contacts[n].Item.PersonId + " -> " + contacts[n].Item.ConvertedExternalId);
+                            sent[n].Item.ConvertedExternalId = ConvertId(((AlternateId)id.ConvertedId).UniqueId);
+                            ConversionLogger.Log("Contact: " + sent[n].Item.ContactId + "," + sent[n].Item.PersonId + " -> " + sent[n].Item.ConvertedExternalId);
                         }
                     }
                 }
@@ -314,11 +321,14 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
 
                     // Prepare convert ids
                     List<AlternateId> entryIds = new List<AlternateId>();
+                    // The states sent, in the order of entryIds and so of the responses.
+                    List<ConversionState<SelectionDefinition>> sent = new List<ConversionState<SelectionDefinition>>();
                     for (int n = 0; n < selections.Count; n++) {
                         if (selections[n].EntryId != null && selections[n].EntryId.Id != null && selections[n].EntryId.Id.Length > 0) {
                             entryIds.Add(
                                 new AlternateId(
                                     IdFormat.HexEntryId, selections[n].EntryId.ToString(), user.ConvertedUserStoreId));
+                            sent.Add(selections[n]);
                         }
                     }
 
@@ -333,10 +343,10 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
                             var id = response[n];
                             if (id.ErrorCode == ServiceError.NoError) {
                                 // Convert to hex string
-                                selections[n].Item.ConvertedExternalId = ConvertId(((AlternateId)id.ConvertedId).UniqueId);
+                                sent[n].Item.ConvertedExternalId = ConvertId(((AlternateId)id.ConvertedId).UniqueId);
                                 ConversionLogger.Log(
-                                    "Selection: " + selections[n].Item.ContactId + "," + selections[n].Item.PersonId + " -> "
-                                    + selections[n].Item.ConvertedExternalId);
+                                    "Selection: " + sent[n].Item.ContactId + "," + sent[n].Item.PersonId + " -> "
+                                    + sent[n].Item.ConvertedExternalId);
                             }
                         }
                     }

@@ -220,6 +220,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper
                                 DisplayName = contact.DisplayName,
                                 Email = email,
                                 AccountName = email,
+                                ExchangeAccount = email,
                             });
                         }
                     }
@@ -235,7 +236,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper
                 string username = _configuration.UserName;
                 if (!username.Contains("@"))
                 {
-                    username += _configuration.Domain;
+                    username += "@" + _configuration.Domain;
                 }
 
                 var resolveResult = service.ResolveName(username, ResolveNameSearchLocation.DirectoryOnly, true);
@@ -252,6 +253,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper
                             DisplayName = resolveResult[0].Contact.DisplayName,
                             Email = ownEmail,
                             AccountName = ownEmail,
+                            ExchangeAccount = ownEmail,
                         });
                     }
                 }

@@ -1165,7 +1165,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter
                         LorvoNo.Connector.Agents.SuperOffice.DAL.DataProvider provider = new LorvoNo.Connector.Agents.SuperOffice.DAL.DataProvider();
                         provider.OpenODBC(cmbDSN.Text, txtUserName.Text, txtPassword.Text, txtSchema.Text);
 
-                        Syncusers[] users = provider.Catalog.Syncusers.SelectAll();
+                        Syncusers[] users = provider.Catalog.Syncusers.SelectAll().ToArray();
                         foreach (Syncusers user in users)
                         {
                             cmbAssociate.Items.Add(user);
