@@ -42,6 +42,8 @@ admin() { as "$BIN/psql" -h "$DIR" -p "$PORT" -U postgres -d postgres -qAtX -v O
 
 export PGPASSWORD=$DBPASS
 crm() { psql -h 127.0.0.1 -p "$PORT" -U "$DBUSER" -d "$DB" -qAtX -v ON_ERROR_STOP=1 "$@"; }
+# CRMDB_FRESH=1 (CI) starts from the schema alone, whatever earlier runs left in the data folder.
+[ "${CRMDB_FRESH:-}" = 1 ] && crm -c "DROP SCHEMA IF EXISTS $SCHEMA CASCADE" >/dev/null 2>&1
 if [ "$(crm -c "SELECT 1 FROM information_schema.schemata WHERE schema_name = '$SCHEMA'")" != 1 ]; then
   { echo "BEGIN; CREATE SCHEMA $SCHEMA; SET search_path TO $SCHEMA;"; cat "$HERE/schema.sql"; echo "COMMIT;"; } | crm >/dev/null
 fi
