@@ -2,7 +2,6 @@ using System;
 
 using CalbeNia.Journalling;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
-using LorvoNo.Connector.Processing;
 using LorvoNo.Connector.Queue;
 using Appointment = LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Appointment;
 using LorvoNo.Connector.Agents.SuperOffice.Backend;

@@ -1,5 +1,4 @@
 using CalbeNia.Journalling;
-using LorvoNo.Connector.Processing;
 
 
 namespace LorvoNo.Connector.Agents.SuperOffice
@@ -35,7 +34,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice
         }
 
 
-        public override Queue.IMessageWorkItem CreateWorkItem()
+        public override IMessageWorkItem CreateWorkItem()
         {
             // Returns an empty item that Deserialize then fills from the record.
             return new SuperOfficeWorkItem();

@@ -14,7 +14,7 @@ using LorvoNo.Connector.Messages;
 using LorvoNo.Connector.Plumbing;
 using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
 using LorvoNo.Synchronizer.Administrator.Configuration.Provider;
-using Lorvono.LotesNotes.Synchronizer.Data.Entities.Builders;
+using UserConfig = LorvoNo.Synchronizer.Administrator.Configuration.Entities.UserConfig;
 using Lorvono.LotesNotes.Synchronizer.Data.Entities;
 using Lorvono.LotesNotes.Synchronizer.Data.TransactionBuilder;
 using System.Threading.Tasks;

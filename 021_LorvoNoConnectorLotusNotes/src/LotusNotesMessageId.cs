@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 
-using LorvoNo.Synchronizer;
+using HexStringConverter = LorvoNo.Connector.Exchange.Proxy.Common.HexStringConverter;
 
 namespace LorvoNo.Connector.Lotus.Notes {
     public class LotusNotesMessageId : MessageId {
@@ -37,7 +37,7 @@ namespace LorvoNo.Connector.Lotus.Notes {
         }
 
         public static string GetNotesId(IMessageId id) {
-            return id.ExtendedKey == null ? string.Empty : HexStringConverter.ToByteString( id.ExtendedKey.Value );
+            return id.ExtendedKey == null ? string.Empty : HexStringConverter.ToString( id.ExtendedKey.Value );
         }
 
         public static string GetNotesChildId(IMessageId id) {
@@ -45,7 +45,7 @@ namespace LorvoNo.Connector.Lotus.Notes {
 				MemoryStream memoryStream = new MemoryStream(id.InstanceKey.Value);
 				BinaryReader reader = new BinaryReader(memoryStream);
 				DateTime origDate = new DateTime(reader.ReadInt64());
-				return HexStringConverter.ToByteString(reader.ReadBytes((int)memoryStream.Length - 8));
+				return HexStringConverter.ToString(reader.ReadBytes((int)memoryStream.Length - 8));
             } else {
                 return string.Empty;
             }

@@ -6,7 +6,6 @@ using System.Net;
 using System.Text;
 using System.Web;
 using Alnerix.Common.Utils;
-using CalbeNia.Http;
 using Lorvono.LotesNotes.Synchronizer.Data.Entities;
 
 
@@ -98,11 +97,13 @@ namespace LorvoNo.Connector.Lotus.Notes
                 if (httpWebResponse.StatusCode != HttpStatusCode.OK)
                 {
                     Logger.Log(Logger.Level.Error, "LotusNotesTransferServer", "Error response from lotus notes: " + httpWebResponse.StatusCode + " " + httpWebResponse.StatusDescription);
+                    httpWebResponse.Close();
                     return null;
                 }
                 if (authType == AuthenticationType.Basic)
                     SetServerNeedsBasicAuthentication(serverAddress, userName, password);
                 responseString = new StreamReader(httpWebResponse.GetResponseStream()).ReadToEnd();
+                httpWebResponse.Close();
                 if (!String.IsNullOrEmpty(responseString))
                 {
                     // Check if login required returned (due to wrong or expired session key)
@@ -136,8 +137,10 @@ namespace LorvoNo.Connector.Lotus.Notes
                     
                    
                     var resp = (HttpWebResponse)ex.Response;
+                    var statusCode = resp.StatusCode;
+                    resp.Close();
                     LastTransactionAuthBasicFailed = true;
-                    switch (resp.StatusCode)
+                    switch (statusCode)
                     {
                         case HttpStatusCode.OK:
                             break;
@@ -237,7 +240,9 @@ namespace LorvoNo.Connector.Lotus.Notes
                 requestStream.Flush();
                 var response = (HttpWebResponse)httpWebRequest.GetResponse();
                 new StreamReader(response.GetResponseStream()).ReadToEnd();
-                return (!String.IsNullOrEmpty(response.Headers[HttpResponseHeader.SetCookie]));
+                var cookie = response.Headers[HttpResponseHeader.SetCookie];
+                response.Close();
+                return (!String.IsNullOrEmpty(cookie));
             }
             catch (Exception ex)
             {

@@ -44,7 +44,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 
             Logger.Log(Logger.Level.Debug, "HttpServer", "Receiving request: " + request.Method + " url: " + request.RequestURI + " content-length: " + length);
 
-            if (request.Method != RequestMethod.POST)
+            if (request.Method != RequestMethod.Post)
             {
                 response = new Response(200);
                 response.ResponseHeaders["Content-Type"] = "text/plain";

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.Linq;
-using LorvoNo.Connector.DAL;
 using LorvoNo.Connector.Agents.SuperOffice.DAL;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
 using LorvoNo.Connector.Plumbing;

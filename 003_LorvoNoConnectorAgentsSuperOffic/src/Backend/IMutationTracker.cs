@@ -2,7 +2,6 @@ using System;
 
 using LorvoNo.Connector.Agents.SuperOffice.DAL;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
-using LorvoNo.Connector.Agents.SuperOffice.DAL.Interfaces;
 using LorvoNo.Connector.Agents.SuperOffice.Messages;
 
 namespace LorvoNo.Connector.Agents.SuperOffice.Backend

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Diagnostics;
-using LorvoNo.Connector.DAL;
 
 namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 {

@@ -2,7 +2,6 @@ using LorvoNo.Connector.Agents.SuperOffice.DAL;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
 using CalbeNia.DAL.Interface;
 using System.Collections.Generic;
-using CalbeNia.DAL.Connectors;
 using CalbeNia.Journalling;
 
 namespace LorvoNo.Connector.Agents.SuperOffice.Backend

@@ -159,7 +159,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Messages
 			}
 
 			// A refused member is dropped regardless of its type.
-			if (status == (Int16)Appointment.Status.Refused)
+			if (status == (Int16)Appointment.Statuses.Refused)
 				return true;
 
 			return false;

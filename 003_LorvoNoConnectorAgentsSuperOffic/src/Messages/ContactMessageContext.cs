@@ -5,8 +5,6 @@ using System.Text;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
 using LorvoNo.Connector.Messages;
 using CalbeNia.DAL.Interface;
-using LorvoNo.Connector.Agents.SuperOffice.Backend.Contacts;
-using LorvoNo.Connector.Agents.SuperOffice.Backend.Users;
 using LorvoNo.Connector.Agents.SuperOffice.DAL;
 using LorvoNo.Connector.Agents.SuperOffice.Backend;
 using Newtonsoft.Json;

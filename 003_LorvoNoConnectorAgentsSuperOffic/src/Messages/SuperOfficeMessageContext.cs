@@ -3,9 +3,7 @@ using System;
 using System.Collections.Generic;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
 using CalbeNia.DAL.Interface;
-using Connector.Enterprise.DataSideConnector.DAL.Interface;
 using LorvoNo.Connector.Messages;
-using LorvoNo.Connector.Log;
 using LorvoNo.Connector.Plumbing;
 
 namespace LorvoNo.Connector.Agents.SuperOffice.Messages

@@ -153,7 +153,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Messages
         MessageDescriptor descriptor = MessageDescriptors.GetDescriptor(typeof(IUserMessage));
         public IUserMessage GetInterface()
         {
-            IMessage message = descriptor.MessageProxy.CreateInstance(this);
+            IMessage message = (IMessage)descriptor.MessageProxy.CreateInstance(this);
             return message as IUserMessage;
         }
     }

@@ -656,5 +656,15 @@ isMilestone = 0,
 opportunityId = 0,
 };
 }
+
+/// <summary>Values of appointment.status that the SuperOffice agent writes or tests.</summary>
+public enum Statuses : short
+{
+NotStarted = 1,
+Started = 2,
+Completed = 3,
+/// <summary>A declined booking.</summary>
+Refused = 9
+}
 }
 }

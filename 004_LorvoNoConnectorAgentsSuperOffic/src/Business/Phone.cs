@@ -157,5 +157,13 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Business
 
 		
 		#endregion // Constructors
+
+		/// <summary>phone.ptype_idx values of the numbers shown with an appointment.</summary>
+		public static class DialableTypes
+		{
+			public const int CompanyPhone = 1;
+			public const int PersonPhone = 16385;
+			public const int PersonMobile = 16389;
+		}
 	} // Phone
 } // LorvoNo.Connector.Agents.SuperOffice.DAL.Business

@@ -211,5 +211,16 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Business
                 updatedCount = default(short), 
             };
         }
+
+        /// <summary>Values of recurrencerule.pattern; Custom is a rule whose dates are given one by one.</summary>
+        public enum Patterns : short
+        {
+            Unknown = 0,
+            Daily = 1,
+            Weekly = 2,
+            Monthly = 3,
+            Yearly = 4,
+            Custom = 5
+        }
     }
 }

@@ -4,9 +4,7 @@ using Lorvono.LotesNotes.Synchronizer.Data.Entities;
 using Lorvono.LotesNotes.Synchronizer.Data.Entities.Enums;
 using LorvoNo.Connector.Messages;
 using LorvoNo.Connector.Plumbing;
-using LorvoNo.Connector.Providers;
 using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
-using Bridevik.Journalling.Output;
 
 namespace LorvoNo.Connector.Lotus.Notes.Messages
 {

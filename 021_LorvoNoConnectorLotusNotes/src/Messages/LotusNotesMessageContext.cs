@@ -1,6 +1,5 @@
 using System;
 using LorvoNo.Connector.Messages;
-using LorvoNo.Connector.Providers;
 using LorvoNo.Connector.Plumbing;
 
 namespace LorvoNo.Connector.Lotus.Notes.Messages

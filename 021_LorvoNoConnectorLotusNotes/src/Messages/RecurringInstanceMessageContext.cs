@@ -3,9 +3,7 @@ using Lorvono.LotesNotes.Synchronizer.Data;
 using Lorvono.LotesNotes.Synchronizer.Data.Entities;
 using LorvoNo.Connector.Messages;
 using LorvoNo.Connector.Plumbing;
-using LorvoNo.Connector.Providers;
 using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
-using Bridevik.Journalling.Output;
 
 namespace LorvoNo.Connector.Lotus.Notes.Messages
 {

@@ -6,7 +6,6 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 
 	using LorvoNo.Connector.Queue;
 	using LorvoNo.Connector.Messages;
-	using LorvoNo.Connector.Messages.Address;
 	using LorvoNo.Connector.Agents.SuperOffice.DAL;
 	using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
 	#endregion

@@ -7,16 +7,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
     using Connector.Agents.SuperOffice.DAL.Business;
     using Connector.Messages;
     using Connector.Plumbing;
-    using Connector.Synchronizer.CoreObjects;
-    using Connector.Synchronizer.CoreObjects.Messages;
     using CalbeNia.DAL;
-    using SuperOffice.Diagnostics;
-    using SuperOffice.Errors;
-    using SuperOffice.Objects;
-    using SuperOffice.Person;
-    using SuperOffice.Persons;
-    using SuperOffice.Utilities;
-    using SuperOffice.WebServices;
 
     /// <summary>
     /// Mirrors single, non-recurring calendar appointments into the diary of the matching user.
@@ -217,7 +208,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                             if (appointment != null && appointment.DoBy <= SuperOfficeTools.ToUnixTime(DateTime.Now) && appointment.DoBy != null)
                             {
                                 Logger.Log(Logger.Level.Info, "SuperOfficeAgent", GetType().Name, "Appointment occurs in the past, marking it as completed");
-                                appointment.Status = (short)Connector.Agents.SuperOffice.DAL.Constants.Status.Completed;
+                                appointment.Status = (short)DAL.Constants.Status.Completed;
                                 Provider.Catalog.Appointment.Update(appointment);
                                 // The status change is added to the ignore set so that it is not
                                 // replicated back out as a new change.

@@ -5,8 +5,6 @@ using System.Linq;
 using LorvoNo.Connector.Messages;
 using LorvoNo.Connector.Plumbing;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
-using LorvoNo.Connector.Plumbing.Messages;
-using LorvoNo.Connector.Attachments;
 
 namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 {

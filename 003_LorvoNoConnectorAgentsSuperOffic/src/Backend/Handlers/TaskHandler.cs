@@ -2,13 +2,13 @@ using System;
 using System.CodeDom;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using LorvoNo.Connector.Agents.SuperOffice.Backend.Processors;
 using LorvoNo.Connector.Agents.SuperOffice.DAL;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Factories;
 using LorvoNo.Connector.Messages;
 using LorvoNo.Connector.Plumbing;
 using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
 using CalbeNia.DAL.Interface;
+using Business = LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
 
 namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 {

@@ -1,21 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Transactions;
-using CalbeNia.DAL.Configuration.Query;
 using CalbeNia.Journalling;
-using NGS.DataAccessLayer;
-using NGS.SqlObjectGenerator;
-using NGS.Templates.Dispatcher;
-using NGS.Templates.Dispatcher.Models;
-using NGS.Utils;
 using LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers;
-using PerformMutationProvider = CalbeNia.DAL.Provider.Framework.MutationProvider;
 using LorvoNo.Connector.Agents.SuperOffice.DAL;
 using C = LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
 using System.ComponentModel.Composition;
 using System;
 using Newtonsoft.Json;
-using LorvoNo.Synchronizer.Configuration.Agent;
 using LorvoNo.Connector.Agents.SuperOffice.Backend.SynchronizerState;
 
 namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Providers

@@ -1,14 +1,7 @@
 using System.Collections.Generic;
-using CalbeNia.DAL.Configuration.Query;
 using CalbeNia.Journalling;
-using NGS.DataAccessLayer;
-using NGS.SqlObjectGenerator;
-using NGS.Templates.Dispatcher;
-using NGS.Templates.Dispatcher.Models;
 using LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers;
-using PerformMutationProvider = CalbeNia.DAL.Provider.Framework.MutationProvider;
 using C = LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
-using LorvoNo.Connector.Agents.SuperOffice.DAL.Generic;
 
 namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Providers
 {
