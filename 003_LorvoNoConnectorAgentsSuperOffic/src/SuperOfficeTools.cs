@@ -39,14 +39,6 @@ namespace LorvoNo.Connector.Agents.SuperOffice
         }
     }
 
-    public static class FieldExtensions
-    {
-        public static bool IsAvailable(this IField field)
-        {
-            return Field.IsAvailable(field);
-        }
-    }
-
     /// <summary>appointment.status codes (CalendaringDispatcherBase.appointmentStatusTag names them in this order).</summary>
     public enum AppointmentStatus : short
     {

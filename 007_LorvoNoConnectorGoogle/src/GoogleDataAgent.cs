@@ -5,7 +5,6 @@ using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
 using System.Timers;
 using LorvoNo.Connector.Messages;
 using System.Configuration;
-using LorvoNo.Connector.BackEnd;
 using System.Reflection;
 
 namespace LorvoNo.Connector.Google
@@ -29,7 +28,7 @@ namespace LorvoNo.Connector.Google
 
         GoogleWorkItemJournalSource journalSource;
         LorvoNo.Connector.Engine engine;
-        LorvoNo.Connector.Journal.Connection connection;
+        LorvoNo.Connector.Connection connection;
         Timer mutationTimer;
         int mutationInterval;
 
@@ -41,7 +40,7 @@ namespace LorvoNo.Connector.Google
 
         public IMessageCatalog Catalog { get { return this; } }
         public CalbeNia.Journalling.IJournalSource JournalSource { get { return journalSource; } }
-        internal LorvoNo.Connector.Journal.Connection Connection { get { return connection; } }
+        internal LorvoNo.Connector.Connection Connection { get { return connection; } }
         internal GoogleMutationIgnoreSet IgnoreSet { get { return ignoreSet; } }
         internal UserConfig SystemWideUserConfig { get { return systemWideUserConfig; } }
 
@@ -145,7 +144,7 @@ namespace LorvoNo.Connector.Google
                 engine.Queue.Journal.RegisterSource(journalSource);
         }
 
-        public void RegisterConnection(LorvoNo.Connector.Journal.Connection connection)
+        public void RegisterConnection(LorvoNo.Connector.Connection connection)
         {
             this.connection = connection;
         }

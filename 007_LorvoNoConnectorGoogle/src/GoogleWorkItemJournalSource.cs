@@ -25,7 +25,7 @@ namespace LorvoNo.Connector.Google
             Extend(GoogleMessageWorkItem.GetExchangeJournalDescriptors());
         }
 
-        public override Connector.Queue.IMessageWorkItem CreateWorkItem()
+        public override LorvoNo.Connector.IMessageWorkItem CreateWorkItem()
         {
             return new GoogleMessageWorkItem();
         }

@@ -9,7 +9,7 @@ namespace LorvoNo.Connector.Google.Helpers
         /// Walks the whole InnerException chain, so a 401 wrapped by other exceptions is still
         /// recognized. Only WebException responses are inspected.
         /// </summary>
-        public static bool IsUnauthorizedResponse(Exception ex)
+        public static bool IsUnauthorizedResponse(this Exception ex)
         {
             while (ex != null)
             {

@@ -27,7 +27,7 @@ namespace LorvoNo.Connector.Google.Messages
             {
                 // The value is typed by the field's declared type, not by the runtime type of what
                 // the getter returns.
-                var output = new DataValue(typeof(TField));
+                var output = new DataValue(typeof(TField), null);
                 output.SetValueStrong(fieldGetter());
 
                 return output;

@@ -9,7 +9,6 @@ using CalbeNia.Aspect;
 using LorvoNo.Connector.Messages;
 using LorvoNo.Connector.Plumbing;
 using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
-using LorvoNo.Connector.Recurrence;
 using LorvoNo.Connector.Google.Messages;
 
 namespace LorvoNo.Connector.Google.Synchronizer

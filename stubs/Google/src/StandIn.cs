@@ -7,7 +7,9 @@
 // folder holds calendar.json, tasks.json and contacts.json; every read and write takes a lock on
 // <file>.lock, so several processes share the data. Sign-in is a plain stand-in: any refresh token,
 // authorization code or impersonated user is accepted and is the account's name; the access token
-// handed out is "standin:" + the escaped account.
+// handed out is "standin:" + the escaped account + "|" + when it was issued (UTC ticks). An account folder
+// may hold a file "revoked" with UTC ticks: access tokens issued before then are refused (401), as when
+// Google revokes them; a refresh issues a new one.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -59,14 +61,26 @@ namespace Google
 
         public static string IssueToken(string account)
         {
-            return string.IsNullOrWhiteSpace(account) ? null : TokenPrefix + Uri.EscapeDataString(account.Trim());
+            return string.IsNullOrWhiteSpace(account) ? null : TokenPrefix + Uri.EscapeDataString(account.Trim()) + "|" + DateTime.UtcNow.Ticks;
         }
 
         public static string AccountOfToken(string token)
         {
             if (token == null) return null;
             if (token.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase)) token = token.Substring(7);
-            return token.StartsWith(TokenPrefix) ? Uri.UnescapeDataString(token.Substring(TokenPrefix.Length)) : null;
+            if (!token.StartsWith(TokenPrefix)) return null;
+            var parts = token.Substring(TokenPrefix.Length).Split('|');
+            var account = Uri.UnescapeDataString(parts[0]);
+            var revoked = Path.Combine(AccountFolder(account), "revoked");
+            long issued;
+            if (parts.Length > 1 && long.TryParse(parts[1], out issued) && File.Exists(revoked) && issued <= long.Parse(File.ReadAllText(revoked).Trim())) return null;
+            return account;
+        }
+
+        public static string AccountFolder(string account)
+        {
+            var safe = new string(account.Trim().ToLowerInvariant().Select(c => char.IsLetterOrDigit(c) || "@.-_".IndexOf(c) >= 0 ? c : '_').ToArray());
+            return Path.Combine(Folder, safe);
         }
 
         /// <summary>The account a service call acts for: the token its authenticator puts on a request.</summary>
@@ -82,8 +96,7 @@ namespace Google
         /// <summary>Runs work on one of the account's files under the cross-process lock; saves it when asked or when defaults were added.</summary>
         public static R Use<T, R>(string account, string name, bool write, Func<T, R> work) where T : IStoreFile, new()
         {
-            var safe = new string(account.Trim().ToLowerInvariant().Select(c => char.IsLetterOrDigit(c) || "@.-_".IndexOf(c) >= 0 ? c : '_').ToArray());
-            var dir = Path.Combine(Folder, safe);
+            var dir = AccountFolder(account);
             Directory.CreateDirectory(dir);
             var file = Path.Combine(dir, name + ".json");
             lock (Gate)
