@@ -8,7 +8,9 @@ cd "$(dirname "$0")"
 prog=${1:?usage: ./start.sh "<program>" [arguments]}; shift
 BIN=$(pwd)/bin/Debug
 [ -f "$BIN/$prog.exe" ] || bash build.sh
-cp -f "$(readlink -f "$(command -v mono)")" "$BIN/$prog"
+# A running instance keeps its copy: /STOP finds it by name.
+mono=$(readlink -f "$(command -v mono)")
+cmp -s "$mono" "$BIN/$prog" || cp -f "$mono" "$BIN/$prog"
 export MONO_IOMAP=all
 for s in stubs/*/start.sh; do [ -f "$s" ] && bash "$s"; done
 cd "$BIN"

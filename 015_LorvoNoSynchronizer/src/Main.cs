@@ -24,14 +24,9 @@ using LorvoNo.SuperOffice.Controls;
 // Lorvono SuperOffice Agent Namespaces
 using LorvoNo.Connector.Agents.SuperOffice;
 using LorvoNo.Connector.Agents.SuperOffice.DAL;
-using LorvoNo.Connector.Agents.SuperOffice.DAL.Button;
-using LorvoNo.Connector.Agents.SuperOffice.DAL.Login;
-using LorvoNo.Connector.Agents.SuperOffice.DAL.Select;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
-using LorvoNo.Connector.Agents.SuperOffice.DAL.Catalog;
 
 // Lorvono Exchange Namespaces
-using LorvoNo.Connector.Agents.Exchange.Synchronization;
 using LorvoNo.Connector.Exchange.MessagingApi.Identification;
 
 // Lorvono Synchronizer Namespaces

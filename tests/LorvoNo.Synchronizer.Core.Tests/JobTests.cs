@@ -1,0 +1,150 @@
+using System;
+using System.Linq;
+using Syncsoapp = LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Syncsoapp;
+using LorvoNo.Connector.Exchange.Interface;
+using Microsoft.Exchange.WebServices.Data;
+using System.Windows.Forms;
+using LorvoNo.Synchronizer.Presentation.Forms;
+using Xunit;
+
+namespace LorvoNo.Synchronizer.Core.Tests
+{
+    public class JobTests
+    {
+        /// <summary>From the start, the program ends at the registration check with its own message.</summary>
+        [Fact]
+        public void TheProgramEndsAtTheRegistrationCheck()
+        {
+            new Rig();
+            var texts = Rig.RunProgram(Rig.ManualArguments);
+            Assert.Contains(texts, text => text.StartsWith("LorvoNo Synchronizer is not registered!"));
+        }
+
+        /// <summary>
+        /// Behind the registration check, in EWS mode: what is written in the CRM reaches the
+        /// user's mailbox, and what is made in the mailbox reaches the CRM and the sync tables;
+        /// changes and deletes go both ways, a recurring appointment with an exception too.
+        /// </summary>
+        [Fact]
+        public void EwsModeSynchronizesBothWays()
+        {
+            var rig = new Rig().Ews();
+            var manager = rig.Start();
+            try
+            {
+                Assert.Equal(new[] { rig.Mailbox }, manager.Users.Select(u => u.ExternalAccount));
+                Rig.Until(() => manager.LastSynchronization.HasValue);
+                var mailbox = new ExchangeService(TimeZoneInfo.Utc) { Url = new Uri(Rig.Url), Credentials = new WebCredentials(rig.Mailbox, Rig.Password) };
+                Func<string, Appointment> inMailbox = location => mailbox.FindItems(WellKnownFolderName.Calendar, new ItemView(100)).Items.OfType<Appointment>().FirstOrDefault(a => a.Location == location);
+                DateTime start = DateTime.UtcNow.Date.AddDays(2).AddHours(9);
+                string tag = rig.Rank.ToString();
+
+                // CRM to mailbox: an appointment, a task, and the appointment's contact person.
+                var person = rig.AddContact("Dahl AS " + tag, "Bob", "Dahl" + tag);
+                var crm = rig.AddAppointment(1, "Room " + tag, start, person.ContactId, person.PersonId);
+                rig.AddAppointment(2, "Desk " + tag, start);
+                Rig.Until(() => inMailbox("Room " + tag));
+                Rig.Until(() => mailbox.FindItems(WellKnownFolderName.Tasks, new ItemView(100)).Items.OfType<Task>().FirstOrDefault());
+                Rig.Until(() => mailbox.FindItems(WellKnownFolderName.Contacts, new ItemView(100)).Items.OfType<Contact>().FirstOrDefault(c => c.Surname == "Dahl" + tag));
+                Assert.Equal(1, rig.Count("syncsoapp WHERE associate_id = ? AND appointment_id = ?", rig.AssociateId, crm.AppointmentId));
+
+                // A change and a delete in the CRM.
+                rig.Change(crm, "Room B " + tag);
+                Rig.Until(() => inMailbox("Room B " + tag));
+                rig.Delete(crm);
+                Rig.Until(() => inMailbox("Room B " + tag) == null);
+
+                // Mailbox to CRM and the sync tables, then a change and a delete there.
+                var made = new Appointment(mailbox) { Subject = "Review", Location = "Hall " + tag, Start = start, End = start.AddHours(1) };
+                made.Save(WellKnownFolderName.Calendar);
+                Rig.Until(() => rig.Count("syncsoapp s JOIN crm7.appointment a ON a.appointment_id = s.appointment_id WHERE s.associate_id = ? AND a.associate_id = ? AND a.location = ?", rig.AssociateId, rig.AssociateId, "Hall " + tag) == 1);
+                made.Location = "Hall B " + tag;
+                made.Update(ConflictResolutionMode.AlwaysOverwrite);
+                Rig.Until(() => rig.Count("appointment WHERE associate_id = ? AND location = ?", rig.AssociateId, "Hall B " + tag) == 1);
+                made.Delete(DeleteMode.HardDelete);
+                Rig.Until(() => rig.Count("appointment WHERE associate_id = ? AND location = ?", rig.AssociateId, "Hall B " + tag) == 0);
+
+                // A daily series of three with its second occurrence moved.
+                var series = new Appointment(mailbox) { Subject = "Standup", Location = "Series " + tag, Start = start, End = start.AddMinutes(30), Recurrence = new Recurrence.DailyPattern(start.Date, 1) { NumberOfOccurrences = 3 } };
+                series.Save(WellKnownFolderName.Calendar);
+                var second = Appointment.BindToOccurrence(mailbox, series.Id, 2, PropertySet.FirstClassProperties);
+                second.Location = "Moved " + tag;
+                second.Update(ConflictResolutionMode.AlwaysOverwrite);
+                Rig.Until(() => rig.Count("appointment WHERE associate_id = ? AND location = ?", rig.AssociateId, "Series " + tag) == 2
+                    && rig.Count("appointment WHERE associate_id = ? AND location = ?", rig.AssociateId, "Moved " + tag) == 1);
+
+                // The status window shows the user; closing it stops the synchronizer.
+                using (var form = new StatusForm(manager))
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    var users = form.Controls.OfType<ListView>().Single();
+                    Assert.Equal(rig.Mailbox, users.Items[0].SubItems[1].Text);
+                    form.Close();
+                }
+                Assert.False(manager.Running);
+            }
+            finally
+            {
+                manager.Stop();
+            }
+        }
+
+        /// <summary>Behind the registration check, in MAPI mode: one appointment each way.</summary>
+        [Fact]
+        public void MapiModeSynchronizesAnAppointmentEachWay()
+        {
+            var rig = new Rig().Mapi();
+            var manager = rig.Start();
+            try
+            {
+                Assert.False(rig.Context.EwsMode);
+                Rig.Until(() => manager.LastSynchronization.HasValue);
+                DateTime start = DateTime.UtcNow.Date.AddDays(2).AddHours(9);
+                string tag = rig.Rank.ToString();
+                rig.AddAppointment(1, "Room " + tag, start);
+
+                using (var session = new Backend(false))
+                {
+                    Assert.True(session.Login("Sync"));
+                    Assert.True(session.OpenRootMessageStore(session.GetMessageStores(false).First(s => s.IsDefaultStore).Id, false));
+                    using (MessageStore store = session.OpenMessageStore(rig.MapiAccount, false))
+                    {
+                        EntryId calendar = store.GetSpecialFolderCalendar();
+                        Rig.Until(() => store.FindMessagesTimespan(calendar, start.AddDays(-1), start.AddDays(1), false).NextMessageBatch(100)
+                            .Select(item => store.OpenAppointmentMessage(item.Id)).FirstOrDefault(item => item.GetLocation(false) == "Room " + tag));
+
+                        AppointmentMessage made = store.CreateAppointmentMessage(calendar);
+                        made.SetSubject("Review");
+                        made.SetLocation("Hall " + tag);
+                        made.SetStart(start.AddHours(2));
+                        made.SetEnd(start.AddHours(3));
+                        made.Save();
+                    }
+                }
+                Rig.Until(() => rig.Count("appointment WHERE associate_id = ? AND location = ?", rig.AssociateId, "Hall " + tag) == 1, 90);
+            }
+            finally
+            {
+                manager.Stop();
+            }
+        }
+
+        /// <summary>/CONVERTIDS rewrites an old base64 id (Exchange mode) into the hex id and instance id.</summary>
+        [Fact]
+        public void ConvertIdsRewritesBase64IdsToHex()
+        {
+            var rig = new Rig();
+            byte[] id = Enumerable.Range(1, 24).Select(b => (byte)b).ToArray();
+            var row = new Syncsoapp { AssociateId = rig.AssociateId, AppointmentId = 1, ExternalId = Convert.ToBase64String(id) };
+            Assert.True(rig.Provider.Catalog.Syncsoapp.Insert(row));
+
+            var texts = Rig.RunProgram(Rig.ManualArguments.Concat(new[] { "/CONVERTIDS" }).ToArray());
+
+            Assert.Contains("Conversion of identifiers completed!", texts);
+            var converted = rig.Provider.Catalog.Syncsoapp.SelectAll().Single(r => r.SyncsoappId == row.SyncsoappId);
+            Assert.Equal("0102030405060708090A0B0C0D0E0F101112131415161718", converted.ExternalId.ToUpperInvariant());
+            Assert.Equal("15161718", converted.ExternalInstanceId.ToUpperInvariant());
+        }
+    }
+}
