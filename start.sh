@@ -14,5 +14,13 @@ cmp -s "$mono" "$BIN/$prog" || cp -f "$mono" "$BIN/$prog"
 export MONO_IOMAP=all
 for s in stubs/*/start.sh; do [ -f "$s" ] && bash "$s"; done
 cd "$BIN"
+if [ "$prog" = LorvoNo.Synchronizer.Service ]; then
+  # The service runs under mono-service, through a copy of mono whose name ends in "Service.exe",
+  # as the code tells the service by its module name. kill <pid> stops it through OnStop.
+  cmp -s "$mono" "LorvoNo Synchronizer Service.exe" || cp -f "$mono" "LorvoNo Synchronizer Service.exe"
+  # Its object server worker is a hidden form, which needs a display under Mono.
+  x=(); [ -n "${DISPLAY:-}" ] || x=(xvfb-run -a)
+  exec "${x[@]}" "./LorvoNo Synchronizer Service.exe" /usr/lib/mono/4.5/mono-service.exe -d:"$BIN" -l:"${TMPDIR:-/tmp}/$prog.lock" "$prog.exe" "$@"
+fi
 if [ -z "${DISPLAY:-}" ]; then exec xvfb-run -a "./$prog" "$prog.exe" "$@"; fi
 exec "./$prog" "$prog.exe" "$@"

@@ -88,7 +88,7 @@ namespace LorvoNo.Synchronizer.Administrator
             // Arguments decide the mode. SDK parameters come first (a child launched by StartSDK),
             // then /CREATESYNCTABLES-style table creation, then the time zone warning, and
             // otherwise the interactive UI.
-            Configuration.StartupContext startupContext = Configuration.StartupContext.ParseArguments(args);
+            StartupContext startupContext = StartupContext.ParseArguments(args);
             // The level is set before anything else logs, so initialization errors below respect
             // it.
             Logger.LoggingLevel = startupContext.LogLevel;
@@ -183,7 +183,16 @@ namespace LorvoNo.Synchronizer.Administrator
                     }
                 }
 
-                DoCreateSyncTables(startupContext);
+                // As in the child below: the SDD component serves SuperOffice 8.1, the Dictionary
+                // SDK the older versions.
+                if (startupContext.IsSuperOffice81)
+                {
+                    DoCreateSyncTables(startupContext);
+                }
+                else
+                {
+                    DoCreateSyncTablesOld(startupContext);
+                }
 
                 return;
             }
@@ -434,7 +443,14 @@ namespace LorvoNo.Synchronizer.Administrator
 
             // The child is this same executable, recognised by the "@SDK@" prefix. Only the
             // command, not the credential-bearing parameter string, is traced.
-            var startInfo = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName, "@SDK@" + parameters.Save());
+            var arguments = "@SDK@" + parameters.Save();
+            // Under Mono the process is the runtime, named after the program by the start script;
+            // the child is started as that script starts it, with the exe before its arguments.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                arguments = "\"" + Assembly.GetEntryAssembly().Location + "\" " + arguments;
+            }
+            var startInfo = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName, arguments);
 
             Trace.WriteLine(string.Format("CommandLine: {0} @SDK@ {1}", startInfo.FileName, parameters.Command));
 
@@ -614,7 +630,7 @@ namespace LorvoNo.Synchronizer.Administrator
             return true;
         }
 
-        public static Object.Server.Interfaces.SuperOffice.ISuperOfficeDictionaryService GetDictionarySDK(Configuration.StartupContext startupContext)
+        public static Object.Server.Interfaces.SuperOffice.ISuperOfficeDictionaryService GetDictionarySDK(StartupContext startupContext)
         {
             Object.Server.Interfaces.SuperOffice.ISuperOfficeDictionaryService dictionarySDK = null;
             try

@@ -6,7 +6,9 @@ namespace CalbeNia.Controls
     public enum SeparatorOrientation
     {
         Horizontal,
-        Vertical
+        Vertical,
+        /// <summary>The designer's name for the horizontal line.</summary>
+        Regular = Horizontal
     }
 
 

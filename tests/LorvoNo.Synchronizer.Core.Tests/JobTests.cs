@@ -90,6 +90,24 @@ namespace LorvoNo.Synchronizer.Core.Tests
             }
         }
 
+        /// <summary>As the service runs it after its registration check: headless, in EWS mode.</summary>
+        [Fact]
+        public void AsTheServiceACrmAppointmentReachesTheMailbox()
+        {
+            var rig = new Rig().Ews();
+            var manager = rig.Start(true);
+            try
+            {
+                var mailbox = new ExchangeService(TimeZoneInfo.Utc) { Url = new Uri(Rig.Url), Credentials = new WebCredentials(rig.Mailbox, Rig.Password) };
+                rig.AddAppointment(1, "Service " + rig.Rank, DateTime.UtcNow.Date.AddDays(1).AddHours(9));
+                Rig.Until(() => mailbox.FindItems(WellKnownFolderName.Calendar, new ItemView(100)).Items.OfType<Appointment>().FirstOrDefault(a => a.Location == "Service " + rig.Rank));
+            }
+            finally
+            {
+                manager.Stop();
+            }
+        }
+
         /// <summary>Behind the registration check, in MAPI mode: one appointment each way.</summary>
         [Fact]
         public void MapiModeSynchronizesAnAppointmentEachWay()

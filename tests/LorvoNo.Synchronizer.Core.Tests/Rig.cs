@@ -109,9 +109,9 @@ namespace LorvoNo.Synchronizer.Core.Tests
             return this;
         }
 
-        public SynchronizerManager Start()
+        public SynchronizerManager Start(bool service = false)
         {
-            SynchronizerManager.Instance.Initialize(Provider, Context, false);
+            SynchronizerManager.Instance.Initialize(Provider, Context, service);
             return SynchronizerManager.Instance;
         }
 

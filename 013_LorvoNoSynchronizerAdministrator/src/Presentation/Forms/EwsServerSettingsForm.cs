@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using LorvoNo.Synchronizer.Administrator.Presentation.Controls.Configuration;
-using LorvoNo.Synchronizer.Configuration.Controls;
+using LorvoNo.Synchronizer.Administrator.Presentation.Controls;
 
 namespace LorvoNo.Synchronizer.Administrator.Presentation.Forms
 {

@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using LorvoNo.Connector.Lotus.Notes;
 using Lorvono.LotesNotes.Synchronizer.Data.Entities;
 using Lorvono.LotesNotes.Synchronizer.Data.TransactionBuilder;
+using UserConfig = LorvoNo.Synchronizer.Administrator.Configuration.Entities.UserConfig;
 
 namespace LorvoNo.Synchronizer.Administrator.Presentation.Controls.Configuration
 {

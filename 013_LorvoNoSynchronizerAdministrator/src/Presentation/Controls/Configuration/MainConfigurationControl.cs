@@ -1,10 +1,7 @@
 using System.Windows.Forms;
 using CalbeNia.Controls;
 using LorvoNo.Connector.Exchange.Proxy.Factory;
-using LorvoNo.Synchronizer.Administrator.Presentation.Controls.Dialogs;
 using LorvoNo.Connector.Lotus.Notes;
-using CalbeNia.Errors;
-using LorvoNo.Synchronizer.Attributes;
 
 namespace LorvoNo.Synchronizer.Administrator.Presentation.Controls.Configuration
 {

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
 using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
-using LorvoNo.Synchronizer.Administrator.Generic.Functionality;
-using CalbeNia.DAL.Entity.Interface;
 using CalbeNia.DAL.Interface;
 
 namespace LorvoNo.Synchronizer.Administrator.Presentation.Controls.Configuration

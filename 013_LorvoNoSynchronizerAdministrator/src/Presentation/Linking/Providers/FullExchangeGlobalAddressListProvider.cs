@@ -1,6 +1,5 @@
 using LorvoNo.Connector;
 using LorvoNo.Connector.Exchange.Interface;
-using CalbeNia.Common;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

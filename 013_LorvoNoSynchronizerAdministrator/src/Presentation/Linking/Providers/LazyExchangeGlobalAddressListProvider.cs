@@ -4,7 +4,6 @@ using LorvoNo.Synchronizer.Administrator.Presentation.Controls.Configuration;
 using LorvoNo.Synchronizer.Administrator.Presentation.Controls;
 using LorvoNo.Synchronizer.Administrator.Presentation.Linking.Providers;
 using LorvoNo.Synchronizer.Administrator.Presentation.Linking;
-using LorvoNo.Synchronizer.Object.Server.Exchange;
 using LorvoNo.Connector.Exchange.Interface;
 using System.Collections.Generic;
 
