@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
@@ -18,7 +19,7 @@ using Xunit;
 
 namespace LorvoNo.Synchronizer.Administrator.Tests
 {
-    /// <summary>The mail servers' stand-ins: EWS and MAPI in files, Domino as a process of its own while the tests run.</summary>
+    /// <summary>The mail servers' stand-ins: EWS, MAPI and Google in files, Domino as a process of its own while the tests run.</summary>
     public static class Servers
     {
         public static readonly string Folder = Path.Combine(Path.GetTempPath(), "admin-tests-" + Process.GetCurrentProcess().Id);
@@ -43,6 +44,11 @@ namespace LorvoNo.Synchronizer.Administrator.Tests
 
             Run("adduser --store \"" + DominoStore + "\" --name \"" + DominoAdmin + "\" --password " + Password).WaitForExit();
             Run("adduser --store \"" + DominoStore + "\" --name \"CN=Ann Lee/O=Acme\" --password x --fullname \"Ann Lee\" --email ann@lorvono.test --mailfile mail/alee.nsf --server MAIL/ACME").WaitForExit();
+
+            // The Google stand-in's store: an account is a folder named for its address.
+            Environment.SetEnvironmentVariable("GOOGLE_STANDIN_STORE", Path.Combine(Folder, "google"));
+            foreach (var account in new[] { "ann@lorvono.test", "bob@lorvono.test" })
+                Directory.CreateDirectory(Path.Combine(Folder, "google", account));
         }
 
         static readonly string DominoStore = Path.Combine(Folder, "domino");
@@ -180,6 +186,7 @@ namespace LorvoNo.Synchronizer.Administrator.Tests
         [InlineData("")]
         [InlineData("/MAPI")]
         [InlineData("/LNS")]
+        [InlineData("/GC")]
         public void UserSynchronizationPageLinksAUserToAMailbox(string mode)
         {
             Admin.Ui(() =>
@@ -195,6 +202,7 @@ namespace LorvoNo.Synchronizer.Administrator.Tests
                     server.Password = Servers.Password;
                     ews.ServerCount = 1;
                 }
+                new TechnicalGoogleSettings(system).DomainName = "lorvono.test";
                 new TechnicalSettings(system).MailProfile = "Sync";
                 new TechnicalSettings(system).Password = "";
 
@@ -205,11 +213,22 @@ namespace LorvoNo.Synchronizer.Administrator.Tests
                         Servers.AddDominoServer(window);
                         Dialogs.Answer = "A";
                     }
+                    if (mode == "/GC")
+                        Dialogs.Handle = form =>
+                        {
+                            if (form.GetType().Name != "GoogleOAuth2Form") return false;
+                            foreach (var box in new[] { "email", "code" })
+                                ((TextBox)form.GetType().GetField(box, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text = Servers.Sync;
+                            ((Button)form.AcceptButton).PerformClick();
+                            return true;
+                        };
                     var page = (UserSynchronizationSettingsConfigurationControl)((SingleGroupControl)window.Show("User Synchronization Settings")).InnerControl;
                     Assert.Equal(new[] { "Ann Lee", "Bob Stone" }, page.Rows.Select(r => r.User));
 
                     Assert.True(page.LoadLinkPoints(page.SelectedProvider), string.Join("|", Dialogs.Take()));
-                    var ann = page.LinkPoints.Single(p => p.DisplayName == "Ann Lee");
+                    Dialogs.Handle = null;
+                    if (mode == "/GC") Assert.Equal(new[] { "ann@lorvono.test", "bob@lorvono.test" }, page.LinkPoints.Select(p => p.SmtpAddress));
+                    var ann = page.LinkPoints.Single(p => p.DisplayName == (mode == "/GC" ? "ann" : "Ann Lee"));
                     page.Link(page.Rows[0], ann);
                     page.Save();
 
