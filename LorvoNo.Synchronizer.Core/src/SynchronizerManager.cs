@@ -348,6 +348,8 @@ namespace LorvoNo.Synchronizer.Core
             }
             lock (timerLock)
                 Engine.Stop();
+            // The agents' own threads (EWS subscriptions) may outlive Stop; a later run keeps its own engine.
+            Engine.FatalError -= Engine_FatalError;
             SetStatus(reason);
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using LorvoNo.Connector;
 using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
 using LorvoNo.Synchronizer.Administrator.Configuration.Provider;
 using LorvoNo.Synchronizer.Configuration;
@@ -84,6 +85,25 @@ namespace LorvoNo.Synchronizer.Core.Tests
             Assert.True(manager.Running);
             StartupContext.CloseRemoteSynchronizer(Process.GetCurrentProcess().Id);
             Rig.Until(() => manager.Status == "Stopped");
+        }
+
+        /// <summary>A fatal error of an earlier, stopped run's engine does not stop the run started after it.</summary>
+        [Fact]
+        public void FatalErrorOfAStoppedRunLeavesTheNextRunGoing()
+        {
+            var manager = new Rig().Ews().Start();
+            Engine earlier = manager.Engine;
+            manager.Stop();
+            new Rig().Ews().Start();
+            try
+            {
+                earlier.NotifyFatalError(new ApplicationException("late"));
+                Assert.True(manager.Running);
+            }
+            finally
+            {
+                manager.Stop();
+            }
         }
     }
 }
