@@ -4,7 +4,8 @@
 // variable LORVONO_EXCHANGE_NATIVE_STORE, else <LocalApplicationData>/LorvoNo.Exchange.Native.
 //   profiles.txt  one MAPI profile a line: name|password|store|provider (Exchange or PersonalStore);
 //                 store is the GAL e-mail of the profile's mailbox, or a personal store's name.
-//   gal.txt       the global address list, one entry a line: display name|e-mail (account)|SMTP.
+//   gal.txt       the global address list, one entry a line: display name|e-mail (account)|SMTP;
+//                 the account in hex digits (the synchronizer reads a linked account as hex).
 //   stores/<guid>/<Calendar|Contacts|Tasks>/<counter>.item and changes.log, per store; made on
 //                 first open. A change log line is "C|M|D counter": created, changed, deleted.
 using System;
