@@ -71,6 +71,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Tests
             }
             Assert.Equal("single", provider.Catalog.Syncsoapp.SelectExternalOne(associate, 0, "single").ExternalId);
             Assert.Null(provider.Catalog.Syncsoapp.SelectExternalOne(associate, 0, "series"));
+            Assert.Null(provider.Catalog.Syncsoapp.SelectExternalOne(associate, 1, "single"));
             Assert.Equal(1, provider.Catalog.Syncsoapp.SelectExternalOne(associate, 1, "series").Recurring);
             Assert.Null(provider.Catalog.Syncsoapp.SelectExternalOne(associate + 1, 1, "series"));
         }

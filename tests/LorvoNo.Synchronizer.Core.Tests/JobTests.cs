@@ -1,5 +1,8 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using LorvoNo.Connector;
 using Syncsoapp = LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Syncsoapp;
 using LorvoNo.Connector.Exchange.Interface;
 using Microsoft.Exchange.WebServices.Data;
@@ -29,6 +32,10 @@ namespace LorvoNo.Synchronizer.Core.Tests
         public void EwsModeSynchronizesBothWays()
         {
             var rig = new Rig().Ews();
+            var log = new StringWriter();
+            Trace.Listeners.Add(new TextWriterTraceListener(log, "job"));
+            rig.Context.LogLevelSet = true;
+            Logger.LoggingLevel = Logger.Level.Info;
             var manager = rig.Start();
             try
             {
@@ -61,6 +68,7 @@ namespace LorvoNo.Synchronizer.Core.Tests
                 made.Location = "Hall B " + tag;
                 made.Update(ConflictResolutionMode.AlwaysOverwrite);
                 Rig.Until(() => rig.Count("appointment WHERE associate_id = ? AND location = ?", rig.AssociateId, "Hall B " + tag) == 1);
+                Assert.DoesNotContain("Appointment was recurring", log.ToString());
                 made.Delete(DeleteMode.HardDelete);
                 Rig.Until(() => rig.Count("appointment WHERE associate_id = ? AND location = ?", rig.AssociateId, "Hall B " + tag) == 0);
 
@@ -87,6 +95,8 @@ namespace LorvoNo.Synchronizer.Core.Tests
             finally
             {
                 manager.Stop();
+                Trace.Listeners.Remove("job");
+                Logger.LoggingLevel = Logger.Level.Warning;
             }
         }
 
@@ -108,7 +118,10 @@ namespace LorvoNo.Synchronizer.Core.Tests
             }
         }
 
-        /// <summary>Behind the registration check, in MAPI mode: one appointment each way.</summary>
+        /// <summary>
+        /// Behind the registration check, in MAPI mode: one appointment each way, then a delete each way
+        /// with the program still running.
+        /// </summary>
         [Fact]
         public void MapiModeSynchronizesAnAppointmentEachWay()
         {
@@ -120,7 +133,7 @@ namespace LorvoNo.Synchronizer.Core.Tests
                 Rig.Until(() => manager.LastSynchronization.HasValue);
                 DateTime start = DateTime.UtcNow.Date.AddDays(2).AddHours(9);
                 string tag = rig.Rank.ToString();
-                rig.AddAppointment(1, "Room " + tag, start);
+                var crm = rig.AddAppointment(1, "Room " + tag, start);
 
                 using (var session = new Backend(false))
                 {
@@ -129,8 +142,11 @@ namespace LorvoNo.Synchronizer.Core.Tests
                     using (MessageStore store = session.OpenMessageStore(rig.MapiAccount, false))
                     {
                         EntryId calendar = store.GetSpecialFolderCalendar();
-                        Rig.Until(() => store.FindMessagesTimespan(calendar, start.AddDays(-1), start.AddDays(1), false).NextMessageBatch(100)
-                            .Select(item => store.OpenAppointmentMessage(item.Id)).FirstOrDefault(item => item.GetLocation(false) == "Room " + tag));
+                        Func<string, AppointmentMessage> inStore = location => store.FindMessagesTimespan(calendar, start.AddDays(-1), start.AddDays(1), false).NextMessageBatch(100)
+                            .Select(item => store.OpenAppointmentMessage(item.Id)).FirstOrDefault(item => item.GetLocation(false) == location);
+                        Rig.Until(() => inStore("Room " + tag));
+                        rig.Delete(crm);
+                        Rig.Until(() => inStore("Room " + tag) == null);
 
                         AppointmentMessage made = store.CreateAppointmentMessage(calendar);
                         made.SetSubject("Review");
@@ -138,9 +154,12 @@ namespace LorvoNo.Synchronizer.Core.Tests
                         made.SetStart(start.AddHours(2));
                         made.SetEnd(start.AddHours(3));
                         made.Save();
+                        Rig.Until(() => rig.Count("appointment WHERE associate_id = ? AND location = ?", rig.AssociateId, "Hall " + tag) == 1, 90);
+                        Assert.True(store.DeleteMessage(calendar, inStore("Hall " + tag).GetEntryId()));
                     }
                 }
-                Rig.Until(() => rig.Count("appointment WHERE associate_id = ? AND location = ?", rig.AssociateId, "Hall " + tag) == 1, 90);
+                Rig.Until(() => rig.Count("appointment WHERE associate_id = ? AND location = ?", rig.AssociateId, "Hall " + tag) == 0, 90);
+                Assert.True(manager.Running);
             }
             finally
             {

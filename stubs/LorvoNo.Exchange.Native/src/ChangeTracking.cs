@@ -88,7 +88,10 @@ namespace LorvoNo.Connector.Exchange.Interface
 		}
 	}
 
-	/// <summary>Raises Changed for each change made to a folder after it was opened, polling once a second.</summary>
+	/// <summary>
+	/// Raises Changed for each change made to a folder after it was opened, polling once a second:
+	/// created and changed messages by entry id, deleted ones by source key, as ICSAgent does.
+	/// </summary>
 	public class AdviseSinkHandle : IDisposable
 	{
 		public delegate void AdviseSinkEventDelegate(AdviseSinkHandle handle, EntryId entry, EventType type);
@@ -117,7 +120,8 @@ namespace LorvoNo.Connector.Exchange.Interface
 				{
 					EventType type = log[seen].Key == 'C' ? EventType.Create : log[seen].Key == 'D' ? EventType.Delete : EventType.Updated;
 					AdviseSinkEventDelegate handler = Changed;
-					if (handler != null) handler(this, store.MessageId(folder, log[seen].Value), type);
+					if (handler != null)
+						handler(this, type == EventType.Delete ? new EntryId(store.SourceKey(log[seen].Value)) : store.MessageId(folder, log[seen].Value), type);
 				}
 			}
 		}
