@@ -1,5 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using DotNetOpenAuth.OAuth2;
+using Google.Apis.Authentication.OAuth2;
+using Google.Apis.Authentication.OAuth2.DotNetOpenAuth;
+using Google.Apis.Calendar.v3;
+using Google.Apis.Calendar.v3.Data;
 using Syncsoapp = LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Syncsoapp;
 using LorvoNo.Connector.Exchange.Interface;
 using Microsoft.Exchange.WebServices.Data;
@@ -141,6 +147,35 @@ namespace LorvoNo.Synchronizer.Core.Tests
                     }
                 }
                 Rig.Until(() => rig.Count("appointment WHERE associate_id = ? AND location = ?", rig.AssociateId, "Hall " + tag) == 1, 90);
+            }
+            finally
+            {
+                manager.Stop();
+            }
+        }
+
+        /// <summary>
+        /// Behind the registration check, the Google domain edition (/GC without /GP): the service account
+        /// signs in as the linked account; a CRM appointment reaches its calendar and a change there comes back.
+        /// </summary>
+        [Fact]
+        public void GoogleDomainEditionSynchronizesAnAppointmentEachWay()
+        {
+            var rig = new Rig("/GC").Google();
+            var manager = rig.Start();
+            try
+            {
+                Assert.Equal(new[] { rig.Mailbox }, manager.Users.Select(u => u.User.UserstoreName));
+                var calendar = new CalendarService(new OAuth2Authenticator<NativeApplicationClient>(new NativeApplicationClient(GoogleAuthenticationServer.Description, "id", "secret"),
+                    c => { var state = new AuthorizationState(null) { RefreshToken = rig.Mailbox }; c.RefreshToken(state); return state; }));
+                string tag = rig.Rank.ToString();
+                rig.AddAppointment(1, "Room " + tag, DateTime.UtcNow.Date.AddDays(2).AddHours(9));
+                var written = Rig.Until(() => (calendar.Events.List("primary").Fetch().Items ?? new List<Event>()).FirstOrDefault(e => e.Location == "Room " + tag));
+
+                System.Threading.Thread.Sleep(1100);
+                written.Location = "Hall " + tag;
+                calendar.Events.Update(written, "primary", written.Id).Fetch();
+                Rig.Until(() => rig.Count("appointment WHERE associate_id = ? AND location = ?", rig.AssociateId, "Hall " + tag) == 1, 60);
             }
             finally
             {

@@ -1,6 +1,7 @@
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data.Odbc;
 using System.Diagnostics;
 using System.IO;
@@ -48,7 +49,8 @@ namespace LorvoNo.Synchronizer.Core.Tests
                     dictionary.CreateTable(table, true);
         }
 
-        public Rig()
+        /// <param name="mode">More program arguments, as /GC.</param>
+        public Rig(params string[] mode)
         {
             Mailbox = "user" + Rank + "@core.test";
             Admin = "svc" + Rank + "@core.test";
@@ -65,7 +67,7 @@ namespace LorvoNo.Synchronizer.Core.Tests
             File.WriteAllText(Path.Combine(Root, "mapi", "profiles.txt"), "Sync|" + Password + "|" + MapiAccount + "|Exchange\n");
             File.WriteAllText(Path.Combine(Root, "mapi", "gal.txt"), "Ann Berg|" + MapiAccount + "|" + Mailbox + "\n");
 
-            Context = StartupContext.ParseArguments(ManualArguments.Concat(new[] { "/S" + Rank }).ToArray());
+            Context = StartupContext.ParseArguments(ManualArguments.Concat(mode).Concat(new[] { "/S" + Rank }).ToArray());
             Context.LicensedUsers = 1;
             Provider = Context.CreateDatabaseConnection();
             AssociateId = AddAssociate("Ann", false);
@@ -76,11 +78,11 @@ namespace LorvoNo.Synchronizer.Core.Tests
         }
 
         /// <summary>Links the associate to its mailbox: the syncusers row under this rig's rank.</summary>
-        public void Link(string account, int associateId = 0, int rank = 0)
+        public void Link(string account, int associateId = 0, int rank = 0, string name = "Ann Berg")
         {
             Provider.Catalog.Syncusers.Insert(new Syncusers
             {
-                AssociateId = associateId == 0 ? AssociateId : associateId, Rank = rank == 0 ? Rank : rank, UserstoreId = account, UserstoreName = "Ann Berg", OptCalendar = 1, OptTask = 1, OptContact = 1,
+                AssociateId = associateId == 0 ? AssociateId : associateId, Rank = rank == 0 ? Rank : rank, UserstoreId = account, UserstoreName = name, OptCalendar = 1, OptTask = 1, OptContact = 1,
                 LsSoAppInsert = -1, LsSoAppUpdate = -1, LsSoAppMoved = -1, LsSoAppDelete = -1, LsSoTaskInsert = -1, LsSoTaskUpdate = -1, LsSoTaskMoved = -1, LsSoTaskDelete = -1,
                 LsSoContacts = -1, LsSoPerson = -1, LsSoSelContacts = -1, LsSoSelPerson = -1
             });
@@ -106,6 +108,29 @@ namespace LorvoNo.Synchronizer.Core.Tests
             system.TechnicalSettings.MailProfile = "Sync";
             system.TechnicalSettings.Password = Password;
             Link(MapiAccount);
+            return this;
+        }
+
+        /// <summary>
+        /// Google domain edition (/GC without /GP): the mailbox is a Google stand-in account, linked by its
+        /// address as the Administrator links it; the service account that signs in as it is named in
+        /// appSettings (google.appSettings.config, which App.config takes in), with a PKCS#12 key made here
+        /// by openssl under the password GoogleAuthenticator opens it with.
+        /// </summary>
+        public Rig Google()
+        {
+            Environment.SetEnvironmentVariable("GOOGLE_STANDIN_STORE", Path.Combine(Root, "google"));
+            foreach (string command in new[] { "req -x509 -newkey rsa:2048 -nodes -subj /CN=sync -days 2 -keyout key.pem -out cert.pem",
+                "pkcs12 -export -in cert.pem -inkey key.pem -passout pass:notasecret -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1 -out service.p12" })
+                using (Process openssl = Process.Start(new ProcessStartInfo("openssl", command) { UseShellExecute = false, RedirectStandardError = true, WorkingDirectory = Root }))
+                {
+                    openssl.StandardError.ReadToEnd();
+                    openssl.WaitForExit();
+                }
+            File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "google.appSettings.config"), "<appSettings><add key=\"ServiceAccountEmail\" value=\"sync@core.test\" />" +
+                "<add key=\"ServicePrivateKey\" value=\"" + Path.Combine(Root, "service.p12") + "\" /><add key=\"googleSyncInterval\" value=\"15000\" /></appSettings>");
+            ConfigurationManager.RefreshSection("appSettings");
+            Link(Mailbox, name: Mailbox);
             return this;
         }
 
