@@ -6,7 +6,7 @@ cd "$(dirname "$0")"
 ROOT=$(pwd)
 
 need=()
-for pkg in mono-complete xvfb xauth unixodbc odbc-postgresql postgresql libsqlite3-0 libmspack0 imagemagick; do
+for pkg in mono-complete xvfb xauth unixodbc odbc-postgresql postgresql libsqlite3-0 libmspack0 imagemagick openssl; do
   dpkg -s "$pkg" >/dev/null 2>&1 || need+=("$pkg")
 done
 if [ ${#need[@]} -gt 0 ]; then
