@@ -62,6 +62,21 @@ namespace LorvoNo.Connector.Tests
         }
 
         [Fact]
+        public void TextThatLooksLikeANumberReadsBackUnchangedAfterReopening()
+        {
+            var values = new[] { "007", "12.50", "109876543210987654321", "4057414954494e4740" };
+            var source = new TestSource();
+            journal.RegisterSource(source);
+            foreach (var value in values)
+                journal.AddRecord(JournalRecord.Build(source, new object[] { 1L, value, new byte[] { 1 } }));
+
+            var reopened = new JournalManager(file);
+            reopened.Initialize();
+            reopened.RegisterSource(new TestSource());
+            Assert.Equal(values, reopened.ReadRecords().Select(r => r.Values[1]));
+        }
+
+        [Fact]
         public void BoundModelsAreFoundByTypedFieldsAndReadBack()
         {
             var source = new JournalRecordBindedSource<Contact>("contacts");

@@ -37,7 +37,7 @@ namespace CalbeNia.Journalling.Providers.SQLite
                         type = "INTEGER";
                         break;
                     case JournalRecordColumnType.String:
-                        type = "STRING";
+                        type = "TEXT";
                         break;
                 }
 
