@@ -72,5 +72,19 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Tests
                 Assert.False(File.Exists(file));
             }
         }
+
+        [Fact]
+        public void ClearLogAfterSaveLogDeletesTheSavedFile()
+        {
+            using (var form = new MainForm())
+            {
+                Call(form, "LogMessage", "before clearing");
+                Call(form, "CloseLogFile", false); // as Save log does
+                string file = Get<string>(form, "_logFileName");
+                Call(form, "btnClearLog_Click", null, EventArgs.Empty);
+                Assert.False(File.Exists(file));
+                Assert.Null(Get<string>(form, "_logFileName"));
+            }
+        }
     }
 }

@@ -193,12 +193,12 @@ namespace LorvoNo.Exchange.Synchronizer.Converter
                 {
                     _logFileWriter.Dispose();
                     _logFileWriter = null;
+                }
 
-                    if (delete)
-                    {
-                        File.Delete(_logFileName);
-                        _logFileName = null;
-                    }
+                if (delete)
+                {
+                    File.Delete(_logFileName);
+                    _logFileName = null;
                 }
             }
             catch { }
