@@ -554,6 +554,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices
             {
                 throw new ApplicationException("Unable to read Offline Address Book: "+ response.StatusCode + ": " + response.StatusDescription);
             }
+            response.Close();
         }
 
         public bool IsFatalException(Exception ex)

@@ -150,6 +150,7 @@ namespace CalbeNia.Exchange.OfflineAddressBook
             var xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(webResponse.GetResponseStream());
+            webResponse.Close();
 
             // Extract the first best set
             string best = null;
@@ -178,6 +179,7 @@ namespace CalbeNia.Exchange.OfflineAddressBook
 
             MemoryStream compressedData = new MemoryStream();
             CopyStream(webResponse.GetResponseStream(), compressedData);
+            webResponse.Close();
             compressedData.Position = 0;
             if(compressedData.Length > 0)
             {

@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using Task = System.Threading.Tasks.Task;
 using System.Xml.Serialization;
 using LorvoNo.Connector.Agents.SuperOffice.DAL;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
@@ -183,6 +187,49 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Tests
             Assert.Throws<UriFormatException>(() => ExchangeProxyFactory.AutoDiscoverExchangeWebServices(StandIns.Smtp, "sync", "secret", StandIns.Domain, "autodiscover"));
             Assert.Throws<UriFormatException>(() => ExchangeProxyFactory.TestExchangeWebServicesConnection(false, "127.0.0.1/EWS", "sync", "secret", StandIns.Domain, true, false, ""));
             Assert.Throws<ServiceRequestException>(() => ExchangeProxyFactory.TestExchangeWebServicesConnection(false, StandIns.Url, "sync", "wrong", StandIns.Domain, true, false, ""));
+        }
+
+        [Fact]
+        public void ConvertReadsTheOfflineAddressBookEachTimeAfterTwoTestConnections()
+        {
+            int port = 20000 + new Random().Next(20000);
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/OAB/");
+            listener.Start();
+            // The index, and an empty full set: the reader has had both answers when it finds it empty
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var context = listener.GetContext();
+                        var content = Encoding.UTF8.GetBytes(context.Request.Url.AbsolutePath.EndsWith("OAB.xml") ? "<OAB><OAL><Full>full.lzx</Full></OAL></OAB>" : "");
+                        context.Response.OutputStream.Write(content, 0, content.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (HttpListenerException) { }
+                catch (ObjectDisposedException) { }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                string url = "http://127.0.0.1:" + port + "/OAB";
+                ExchangeProxyFactory.TestExchangeWebServicesOfflineAddressBook(url, "sync", "secret", StandIns.Domain, true);
+                ExchangeProxyFactory.TestExchangeWebServicesOfflineAddressBook(url, "sync", "secret", StandIns.Domain, true);
+                var ews = ExchangeProxyFactory.CreateExchangeWebServicesSession(false, StandIns.Url, url, "sync", "secret", StandIns.Domain, true, false, null);
+                // Two connections per host: a response left open by a test or a read stops a later read
+                for (int i = 0; i < 3; i++)
+                {
+                    var read = Task.Run(() => ews.GetAllUsers(true, null).ToList());
+                    Assert.True(read == Task.WhenAny(read, Task.Delay(10000)).Result, "read " + i);
+                    Assert.EndsWith("Offline Address Book seems to be empty.", read.Exception.InnerException.Message);
+                }
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
     }
 }

@@ -397,6 +397,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper
             {
                 throw new ApplicationException("Unable to read Offline Address Book: " + response.StatusCode + ": " + response.StatusDescription);
             }
+            response.Close();
         }
 
         public bool IsFatalException(Exception ex)
