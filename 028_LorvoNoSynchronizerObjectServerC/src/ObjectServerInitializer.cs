@@ -81,6 +81,8 @@ namespace LorvoNo.Synchronizer.Object.Server.Common
                     localWorker.Start();
                 }
             }
+            // Windows Forms must not be set up on two threads at once: wait until the worker window is up.
+            ObjectServerWorker.ExecuteAction<object>(() => null);
             return new ObjectServer { Local = true };
         }
 
