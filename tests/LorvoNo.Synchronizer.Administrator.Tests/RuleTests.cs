@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using CalbeNia.Controls.Pages;
 using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
+using LorvoNo.Synchronizer.Administrator.Configuration.Provider;
 using LorvoNo.Synchronizer.Administrator.Presentation.Controls;
 using LorvoNo.Synchronizer.Administrator.Presentation.Controls.Configuration;
 using LorvoNo.Synchronizer.Administrator.Presentation.Forms;
@@ -111,6 +112,28 @@ namespace LorvoNo.Synchronizer.Administrator.Tests
                     Admin.Find<Button>(page).Single(b => b.Text == "Reset").PerformClick();
                     Assert.Equal(0, Convert.ToInt32(Admin.Scalar("SELECT COUNT(*) FROM admtest.userpreference WHERE prefsection = ? AND owner_id = ?", FollowUpSettings.SectionName, ann.Id)));
                     Assert.False(Admin.Find<ComboBox>((Control)window.Show("Options")).First().Enabled);
+                }
+            });
+        }
+
+        /// <summary>A user without values of his own in a section shows the system-wide ones; one with his own keeps them.</summary>
+        [Fact]
+        public void UsersWithoutOwnValuesShowTheSystemWideOnes()
+        {
+            Admin.Ui(() =>
+            {
+                using (var window = JobTests.Window(""))
+                {
+                    var ann = window.Context.UserConfigItems[0];
+                    var bob = window.Context.UserConfigItems[1];
+                    Admin.Execute("DELETE FROM admtest.userpreference WHERE prefsection = ? AND owner_id <> 0", FollowUpSettings.SectionName);
+                    new FollowUpSettings(new UserPreferenceProvider(window.Context.Provider, 0, false)).DaysInPast = 31;
+                    new FollowUpSettings(new UserPreferenceProvider(window.Context.Provider, bob.Id, false)).DaysInPast = 29;
+                    var page = (UserSelectionGroupControl)window.Show("Follow-up Filter Settings");
+                    var users = Admin.Find<ComboBox>(page).First();
+                    Func<UserConfig, decimal> shown = user => { users.SelectedItem = user; return Admin.Find<NumericUpDown>(page.InnerControl).First().Value; };
+                    Assert.Equal(new decimal[] { 31, 29 }, new[] { shown(ann), shown(bob) });
+                    Assert.Equal(0, Convert.ToInt32(Admin.Scalar("SELECT COUNT(*) FROM admtest.userpreference WHERE prefsection = ? AND owner_id = ?", FollowUpSettings.SectionName, ann.Id)));
                 }
             });
         }

@@ -36,7 +36,8 @@ namespace LorvoNo.Synchronizer.Core.Tests
 
         /// <summary>
         /// Started are the linked users of this server's rank whose associate is active, up to the
-        /// licensed count; a user whose mailbox can't be opened is kept as unavailable.
+        /// licensed count; a user whose mailbox can't be opened is kept as unavailable. Each reads the
+        /// system-wide settings where he has none of his own.
         /// </summary>
         [Fact]
         public void UsersOfTheRankWithinTheLicence()
@@ -53,10 +54,13 @@ namespace LorvoNo.Synchronizer.Core.Tests
             SynchronizerManager.Instance.Stop();
 
             rig.Context.LicensedUsers = 10;
+            new OptionsSettings(new UserPreferenceProvider(rig.Provider, bob, true)).DatabaseMutationInterval = 5;
             var users = rig.Start().Users;
             SynchronizerManager.Instance.Stop();
             Assert.Equal(new[] { rig.AssociateId, bob, lost }, users.Select(u => u.Id));
             Assert.Equal(new[] { false, false, true }, users.Select(u => u.Unavailable));
+            // A user's own value, else the system-wide one (1, set by the rig), else the default (3).
+            Assert.Equal(new[] { 1, 5, 1 }, users.Select(u => u.OptionsSettings.DatabaseMutationInterval));
         }
 
         /// <summary>/FORCEHOUSEKEEPING runs the housekeeping at the start and records the run in the settings.</summary>

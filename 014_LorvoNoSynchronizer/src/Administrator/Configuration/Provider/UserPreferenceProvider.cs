@@ -8,8 +8,8 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Provider
 {
 	/// <summary>
 	/// The synchronizer's preferences in SuperOffice's userpreference table: a user's at level 5 with the associate as
-	/// owner, the system-wide ones (owner 0) at level 2. Unless read-only, a preference read for the first time is
-	/// stored with its default value.
+	/// owner, the system-wide ones (owner 0) at level 2. A user without a value of his own reads the system-wide one.
+	/// Unless read-only, a preference read for the first time is stored with its default value.
 	/// </summary>
 	public class UserPreferenceProvider : IUserPreferenceProvider
 	{
@@ -59,7 +59,8 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Provider
 
 		internal string Read( string section, string key, string defaultValue )
 		{
-			Userpreference item = Provider.Catalog.Userpreference.SelectPreference( Level( OwnerId ), OwnerId, section, key );
+			Userpreference item = Provider.Catalog.Userpreference.SelectPreference( Level( OwnerId ), OwnerId, section, key )
+				?? ( OwnerId != 0 ? Provider.Catalog.Userpreference.SelectPreference( SystemLevel, 0, section, key ) : null );
 			if ( item != null )
 			{
 				return item.Prefvalue;
