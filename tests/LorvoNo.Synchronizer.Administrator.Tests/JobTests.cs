@@ -87,6 +87,26 @@ namespace LorvoNo.Synchronizer.Administrator.Tests
             });
         }
 
+        /// <summary>Register... on the Status page: the licence manager's stand-in registers nothing and returns to the window.</summary>
+        [Fact]
+        public void RegisterReturnsToTheStatusPageNotRegistered()
+        {
+            Admin.Ui(() =>
+            {
+                Admin.EnsureSyncTables();
+                var sc = Admin.Startup();
+                using (var form = new MainForm(sc.CreateDatabaseConnection(), sc))
+                {
+                    var status = (StatusConfigurationControl)((SingleGroupControl)form.Context.PageManager.SelectedControl.Control).InnerControl;
+                    Dialogs.Take();
+                    Admin.Call(status, "Register_Click", null, EventArgs.Empty);
+                    Assert.Equal(new[] { "The licence manager is a stand-in here: nothing is registered." }, Dialogs.Take());
+                    Assert.Equal("Status", form.Context.PageManager.SelectedControl.Name);
+                    Assert.StartsWith("Registration: not registered", status.StatusText);
+                }
+            });
+        }
+
         /// <summary>Behind the check: each page loads its section, and a change saved on it is read back from userpreference.</summary>
         [Theory]
         [InlineData("/MAPI")]
