@@ -89,6 +89,8 @@ namespace LorvoNo.Synchronizer.Core
                 ShowStatistics = context.ShowStatistics || SystemConfig.OptionsSettings.ShowStatistics,
                 TtlIgnoreAssociateIds = context.TtlIgnoreAssociateIds
             };
+            // The host fills the external subject line of what the SuperOffice agent sends.
+            SuperOfficeAgent.MessageInitialize += ExternalSubject.Initialize;
             ExternalAgent = CreateExternalAgent();
 
             Engine.RegisterAgent(SuperOfficeAgent);

@@ -13,6 +13,8 @@ using Syncsoapp = LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Syncsoapp;
 using LorvoNo.Connector.Exchange.Interface;
 using Microsoft.Exchange.WebServices.Data;
 using System.Windows.Forms;
+using LorvoNo.Synchronizer.Administrator.Configuration.Entities;
+using LorvoNo.Synchronizer.Administrator.Configuration.Provider;
 using LorvoNo.Synchronizer.Presentation.Forms;
 using Xunit;
 
@@ -103,6 +105,47 @@ namespace LorvoNo.Synchronizer.Core.Tests
                 manager.Stop();
                 Trace.Listeners.Remove("job");
                 Logger.LoggingLevel = Logger.Level.Warning;
+            }
+        }
+
+        /// <summary>
+        /// In EWS mode the external subject line is made from the CRM rows as the SuperOffice CRM settings
+        /// choose it: company, person, phone and task type by default, for an appointment and a task; then,
+        /// with the custom format chosen, the next change brings that subject.
+        /// </summary>
+        [Fact]
+        public void TheExternalSubjectLineFollowsTheCrmSettings()
+        {
+            var rig = new Rig().Ews();
+            string tag = rig.Rank.ToString();
+            var person = rig.AddContact("Dahl AS " + tag, "Bob", "Dahl");
+            Rig.Scalar("INSERT INTO crm7.phone (phone_id, owner_id, ptype_idx, phone_value) SELECT COALESCE(MAX(phone_id), 0) + 1, ?, 16385, ? FROM crm7.phone", person.PersonId, "555 " + tag);
+            int task = Convert.ToInt32(Rig.Scalar("INSERT INTO crm7.task (task_id, name) SELECT COALESCE(MAX(task_id), 0) + 1, ? FROM crm7.task RETURNING task_id", "Meeting"));
+            var manager = rig.Start();
+            try
+            {
+                var mailbox = new ExchangeService(TimeZoneInfo.Utc) { Url = new Uri(Rig.Url), Credentials = new WebCredentials(rig.Mailbox, Rig.Password) };
+                DateTime start = DateTime.UtcNow.Date.AddDays(2).AddHours(9);
+                var crm = rig.AddAppointment(1, "Room " + tag, start, person.ContactId, person.PersonId, task);
+                rig.AddAppointment(2, "Desk " + tag, start, person.ContactId, person.PersonId, task);
+                string subject = "Dahl AS " + tag + " Bob Dahl 555 " + tag + " Meeting";
+                Rig.Until(() => mailbox.FindItems(WellKnownFolderName.Calendar, new ItemView(100)).Items.OfType<Appointment>().FirstOrDefault(a => a.Subject == subject));
+                Rig.Until(() => mailbox.FindItems(WellKnownFolderName.Tasks, new ItemView(100)).Items.OfType<Task>().FirstOrDefault(t => t.Subject == subject));
+
+                // The custom format, stored as the settings page stores it: a text row and its id.
+                var settings = new UserConfig(new UserPreferenceProvider(rig.Provider, rig.AssociateId, true), rig.AssociateId).SuperOfficeSIXSettings;
+                var format = LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Text.GetDefault();
+                format.TextValue = "<Task Type>: <Person> (<Company>)";
+                Assert.True(rig.Provider.Catalog.Text.Insert(format));
+                settings.SubjectFormatIndex = format.TextId;
+                settings.SubjectType1 = false;
+                settings.SubjectType4 = true;
+                rig.Change(crm, "Room B " + tag);
+                Rig.Until(() => mailbox.FindItems(WellKnownFolderName.Calendar, new ItemView(100)).Items.OfType<Appointment>().FirstOrDefault(a => a.Subject == "Meeting: Bob Dahl (Dahl AS " + tag + ")"));
+            }
+            finally
+            {
+                manager.Stop();
             }
         }
 

@@ -141,7 +141,7 @@ namespace LorvoNo.Synchronizer.Core.Tests
         }
 
         /// <summary>A CRM appointment (type 1) or task (type 2) of the associate, logged as SuperOffice logs it.</summary>
-        public Appointment AddAppointment(short type, string location, DateTime start, int contactId = 0, int personId = 0)
+        public Appointment AddAppointment(short type, string location, DateTime start, int contactId = 0, int personId = 0, int taskIdx = 0)
         {
             var appointment = Appointment.GetDefault();
             appointment.AssociateId = AssociateId;
@@ -152,6 +152,7 @@ namespace LorvoNo.Synchronizer.Core.Tests
             appointment.EndDate = Unix(start.AddHours(1));
             appointment.ContactId = contactId;
             appointment.PersonId = personId;
+            appointment.TaskIdx = taskIdx;
             Assert.True(Provider.Catalog.Appointment.Insert(appointment));
             Provider.Log.Insert(appointment, AssociateId);
             return appointment;
