@@ -1,3 +1,4 @@
+using System;
 using LorvoNo.Connector;
 using LorvoNo.Connector.Messages;
 using LorvoNo.Connector.Plumbing;
@@ -14,19 +15,17 @@ namespace LorvoNo.Synchronizer.Core
     /// </summary>
     public static class ExternalSubject
     {
-        /// <summary>The SuperOffice agent's MessageInitialize: the subject is built when it is read.</summary>
+        /// <summary>The SuperOffice agent's MessageInitialize: the subject is built when it is first read.</summary>
         public static void Initialize(IDataAgent agent, IMessage message)
         {
             var calendar = message as ICalendarMessage;
             if (calendar == null || !calendar.SourceUser.IsAvailable())
                 return;
             var settings = calendar.SourceUser.Value.GetDirect<UserConfig>().SuperOfficeSIXSettings;
-            calendar.Subject.Pipeline.AddElement(new DelegatedValueElementSource("value", () =>
-            {
-                string subject = Build(calendar, settings);
-                return string.IsNullOrEmpty(subject) ? null : new DataValue(subject);
-            }));
-            calendar.SubjectIsGenerated.Pipeline.AddElement(new DelegatedValueElementSource("value", () => new DataValue(calendar.Subject.IsAvailable())));
+            // Built once, when first read, as the message contexts keep their own lookups.
+            var subject = new Lazy<string>(() => Build(calendar, settings));
+            calendar.Subject.Pipeline.AddElement(new DelegatedValueElementSource("value", () => string.IsNullOrEmpty(subject.Value) ? null : new DataValue(subject.Value)));
+            calendar.SubjectIsGenerated.Pipeline.AddElement(new DelegatedValueElementSource("value", () => new DataValue(!string.IsNullOrEmpty(subject.Value))));
         }
 
         private static string Build(ICalendarMessage message, SuperOfficeSIXSettings settings)
