@@ -106,6 +106,7 @@ namespace LorvoNo.Connector.Agents.Access
 			command.Parameters["StartDate"].Value = DateTime.FromFileTimeUtc(message.Start.Value.Integer);
 			command.Parameters["DueDate"].Value = DateTime.FromFileTimeUtc(message.End.Value.Integer);
 			command.Parameters["Recurring"].Value = message.IsRecurring.Value.Bool;
+			command.Parameters["PercentComplete"].Value = DBNull.Value;
 			command.ExecuteNonQuery();
 		}
 
