@@ -80,7 +80,7 @@ namespace LorvoNo.Connector
 				    // until the item in flight finishes.
 				    lock(processingLock)
 				    {
-				    	if(!processingEnabled.WaitOne(0, false))
+				    	if(!processingEnabled.WaitOne(0, false) || !running.WaitOne(0, false))
 				    	{
 				    		break;
 				    	}
@@ -135,8 +135,15 @@ namespace LorvoNo.Connector
 				IMessageHandle handle = workitem.OpenMessage();
 				if(handle != null && handle.Message != null)
 				{
-					result = workitem.Connection.PostMessage(
-						workitem.Source, handle.Message, workitem.Action);
+					try
+					{
+						result = workitem.Connection.PostMessage(
+							workitem.Source, handle.Message, workitem.Action);
+					}
+					catch(Exception ex)
+					{
+						Logger.Log(Logger.Level.Info, "ProccessItem", "Posting message failed for work item UID: "+workitem.QueueUid+": "+ex.Message);
+					}
 				}
 				else
 				{
