@@ -487,7 +487,10 @@ namespace LorvoNo.Connector.Queue
 
 				foreach(MessageQueueKeyedEntry entry in queueManager.GetItems())
 				{
-					retval.Add(entry.Value);
+					if(object.Equals(entry.Value.Key.Agent, agent))
+					{
+						retval.Add(entry.Value);
+					}
 				}
 			}
 
@@ -609,7 +612,7 @@ namespace LorvoNo.Connector.Queue
 
 					this.journal.UpdateRecord(record);
 				}
-				catch(FieldAccessException ex)
+				catch(Exception ex)
 				{
 					Logger.Log(Logger.Level.Warning, "MessageQueue", "SwitchTo", "Unable to update journal: "+ex.Message+" rid: " + item.JournalRecordId);
 					Logger.Log(Logger.Level.Debug, "MessageQueue", "Stacktrace: " + ex);
