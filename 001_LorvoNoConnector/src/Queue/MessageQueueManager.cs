@@ -77,9 +77,12 @@ namespace LorvoNo.Connector.Queue
 		public void RemoveItem(IMessageWorkItem workItem)
 		{
 			int cnt = this.queue.Count;
-			// Removing a node that is not in this list leaves the count unchanged, so the agent
+			// Only a node that is linked into this list is removed, so the agent
 			// counter is decremented only when a node was actually removed.
-			this.queue.Remove(workItem.KeyedEntry.QueueNode);
+			if(workItem.KeyedEntry.QueueNode.List == this.queue)
+			{
+				this.queue.Remove(workItem.KeyedEntry.QueueNode);
+			}
 
 			if(this.queue.Count != cnt)
 			{
