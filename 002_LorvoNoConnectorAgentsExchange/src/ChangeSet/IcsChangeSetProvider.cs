@@ -84,6 +84,7 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
                                                  };
 
                         bool failure = !icsAgent.Synchronize();
+                        byte[] sweptState = null;
 
                         if (failure)
                         {
@@ -117,6 +118,18 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
                                                             };
 
                                     failure = !sweeper.Synchronize();
+
+                                    if (!failure)
+                                    {
+                                        try
+                                        {
+                                            sweptState = sweeper.State;
+                                        }
+                                        catch
+                                        {
+                                            failure = true;
+                                        }
+                                    }
                                 }
                             }
 
@@ -135,9 +148,8 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
                         {
                             try
                             {
-                                // State is taken from the first agent, even when the sweeper was
-                                // the one that succeeded.
-                                this.state = icsAgent.State;
+                                // State is taken from the agent that succeeded.
+                                this.state = sweptState ?? icsAgent.State;
                             }
                             catch
                             {
