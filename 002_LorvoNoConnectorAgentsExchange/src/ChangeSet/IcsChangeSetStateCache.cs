@@ -64,11 +64,10 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
 				}
 			}
 
-			// Newest first. A difference over about 24.8 days overflows the int cast and can
-			// misorder items.
+			// Newest first.
 			copy.Sort((a, b) =>
 			{
-				return (int)(b.TimeStamp - a.TimeStamp).TotalMilliseconds;
+				return b.TimeStamp.CompareTo(a.TimeStamp);
 			});
 
 			return copy;
@@ -90,8 +89,8 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
 				{
 					_itemMap[GetKey(userId, folderId)] = coll = new ItemCollection();
 				}
-				// Uses Add, not AddAndRotate, so this path does not cap the list.
-				coll.Add(new Item() { TimeStamp = DateTime.Now, State = state });
+				// Uses AddAndRotate, so this path caps the list.
+				coll.AddAndRotate(new Item() { TimeStamp = DateTime.Now, State = state });
 			}
 		}
 
