@@ -101,8 +101,11 @@ namespace LorvoNo.Connector.Agents.Exchange.Common
 
                 case TimeZoneId.Standard:
                     return this.bias + this.standardBias;
+
+                case TimeZoneId.None:
+                    return this.bias;
             }
-            // No daylight rule or an invalid rule gives a zero bias, so the value is returned
+            // An invalid rule gives a zero bias, so the value is returned
             // unshifted.
             return 0;
         }
