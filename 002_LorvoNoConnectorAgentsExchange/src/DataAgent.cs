@@ -1309,6 +1309,10 @@ namespace LorvoNo.Connector.Agents.Exchange
 					if (deletedAppointment.IsRecurring)
 					{
 						this.UpdateRecurringAppointment(user, deletedAppointment, message, true);
+						if (!this.isReadOnly)
+							deletedAppointment.Save();
+						folder.UpdateMessageState(deletedAppointment);
+						deletedAppointment.Dispose();
 					}
 					else
 					{
