@@ -119,9 +119,9 @@ namespace LorvoNo.Connector.Agents.Exchange.Housekeeping
             {
                 Logger.Log(Logger.Level.Error, "Housekeeping", "Scan", "Error during scan: " + x.Message);
                 Logger.Log(Logger.Level.Debug, "Housekeeping", "Scan", "Stacktrace: " + x.StackTrace);
-                // A failed scan is logged and returns no ids, so callers cannot tell it from an
+                // A failed scan is logged and passed on, so callers can tell it from an
                 // empty window.
-                return new List<ExchangeId>();
+                throw;
             }
         }
 
@@ -135,7 +135,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Housekeeping
             {
                 Logger.Log(Logger.Level.Error, "Housekeeping", "Scan", "Error during scan: " + x.Message);
                 Logger.Log(Logger.Level.Debug, "Housekeeping", "Scan", "Stacktrace: " + x.StackTrace);
-                return new List<ExchangeId>();
+                throw;
             }
         }
     }
