@@ -1,11 +1,13 @@
 using System;
 using System.IO;
+using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Diagnostics;
 using System.Security.Cryptography;
+using System.Security.Principal;
 
 namespace LorvoNo.Connector.Agents.Exchange.Notification
 {
@@ -44,9 +46,13 @@ namespace LorvoNo.Connector.Agents.Exchange.Notification
 
       try
       {
-        // The false argument turns channel security off for this local IPC port.
+        // The false argument turns channel security off for this local IPC port; the pipe itself
+        // only admits the account this agent runs as.
+        Hashtable channelProperties = new Hashtable();
+        channelProperties["portName"] = NotificationServerMonitor.serverId.ToString();
+        channelProperties["authorizedGroup"] = WindowsIdentity.GetCurrent().Name;
         ChannelServices.RegisterChannel(
-          new IpcChannel(NotificationServerMonitor.serverId.ToString()), 
+          new IpcChannel(channelProperties, null, null), 
           false);
 
         // Singleton mode makes every client call reach one NotificationServer object.
