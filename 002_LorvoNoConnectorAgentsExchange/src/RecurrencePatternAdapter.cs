@@ -175,8 +175,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
         /// <summary>
         /// Every base date starts as a deleted exception. A matching appointment attachment turns
-        /// it into a modified one. The method returns null when there are no base dates or no
-        /// attachments.
+        /// it into a modified one. The method returns null when there are no base dates.
         /// </summary>
         public IRecurrenceException[] GetExceptions()
         {
@@ -197,7 +196,7 @@ namespace LorvoNo.Connector.Agents.Exchange
             MessageAttachmentElement[] attachments = message.GetAttachments();
             if (attachments == null)
             {
-                return null;
+                return exceptions;
             }
 
             foreach (MessageAttachmentElement element in attachments)
