@@ -62,9 +62,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
                     return;
                 }
 
-                // Source is not checked for null, so a record that can't be loaded throws here.
+                // A record that can't be loaded is treated as moved away from this user.
                 Appointment source = agent.Provider.Catalog.Appointment.SelectOne(mutation.RecordId);
-                if (source.AssociateId == state.UserId)
+                if (source != null && source.AssociateId == state.UserId)
                 {
                     Log("Changed", "Ignoring task move, task is still by the same user");
                     return;
