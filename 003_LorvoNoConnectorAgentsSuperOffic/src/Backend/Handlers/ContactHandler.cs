@@ -78,7 +78,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     record.ContactId = syncContactId;
                     record.PersonId = syncPersonId;
                     record.ExternalId = contactId.ExtendedKey.ToString();
-                    record.ExternalInstanceId = contactId.InstanceKey.ToString();
+                    record.ExternalInstanceId = contactId.InstanceKey?.ToString();
                     // The record is written only when neither the contact sync table nor the
                     // selection table has this user/contact/person combination, so a repeat insert
                     // message never adds a second row.
