@@ -313,9 +313,10 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             // delete stale instances
             foreach (SyncsoappBookmark bookmark in bookmarksByDate.Values)
             {
-                // A mapping no instance matched between the window start and end is deleted,
-                // including appointments on days outside the current window.
-                if (!bookmark.Visited)
+                // A mapping no instance matched between the window start and end is deleted when
+                // its appointment lies inside the current window; ones outside it are kept.
+                DateTime bookmarkDate = SuperOfficeTools.ToDateTime(bookmark.SyncState.DoBy.GetValueOrDefault());
+                if (!bookmark.Visited && bookmarkDate >= start && bookmarkDate <= end)
                 {
                     Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "AppointmentRecurringMessage", "Stale recurrance instance, deleting: AppointmentId = " + bookmark.SyncState.AppointmentId);
                     foreach (Appointment app in DeleteAppointment(user, bookmark.SyncState.AppointmentId.GetValueOrDefault()))
@@ -526,7 +527,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 
         /// <summary>
         /// Pairs a stored mapping with whether an instance in the current window matched it.
-        /// Unvisited ones are deleted as stale.
+        /// Unvisited ones inside the window are deleted as stale.
         /// </summary>
         private class SyncsoappBookmark
         {
