@@ -502,7 +502,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Messages
 		{
 			if (homeAddress == null)
 			{
-				homeAddress = AddressHelper.GetSingleAddress(agent.Provider, person.PersonId, new int[] { 16387 }) ?? Address.GetDefault();
+				homeAddress = AddressHelper.GetSingleAddress(agent.Provider, person.PersonId, new int[] { 16385 }) ?? Address.GetDefault();
 			}
 			return homeAddress;
 		}
