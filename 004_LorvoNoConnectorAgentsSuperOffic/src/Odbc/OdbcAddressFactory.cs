@@ -117,7 +117,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                     {
                         // The update and the select run in one transaction, so the value read is
                         // the one this update produced.
-                        System.Data.Odbc.OdbcTransaction trans = cmd.Context.Connection.BeginTransaction();
+                        using (System.Data.Odbc.OdbcTransaction trans = cmd.Context.Connection.BeginTransaction())
+                        {
                         cmd.Command.Transaction = trans;
                         // The @__tableId__@ placeholder is replaced in the shared command text.
                         // After the first replacement the placeholder is gone, so later calls keep
@@ -132,6 +133,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                         trans.Commit();
 
                         return new object[] { last };
+                        }
                     }
                 }
             }
