@@ -314,11 +314,12 @@ lease.Command.Parameters[3].Value = skipCompleted;
 
       OdbcCommandLease updLease = null;
       OdbcCommandLease selLease = null;
+      OdbcTransaction tran = null;
       try
       {
         updLease = updateSequenceCommand.Acquire(connection);
         selLease = selectSequenceCommand.Acquire(connection);
-        OdbcTransaction tran = updLease.Context.Connection.BeginTransaction();
+        tran = updLease.Context.Connection.BeginTransaction();
         updLease.Command.Transaction = tran;
         updLease.Command.CommandText = updLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
         selLease.Command.Transaction = tran;
@@ -334,6 +335,8 @@ lease.Command.Parameters[3].Value = skipCompleted;
       }
       finally
       {
+        if (tran != null)
+          tran.Dispose();
         if (updLease != null)
           updLease.Dispose();
         if (selLease != null)
