@@ -107,11 +107,12 @@ lease.Command.Parameters[1].Value = associateId;
 
       OdbcCommandLease updLease = null;
       OdbcCommandLease selLease = null;
+      OdbcTransaction tran = null;
       try
       {
         updLease = updateSequenceCommand.Acquire(connection);
         selLease = selectSequenceCommand.Acquire(connection);
-        OdbcTransaction tran = updLease.Context.Connection.BeginTransaction();
+        tran = updLease.Context.Connection.BeginTransaction();
         updLease.Command.Transaction = tran;
         updLease.Command.CommandText = updLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
         selLease.Command.Transaction = tran;
@@ -123,10 +124,13 @@ lease.Command.Parameters[1].Value = associateId;
       }
       catch
       {
+        try { if (tran != null) tran.Rollback(); } catch { }
         return null;
       }
       finally
       {
+        if (tran != null)
+          tran.Dispose();
         if (updLease != null)
           updLease.Dispose();
         if (selLease != null)
