@@ -140,13 +140,14 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
             OdbcCommandLease update = null;
             OdbcCommandLease select = null;
+            OdbcTransaction transaction = null;
             try
             {
                 // Both leases use the caller's connection without releasing it. This lets one
                 // transaction span both commands.
                 update = updateSequenceCommand.Acquire(connection, false);
                 select = selectSequenceCommand.Acquire(connection, false);
-                OdbcTransaction transaction = update.Context.Connection.BeginTransaction();
+                transaction = update.Context.Connection.BeginTransaction();
                 update.Command.Transaction = transaction;
                 // The table number is written into the SQL text as a plain integer rather than
                 // bound as a parameter. For example, table number 12 turns "@__tableId__@" into
@@ -167,11 +168,16 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             {
                 // Any failure while acquiring, executing or committing is reported as a null key
                 // rather than an exception.
+                if (transaction != null)
+                {
+                    try { transaction.Rollback(); } catch { }
+                }
                 return null;
             }
             finally
             {
                 // Leases are disposed whether the key was produced or not.
+                if (transaction != null) transaction.Dispose();
                 if (update != null) update.Dispose();
                 if (select != null) select.Dispose();
             }
