@@ -83,6 +83,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 
 			OdbcCommandLease transaction = null, getTransaction = null;
+			OdbcTransaction tran = null;
 			try
 			{
 				transaction = updateSequenceCommand.Acquire(connection, false);
@@ -90,7 +91,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
 				// The increment and the read share one transaction so the returned value is the
 				// one this call reserved.
-				OdbcTransaction tran = transaction.Context.Connection.BeginTransaction();
+				tran = transaction.Context.Connection.BeginTransaction();
 				transaction.Command.Transaction = tran;
 				// Replacing the placeholder rewrites the pooled command's text; after the first
 				// call the placeholder is gone, so later calls keep the same table id.
@@ -109,10 +110,17 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			{
 				// Any failure yields null instead of an exception, so callers must check for a
 				// missing key.
+				if (tran != null)
+				{
+					try { tran.Rollback(); }
+					catch { }
+				}
 				return null;
 			}
 			finally
 			{
+				if (tran != null)
+					tran.Dispose();
 				if (transaction != null)
 					transaction.Dispose();
 				if (getTransaction != null)
