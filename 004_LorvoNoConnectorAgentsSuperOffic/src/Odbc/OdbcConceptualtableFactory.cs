@@ -114,6 +114,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 
 			OdbcCommandLease transaction = null, getTransaction = null;
+			OdbcTransaction tran = null;
 			try
 			{
 				transaction = updateSequenceCommand.Acquire(connection, false);
@@ -121,7 +122,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
 				// Both commands must use this one transaction, otherwise the read could see
 				// another caller's increment.
-				OdbcTransaction tran = transaction.Context.Connection.BeginTransaction();
+				tran = transaction.Context.Connection.BeginTransaction();
 				transaction.Command.Transaction = tran;
 				transaction.Command.CommandText = transaction.Command.CommandText.Replace("@__tableId__@", physicalTableId.ToString());
 				getTransaction.Command.Transaction = tran;
@@ -141,6 +142,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			finally
 			{
+				// Disposing an uncommitted transaction rolls it back.
+				if (tran != null)
+					tran.Dispose();
 				if (transaction != null)
 					transaction.Dispose();
 				if (getTransaction != null)
