@@ -96,13 +96,14 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
             OdbcCommandLease update = null;
             OdbcCommandLease select = null;
+            OdbcTransaction transaction = null;
             try
             {
                 // Both leases use the caller's connection without releasing it, so one transaction
                 // spans both commands.
                 update = updateSequenceCommand.Acquire(connection, false);
                 select = selectSequenceCommand.Acquire(connection, false);
-                OdbcTransaction transaction = update.Context.Connection.BeginTransaction();
+                transaction = update.Context.Connection.BeginTransaction();
                 update.Command.Transaction = transaction;
                 // The table number is inserted into the SQL text as an integer. For example, 12
                 // replaces "@__tableId__@".
@@ -121,11 +122,16 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             catch
             {
                 // Any failure is reported as a null key instead of an exception.
+                if (transaction != null)
+                {
+                    try { transaction.Rollback(); } catch { }
+                }
                 return null;
             }
             finally
             {
                 // Leases are disposed on success and on failure.
+                if (transaction != null) transaction.Dispose();
                 if (update != null) update.Dispose();
                 if (select != null) select.Dispose();
             }
