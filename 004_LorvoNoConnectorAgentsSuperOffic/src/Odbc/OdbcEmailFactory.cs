@@ -167,13 +167,14 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                 return null;
             OdbcCommandLease update = null;
             OdbcCommandLease select = null;
+            OdbcTransaction trans = null;
             try
             {
                 update = updateSequenceCommand.Acquire(connection, false);
                 select = selectSequenceCommand.Acquire(connection, false);
                 // The increment and the read-back share one transaction, so the value read is the
                 // one this call just reserved.
-                OdbcTransaction trans = update.Context.Connection.BeginTransaction();
+                trans = update.Context.Connection.BeginTransaction();
                 update.Command.Transaction = trans;
                 // The table number is written into the SQL text rather than bound as a parameter.
                 // The same replacement on a command that already had the token replaced changes
@@ -190,6 +191,10 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             }
             catch
             {
+                if (trans != null)
+                {
+                    try { trans.Rollback(); } catch { }
+                }
                 return null;
             }
             finally
@@ -200,6 +205,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                     update.Dispose();
                 if (select != null)
                     select.Dispose();
+                if (trans != null)
+                    trans.Dispose();
             }
         }
     }
