@@ -79,11 +79,12 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                 return null;
             OdbcCommandLease update = null;
             OdbcCommandLease select = null;
+            OdbcTransaction trans = null;
             try
             {
                 update = updateSequenceCommand.Acquire(connection, false);
                 select = selectSequenceCommand.Acquire(connection, false);
-                OdbcTransaction trans = update.Context.Connection.BeginTransaction();
+                trans = update.Context.Connection.BeginTransaction();
                 update.Command.Transaction = trans;
                 update.Command.CommandText = update.Command.CommandText.Replace("@__tableId__@", physicalTableId.ToString());
                 select.Command.Transaction = trans;
@@ -96,6 +97,16 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             }
             catch
             {
+                if (trans != null)
+                {
+                    try
+                    {
+                        trans.Rollback();
+                    }
+                    catch
+                    {
+                    }
+                }
                 return null;
             }
             finally
