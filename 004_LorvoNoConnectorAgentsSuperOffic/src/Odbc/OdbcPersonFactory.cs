@@ -74,6 +74,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
             OdbcCommandLease updateLease = null;
             OdbcCommandLease selectLease = null;
+            System.Data.Odbc.OdbcTransaction transaction = null;
 
             try
             {
@@ -82,7 +83,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 // The transaction is begun on the update lease's connection; the select must share
                 // it so it reads the value this bump wrote.
-                System.Data.Odbc.OdbcTransaction transaction
+                transaction
                     = updateLease.Context.Connection.BeginTransaction();
 
                 updateLease.Command.Transaction = transaction;
@@ -105,10 +106,26 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             }
             catch
             {
+                if (transaction != null)
+                {
+                    try
+                    {
+                        transaction.Rollback();
+                    }
+                    catch
+                    {
+                    }
+                }
+
                 return null;
             }
             finally
             {
+                if (transaction != null)
+                {
+                    transaction.Dispose();
+                }
+
                 if (updateLease != null)
                 {
                     updateLease.Dispose();
