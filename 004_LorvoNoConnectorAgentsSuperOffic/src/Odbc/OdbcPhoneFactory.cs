@@ -114,6 +114,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
             OdbcCommandLease updateLease = null;
             OdbcCommandLease selectLease = null;
+            System.Data.Odbc.OdbcTransaction transaction = null;
 
             try
             {
@@ -122,7 +123,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 // Both commands must run inside this one transaction, or the read could see
                 // another writer's increment.
-                System.Data.Odbc.OdbcTransaction transaction
+                transaction
                     = updateLease.Context.Connection.BeginTransaction();
 
                 updateLease.Command.Transaction = transaction;
@@ -145,10 +146,26 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             }
             catch
             {
+                if (transaction != null)
+                {
+                    try
+                    {
+                        transaction.Rollback();
+                    }
+                    catch
+                    {
+                    }
+                }
+
                 return null;
             }
             finally
             {
+                if (transaction != null)
+                {
+                    transaction.Dispose();
+                }
+
                 if (updateLease != null)
                 {
                     updateLease.Dispose();
