@@ -71,6 +71,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                     // Raising the counter and reading it back share one transaction, so the value
                     // read is the one this call raised.
                     OdbcTransaction odbcTransaction = updateSequenceCommandLease.Context.Connection.BeginTransaction();
+                    try
+                    {
 
                     // replace placeholders
                     updateSequenceCommandLease.Command.Transaction = odbcTransaction;
@@ -86,10 +88,16 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                     // select
                     object nextPrimaryKey = selectSequenceCommandLease.Command.ExecuteScalar();
-                    // If the update or select throws, commit is skipped and the catch below turns
-                    // the failure into null.
+                    // If the update or select throws, the transaction is rolled back and the catch
+                    // below turns the failure into null.
                     odbcTransaction.Commit();
                     return new object[] { nextPrimaryKey };
+                    }
+                    catch
+                    {
+                        odbcTransaction.Rollback();
+                        throw;
+                    }
                 }
             }
             catch
