@@ -148,6 +148,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
             OdbcCommandLease updateLease = null;
             OdbcCommandLease selectLease = null;
+            System.Data.Odbc.OdbcTransaction transaction = null;
 
             try
             {
@@ -156,7 +157,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 // One transaction spans both commands so the value read is the one just
                 // incremented.
-                System.Data.Odbc.OdbcTransaction transaction
+                transaction
                     = updateLease.Context.Connection.BeginTransaction();
 
                 updateLease.Command.Transaction = transaction;
@@ -179,10 +180,26 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             }
             catch
             {
+                if (transaction != null)
+                {
+                    try
+                    {
+                        transaction.Rollback();
+                    }
+                    catch
+                    {
+                    }
+                }
+
                 return null;
             }
             finally
             {
+                if (transaction != null)
+                {
+                    transaction.Dispose();
+                }
+
                 if (updateLease != null)
                 {
                     updateLease.Dispose();
