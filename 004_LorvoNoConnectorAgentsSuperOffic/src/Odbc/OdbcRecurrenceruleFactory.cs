@@ -103,6 +103,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
             OdbcCommandLease updateLease = null;
             OdbcCommandLease selectLease = null;
+            System.Data.Odbc.OdbcTransaction transaction = null;
 
             try
             {
@@ -111,7 +112,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
                 // Both the bump and the read run in this transaction, so the read returns this
                 // call's increment.
-                System.Data.Odbc.OdbcTransaction transaction
+                transaction
                     = updateLease.Context.Connection.BeginTransaction();
 
                 updateLease.Command.Transaction = transaction;
@@ -137,6 +138,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             }
             finally
             {
+                if (transaction != null)
+                {
+                    transaction.Dispose();
+                }
+
                 if (updateLease != null)
                 {
                     updateLease.Dispose();
