@@ -109,6 +109,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
             OdbcCommandLease updateLease = null;
             OdbcCommandLease selectLease = null;
+            System.Data.Odbc.OdbcTransaction transaction = null;
 
             try
             {
@@ -116,7 +117,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                 selectLease = selectSequenceCommand.Acquire(connection);
 
                 // The select shares this transaction so it sees the increment made just before it.
-                System.Data.Odbc.OdbcTransaction transaction
+                transaction
                     = updateLease.Context.Connection.BeginTransaction();
 
                 updateLease.Command.Transaction = transaction;
@@ -138,6 +139,17 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             }
             catch
             {
+                if (transaction != null)
+                {
+                    try
+                    {
+                        transaction.Rollback();
+                    }
+                    catch
+                    {
+                    }
+                }
+
                 return null;
             }
             finally
