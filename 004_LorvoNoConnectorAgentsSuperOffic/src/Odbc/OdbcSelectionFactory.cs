@@ -155,10 +155,10 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             {
                 using (var updateSequenceLease = updateSequenceCommand.Acquire(connection, false))
                 using (var selectSequenceLease = selectSequenceCommand.Acquire(connection, false))
+                // Increment and read share one transaction so the value read is the one this
+                // call just claimed.
+                using (var transaction = updateSequenceLease.Context.Connection.BeginTransaction())
                 {
-                    // Increment and read share one transaction so the value read is the one this
-                    // call just claimed.
-                    var transaction = updateSequenceLease.Context.Connection.BeginTransaction();
 
                     updateSequenceLease.Command.Transaction = transaction;
                     // The table number goes into the text by replacement, not as a parameter; once
