@@ -67,11 +67,10 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             {
                 using (var updateSequenceLease = updateSequenceCommand.Acquire(connection, false))
                 using (var selectSequenceLease = selectSequenceCommand.Acquire(connection, false))
+                // Increment and read share one transaction so the value returned is the one
+                // this call claimed.
+                using (var transaction = updateSequenceLease.Context.Connection.BeginTransaction())
                 {
-                    // Increment and read share one transaction so the value returned is the one
-                    // this call claimed.
-                    var transaction = updateSequenceLease.Context.Connection.BeginTransaction();
-
                     updateSequenceLease.Command.Transaction = transaction;
                     // Replacing the placeholder changes the command text, so later calls on the
                     // same command keep the first table number.
