@@ -164,17 +164,18 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                 {
                     // One transaction covers the increment and the read, so the value returned is
                     // the one this call claimed.
-                    var transaction = updateSequenceLease.Context.Connection.BeginTransaction();
+                    using (var transaction = updateSequenceLease.Context.Connection.BeginTransaction())
+                    {
+                        updateSequenceLease.Command.Transaction = transaction;
+                        selectSequenceLease.Command.Transaction = transaction;
 
-                    updateSequenceLease.Command.Transaction = transaction;
-                    selectSequenceLease.Command.Transaction = transaction;
+                        updateSequenceLease.Command.ExecuteNonQuery();
+                        var value = selectSequenceLease.Command.ExecuteScalar();
 
-                    updateSequenceLease.Command.ExecuteNonQuery();
-                    var value = selectSequenceLease.Command.ExecuteScalar();
+                        transaction.Commit();
 
-                    transaction.Commit();
-
-                    return new object[] { value };
+                        return new object[] { value };
+                    }
                 }
             }
             catch
