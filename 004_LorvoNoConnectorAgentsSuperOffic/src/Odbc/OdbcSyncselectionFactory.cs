@@ -334,13 +334,14 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             
             OdbcCommandLease updateLease = null;
             OdbcCommandLease selectLease = null;
+            OdbcTransaction transaction = null;
             try
             {
                 updateLease = updateSequenceCommand.Acquire(connection, false);
                 selectLease = selectSequenceCommand.Acquire(connection, false);
                 // Both statements run in one transaction so that the value read belongs to this
                 // increment.
-                OdbcTransaction transaction = updateLease.Context.Connection.BeginTransaction();
+                transaction = updateLease.Context.Connection.BeginTransaction();
                 updateLease.Command.Transaction = transaction;
                 // The table number is put into the statement text rather than bound as a
                 // parameter. Later calls find no placeholder left, which has no effect because the
@@ -370,6 +371,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             {
                 // Both leases are disposed even after a failure. The null checks cover the case
                 // where acquiring the first lease threw.
+                // Disposing a transaction that was not committed rolls it back.
+                transaction?.Dispose();
                 updateLease?.Dispose();
                 selectLease?.Dispose();
             }
