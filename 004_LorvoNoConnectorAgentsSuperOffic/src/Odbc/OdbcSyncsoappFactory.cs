@@ -895,6 +895,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
 			OdbcCommandLease updateLease  = null;
 			OdbcCommandLease selectLease = null;
+			OdbcTransaction keyTransaction = null;
 
 			// Both leases are taken on the caller's connection with false, so the connection stays
 			// open for the caller afterwards.
@@ -904,7 +905,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 				updateLease = updateSequenceCommand.Acquire(connection, false);
 				selectLease = selectSequenceCommand.Acquire(connection, false);
 				// Run the sequence update and the read of the new value in one transaction.
-				OdbcTransaction keyTransaction = updateLease.Context.Connection.BeginTransaction();
+				keyTransaction = updateLease.Context.Connection.BeginTransaction();
 				updateLease.Command.Transaction = keyTransaction;
 				// The table number is written into the SQL text instead of being bound as a
 				// parameter, replacing the @__tableId__@ marker. For example, table number 42
@@ -925,8 +926,17 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			} catch {
 				// Any failure while getting a key comes back as null, the same result as an
 				// unknown table number.
+				if (keyTransaction != null) {
+					try {
+						keyTransaction.Rollback();
+					} catch {
+					}
+				}
 				return null;		
 			} finally {
+				if (keyTransaction != null) {
+					keyTransaction.Dispose();
+				}
 			 	// Each lease is disposed only if its Acquire call succeeded, since a failed
 			 	// Acquire leaves it null.
 			 	if (updateLease != null) {
