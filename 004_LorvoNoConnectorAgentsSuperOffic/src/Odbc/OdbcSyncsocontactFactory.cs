@@ -493,6 +493,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
             OdbcCommandLease updater = null;
             OdbcCommandLease reader = null;
+            OdbcTransaction transaction = null;
             try
             {
                 updater = updateSequenceCommand.Acquire(connection, false);
@@ -501,7 +502,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                 // The transaction is started on the updater's connection and also given to the
                 // reader. Both leases were acquired from the same connection argument, so this
                 // only works while they share that underlying connection.
-                OdbcTransaction transaction = updater.Context.Connection.BeginTransaction();
+                transaction = updater.Context.Connection.BeginTransaction();
                 updater.Command.Transaction = transaction;
                 // The table number is spliced into the SQL text rather than bound as a parameter.
                 // Once replaced, the placeholder is gone, so later replaces on this pooled command
@@ -526,6 +527,10 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
             {
                 // Every failure, including lease acquisition and the table lookup inside the try,
                 // becomes a null key rather than an exception. Callers must check for null.
+                if (transaction != null)
+                {
+                    try { transaction.Rollback(); } catch { }
+                }
                 return null;
             }
             finally
@@ -533,6 +538,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                 // The leases are released whether the key was issued or not. Each is checked
                 // separately because the reader may not have been acquired when the updater
                 // failed.
+                if (transaction != null) transaction.Dispose();
                 if (updater != null) updater.Dispose();
                 if (reader != null) reader.Dispose();
             }
