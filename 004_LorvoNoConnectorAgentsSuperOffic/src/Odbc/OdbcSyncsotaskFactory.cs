@@ -650,6 +650,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			
 			OdbcCommandLease odbcCommandUpdate = null;
 			OdbcCommandLease odbcCommandQuery = null;
+			OdbcTransaction trans = null;
 			
 			try
 			{
@@ -659,7 +660,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 				// The update and the read share one transaction on the same connection, so the
 				// scalar read sees this call's own increment. Both leases are acquired on the same
 				// connection context, which the transaction requires.
-				OdbcTransaction trans = odbcCommandUpdate.Context.Connection.BeginTransaction();
+				trans = odbcCommandUpdate.Context.Connection.BeginTransaction();
 				odbcCommandUpdate.Command.Transaction = trans;
 				// The table number is spliced into the command text rather than bound as a
 				// parameter. After the first Replace the placeholder is gone from this command's
@@ -684,10 +685,17 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			catch
 			{
+				if (trans != null)
+				{
+					try { trans.Rollback(); } catch { }
+				}
 				return null;
 			}
 			finally
 			{
+				if (trans != null)
+					trans.Dispose();
+				
 				// Both leases are disposed whether the key was obtained or not. They were acquired
 				// with releaseConnection false, so the caller's connection stays open.
 				if (odbcCommandUpdate != null)
