@@ -340,20 +340,22 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 					// The increment and the read share one transaction, so the value read is the
 					// one this call just raised. For example, with the sequence at 41, the update
 					// makes it 42 and 42 is returned.
-					OdbcTransaction tran = updateLease.Context.Connection.BeginTransaction();
-					updateLease.Command.Transaction = tran;
-					// The table number is spliced into the SQL text rather than bound, because the
-					// placeholder sits in the text. This rewrites the pooled command's text; once
-					// replaced, later calls find no placeholder and run with the same number.
-					updateLease.Command.CommandText = updateLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
-					selectLease.Command.Transaction = tran;
-					selectLease.Command.CommandText = selectLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
-					updateLease.Command.ExecuteNonQuery();
-					// ExecuteScalar gives the first column of the first row; it is returned as the
-					// driver supplies it, without conversion.
-					object result = selectLease.Command.ExecuteScalar();
-					tran.Commit();
-					return new object[] { result };
+					using (OdbcTransaction tran = updateLease.Context.Connection.BeginTransaction())
+					{
+						updateLease.Command.Transaction = tran;
+						// The table number is spliced into the SQL text rather than bound, because the
+						// placeholder sits in the text. This rewrites the pooled command's text; once
+						// replaced, later calls find no placeholder and run with the same number.
+						updateLease.Command.CommandText = updateLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
+						selectLease.Command.Transaction = tran;
+						selectLease.Command.CommandText = selectLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
+						updateLease.Command.ExecuteNonQuery();
+						// ExecuteScalar gives the first column of the first row; it is returned as the
+						// driver supplies it, without conversion.
+						object result = selectLease.Command.ExecuteScalar();
+						tran.Commit();
+						return new object[] { result };
+					}
 				}
 			}
 			catch
