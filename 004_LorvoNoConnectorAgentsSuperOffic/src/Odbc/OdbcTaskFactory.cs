@@ -182,17 +182,19 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 				{
 					// The transaction is opened on the update lease's connection and assigned to
 					// both commands; both leases were taken from the same connection context.
-					OdbcTransaction tran = updateLease.Context.Connection.BeginTransaction();
-					updateLease.Command.Transaction = tran;
-					// Substitutes the cached table number into the pooled command text, which is
-					// changed from then on.
-					updateLease.Command.CommandText = updateLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
-					selectLease.Command.Transaction = tran;
-					selectLease.Command.CommandText = selectLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
-					updateLease.Command.ExecuteNonQuery();
-					object result = selectLease.Command.ExecuteScalar();
-					tran.Commit();
-					return new object[] { result };
+					using (OdbcTransaction tran = updateLease.Context.Connection.BeginTransaction())
+					{
+						updateLease.Command.Transaction = tran;
+						// Substitutes the cached table number into the pooled command text, which is
+						// changed from then on.
+						updateLease.Command.CommandText = updateLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
+						selectLease.Command.Transaction = tran;
+						selectLease.Command.CommandText = selectLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
+						updateLease.Command.ExecuteNonQuery();
+						object result = selectLease.Command.ExecuteScalar();
+						tran.Commit();
+						return new object[] { result };
+					}
 				}
 			}
 			catch
