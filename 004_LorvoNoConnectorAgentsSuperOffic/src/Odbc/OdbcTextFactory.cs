@@ -99,15 +99,17 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 				{
 					// The increment and the read must run in this order inside one transaction, or
 					// the value read may not be the one reserved.
-					OdbcTransaction tran = updateLease.Context.Connection.BeginTransaction();
-					updateLease.Command.Transaction = tran;
-					updateLease.Command.CommandText = updateLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
-					selectLease.Command.Transaction = tran;
-					selectLease.Command.CommandText = selectLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
-					updateLease.Command.ExecuteNonQuery();
-					object result = selectLease.Command.ExecuteScalar();
-					tran.Commit();
-					return new object[] { result };
+					using (OdbcTransaction tran = updateLease.Context.Connection.BeginTransaction())
+					{
+						updateLease.Command.Transaction = tran;
+						updateLease.Command.CommandText = updateLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
+						selectLease.Command.Transaction = tran;
+						selectLease.Command.CommandText = selectLease.Command.CommandText.Replace("@__tableId__@", this.physicalTableId.ToString());
+						updateLease.Command.ExecuteNonQuery();
+						object result = selectLease.Command.ExecuteScalar();
+						tran.Commit();
+						return new object[] { result };
+					}
 				}
 			}
 			catch
