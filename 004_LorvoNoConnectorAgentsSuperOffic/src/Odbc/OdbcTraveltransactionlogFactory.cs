@@ -692,7 +692,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                     command2 = updateSequenceCommand.Acquire(connection, false);
                     command1 = selectSequenceCommand.Acquire(connection, false);
 
-                    OdbcTransaction transaction1 = command2.Context.Connection.BeginTransaction();
+                    using (OdbcTransaction transaction1 = command2.Context.Connection.BeginTransaction())
+                    {
 
                     command2.Command.Transaction = transaction1;
                     command2.Command.CommandText = command2.Command.CommandText.Replace("@__tableId__@", physicalTableId.ToString());
@@ -707,6 +708,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                     transaction1.Commit();
 
                     return new object[] { value };
+                    }
                }
                catch
                {
