@@ -59,6 +59,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 
 			OdbcCommandLease updateSequence = null, selectSequence = null;
+			System.Data.IDbTransaction openTransaction = null;
 
 			try
 			{
@@ -67,6 +68,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
 				// set one transaction to both commands
 				var transaction = updateSequence.Context.Connection.BeginTransaction();
+				openTransaction = transaction;
 
 				// modify ranked command texts (parameters) - unable to use parameters there
 
@@ -88,10 +90,26 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			catch
 			{
+				if (openTransaction != null)
+				{
+					try
+					{
+						openTransaction.Rollback();
+					}
+					catch
+					{
+					}
+				}
+
 				return null;
 			}
 			finally
 			{
+				if (openTransaction != null)
+				{
+					openTransaction.Dispose();
+				}
+
 				if (updateSequence != null)
 				{
 					updateSequence.Dispose();
