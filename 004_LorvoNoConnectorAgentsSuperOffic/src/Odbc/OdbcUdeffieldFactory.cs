@@ -252,6 +252,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 
 			OdbcCommandLease updateSequence = null, selectSequence = null;
+			System.Data.IDbTransaction sequenceTransaction = null;
 
 			try
 			{
@@ -260,6 +261,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
 				// set one transaction to both commands
 				var transaction = updateSequence.Context.Connection.BeginTransaction();
+				sequenceTransaction = transaction;
 
 				// modify ranked command texts (parameters) - unable to use parameters there
 
@@ -285,6 +287,12 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			finally
 			{
+				if (sequenceTransaction != null)
+				{
+					// disposing an uncommitted transaction rolls it back
+					sequenceTransaction.Dispose();
+				}
+
 				if (updateSequence != null)
 				{
 					updateSequence.Dispose();
