@@ -59,6 +59,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 
 			OdbcCommandLease updateSequence = null, selectSequence = null;
+			System.Data.IDbTransaction currentTransaction = null;
 
 			try
 			{
@@ -67,6 +68,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
 				// set one transaction to both commands
 				var transaction = updateSequence.Context.Connection.BeginTransaction();
+				currentTransaction = transaction;
 
 				// modify ranked command texts (parameters) - unable to use parameters there
 
@@ -88,10 +90,25 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			catch
 			{
+				if (currentTransaction != null)
+				{
+					try
+					{
+						currentTransaction.Rollback();
+					}
+					catch
+					{
+					}
+				}
+
 				return null;
 			}
 			finally
 			{
+				if (currentTransaction != null)
+				{
+					currentTransaction.Dispose();
+				}
 				if (updateSequence != null)
 				{
 					updateSequence.Dispose();
