@@ -59,6 +59,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 
 			OdbcCommandLease updateSequence = null, selectSequence = null;
+			IDisposable transactionScope = null;
 
 			try
 			{
@@ -67,6 +68,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
 				// set one transaction to both commands
 				var transaction = updateSequence.Context.Connection.BeginTransaction();
+				// disposing an uncommitted transaction rolls it back
+				transactionScope = transaction;
 
 				// modify ranked command texts (parameters) - unable to use parameters there
 
@@ -92,6 +95,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			finally
 			{
+				if (transactionScope != null)
+				{
+					transactionScope.Dispose();
+				}
+
 				if (updateSequence != null)
 				{
 					updateSequence.Dispose();
