@@ -64,6 +64,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
 			OdbcCommandLease updateLease = null;
 			OdbcCommandLease selectLease = null;
+			OdbcTransaction transaction = null;
 			
 			try
 			{
@@ -74,7 +75,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 		
 				// Update then select in one transaction, so no other writer can bump the counter
 				// between them and hand out the same key.
-				OdbcTransaction transaction = ((OdbcConnection)updateLease.Context.Connection).BeginTransaction();
+				transaction = ((OdbcConnection)updateLease.Context.Connection).BeginTransaction();
 				
 				updateLease.Command.Transaction = transaction;
 				// The table number is spliced into the SQL text rather than bound as a parameter;
@@ -94,10 +95,15 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			catch
 			{
+				if (transaction != null)
+				{
+					try { transaction.Rollback(); } catch { }
+				}
 				return null;
 			}
 			finally
 			{
+				if (transaction != null) { transaction.Dispose(); }
 				if (updateLease != null) { updateLease.Dispose(); }
 				if (selectLease != null) { selectLease.Dispose(); }
 			}
