@@ -396,6 +396,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
 			OdbcCommandLease leaseUpdateSeq = null;
 			OdbcCommandLease leaseSelectSeq = null;
+			OdbcTransaction transaction = null;
 
 			try
 			{
@@ -404,7 +405,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
 				// Both commands run in one transaction, so the value read back is the one this
 				// increment produced and not another writer's.
-				OdbcTransaction transaction = leaseUpdateSeq.Context.Connection.BeginTransaction();
+				transaction = leaseUpdateSeq.Context.Connection.BeginTransaction();
 
 				leaseUpdateSeq.Command.Transaction = transaction;
 				// The placeholder is replaced in the leased command's own text; once the number is
@@ -425,6 +426,10 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			{
 				// Every failure, including a failed commit, is turned into a null key; callers
 				// must check for null.
+				if (transaction != null)
+				{
+					try { transaction.Rollback(); } catch { }
+				}
 				return null;
 			}
 			finally
@@ -433,6 +438,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 				// caller's connection is not released.
 				if (leaseUpdateSeq != null) leaseUpdateSeq.Dispose();
 				if (leaseSelectSeq != null) leaseSelectSeq.Dispose();
+				if (transaction != null) transaction.Dispose();
 			}
 		}
 	}
