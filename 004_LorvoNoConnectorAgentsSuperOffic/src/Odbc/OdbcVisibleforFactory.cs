@@ -114,13 +114,14 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 
 			OdbcCommandLease leaseUpdateSeq = null;
 			OdbcCommandLease leaseSelectSeq = null;
+			OdbcTransaction transaction = null;
 
 			try
 			{
 				leaseUpdateSeq = this.updateSequenceCommand.Acquire(connection, false);
 				leaseSelectSeq = this.selectSequenceCommand.Acquire(connection, false);
 
-				OdbcTransaction transaction = leaseUpdateSeq.Context.Connection.BeginTransaction();
+				transaction = leaseUpdateSeq.Context.Connection.BeginTransaction();
 
 				leaseUpdateSeq.Command.Transaction = transaction;
 				// Replaces the table-number placeholder in the command text before execution.
@@ -143,6 +144,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			finally
 			{
+				// Disposing an uncommitted transaction rolls it back.
+				if (transaction != null) transaction.Dispose();
 				if (leaseUpdateSeq != null) leaseUpdateSeq.Dispose();
 				if (leaseSelectSeq != null) leaseSelectSeq.Dispose();
 			}
