@@ -132,7 +132,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
                          addressId,
                          ownerId,
                          atypeIdx,
-                         zipcode,
+                         zipcode ?? (object)DBNull.Value,
                          city ?? (object)DBNull.Value,
                          state ?? (object)DBNull.Value,
                          county ?? (object)DBNull.Value,
