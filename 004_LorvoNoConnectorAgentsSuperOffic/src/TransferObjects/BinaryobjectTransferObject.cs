@@ -61,13 +61,13 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 		#region ITransferObject Members
 
 		/// <summary>
-		/// conceptualType is passed without a DBNull mapping, so a null goes out as null. mimeType,
-		/// description, extraInfo and binaryData become DBNull.Value when null.
+		/// conceptualType, mimeType, description, extraInfo and binaryData become DBNull.Value
+		/// when null.
 		/// </summary>
 		object[] ITransferObject.GetObject()
 		{
 			return new object[] {	binaryObjectId, 
-									conceptualType, 
+									conceptualType == null? (object) DBNull.Value : (object) conceptualType, 
 									mimeType == null? (object) DBNull.Value : (object) mimeType, 
 									description == null? (object) DBNull.Value : (object) description, 
 									originalSize, 
