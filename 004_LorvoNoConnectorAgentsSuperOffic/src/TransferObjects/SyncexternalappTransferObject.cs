@@ -136,34 +136,34 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         }
 
         /// <summary>
-        /// This method always uses direct casts, whatever is passed as typeConverter. The values
-        /// must be exact boxed ints or strings, or DBNull for the nullable ones.
+        /// This method converts numeric columns with Convert.ToInt32 and casts string columns
+        /// directly, whatever is passed as typeConverter. DBNull is accepted for the nullable ones.
         /// </summary>
         void ITransferObject.SetObject(IFactoryTypeConverter typeConverter, object[] values)
         {
-                // The key column must be a boxed int. DBNull or a different numeric type throws
+                // The key column must be numeric. DBNull throws
                 // InvalidCastException.
-                this.syncexternalappId = (int)values[0];
-                this.associateId = (System.Nullable<int>)(values[1] == DBNull.Value ? null : values[1]);
-                this.appointmentId = (System.Nullable<int>)(values[2] == DBNull.Value ? null : values[2]);
-                this.contactId = (System.Nullable<int>)(values[3] == DBNull.Value ? null : values[3]);
-                this.personId = (System.Nullable<int>)(values[4] == DBNull.Value ? null : values[4]);
-                this.doBy = (System.Nullable<int>)(values[5] == DBNull.Value ? null : values[5]);
+                this.syncexternalappId = Convert.ToInt32(values[0]);
+                this.associateId = values[1] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[1]);
+                this.appointmentId = values[2] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[2]);
+                this.contactId = values[3] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[3]);
+                this.personId = values[4] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[4]);
+                this.doBy = values[5] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[5]);
                 this.externalId = (string)(values[6] == DBNull.Value ? null : values[6]);
                 this.subject = (string)(values[7] == DBNull.Value ? null : values[7]);
                 this.location = (string)(values[8] == DBNull.Value ? null : values[8]);
                 this.startTime = (string)(values[9] == DBNull.Value ? null : values[9]);
                 this.endTime = (string)(values[10] == DBNull.Value ? null : values[10]);
-                this.sensitivity = (System.Nullable<int>)(values[11] == DBNull.Value ? null : values[11]);
-                this.reminderSet = (System.Nullable<int>)(values[12] == DBNull.Value ? null : values[12]);
+                this.sensitivity = values[11] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[11]);
+                this.reminderSet = values[12] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[12]);
                 this.lastModificationTime = (string)(values[13] == DBNull.Value ? null : values[13]);
-                this.type = (System.Nullable<int>)(values[14] == DBNull.Value ? null : values[14]);
-                this.allday = (System.Nullable<int>)(values[15] == DBNull.Value ? null : values[15]);
-                this.recurring = (System.Nullable<int>)(values[16] == DBNull.Value ? null : values[16]);
-                this.startdate = (System.Nullable<int>)(values[17] == DBNull.Value ? null : values[17]);
-                this.enddate = (System.Nullable<int>)(values[18] == DBNull.Value ? null : values[18]);
-                this.busystatus = (System.Nullable<int>)(values[19] == DBNull.Value ? null : values[19]);
-                this.updateddate = (System.Nullable<int>)(values[20] == DBNull.Value ? null : values[20]);
+                this.type = values[14] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[14]);
+                this.allday = values[15] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[15]);
+                this.recurring = values[16] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[16]);
+                this.startdate = values[17] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[17]);
+                this.enddate = values[18] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[18]);
+                this.busystatus = values[19] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[19]);
+                this.updateddate = values[20] == DBNull.Value ? (System.Nullable<int>)null : Convert.ToInt32(values[20]);
         }
     }
 }
