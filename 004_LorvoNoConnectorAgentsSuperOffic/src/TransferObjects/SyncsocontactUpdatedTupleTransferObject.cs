@@ -39,13 +39,13 @@ public class SyncsocontactUpdatedTupleTransferObject : ITransferObject,IPrimaryK
     }
 	
     /// <summary>
-    /// This type ignores typeConverter and always casts directly, so a boxed value that is not
-    /// exactly an int throws InvalidCastException, even when a converter is passed.
+    /// This type converts each non-null value to int, so any numeric id type returned
+    /// by the provider is accepted.
     /// </summary>
     void ITransferObject.SetObject(IFactoryTypeConverter typeConverter,object[] values)
     {
-        this.contactId = (Nullable<int>)(values[0] == DBNull.Value ? null : values[0]);
-        this.personId = (Nullable<int>)(values[1] == DBNull.Value ? null : values[1]);
+        this.contactId = (values[0] == null || values[0] == DBNull.Value) ? (Nullable<int>)null : Convert.ToInt32(values[0]);
+        this.personId = (values[1] == null || values[1] == DBNull.Value) ? (Nullable<int>)null : Convert.ToInt32(values[1]);
     }
 }
 }
