@@ -135,7 +135,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
             // The title column is nullable and follows the same null to DBNull rule as the other
             // strings.
             values[27] = this.mrmrs ?? (object) DBNull.Value; 			
-            values[28] = this.firstname; 			
+            values[28] = this.firstname ?? (object) DBNull.Value; 			
             values[29] = this.lastname ?? (object) DBNull.Value; 			
             return values;
         }
