@@ -124,11 +124,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         /// <returns>object[] contains the objects off the TransferObject.</returns>
         object[] ITransferObject.GetObject()
         {
-            // Sixteen values in the column order SetObject reads, 0 to 15. Only groupName,
-            // description and the three flag fields are turned into DBNull.Value when null;
-            // locationCode, regionName, cities and shortName are passed as they are, so a null
-            // there reaches the writer as a plain null.
-            return new object[] { tZLocationId, countryId, locationCode, (groupName == null ? DBNull.Value : (object)groupName), regionName, cities, shortName, (description == null ? DBNull.Value : (object)description), (isBuiltIn == null ? DBNull.Value : (object)isBuiltIn.Value), (isActive == null ? DBNull.Value : (object)isActive.Value), (isDeleted == null ? DBNull.Value : (object)isDeleted.Value), registered, registeredAssociateId, updated, updatedAssociateId, updatedCount };
+            // Sixteen values in the column order SetObject reads, 0 to 15. The nullable string
+            // columns and the three flag fields are turned into DBNull.Value when null.
+            return new object[] { tZLocationId, countryId, (locationCode == null ? DBNull.Value : (object)locationCode), (groupName == null ? DBNull.Value : (object)groupName), (regionName == null ? DBNull.Value : (object)regionName), (cities == null ? DBNull.Value : (object)cities), (shortName == null ? DBNull.Value : (object)shortName), (description == null ? DBNull.Value : (object)description), (isBuiltIn == null ? DBNull.Value : (object)isBuiltIn.Value), (isActive == null ? DBNull.Value : (object)isActive.Value), (isDeleted == null ? DBNull.Value : (object)isDeleted.Value), registered, registeredAssociateId, updated, updatedAssociateId, updatedCount };
         }
 
         /// <summary>
