@@ -102,8 +102,8 @@ namespace LorvoNo.Connector.Google.Helpers
                         }
                     }
 
-                    // Paging stops when a response has no nextPageToken or cannot be read as JSON.
-                    if (responseObject != null && !String.IsNullOrWhiteSpace(responseObject.nextPageToken))
+                    // Paging stops when only the first page is asked for, or when a response has no nextPageToken or cannot be read as JSON.
+                    if (retrieveAllResults && responseObject != null && !String.IsNullOrWhiteSpace(responseObject.nextPageToken))
                     {
                         requestUri = GetRequestUrl(domainName, responseObject.nextPageToken, maxResults);
 
