@@ -71,7 +71,7 @@ namespace LorvoNo.Connector.Google.Messages
                 RegisterFieldSource<string>("Title", () => this.message.Title);
                 RegisterFieldSource<string>("FirstName", () => this.message.Name.GivenName);
                 RegisterFieldSource<string>("JobTitle", () => this.GetOrganization().JobDescription);
-                RegisterFieldSource<string>("MiddleName", () => this.message.Name.NamePrefix);
+                RegisterFieldSource<string>("MiddleName", () => this.message.Name.AdditionalName);
                 RegisterFieldSource<string>("LastName", () => this.message.Name.FamilyName);
                 RegisterFieldSource<string>("Email1Address", () => this.message.PrimaryEmail.Value);
 
