@@ -66,10 +66,9 @@ namespace LorvoNo.Connector.Google.Messages
                 RegisterFieldSource("Start", () => ParseDate(msg.Due));
                 RegisterFieldSource("End", () => ParseDate(msg.Due));
                 RegisterFieldSource<bool>("IsRecurring", () => false);
-                // Completion is judged only by whether the Completed string is non-empty; its date
-                // is not parsed.
+                // Completion is judged only by whether the Completed string is non-empty.
                 RegisterFieldSource("Completed", () => !string.IsNullOrEmpty(msg.Completed));
-                RegisterFieldSource("CompletedDate", () => DateTime.Now);
+                RegisterFieldSource("CompletedDate", () => ParseDate(msg.Completed));
                 RegisterFieldSource("Sensitivity", () => 0); // 0: Normal, 1: Personal, 2: Private, 3: Confidential
                 RegisterFieldSource("ReminderSet", () => false);
                 RegisterFieldSource("ReminderMinutesBeforeStart", () => 0);
@@ -89,7 +88,7 @@ namespace LorvoNo.Connector.Google.Messages
             {
                 // CDO/Outlook sometimes picks only \r or \n for \r\n from the original notes, and does not transfer the rest appropriately.
                 // It may be more appropriate to do this processing in CDO, but for now it's here.
-                return message.Notes.Replace("\r", "").Replace("\n", "\r\n");
+                return message.Notes.Replace("\r\n", "\n").Replace("\r", "\n").Replace("\n", "\r\n");
             }
             return String.Empty;
         }
