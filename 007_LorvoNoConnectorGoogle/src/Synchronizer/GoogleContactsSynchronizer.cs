@@ -475,7 +475,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                 businessOrganization.JobDescription = message.JobTitle.Value.String;
 
             if (Field.IsAvailable(message.MiddleName)) { 
-                contact.Name.NamePrefix = message.MiddleName.Value.String;
+                contact.Name.AdditionalName = message.MiddleName.Value.String;
                 if (!String.IsNullOrWhiteSpace(message.MiddleName.Value.String)) {
                     if (fullName.Length > 0) fullName.Append(" ");
                     fullName.Append(message.MiddleName.Value.String);

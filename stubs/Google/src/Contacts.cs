@@ -84,7 +84,7 @@ namespace Google.GData.Extensions
         public string GivenName { get; set; }
         public string FamilyName { get; set; }
         public string FullName { get; set; }
-        public string NamePrefix { get; set; }
+        public string AdditionalName { get; set; }
     }
 
     public class Organization
