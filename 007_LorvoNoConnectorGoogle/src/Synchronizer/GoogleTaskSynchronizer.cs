@@ -140,16 +140,19 @@ namespace LorvoNo.Connector.Google.Synchronizer
                     // SyncId updates or User Deletes.
                     if (!isDeleted)
                     {
-                        // A non-deleted task with an ignore-set entry was written by this
-                        // synchronizer itself, so the entry is consumed once and the change is not
-                        // queued back, which would loop.
+                        // A non-deleted task whose ignore-set entry matches its updated date was
+                        // written by this synchronizer itself, so the entry is consumed once and the
+                        // change is not queued back, which would loop.
                         var ignoredDate = Synchronizer.Agent.IgnoreSet.GetIgnoredUpdatedDate(task.Id);
 
                         if (ignoredDate.HasValue)
                         {
-                            Log(Logger.Level.Noise, "Synchronize", "Ignoring synchronizer update.");
                             Synchronizer.Agent.IgnoreSet.RemoveIgnoredUpdatedDate(task.Id);
-                            isIgnored = true;
+                            if (thisUpdated <= ignoredDate.Value)
+                            {
+                                Log(Logger.Level.Noise, "Synchronize", "Ignoring synchronizer update.");
+                                isIgnored = true;
+                            }
                         }
                     }
 
@@ -245,9 +248,9 @@ namespace LorvoNo.Connector.Google.Synchronizer
 
             if(Field.IsAvailable(message.Completed))
             {
-                // The completion stamp reuses the due value just set, so a completed message with
-                // no start leaves Completed null and the status below stays "needsAction".
-                task.Completed = message.Completed.Value.Bool ? task.Due : null;
+                // The completion stamp reuses the due value just set; with no start, the task's own
+                // completion stamp is kept, or the current time is used for a new one.
+                task.Completed = message.Completed.Value.Bool ? (task.Due ?? task.Completed ?? DateTime.UtcNow.ToString("o")) : null;
             }
 
             // Status is derived from Completed rather than set separately, so an unavailable
