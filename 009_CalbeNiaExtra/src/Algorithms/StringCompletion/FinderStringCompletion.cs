@@ -4,8 +4,8 @@ namespace CalbeNia.Extra.Algorithms.StringCompletion
     using System.Linq;
 
     /// <summary>
-    /// Prefix completion over a sorted list. Matches for a prefix sit next to each other in sort
-    /// order.
+    /// Prefix completion over a sorted list. When case is ignored, matches for a prefix sit next
+    /// to each other in sort order.
     /// </summary>
     public class FinderStringCompletion : IStringCompletion
     {
@@ -61,8 +61,8 @@ namespace CalbeNia.Extra.Algorithms.StringCompletion
         }
 
         /// <summary>
-        /// Returns all strings that start with text. Once a match is found, the first later miss
-        /// ends the scan, because sorted matches are contiguous.
+        /// Returns all strings that start with text. When case is ignored, once a match is found,
+        /// the first later miss ends the scan, because sorted matches are contiguous.
         /// </summary>
         public string[] Complete(string text)
         {
@@ -78,7 +78,7 @@ namespace CalbeNia.Extra.Algorithms.StringCompletion
                         found = true;
                         retVal.Add(entry.Key);
                     }
-                    else if(found)
+                    else if(found && !CaseSensitive)
                     {
                         break;
                     }
