@@ -48,12 +48,16 @@ namespace CalbeNia.Extra.Algorithms.StringCompletion
 
         /// <summary>
         /// Returns one string: the path from the root to the deepest node matched by text. text
-        /// must be non-empty, since text[0] is read. A first letter with no root yields a null
-        /// node.
+        /// must be non-empty, since text[0] is read. A first letter with no root yields an empty
+        /// array.
         /// </summary>
         public string[] Complete(string text)
         {
             INode<char> uniquePath = FindUniquePath(text);
+            if (uniquePath == null)
+            {
+                return new string[0];
+            }
             return new string[] { MakeString(uniquePath) };
         }
         #region private
