@@ -35,7 +35,7 @@ namespace CalbeNia.Extra.Collections
                     bestResult = current;
                 }
             }
-            if (bestResult != null)
+            if (bestResult != null && bestResult.RangeValue <= value)
             {
                 return bestResult.Value;
             }
@@ -67,7 +67,7 @@ namespace CalbeNia.Extra.Collections
                     }
                 }
             }
-            if (bestResult != null)
+            if (bestResult != null && bestResult.RangeValue >= value)
             {
                 return bestResult.Value;
             }
