@@ -39,7 +39,7 @@ namespace CalbeNia.Extra.Collections
         {
             foreach (TValue val in this)
             {
-                if (val.Equals(item))
+                if (EqualityComparer<TValue>.Default.Equals(val, item))
                 {
                     return true;
                 }
@@ -94,7 +94,7 @@ namespace CalbeNia.Extra.Collections
         {
             foreach (KeyValuePair<TKey, TValue> pair in collection)
             {
-                if (pair.Value.Equals(item))
+                if (EqualityComparer<TValue>.Default.Equals(pair.Value, item))
                 {
                     collection.Remove(pair);
                     return true;
