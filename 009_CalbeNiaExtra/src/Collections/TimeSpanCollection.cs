@@ -129,6 +129,7 @@ namespace CalbeNia.Extra.Collections
                 if (entries[entries.Count - 1].Value.CompareTo(entry.Value) == 0)
                 {
                     entries[entries.Count - 1].TimeSpan += entry.TimeSpan;
+                    return;
                 }
             }
             entries.Add(entry);
