@@ -65,7 +65,7 @@ namespace CalbeNia.Http
         /// <param name="x509cert">Filename</param>
         public void LoadCertificateFromFile(string x509cert)
         {
-            certificate = X509Certificate.CreateFromCertFile(x509cert);
+            certificate = new X509Certificate2(x509cert);
         }
     }
 }
