@@ -116,7 +116,7 @@ namespace CalbeNia.Http
 
             if (responseStream != null && responseHeaders.ContainsKey("Content-Length") == false) {
                 try {
-                    WriteLine(stream, "Content-Length: " + responseStream.Length);
+                    WriteLine(stream, "Content-Length: " + (responseStream.Length - responseStream.Position));
                 }
                 catch {
                 }
