@@ -110,7 +110,10 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Linking.Providers
           linkPoints.Add(linkPoint);
           // When several servers are loaded, a later server's entry for the same address replaces
           // the earlier one in the map.
-          emailMap[user.Email] = linkPoint;
+          if (user.Email != null)
+          {
+            emailMap[user.Email] = linkPoint;
+          }
         }
 
         return true;
