@@ -19,7 +19,7 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Entities
     {
       if (to1 is int)
       {
-        return object.Equals((int)to1, (int)to2);
+        return object.Equals(to1, to2);
       }
       if (to1 is int?)
       {
@@ -31,13 +31,13 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Entities
       }
       if (to1 is short)
       {
-        return object.Equals((short)to1, (short)to2);
+        return object.Equals(to1, to2);
       }
       if (to1 is short?)
       {
         return object.Equals(((short?)to1).GetValueOrDefault(), ((short?)to2).GetValueOrDefault());
       }
-      return to1.Equals(to2);
+      return object.Equals(to1, to2);
     }
   }
 }
