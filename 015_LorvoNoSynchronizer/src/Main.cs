@@ -102,7 +102,7 @@ namespace LorvoNo.Synchronizer
 
             try
             {
-                if (applicationMutex == null || !applicationMutex.WaitOne(10,false))
+                if (applicationMutex != null && !applicationMutex.WaitOne(10,false))
                 {
                     MessageBox.Show("There's already an instance of the Synchronizer running!");
                     Application.Exit();
@@ -312,7 +312,7 @@ namespace LorvoNo.Synchronizer
                     }
                     catch (Exception) { }
 
-                    string newId = string.Empty;
+                    string newId = task.ExternalId;
                     string newInstanceId = string.Empty;
 
                     if (isExchange)
@@ -355,7 +355,7 @@ namespace LorvoNo.Synchronizer
                     }
                     catch (Exception) { }
 
-                    string newId = string.Empty;
+                    string newId = contact.ExternalId;
                     string newInstanceId = string.Empty;
 
                     if (isExchange)
@@ -398,7 +398,7 @@ namespace LorvoNo.Synchronizer
                     }
                     catch (Exception) { }
 
-                    string newId = string.Empty;
+                    string newId = selection.ExternalId;
                     string newInstanceId = string.Empty;
 
                     if (isExchange)
