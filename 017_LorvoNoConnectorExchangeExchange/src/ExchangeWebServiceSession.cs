@@ -347,6 +347,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices
 
                             if (!item.TryGetProperty(agentEmail, out emailAddress) || string.IsNullOrEmpty(emailAddress) || !emailAddress.Contains("@"))
                             {
+                                emailAddress = string.Empty;
                                 foreach (EmailAddressKey emailkey in new EmailAddressKey[] { EmailAddressKey.EmailAddress1, EmailAddressKey.EmailAddress2, EmailAddressKey.EmailAddress3 })
                                 {
                                     if (item.EmailAddresses.TryGetValue(emailkey, out emailkey1) && string.IsNullOrEmpty(emailAddress))
