@@ -93,10 +93,10 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices
             }
 
             if ( _state.SynchronizeTask
-                && !this.IsFolderCreated(WellKnownFolderName.Contacts))
+                && !this.IsFolderCreated(WellKnownFolderName.Tasks))
             {
-                Logger.Log(Logger.Level.Error, "Contact folder for user: " + _accountName + " does not exist!");
-                throw new InvalidOperationException("Contact folder for user: " + _accountName + " does not exist!");
+                Logger.Log(Logger.Level.Error, "Task folder for user: " + _accountName + " does not exist!");
+                throw new InvalidOperationException("Task folder for user: " + _accountName + " does not exist!");
             }
         }
 
