@@ -439,12 +439,14 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
             return _iterator;
         }
         /// <summary>
-        /// This requires InitializeRecurrencePattern to have produced _iterator. Deleted
+        /// This uses the _iterator produced by InitializeRecurrencePattern. Deleted
         /// occurrences are passed along so the iterator can account for them when it computes the
-        /// position of originalStartDate. It returns -1 when the date is not found.
+        /// position of originalStartDate. It returns -1 when the date is not found or there is no
+        /// iterator.
         /// </summary>
         protected int FindIndexOfOccurrence(DateTime originalStartDate)
         {
+            if (_iterator == null) return -1;
             if (AppointmentItem.DeletedOccurrences != null)
             {
                 return _iterator.FindIndex(originalStartDate, 
