@@ -95,13 +95,13 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
 
         public string BusinessTelephoneNumber
         {
-            get { return ContactItem.PhoneNumbers[PhoneNumberKey.BusinessPhone]; }
+            get { string number; ContactItem.PhoneNumbers.TryGetValue(PhoneNumberKey.BusinessPhone, out number); return number; }
             set { ContactItem.PhoneNumbers[PhoneNumberKey.BusinessPhone] = GetSafeValue(value); }
         }
 
         public string BusinessFaxNumber
         { 
-            get { return ContactItem.PhoneNumbers[PhoneNumberKey.BusinessFax]; }
+            get { string number; ContactItem.PhoneNumbers.TryGetValue(PhoneNumberKey.BusinessFax, out number); return number; }
             set { ContactItem.PhoneNumbers[PhoneNumberKey.BusinessFax] = GetSafeValue(value); }
         }
 
@@ -209,13 +209,13 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
 
         public string HomeTelephoneNumber
         { 
-            get { return ContactItem.PhoneNumbers[PhoneNumberKey.HomePhone]; }
+            get { string number; ContactItem.PhoneNumbers.TryGetValue(PhoneNumberKey.HomePhone, out number); return number; }
             set { ContactItem.PhoneNumbers[PhoneNumberKey.HomePhone] = GetSafeValue(value); }
         }
 
         public string MobileTelephoneNumber
         { 
-            get { return ContactItem.PhoneNumbers[PhoneNumberKey.MobilePhone]; }
+            get { string number; ContactItem.PhoneNumbers.TryGetValue(PhoneNumberKey.MobilePhone, out number); return number; }
             set { ContactItem.PhoneNumbers[PhoneNumberKey.MobilePhone] = GetSafeValue(value); }
         }
 
@@ -223,19 +223,19 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
         { 
             // PagerNumber is stored in the OtherTelephone slot, so both names read and write the
             // same value.
-            get { return ContactItem.PhoneNumbers[PhoneNumberKey.OtherTelephone]; }
+            get { string number; ContactItem.PhoneNumbers.TryGetValue(PhoneNumberKey.OtherTelephone, out number); return number; }
             set { ContactItem.PhoneNumbers[PhoneNumberKey.OtherTelephone] = GetSafeValue(value); }
         }
 
 		public string HomeFaxNumber
 		{
-		    get { return ContactItem.PhoneNumbers[PhoneNumberKey.HomeFax]; }
+		    get { string number; ContactItem.PhoneNumbers.TryGetValue(PhoneNumberKey.HomeFax, out number); return number; }
 			set { ContactItem.PhoneNumbers[PhoneNumberKey.HomeFax] = GetSafeValue(value); }
 		}
 
         public string Business2TelephoneNumber
 		{
-		    get { return ContactItem.PhoneNumbers[PhoneNumberKey.BusinessPhone2]; }
+		    get { string number; ContactItem.PhoneNumbers.TryGetValue(PhoneNumberKey.BusinessPhone2, out number); return number; }
 			set { ContactItem.PhoneNumbers[PhoneNumberKey.BusinessPhone2] = GetSafeValue(value); }
 		}
 
@@ -243,7 +243,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
         {
             // Only the Address part of the entry is returned; the Name is exposed separately
             // through Email1DisplayName.
-            get { return ContactItem.EmailAddresses[EmailAddressKey.EmailAddress1].Address; }
+            get { EmailAddress entry; return ContactItem.EmailAddresses.TryGetValue(EmailAddressKey.EmailAddress1, out entry) && entry != null ? entry.Address : null; }
             set
             {
                 // Empty input clears the slot only if it already exists, so clearing a contact
@@ -264,7 +264,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
 
         public string Email1DisplayName
         {
-            get { return ContactItem.EmailAddresses[EmailAddressKey.EmailAddress1].Name; }
+            get { EmailAddress entry; return ContactItem.EmailAddresses.TryGetValue(EmailAddressKey.EmailAddress1, out entry) && entry != null ? entry.Name : null; }
             set
             {
                 // The display name is written only when an address entry already exists, so set
@@ -279,7 +279,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
 
         public string Email2Address
         {
-            get { return ContactItem.EmailAddresses[EmailAddressKey.EmailAddress2].Address; }
+            get { EmailAddress entry; return ContactItem.EmailAddresses.TryGetValue(EmailAddressKey.EmailAddress2, out entry) && entry != null ? entry.Address : null; }
             set
             {
                 if (!string.IsNullOrEmpty(GetSafeValue(value)))
@@ -298,7 +298,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
 
         public string Email2DisplayName
         {
-            get { return ContactItem.EmailAddresses[EmailAddressKey.EmailAddress2].Name; }
+            get { EmailAddress entry; return ContactItem.EmailAddresses.TryGetValue(EmailAddressKey.EmailAddress2, out entry) && entry != null ? entry.Name : null; }
             set
             {
                 if (ContactItem.EmailAddresses.Contains(EmailAddressKey.EmailAddress2))
@@ -310,7 +310,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
 
         public string Email3Address
         {
-            get { return ContactItem.EmailAddresses[EmailAddressKey.EmailAddress3].Address; }
+            get { EmailAddress entry; return ContactItem.EmailAddresses.TryGetValue(EmailAddressKey.EmailAddress3, out entry) && entry != null ? entry.Address : null; }
             set
             {
                 if (!string.IsNullOrEmpty(GetSafeValue(value)))
@@ -329,7 +329,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
 
         public string Email3DisplayName
         {
-            get { return ContactItem.EmailAddresses[EmailAddressKey.EmailAddress3].Name; }
+            get { EmailAddress entry; return ContactItem.EmailAddresses.TryGetValue(EmailAddressKey.EmailAddress3, out entry) && entry != null ? entry.Name : null; }
             set
             {
                 if (ContactItem.EmailAddresses.Contains(EmailAddressKey.EmailAddress3))
