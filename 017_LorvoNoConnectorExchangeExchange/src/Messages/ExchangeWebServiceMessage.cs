@@ -213,8 +213,8 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
         /// </summary>
         public virtual void Save()
         {
-            // Any exception from validation, Save or Update is logged and swallowed, so callers
-            // are never told that a save failed.
+            // Any exception from validation, Save or Update is logged and rethrown, so callers
+            // are told that a save failed.
             try
             {
                 ValidateBeforeSave();
@@ -229,6 +229,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
             catch (Exception ex)
             {
                 Logger.Log(Logger.Level.Info, this.GetType().Name, "Save", "Unable to save appointment: " + ex.ToString());
+                throw;
             }
         }
 
