@@ -73,6 +73,8 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.ChangeSet
                 // On failure a sweeping agent is opened from the same saved state; changes already
                 // posted by the first agent may be posted again.
                 bool unsuccessful = !icsAgent.Synchronize();
+                bool swept = unsuccessful;
+                byte[] sweepState = null;
 
                 if (unsuccessful)
                 {
@@ -106,6 +108,16 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.ChangeSet
                             };
 
                             unsuccessful = !icsSweepAgent.Synchronize();
+                            if (!unsuccessful)
+                            {
+                                try
+                                {
+                                    sweepState = icsSweepAgent.State;
+                                }
+                                catch
+                                {
+                                }
+                            }
                         }
                     }
 
@@ -121,9 +133,8 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.ChangeSet
                 {
                     try
                     {
-                        // The state is always read from the incremental agent, even when the sweep
-                        // agent did the successful pass.
-                        state = icsAgent.State;
+                        // The state is read from the agent that did the successful pass.
+                        state = swept ? sweepState : icsAgent.State;
                     }
                     catch
                     {
