@@ -56,7 +56,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Identification
             // Both keys are fetched before either is checked, so a missing folder key is reported
             // only after the message key retries finish.
             EntryId msKey = GetSourceKey(message);
-            EntryId fsKey = folder.FolderSourceKey;
+            EntryId fsKey = folder == null ? null : folder.FolderSourceKey;
 
             if (msKey == null)
             {
@@ -82,6 +82,12 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Identification
 
             // The second element is the 6 byte tail (bytes 16 to 21); the folder part is taken
             // from the normalized folder key, not from the message key.
+            if (folder.FolderSourceKeyNormalized == null)
+            {
+                Logger.Log(Logger.Level.Error, "ExchangeIdentifierResolver", "Unable to retrieve Folder Source Key of message!");
+                return null;
+            }
+
             return new MessageId(msKey.Id, msKeyElements[1], folder.FolderSourceKeyNormalized.Id);
         }
 
@@ -92,7 +98,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Identification
             // Deleted messages cannot be queried, so the stored key itself is taken as the source
             // key and must pass the same 22 byte check.
             EntryId msKey = IdConverter.ToEntryId(messageKey);
-            EntryId fsKey = folder.FolderSourceKey;
+            EntryId fsKey = folder == null ? null : folder.FolderSourceKey;
 
             if (msKey == null)
             {
@@ -113,6 +119,12 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Identification
             }
 
             byte[][] msKeyElements = SpliceSourceKey(msKey.Id);
+
+            if (folder.FolderSourceKeyNormalized == null)
+            {
+                Logger.Log(Logger.Level.Error, "ExchangeIdentifierResolver", "Unable to retrieve Folder Source Key of message!");
+                return null;
+            }
 
             return new MessageId(msKey.Id, msKeyElements[1], folder.FolderSourceKeyNormalized.Id);
         }
