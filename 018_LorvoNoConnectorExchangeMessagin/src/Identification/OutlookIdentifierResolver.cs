@@ -50,7 +50,13 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Identification
 
             MessagingApiFolder folder = ((MessagingApiUserSession)user).GetFolder(folderType);
 
-            // The folder id is read without a null check here, unlike in MakeId.
+            if (folder == null || folder.FolderId == null)
+            {
+                Logger.Log(Logger.Level.Error, "OutlookIdentifierResolver", "Folder of message is unavailable!");
+                return null;
+            }
+
+            // The folder id is checked for null above, as in MakeId.
             EntryId entryId = SafeRetrieveEntryId(message);
             EntryId folderId = folder.FolderId;
 
@@ -78,6 +84,12 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Identification
         public IMessageId ResolveDeleted(IExchangeUserSession user, FolderType folderType, ExchangeId messageKey)
         {
             MessagingApiFolder folder = ((MessagingApiUserSession)user).GetFolder(folderType);
+
+            if (folder == null || folder.FolderId == null)
+            {
+                Logger.Log(Logger.Level.Error, "OutlookIdentifierResolver", "Folder of message is unavailable!");
+                return null;
+            }
 
             EntryId instanceKey = IdConverter.ToEntryId(messageKey);
             EntryId folderId = folder.FolderId;
