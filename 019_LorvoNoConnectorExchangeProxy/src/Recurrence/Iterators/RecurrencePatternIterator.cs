@@ -198,7 +198,6 @@ namespace LorvoNo.Connector.Exchange.Proxy.Recurrence.Iterators
                 pattern.ModifiedInstanceDates.Remove(exception.Exception.StartDateTime);
 
                 exception.Exception.StartDateTime = RecurrencePatternTools.ConvertDateToMinutesLocal(start);
-                exception.Exception.OriginalStartDate = exception.Exception.StartDateTime;
                 exception.Exception.EndDateTime = RecurrencePatternTools.ConvertDateToMinutesLocal(end);
             }
             // ModifiedInstanceDates is rebuilt from every exception instead of patched, so it
