@@ -277,10 +277,11 @@ namespace LorvoNo.Connector.Exchange.Proxy.Recurrence
 		private void SerializeExceptionString(string value)
 		{
 			// The outer size is one more than the inner length. Non-ASCII characters become '?'
-			// but keep the byte count equal to the length.
-			writer.Write16(value.Length + 1);
-			writer.Write16(value.Length);
-			writer.Write(Encoding.ASCII.GetBytes(value));
+			// and the lengths count the encoded bytes.
+			byte[] bytes = Encoding.ASCII.GetBytes(value);
+			writer.Write16(bytes.Length + 1);
+			writer.Write16(bytes.Length);
+			writer.Write(bytes);
 		}
 
 		/// <summary>
