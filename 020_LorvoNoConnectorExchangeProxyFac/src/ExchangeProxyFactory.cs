@@ -99,7 +99,8 @@ namespace LorvoNo.Connector.Exchange.Proxy.Factory
                 UserName = userName,
                 Password = password,
                 Domain = domain,
-                AllowInvalidSSLCertificates = true,
+                // A server the user names is trusted as the service URLs are; one found by discovery is checked.
+                AllowInvalidSSLCertificates = !string.IsNullOrEmpty(autoDiscoverUrl),
                 AccountEmailAddress = emailAddress,
                 Url = autoDiscoverUrl
             };
