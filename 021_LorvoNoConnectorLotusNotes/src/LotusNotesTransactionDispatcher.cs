@@ -90,10 +90,13 @@ namespace LorvoNo.Connector.Lotus.Notes
                 httpWebRequest.Method = "POST";
                 httpWebRequest.ContentType = "application/x-www-form-urlencoded; charset=utf-8";
                 httpWebRequest.ContentLength = body.Length;
-                var requestStream = httpWebRequest.GetRequestStream();
-                requestStream.Write(body, 0, body.Length);
-                requestStream.Flush();
-                var httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                using (var requestStream = httpWebRequest.GetRequestStream())
+                {
+                    requestStream.Write(body, 0, body.Length);
+                    requestStream.Flush();
+                }
+                using (var httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+                {
                 if (httpWebResponse.StatusCode != HttpStatusCode.OK)
                 {
                     Logger.Log(Logger.Level.Error, "LotusNotesTransferServer", "Error response from lotus notes: " + httpWebResponse.StatusCode + " " + httpWebResponse.StatusDescription);
@@ -102,7 +105,8 @@ namespace LorvoNo.Connector.Lotus.Notes
                 }
                 if (authType == AuthenticationType.Basic)
                     SetServerNeedsBasicAuthentication(serverAddress, userName, password);
-                responseString = new StreamReader(httpWebResponse.GetResponseStream()).ReadToEnd();
+                using (var reader = new StreamReader(httpWebResponse.GetResponseStream()))
+                    responseString = reader.ReadToEnd();
                 httpWebResponse.Close();
                 if (!String.IsNullOrEmpty(responseString))
                 {
@@ -128,6 +132,7 @@ namespace LorvoNo.Connector.Lotus.Notes
                 }
                 Logger.Log(Logger.Level.Error, "LotusNotesTransferServer", "Warning, empty response string!");
                 return new SonoTransaction();
+                }
             }
             catch (WebException ex)
             {
@@ -220,7 +225,7 @@ namespace LorvoNo.Connector.Lotus.Notes
             try
             {
                 var uri = new Uri(serverAddress);
-                uri = new Uri("http://" + uri.Host + ":" + uri.Port + "/names.nsf?Login");
+                uri = new Uri(uri.Scheme + "://" + uri.Host + ":" + uri.Port + "/names.nsf?Login");
 
                 var httpWebRequest = (HttpWebRequest)WebRequest.CreateDefault(uri);
                 httpWebRequest.ConnectionGroupName = serverAddress;
