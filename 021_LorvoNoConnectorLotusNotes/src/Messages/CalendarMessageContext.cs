@@ -160,12 +160,12 @@ namespace LorvoNo.Connector.Lotus.Notes.Messages
         }
 
         /// <summary>
-        /// Any CalendarType other than Appointment is exposed as a task. This requires a non-null
-        /// message.
+        /// Any CalendarType other than Appointment is exposed as a task; an instance built without
+        /// an entry takes its type from the work item.
         /// </summary>
         public override IMessageHandle GetInterface()
         {
-            if (message.CalendarType == CalendarType.Appointment)
+            if (message != null ? message.CalendarType == CalendarType.Appointment : typeof(IAppointmentMessage).Equals(workItem.MessageType))
             {
                 descriptor = MessageDescriptors.GetDescriptor(typeof(IAppointmentMessage));
                 connectorMessage = descriptor.MessageProxy.CreateInstance(this) as IAppointmentMessage;
@@ -199,7 +199,6 @@ namespace LorvoNo.Connector.Lotus.Notes.Messages
                 result.Add(message.CompletedDateTime ?? string.Empty);
                 result.Add(message.FreeTime ?? string.Empty);
                 result.Add(message.Private ?? string.Empty);
-                result.Add(DateTime.Now.Ticks.ToString());
                 if (!string.IsNullOrEmpty(message.ForceUpdateOnDateTime))
                 {
                     result.Add(DateTime.Now.Ticks.ToString());
