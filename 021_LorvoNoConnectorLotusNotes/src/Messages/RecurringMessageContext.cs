@@ -175,10 +175,9 @@ namespace LorvoNo.Connector.Lotus.Notes.Messages
 		/// <returns></returns>
 		public override IMessageHandle GetInterface()
 		{
-			// Any calendar type other than Appointment is treated as a task; this depends on
-			// message being set, so calling it on an instance built without a recurrence throws
-			// NullReferenceException.
-			if (message.CalendarType == CalendarType.Appointment)
+			// Any calendar type other than Appointment is treated as a task; an instance built
+			// without a recurrence takes its type from the work item.
+			if (message != null ? message.CalendarType == CalendarType.Appointment : typeof(IAppointmentMessage).Equals(workItem.MessageType))
 			{
 				descriptor = MessageDescriptors.GetDescriptor(typeof(IAppointmentMessage));
 				this.connectorMessage = descriptor.MessageProxy.CreateInstance(this) as IAppointmentMessage;
