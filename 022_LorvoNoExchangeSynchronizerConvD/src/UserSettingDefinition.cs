@@ -26,14 +26,11 @@ namespace LorvoNo.Exchange.Synchronizer.Conv.Definition
         /// </summary>
         public static T Get<T>(this IEnumerable<UserSettingDefinition> settings, String section, String key, T defaultValue = default(T))
         {
-            var value = settings.Where(setting =>
+            var definition = settings.FirstOrDefault(setting =>
                 String.Compare(setting.Key, key, true) == 0
-                && String.Compare(setting.Section, section, true) == 0)
-                .Select(setting => (T)Convert.ChangeType(setting.Value, typeof(T)))
-                .FirstOrDefault();
-            // A stored value equal to default(T), such as 0 or false, is replaced by defaultValue,
-            // so a saved zero can never be told apart from a missing entry.
-            return Equals(value, default(T)) ? defaultValue : value;
+                && String.Compare(setting.Section, section, true) == 0);
+            // Only a missing entry or value yields defaultValue; a stored 0 or false is returned as saved.
+            return definition == null || definition.Value == null ? defaultValue : (T)Convert.ChangeType(definition.Value, typeof(T));
         }
 
         /// <summary>
