@@ -79,7 +79,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Exporter
                 Delete<SyncsocontactConnector>(provider.Catalog.Syncsocontact, value => ranks.Contains(value.AssociateId.Value));
                 Delete<SynctaskConnector>     (provider.Catalog.Syncsotask,     value => ranks.Contains(value.AssociateId.Value));
                 Delete<SyncsoappConnector>    (provider.Catalog.Syncsoapp,      value => ranks.Contains(value.AssociateId.Value));
-                Delete<SynusersConnector>     (provider.Catalog.Syncusers,      value => ranks.Contains(value.AssociateId.Value));
+                Delete<SynusersConnector>     (provider.Catalog.Syncusers,      value => value.Rank == serverId && ranks.Contains(value.AssociateId.Value));
             }
             else
             {
@@ -101,7 +101,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Exporter
             Delete<SyncsocontactConnector>(provider.Catalog.Syncsocontact, value => value.AssociateId == associateId && ranks.Contains(value.AssociateId.Value));
             Delete<SynctaskConnector>     (provider.Catalog.Syncsotask    , value => value.AssociateId == associateId && ranks.Contains(value.AssociateId.Value));
             Delete<SyncsoappConnector>    (provider.Catalog.Syncsoapp     , value => value.AssociateId == associateId && ranks.Contains(value.AssociateId.Value));
-            Delete<SynusersConnector>     (provider.Catalog.Syncusers     , value => value.AssociateId == associateId && ranks.Contains(value.AssociateId.Value));
+            Delete<SynusersConnector>     (provider.Catalog.Syncusers     , value => value.AssociateId == associateId && value.Rank == serverId && ranks.Contains(value.AssociateId.Value));
         }
 				else
 				{
