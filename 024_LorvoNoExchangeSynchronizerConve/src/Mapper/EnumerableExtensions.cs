@@ -15,7 +15,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper
                 if (batch.Count == batchSize)
                 {
                     yield return batch;
-                    batch.Clear();
+                    batch = new List<T>();
                 }
             }
 
