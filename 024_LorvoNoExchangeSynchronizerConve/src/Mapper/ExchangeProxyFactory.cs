@@ -70,7 +70,8 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper
                 UserName = userName,
                 Password = password,
                 Domain = domain,
-                AllowInvalidSSLCertificates = true,
+                // A server the user names is trusted as the service URLs are; one found by discovery is checked.
+                AllowInvalidSSLCertificates = !string.IsNullOrEmpty(autoDiscoverUrl),
                 AccountEmailAddress = emailAddress,
                 Url = autoDiscoverUrl
             };
