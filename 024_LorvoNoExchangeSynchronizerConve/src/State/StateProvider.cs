@@ -26,10 +26,10 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.State
 				dc.ServerId = -1;
 
 			// When one associate is asked for, the selected row is wrapped in a one-item list. A
-			// missing row is not filtered out before its fields are read.
+			// missing row is filtered out before its fields are read.
 			var users = (associateId == 0 ?
 				provider.Catalog.Syncusers.SelectAll().ToList() :
-				new[] { provider.Catalog.Syncusers.SelectAssociate(associateId) }.ToList()).
+				new[] { provider.Catalog.Syncusers.SelectAssociate(associateId) }.Where(u => u != null).ToList()).
 				Where(user => 
 					{
 						// The user's Rank is compared with the server id; a null Rank counts as 0.
