@@ -108,7 +108,7 @@ namespace LorvoNo.SONO.Setup {
 
                 // Process - Child Directories
                 foreach (DirectoryInfo dir in dirInfo.GetDirectories()) {
-                    CopyFiles(dir.FullName, Path.Combine(Target, dir.Name), true);
+                    CopyFiles(dir.FullName, Path.Combine(Target, dir.Name), Overwrite);
                 }
 
                 // Process - Child Files
