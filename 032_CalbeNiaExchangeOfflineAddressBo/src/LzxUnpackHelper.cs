@@ -68,11 +68,13 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                     }
                 });
 
+                Task outputGrabber = Task.Factory.StartNew(() => OfflineAddressBookReader.CopyStream(proc.StandardOutput.BaseStream, msout));
+
                 OfflineAddressBookReader.CopyStream(input, proc.StandardInput.BaseStream);
                 proc.StandardInput.BaseStream.Flush();
                 proc.StandardInput.Close();
 
-                OfflineAddressBookReader.CopyStream(proc.StandardOutput.BaseStream, msout);
+                outputGrabber.Wait();
                 errorGrabber.Wait();
             }
 
