@@ -210,8 +210,8 @@ namespace CalbeNia.Journalling.Binding
             for (int i = 0; i < bindedProperties.Count; i++)
             {
                 // The value is taken from the model whose runtime type equals the property's
-                // declaring type. If no model matches, GetModel returns null and reading the value
-                // throws.
+                // declaring type, or else from the first model derived from it. If no model
+                // matches, GetModel returns null and reading the value throws.
                 values[i] = bindedProperties[i].WriteJournalRecordValue(GetModelValue(models, bindedProperties[i].Property));
             }
 
@@ -234,6 +234,14 @@ namespace CalbeNia.Journalling.Binding
                 }
             }
 
+            foreach (IJournalRecordBindable model in models)
+            {
+                if (property.DeclaringType.IsInstanceOfType(model))
+                {
+                    return model;
+                }
+            }
+
             return null;
         }
 
@@ -251,7 +259,7 @@ namespace CalbeNia.Journalling.Binding
             {
                 // Properties declared on other types are skipped, but position still advances so
                 // it stays aligned with the columns.
-                if (property.Property.DeclaringType.Equals(model.GetType()))
+                if (property.Property.DeclaringType.IsInstanceOfType(model))
                 {
                     // Seeks to an absolute position for each property, because skipped columns are
                     // never read.
