@@ -79,9 +79,9 @@ namespace CalbeNia.Journalling.Providers.SQLite
 
             command.CommandText = builder.ToString();
 
-            // SQLite reports no affected rows for DDL, so this result cannot be relied on to mean
-            // the table was created.
-            return command.ExecuteNonQuery() > 0;
+            command.ExecuteNonQuery();
+
+            return true;
         }
 
         public bool CreateIndex(string table, string column, bool unique)
@@ -92,7 +92,9 @@ namespace CalbeNia.Journalling.Providers.SQLite
             // column collides.
             command.CommandText = "CREATE " + (unique ? "UNIQUE " : "") + "INDEX idx_" + table + "_" + column + " ON " + table + " (" + column + ");";
 
-            return command.ExecuteNonQuery() > 0;
+            command.ExecuteNonQuery();
+
+            return true;
         }
 
         public bool TableExists(string tableName)
