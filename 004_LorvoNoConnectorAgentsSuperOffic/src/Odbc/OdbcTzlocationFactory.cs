@@ -103,6 +103,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 
 			OdbcCommandLease updateSequence = null, selectSequence = null;
+			System.Data.Odbc.OdbcTransaction transaction = null;
 
 			try
 			{
@@ -110,7 +111,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 				selectSequence = selectSequenceCommand.Acquire(connection, false);
 
 				// set one transaction to both commands
-				var transaction = updateSequence.Context.Connection.BeginTransaction();
+				transaction = updateSequence.Context.Connection.BeginTransaction();
 
 				// modify ranked command texts (parameters) - unable to use parameters there
 
@@ -136,6 +137,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			finally
 			{
+				if (transaction != null)
+				{
+					transaction.Dispose();
+				}
+
 				if (updateSequence != null)
 				{
 					updateSequence.Dispose();
