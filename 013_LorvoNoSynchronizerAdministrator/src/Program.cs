@@ -207,10 +207,10 @@ namespace LorvoNo.Synchronizer.Administrator
 
             try
             {
-                // A null mutex is treated as "another instance is running". The 10 ms wait only
-                // lets an abandoned or free mutex be taken, so a live second UI instance is
-                // refused.
-                if (applicationMutex == null || !applicationMutex.WaitOne(10, false))
+                // A null mutex (creation failed, as on virtualized servers) does not block the start.
+                // The 10 ms wait only lets an abandoned or free mutex be taken, so a live second UI
+                // instance is refused.
+                if (applicationMutex != null && !applicationMutex.WaitOne(10, false))
                 {
                     MessageControl.ShowWarning("There's already an instance of the Synchronizer Administrator running!");
                     Application.Exit();
