@@ -394,7 +394,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 				pathSeparator = "/";
 			}
 
-			return "http://" + uri.Host + ":" + uri.Port + pathSeparator + item.DomToSoPath;
+			return uri.Scheme + "://" + uri.Host + ":" + uri.Port + pathSeparator + item.DomToSoPath;
 		}
 
 		protected void DoServletStartup(object state)
