@@ -253,7 +253,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 
             foreach (SyncsotaskBookmark bookmark in mapSync.Values)
             {
-                if (bookmark.Visited == false)
+                DateTime bookmarkDate = SuperOfficeTools.ToDateTime(bookmark.SyncState.DoBy.GetValueOrDefault());
+                if (bookmark.Visited == false && bookmarkDate >= dateRangeStart && bookmarkDate <= dateRangeEnd)
                 {
                     Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "TaskRecurringMessage",
                         "Stale recurrance instance, deleting: TaskId = " + bookmark.SyncState.AppointmentId);
