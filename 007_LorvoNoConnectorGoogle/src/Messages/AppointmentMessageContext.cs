@@ -164,7 +164,7 @@ namespace LorvoNo.Connector.Google.Messages
         protected string GetBody()
         {
             if (message != null && !string.IsNullOrEmpty(message.Description))
-                return message.Description.Replace("\r", "").Replace("\n", "\r\n");
+                return message.Description.Replace("\r\n", "\n").Replace("\r", "\n").Replace("\n", "\r\n");
 
             return string.Empty;
         }

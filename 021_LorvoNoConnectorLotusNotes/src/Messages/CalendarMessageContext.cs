@@ -92,10 +92,9 @@ namespace LorvoNo.Connector.Lotus.Notes.Messages
 
         protected string GetBody()
         {
-            // Strips every CR, then expands each LF, so "a\r\nb" and "a\nb" both become "a\r\nb".
-            // A lone CR is dropped.
+            // Every line break, "a\r\nb", "a\nb" or a lone CR "a\rb", becomes "a\r\nb".
             if (message != null && !string.IsNullOrEmpty(message.Body))
-                return message.Body.Replace("\r", "").Replace("\n", "\r\n");
+                return message.Body.Replace("\r\n", "\n").Replace("\r", "\n").Replace("\n", "\r\n");
             else
                 return string.Empty;
         }

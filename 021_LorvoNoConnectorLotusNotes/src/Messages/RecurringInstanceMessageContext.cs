@@ -88,9 +88,9 @@ namespace LorvoNo.Connector.Lotus.Notes.Messages
 
         protected string GetBody()
         {
-            // All line breaks are normalised to CRLF and lone CRs are dropped.
+            // All line breaks, lone CRs included, are normalised to CRLF.
             if (message != null && !string.IsNullOrEmpty(message.Body))
-                return message.Body.Replace("\r", "").Replace("\n", "\r\n");
+                return message.Body.Replace("\r\n", "\n").Replace("\r", "\n").Replace("\n", "\r\n");
             else
                 return string.Empty;
         }
