@@ -120,7 +120,10 @@ namespace LorvoNo.Connector.Queue
 				return;
 			}
 
-			list.Remove(entry.SearchNode);
+			if(entry.SearchNode.List == list)
+			{
+				list.Remove(entry.SearchNode);
+			}
 
 			if(list.Count < 1)
 			{
