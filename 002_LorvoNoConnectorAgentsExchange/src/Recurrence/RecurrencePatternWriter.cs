@@ -246,9 +246,10 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence
 		/// </summary>
 		private void SerializeExceptionString( string value )
 		{
-			this.writer.Write16( value.Length + 1 );
-			this.writer.Write16( value.Length );
-			this.writer.Write( Encoding.ASCII.GetBytes( value ) );
+			byte[] bytes = Encoding.ASCII.GetBytes( value );
+			this.writer.Write16( bytes.Length + 1 );
+			this.writer.Write16( bytes.Length );
+			this.writer.Write( bytes );
 		}
 
 		/// <summary>

@@ -218,8 +218,6 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
 				this.pattern.ModifiedInstanceDates.Remove( exception.Exception.StartDateTime );
 
 				exception.Exception.StartDateTime = RecurrencePatternTools.ConvertDateToMinutesLocal( start );
-				// After an update, the original start is set equal to the new start.
-				exception.Exception.OriginalStartDate = exception.Exception.StartDateTime;
 				exception.Exception.EndDateTime = RecurrencePatternTools.ConvertDateToMinutesLocal( end );
 			}
 
