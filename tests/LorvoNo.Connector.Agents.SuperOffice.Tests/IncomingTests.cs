@@ -59,6 +59,23 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Tests
         }
 
         [Fact]
+        public void InstancesOfASeriesBeforeTheWindowAreKeptWhenTheSeriesChanges()
+        {
+            using (var crm = new Crm(config => { config.FollowUpSettings.DaysInPast = 0; config.FollowUpSettings.DaysInFuture = 10; }))
+            {
+                Func<IncomingContext> series = () => crm.Incoming("b2", Start, "Standup")
+                    .Set("IsRecurring", true)
+                    .Set<IRecurrencePatternIterator>("RecurrencePattern", new Daily(Start, 20));
+                Assert.Equal(MessageProcessingResult.Success, crm.Post<IAppointmentMessage>(MessageAction.Added, series()));
+                var past = crm.Scalar("SELECT MIN(appointment_id) FROM @syncsoapp WHERE associate_id = ? AND external_id = ?", crm.UserId, "b2");
+                crm.Scalar("UPDATE @syncsoapp SET do_by = ? WHERE appointment_id = ?", SuperOfficeTools.ToUnixTime(Start.AddDays(-30)), past);
+
+                Assert.Equal(MessageProcessingResult.Success, crm.Post<IAppointmentMessage>(MessageAction.Modified, series()));
+                Assert.NotNull(crm.Scalar("SELECT appointment_id FROM @appointment WHERE appointment_id = ?", past));
+            }
+        }
+
+        [Fact]
         public void TaskIsAddedChangedAndDeletedWithItsSyncState()
         {
             using (var crm = new Crm())

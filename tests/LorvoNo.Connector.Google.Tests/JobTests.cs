@@ -134,6 +134,28 @@ namespace LorvoNo.Connector.Google.Tests
         }
 
         [Fact]
+        public void ACompletedTaskWithoutADateStaysCompletedAndAGoogleEditBeforeTheNextRunComesBack()
+        {
+            using (var rig = new Rig())
+            {
+                var tasks = new TasksService(rig.Auth());
+                string list = tasks.Tasklists.List().Fetch().Items[0].Id;
+                var done = new CrmContext().Set("Subject", "Done").Set("Completed", true);
+                Assert.Equal(MessageProcessingResult.Success, rig.Post<ITaskMessage>(MessageAction.Add, done));
+                Assert.Equal("completed", tasks.Tasks.Get(list, done.GoogleId).Fetch().Status);
+
+                var own = new CrmContext().Set("Subject", "Own task").Set("Start", Start);
+                rig.Post<ITaskMessage>(MessageAction.Add, own);
+                System.Threading.Thread.Sleep(1100);
+                var edited = tasks.Tasks.Get(list, own.GoogleId).Fetch();
+                edited.Title = "Own task, edited on Google";
+                tasks.Tasks.Update(edited, list, edited.Id).Fetch();
+                rig.Google.Synchronize();
+                Assert.Equal("Own task, edited on Google", Subject(Drain(rig.Crm, 1).Single()));
+            }
+        }
+
+        [Fact]
         public void RecurringEventWithOneMovedOccurrenceComesAsInstancesWithTheMovedTime()
         {
             using (var rig = new Rig())

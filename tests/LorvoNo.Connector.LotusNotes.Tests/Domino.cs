@@ -223,9 +223,13 @@ namespace LorvoNo.Connector.Lotus.Notes.Tests
         public void RegisterEngine(Engine engine) { Engine = engine; }
         public void RegisterConnection(Connection connection) { Connection = connection; }
 
+        /// <summary>The hash of the last message, by which the CRM side tells a change from a repeat.</summary>
+        public string LastHash;
+
         public MessageProcessingResult PostMessage(IMessage message, MessageAction action)
         {
             var calendar = (ICalendarMessage)message;
+            LastHash = calendar.MessageHash.Value.GetValue<MessageHasher>().ComputeHashString();
             Received.Add(action + " " + (message is ITaskMessage ? "task" : "appointment") + " " + calendar.Subject.Value.String);
             return MessageProcessingResult.Success;
         }

@@ -36,6 +36,18 @@ namespace LorvoNo.Connector.Lotus.Notes.Tests
             Assert.Equal(MessageAction.Update + " appointment Review at eleven", domino.CrmSide.Next());
         }
 
+        /// <summary>The same Domino entry sent twice unchanged hashes the same, so the CRM side does not take it for a change.</summary>
+        [Fact]
+        public void AnUnchangedDominoEntryHashesTheSame()
+        {
+            var unid = domino.Run("change", "--user", Domino.Anna, "--title", "Audit", "--start", "2026-12-18T09:00", "--end", "2026-12-18T10:00");
+            Assert.Equal(MessageAction.Create + " appointment Audit", domino.CrmSide.Next());
+            var first = domino.CrmSide.LastHash;
+            domino.Run("change", "--user", Domino.Anna, "--id", unid, "--title", "Audit");
+            Assert.Equal(MessageAction.Create + " appointment Audit", domino.CrmSide.Next());
+            Assert.Equal(first, domino.CrmSide.LastHash);
+        }
+
         /// <summary>Domino answering with its login form: the dispatcher logs in at names.nsf?Login and sends again with the session.</summary>
         [Fact]
         public void SessionLoginIsMadeWhenDominoAsksForItAndAWrongPasswordFails()

@@ -93,6 +93,24 @@ namespace LorvoNo.Connector.Tests
         }
 
         [Fact]
+        public void TheRouterOutlivesAFailingPostAndPostsNothingWhileStopped()
+        {
+            Build();
+            sink.Handler = message => { if (message.Subject.Value.String == "Broken") throw new InvalidOperationException("down"); return MessageProcessingResult.Success; };
+            var broken = source.Post("Broken");
+            Until(() => !engine.FindQueueItems(broken).Any());
+            source.Post("Next");
+            Assert.Equal("Next", Next(sink));
+
+            engine.Stop();
+            source.Post("Later");
+            string early;
+            Assert.False(sink.Received.TryTake(out early, 2500), "a stopped router posted " + early);
+            engine.Start();
+            Assert.Equal("Later", Next(sink));
+        }
+
+        [Fact]
         public void QueuedItemsSurviveARestartThroughTheJournal()
         {
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db3");

@@ -59,6 +59,18 @@ namespace LorvoNo.SONO.Setup.Tests
         }
 
         [Fact]
+        public void DeployingTheDatabasesAgainKeepsTheFilesInSubfolders()
+        {
+            string source = Path.Combine(root, "files"), target = Path.Combine(root, "data", "lorvono");
+            Directory.CreateDirectory(Path.Combine(source, "mail"));
+            Directory.CreateDirectory(Path.Combine(target, "mail"));
+            File.WriteAllText(Path.Combine(source, "mail", "sono.nsf"), "new");
+            File.WriteAllText(Path.Combine(target, "mail", "sono.nsf"), "old");
+            controller.CopyFiles(source, target, false);
+            Assert.Equal("old", File.ReadAllText(Path.Combine(target, "mail", "sono.nsf")));
+        }
+
+        [Fact]
         public void MissingNotesIniStopsAndMissingServletsPropertiesIsCreated()
         {
             File.Delete(Path.Combine(root, "notes.ini"));
