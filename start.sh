@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts a program: ./start.sh "<program>" [arguments]
 # It runs bin/Debug/<program>.exe through a copy of the mono binary named <program>, so that the
-# process name and MainModule are the program's (PLAN.md), with MONO_IOMAP=all, under xvfb-run -a
+# process name and MainModule are the program's, with MONO_IOMAP=all, under xvfb-run -a
 # when no display is set.
 set -euo pipefail
 cd "$(dirname "$0")"
