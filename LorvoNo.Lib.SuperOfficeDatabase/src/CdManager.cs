@@ -105,9 +105,9 @@ namespace LorvoNo.Lib.SuperOfficeDatabase
 
                 // A requested step counts as applied only if dictionary name, step number and
                 // state all match one returned entry.
-                var findeded = result.Any(d => d.Name == stepInfo.DictionaryName && stepInfo.StepNumber == d.StepNumber && stepInfo.State == d.State);
+                var found = result.Any(d => d.Name == stepInfo.DictionaryName && stepInfo.StepNumber == d.StepNumber && stepInfo.State == d.State);
 
-                if (!findeded)
+                if (!found)
                 {
                     throw new ApplicationException(String.Format("There was an error applying dictionary {0} step {1} to the database! (State: {2})", stepInfo.DictionaryName, stepInfo.StepNumber, stepInfo.State));
                 }
@@ -119,8 +119,8 @@ namespace LorvoNo.Lib.SuperOfficeDatabase
             // step 3 alone.
             foreach (var maxStep in result.Where(n => n.StepNumber != Int32.MaxValue).GroupBy(n => n.Name).Select(g => g.Where(s => s.StepNumber == g.Max(d => d.StepNumber)).First()))
             {
-                var findeded = databaseModel.DictionarySteps.Any(d => d.Name == maxStep.Name && maxStep.StepNumber == d.StepNumber && maxStep.State == d.State);
-                if (!findeded)
+                var found = databaseModel.DictionarySteps.Any(d => d.Name == maxStep.Name && maxStep.StepNumber == d.StepNumber && maxStep.State == d.State);
+                if (!found)
                 {
                     throw new ApplicationException(String.Format("There was an error applying dictionary {0} step {1} to the database! (State: {2})", maxStep.Name, maxStep.StepNumber, maxStep.State));
                 }
