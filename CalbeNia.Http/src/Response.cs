@@ -136,11 +136,11 @@ namespace CalbeNia.Http
             {
                 byte[] buffer = new byte[4096];
                 while (true) {
-                    int readed = responseStream.Read(buffer, 0, buffer.Length);
-                    if (readed <= 0)
+                    int bytesRead = responseStream.Read(buffer, 0, buffer.Length);
+                    if (bytesRead <= 0)
                         break;
 
-                    stream.Write(buffer, 0, readed);
+                    stream.Write(buffer, 0, bytesRead);
                 }
             }
         }
