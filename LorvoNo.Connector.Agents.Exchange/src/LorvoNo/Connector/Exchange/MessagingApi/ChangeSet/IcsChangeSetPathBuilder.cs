@@ -12,8 +12,8 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.ChangeSet
 	{
 		public static String BuildStateFileDirectory()
 		{
-			String connfigurationPath	= ConfigurationPathHelper.GetPath();
-			String result				= System.IO.Path.Combine(connfigurationPath, "ICS");
+			String configurationPath	= ConfigurationPathHelper.GetPath();
+			String result				= System.IO.Path.Combine(configurationPath, "ICS");
 			if (!Directory.Exists(result))
 			{
 				// if we are unable to create the directory, simply put the state file
@@ -27,7 +27,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.ChangeSet
 				{
 					// Any failure to create the folder falls back to the configuration folder
 					// itself, so callers always get a directory.
-					result = connfigurationPath;
+					result = configurationPath;
 				}
 			}
 
@@ -38,7 +38,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.ChangeSet
 		/// The trailing dot separates the user part from a folder-type suffix, e.g. user 26 gives
 		/// "ics.state.0000001a.".
 		/// </summary>
-		public static String BuileStateFileNamePortion(Int32 userId)
+		public static String BuildStateFileNamePortion(Int32 userId)
 		{
 			// the format is ics.state.hex(userId).
 			return "ics.state." + userId.ToString("x08") + ".";
@@ -48,7 +48,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.ChangeSet
 		{
 			return System.IO.Path.Combine(
 				BuildStateFileDirectory(),
-				BuileStateFileNamePortion(userId)
+				BuildStateFileNamePortion(userId)
 				);
 		}
 
@@ -65,7 +65,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.ChangeSet
 			{
 				// The trailing dot in the prefix keeps one user's pattern from matching another id
 				// that shares its leading digits.
-				String[] files	= Directory.GetFiles(directory, BuileStateFileNamePortion(userId) + "*");
+				String[] files	= Directory.GetFiles(directory, BuildStateFileNamePortion(userId) + "*");
 				return files.Length > 0;
 			}
 			catch { }
@@ -79,7 +79,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.ChangeSet
 			try
 			{
 				List<String> files			= new List<string>();
-				String[]     temp           = Directory.GetFiles(directory, BuileStateFileNamePortion(userId) + "*");
+				String[]     temp           = Directory.GetFiles(directory, BuildStateFileNamePortion(userId) + "*");
 				foreach (String item in temp)
 				{
 					files.Add(item);
