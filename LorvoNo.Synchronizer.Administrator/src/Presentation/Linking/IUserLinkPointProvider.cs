@@ -10,7 +10,7 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Linking
     {
         bool LoadLinkPoints(UserLinkManagerProgressCallbackDelegate progressCallback);
 
-        UserLinkPoint ResolveByEmail(string stmpEmail);
+        UserLinkPoint ResolveByEmail(string smtpEmail);
 
         ICollection<UserLinkPoint> GetUserLinkPoints();
 

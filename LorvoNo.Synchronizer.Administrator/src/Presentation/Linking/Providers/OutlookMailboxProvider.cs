@@ -56,7 +56,7 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Linking.Providers
             return true;
         }
 
-        public UserLinkPoint ResolveByEmail(string stmpEmail)
+        public UserLinkPoint ResolveByEmail(string smtpEmail)
         {
             // Linear scan returning the first store whose address matches, ignoring case; with one
             // shared address that is always the first store.
@@ -64,7 +64,7 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Linking.Providers
             {
                 // Points with no address are skipped; a null argument throws once a point with an
                 // address is reached.
-                if (!string.IsNullOrEmpty(point.SmtpAddress) && point.SmtpAddress.ToLower() == stmpEmail.ToLower())
+                if (!string.IsNullOrEmpty(point.SmtpAddress) && point.SmtpAddress.ToLower() == smtpEmail.ToLower())
                 {
                     return point;
                 }
