@@ -355,7 +355,7 @@ namespace LorvoNo.Connector.Exchange.Proxy.Recurrence.Iterators
         /// not in the list is returned instead. For example, with occurrences on days 1, 2 and 3,
         /// and days 1 and 2 skipped, asking for day 1 returns 2.
         /// </summary>
-        public int FindIndex(DateTime orignalStartDate, params DateTime[] deletedOccurrencesToSkip)
+        public int FindIndex(DateTime originalStartDate, params DateTime[] deletedOccurrencesToSkip)
         {
 
             int instanceIndex = 0;
@@ -375,12 +375,12 @@ namespace LorvoNo.Connector.Exchange.Proxy.Recurrence.Iterators
                 }
                 else
                 {
-                    if (instance.StartDate.Date == orignalStartDate.Date)
+                    if (instance.StartDate.Date == originalStartDate.Date)
                     {
                         if (deletedOccurrencesToSkip != null)
                         {
                             //If the occurence is in the deleted list then simply go and find next occurence by setting requiredOccurenceFoundButItIsSkipped to true
-                            if (deletedOccurrencesToSkip.Any(occurrence => occurrence.Date == orignalStartDate.Date))
+                            if (deletedOccurrencesToSkip.Any(occurrence => occurrence.Date == originalStartDate.Date))
                             {
                                 Logger.Log(Logger.Level.Debug, GetType().Name, "FindIndex", "Skipping original start date occurrence (occurrence is deleted)");
                                 requiredOccurenceFoundButItIsSkipped = true;
@@ -394,7 +394,7 @@ namespace LorvoNo.Connector.Exchange.Proxy.Recurrence.Iterators
                     {
                         // Occurrences come out in ascending order, so once the target day has been
                         // passed it cannot appear later.
-                        if (instance.StartDate.Date > orignalStartDate.Date)
+                        if (instance.StartDate.Date > originalStartDate.Date)
                         {
                             return -1;
                         }
