@@ -45,13 +45,13 @@ namespace LorvoNo.Connector.Agents.SuperOffice.SDD
         /// </summary>
         public static readonly Lazy<Func<Context, object>> Instance = new Lazy<Func<Context, object>>(() =>
         {
-            return BuilAndInstantiate();
+            return BuildAndInstantiate();
         });
 
         [DllImport("ole32.dll", EntryPoint = "CLSIDFromProgID", CallingConvention = CallingConvention.StdCall)]
         static extern int CLSIDFromProgID([MarshalAs(UnmanagedType.LPWStr)] string lpszProgID, out Guid pclsid);
 
-        public static Func<Context, object> BuilAndInstantiate()
+        public static Func<Context, object> BuildAndInstantiate()
         {
             // Used when neither registry view yields a server path.
             var superOfficeLibPath = @"C:\Program Files (x86)\SuperOffice\SuperOffice Windows";
