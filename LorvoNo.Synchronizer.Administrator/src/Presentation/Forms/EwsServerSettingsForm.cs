@@ -291,7 +291,7 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Forms
 			base.Close();
 		}
 
-		private void LotusNotesServerSettingsForm_Load(object sender, EventArgs e)
+		private void EwsServerSettingsForm_Load(object sender, EventArgs e)
 		{
 			this.txtName.Focus();
 			this.txtName.Select();
@@ -606,7 +606,7 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Forms
 			base.Name = "EwsServerSettingsForm";
 			base.StartPosition = FormStartPosition.CenterParent;
 			this.Text = "Exchange Web Services server";
-			base.Load += new EventHandler(this.LotusNotesServerSettingsForm_Load);
+			base.Load += new EventHandler(this.EwsServerSettingsForm_Load);
 			this.groupBox1.ResumeLayout(false);
 			this.groupBox1.PerformLayout();
 			((ISupportInitialize)this.numRank).EndInit();

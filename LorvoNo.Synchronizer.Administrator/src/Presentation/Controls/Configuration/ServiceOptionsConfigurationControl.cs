@@ -181,7 +181,7 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Controls.Configuration
             return true;
         }
 
-        private void OptionsConfigurationControl_Load(object sender, EventArgs e)
+        private void ServiceOptionsConfigurationControl_Load(object sender, EventArgs e)
         {
             // The Load event can fire before a context is assigned, so the null check keeps the
             // default labels then.
@@ -351,7 +351,7 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Controls.Configuration
             this.Controls.Add(this.label1);
             this.Name = "ServiceOptionsConfigurationControl";
             this.Size = new Size(385, 343);
-            this.Load += new EventHandler(this.OptionsConfigurationControl_Load);
+            this.Load += new EventHandler(this.ServiceOptionsConfigurationControl_Load);
             ((ISupportInitialize)(this.nudServerRankId)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
