@@ -41,14 +41,14 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Linking.Providers
         {
             // The search prefix is asked for before the server settings are checked, so the user
             // is prompted even when loading then fails.
-            SonoTransaction resultXml = TransactionBuilder.SearchTransactionBuilder.Search(new SonoTransaction(), InputBox.Show("Give user prefix to search for: ", "M"));
+            SonoTransaction searchRequest = TransactionBuilder.SearchTransactionBuilder.Search(new SonoTransaction(), InputBox.Show("Give user prefix to search for: ", "M"));
        
             //we need all of the preferences
 
-            UserPreferenceList addressesFixedSized = context.UserConfigSystemWide.TechnicalSettings.LotesNotesServerAddresses;
+            UserPreferenceList serverAddresses = context.UserConfigSystemWide.TechnicalSettings.LotesNotesServerAddresses;
             // Returns false without touching the existing lists, so results from an earlier
             // successful load stay available.
-            if (addressesFixedSized == null || addressesFixedSized.Count < 1)
+            if (serverAddresses == null || serverAddresses.Count < 1)
             {
                 MessageBox.Show("No Lotus Notes servers configured. Please configure a server under the section 'Technical Settings'", "No servers configured");
                 return false;
@@ -78,28 +78,28 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Linking.Providers
             });
 
             //get the directory server
-            string directoryServer = null;
-            LotusNotesTechnicalSettingsConfigurationControl.ServerItem ServerInfo = null;
+            string directoryServerAddress = null;
+            LotusNotesTechnicalSettingsConfigurationControl.ServerItem directoryServer = null;
             // Entries are visited in ascending key order and the first one marked as directory
             // server wins.
             foreach (LotusNotesTechnicalSettingsConfigurationControl.ServerItem item in sortedDictionary.Values)
             {
                 if (item.UseAsDirectoryServer)
                 {
-                    directoryServer = item.Address;
-                    ServerInfo = item;
+                    directoryServerAddress = item.Address;
+                    directoryServer = item;
                     break;
                 }
             }
 
             // A marked entry with an empty address counts the same as no directory server.
-            if (string.IsNullOrEmpty(directoryServer))
+            if (string.IsNullOrEmpty(directoryServerAddress))
             {
                 MessageBox.Show("No Lotus Notes server configured as Directory Server. Please configure a server under the section 'Technical Settings' and set it as the Directory Server", "No servers configured as directory server");
                 return false;
             }
 
-            SonoTransaction searchResult = LotusNotesTransactionDispatcher.DispatchTransaction(ServerInfo.Address, ServerInfo.UserName, ServerInfo.Password, resultXml);
+            SonoTransaction searchResult = LotusNotesTransactionDispatcher.DispatchTransaction(directoryServer.Address, directoryServer.UserName, directoryServer.Password, searchRequest);
             // A failed dispatch also leaves the previous results in place.
             if (searchResult == null)
             {
