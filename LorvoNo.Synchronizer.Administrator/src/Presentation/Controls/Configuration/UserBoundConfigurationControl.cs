@@ -77,19 +77,19 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Controls.Configuration
         protected virtual void ResetUserConfigurationSection(UserConfig config, string section)
         {
             //clear individual preference settings
-            var updatedList = new List<Userpreference>();
+            var toDelete = new List<Userpreference>();
             //load user preferences from connector
             foreach (var userpreference in context.Provider.Catalog.Userpreference
                      .SelectPreferenceSection(UserpreferenceOwner.Individual, config.Associate.AssociateId, section))
             {
                 // The matches are copied into a list first, so no delete runs while the select is
                 // still being read.
-                updatedList.Add(userpreference);
+                toDelete.Add(userpreference);
 
             }
 
 
-            foreach (var item in updatedList)
+            foreach (var item in toDelete)
             {
                 // Each deleted preference is also logged against config.Id.
                 context.Provider.Catalog.Userpreference.Delete(item.UserpreferenceId);
@@ -121,15 +121,15 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Controls.Configuration
         }
 
         /// <summary>
-        /// Falls back to the first item when taskId has no entry in map; an empty combobox keeps
+        /// Falls back to the first item when id has no entry in map; an empty combobox keeps
         /// its current selection.
         /// </summary>
-        protected void SetComboBoxSelection<TModel>(IDictionary<int, TModel> map, ComboBox combobox, int taskId)
+        protected void SetComboBoxSelection<TModel>(IDictionary<int, TModel> map, ComboBox combobox, int id)
             where TModel : class
         {
             var selected = default(TModel);
 
-            if (map.TryGetValue(taskId, out selected))
+            if (map.TryGetValue(id, out selected))
             {
                 combobox.SelectedItem = selected;
             }
