@@ -481,13 +481,13 @@ namespace LorvoNo.Synchronizer.Configuration
 
         public DataProvider CreateDatabaseConnection()
         {
-            var settingsProvider = new DataProvider();
+            var provider = new DataProvider();
 
-            settingsProvider.DisableUnicode = DisableUnicode;
+            provider.DisableUnicode = DisableUnicode;
 
             try
             {
-                settingsProvider.OpenODBC(DatabaseDSN, DatabaseUID, DatabasePWD, DatabasePrefix);
+                provider.OpenODBC(DatabaseDSN, DatabaseUID, DatabasePWD, DatabasePrefix);
             }
             catch (Exception e)
             {
@@ -495,7 +495,7 @@ namespace LorvoNo.Synchronizer.Configuration
                 return null;
             }
 
-            return settingsProvider;
+            return provider;
         }
 
         public bool TestSynchronizerTables(DataProvider provider)

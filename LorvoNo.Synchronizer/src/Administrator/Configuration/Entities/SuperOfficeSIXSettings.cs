@@ -109,10 +109,10 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Entities
       {
         if (SubjectFormatIndex > 0)
         {
-          Text formatIdFormat = provider.Provider.Catalog.Text.SelectOne(SubjectFormatIndex);
-          if (formatIdFormat != null)
+          Text formatText = provider.Provider.Catalog.Text.SelectOne(SubjectFormatIndex);
+          if (formatText != null)
           {
-            return formatIdFormat.TextValue ?? string.Empty;
+            return formatText.TextValue ?? string.Empty;
           }
         }
         return string.Empty;

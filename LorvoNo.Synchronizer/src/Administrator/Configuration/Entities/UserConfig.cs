@@ -1366,11 +1366,11 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Entities
             // This selects all appointment rows of the recurring series by its external key. Each
             // row's instance id is a hex string whose first 8 bytes are the original start ticks.
             // Only the rows listed in originalDateTimes are changed.
-            var appmessages1 = provider.Provider.Catalog.Syncsoapp.SelectRecurringExternal(Id, externalId.ExtendedKey.ToString());
+            var appointmentRows = provider.Provider.Catalog.Syncsoapp.SelectRecurringExternal(Id, externalId.ExtendedKey.ToString());
 
             var entities1 = new List<Syncsoapp>();
 
-            foreach (var entity in appmessages1)
+            foreach (var entity in appointmentRows)
             {
                 if (!String.IsNullOrEmpty(entity.ExternalInstanceId))
                 {
@@ -1407,11 +1407,11 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Entities
                 provider.Provider.Log.Update(entity, Id);
             }
 
-            var appmessages2 = provider.Provider.Catalog.Syncsotask.SelectRecurringExternal(Id, externalId.ExtendedKey.ToString());
+            var taskRows = provider.Provider.Catalog.Syncsotask.SelectRecurringExternal(Id, externalId.ExtendedKey.ToString());
 
             var entities2 = new List<Syncsotask>();
 
-            foreach (var entity in appmessages2)
+            foreach (var entity in taskRows)
             {
                 if (!String.IsNullOrEmpty(entity.ExternalInstanceId))
                 {
