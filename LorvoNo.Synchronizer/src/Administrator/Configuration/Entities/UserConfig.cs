@@ -820,7 +820,7 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Entities
                 // beats a global value. When there is no associate, groupIdx is -1, so no
                 // group-level row can match. Rows at level 3 or above 5 never qualify.
                 var p = preferences
-                    .Where(p2 => p2.Deflevel <= 2 || (p2.Deflevel == 4 && p2.OwnerId == groupIdx) || (p2.Deflevel == 5 && p2.OwnerId == Id))
+                    .Where(p2 => p2.Deflevel <= UserPreferenceProvider.SystemLevel || (p2.Deflevel == 4 && p2.OwnerId == groupIdx) || (p2.Deflevel == UserPreferenceProvider.UserLevel && p2.OwnerId == Id))
                     .OrderByDescending(p2 => p2.Deflevel)
                     .FirstOrDefault();
 
@@ -853,7 +853,7 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Entities
                     // This uses the same level precedence as LookupTzLocation. The selected value
                     // must parse as an integer; otherwise the default below is used.
                     var p = preferences
-                        .Where(p2 => p2.Deflevel <= 2 || (p2.Deflevel == 4 && p2.OwnerId == groupIdx) || (p2.Deflevel == 5 && p2.OwnerId == Id))
+                        .Where(p2 => p2.Deflevel <= UserPreferenceProvider.SystemLevel || (p2.Deflevel == 4 && p2.OwnerId == groupIdx) || (p2.Deflevel == UserPreferenceProvider.UserLevel && p2.OwnerId == Id))
                         .OrderByDescending(p2 => p2.Deflevel)
                         .FirstOrDefault();
 
@@ -891,7 +891,7 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Entities
                 {
                     int groupIdx = associate != null ? associate.GroupIdx : -1;
                     var p = preferences
-                        .Where(p2 => p2.Deflevel <= 2 || (p2.Deflevel == 4 && p2.OwnerId == groupIdx) || (p2.Deflevel == 5 && p2.OwnerId == Id))
+                        .Where(p2 => p2.Deflevel <= UserPreferenceProvider.SystemLevel || (p2.Deflevel == 4 && p2.OwnerId == groupIdx) || (p2.Deflevel == UserPreferenceProvider.UserLevel && p2.OwnerId == Id))
                         .OrderByDescending(p2 => p2.Deflevel)
                         .FirstOrDefault();
 
