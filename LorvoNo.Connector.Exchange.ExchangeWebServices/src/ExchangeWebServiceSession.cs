@@ -342,7 +342,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices
                         items = folder.FindItems(view);
                         foreach (Contact item in items)
                         {
-                            EmailAddress emailkey1;
+                            EmailAddress emailEntry;
                             string emailAddress = string.Empty;
 
                             if (!item.TryGetProperty(agentEmail, out emailAddress) || string.IsNullOrEmpty(emailAddress) || !emailAddress.Contains("@"))
@@ -350,9 +350,9 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices
                                 emailAddress = string.Empty;
                                 foreach (EmailAddressKey emailkey in new EmailAddressKey[] { EmailAddressKey.EmailAddress1, EmailAddressKey.EmailAddress2, EmailAddressKey.EmailAddress3 })
                                 {
-                                    if (item.EmailAddresses.TryGetValue(emailkey, out emailkey1) && string.IsNullOrEmpty(emailAddress))
+                                    if (item.EmailAddresses.TryGetValue(emailkey, out emailEntry) && string.IsNullOrEmpty(emailAddress))
                                     {
-                                        emailAddress = emailkey1.Address;
+                                        emailAddress = emailEntry.Address;
 
                                         if (!string.IsNullOrEmpty(emailAddress) && emailAddress.StartsWith("/"))
                                         {

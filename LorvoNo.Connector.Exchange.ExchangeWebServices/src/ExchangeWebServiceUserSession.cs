@@ -408,7 +408,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices
             var list = new List<IEC.ExchangeId>();
             FolderId folder = IC.FolderHelper.GetWellKnownFolderName(this.Service, folderType);
 
-            bool cont = false;
+            bool pastRange = false;
 
             do
             {
@@ -431,13 +431,13 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices
                     // @see 0.29.0.9 Early escape (workaround, sometimes results are truncated by different reason)
                     if (start >= endDate)
                     {
-                        cont = true;
+                        pastRange = true;
                         break;
                     }
 
                     if (end < startDate)
                     {
-                        cont = true;
+                        pastRange = true;
                         break;
                     }
 
@@ -447,7 +447,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices
 
                 view.Offset = results.NextPageOffset.GetValueOrDefault();
 
-            } while (cont == false && results.MoreAvailable == true);
+            } while (pastRange == false && results.MoreAvailable == true);
 
             return list;
         }

@@ -80,20 +80,20 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.ChangeSet
 		private string ResyncServerState()
 		{
 			string newState = null;
-			EWS.ChangeCollection<EWS.ItemChange> itemRepository;
-			int i = 0;
+			EWS.ChangeCollection<EWS.ItemChange> changeCollection;
+			int itemCount = 0;
 			try {
 				do {
-					itemRepository = _user.Service.DoOnce(service => service.SyncFolderItems(FolderHelper.GetWellKnownFolderName(_user.Service, _folder),
+					changeCollection = _user.Service.DoOnce(service => service.SyncFolderItems(FolderHelper.GetWellKnownFolderName(_user.Service, _folder),
 					                                                                         EWS.PropertySet.IdOnly,
 					                                                                         null,
 					                                                                         100,
 					                                                                         EWS.SyncFolderItemsScope.NormalItems,
 					                                                                         newState ?? String.Empty));
-					newState = itemRepository.SyncState;
-					i += itemRepository.Count;
-				} while (itemRepository.MoreChangesAvailable);
-				Logger.Log(Logger.Level.Debug, "Sync state reset, number of items in folder: " + i);
+					newState = changeCollection.SyncState;
+					itemCount += changeCollection.Count;
+				} while (changeCollection.MoreChangesAvailable);
+				Logger.Log(Logger.Level.Debug, "Sync state reset, number of items in folder: " + itemCount);
 				return newState;
 			}
 			catch (Exception e) {
