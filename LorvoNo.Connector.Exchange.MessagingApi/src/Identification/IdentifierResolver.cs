@@ -21,7 +21,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Identification
         public static byte[][] Splice(byte[] value, params int[] offsets)
         {
             var splicedArrays = new List<byte[]>(offsets.Length + 1);
-            int offsetArrayLength = 0;
+            int previousOffset = 0;
 
 
             foreach (var offset in offsets)
@@ -33,18 +33,18 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Identification
                     break;
                 }
 
-                var splicedArray = new byte[offset - offsetArrayLength];
-                System.Array.Copy(value, offsetArrayLength, splicedArray, 0, splicedArray.Length);
+                var splicedArray = new byte[offset - previousOffset];
+                System.Array.Copy(value, previousOffset, splicedArray, 0, splicedArray.Length);
 
                 splicedArrays.Add(splicedArray);
 
-                offsetArrayLength = offset;
+                previousOffset = offset;
             }
 
-            if ((value.Length - offsetArrayLength) > 0)
+            if ((value.Length - previousOffset) > 0)
             {
-                var splicedArray = new byte[value.Length - offsetArrayLength];
-                System.Array.Copy(value, offsetArrayLength, splicedArray, 0, splicedArray.Length);
+                var splicedArray = new byte[value.Length - previousOffset];
+                System.Array.Copy(value, previousOffset, splicedArray, 0, splicedArray.Length);
 
                 splicedArrays.Add(splicedArray);
             }
