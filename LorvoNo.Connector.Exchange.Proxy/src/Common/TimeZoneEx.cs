@@ -156,7 +156,7 @@ namespace LorvoNo.Connector.Exchange.Proxy.Common
 				return TimeZoneId.Invalid;
 			}
 
-			bool flag1 = compare1 < 0;
+			bool beforeStandardDate = compare1 < 0;
 			
 			if (!isLocal)
 			{
@@ -171,18 +171,18 @@ namespace LorvoNo.Connector.Exchange.Proxy.Common
 				return TimeZoneId.Invalid;
 			}
 
-			bool flag2 = compare2 >= 0;
+			bool onOrAfterDaylightDate = compare2 >= 0;
 
 			// Northern hemisphere: daylight lies between the two transitions. Otherwise daylight
 			// spans the new year, so either side counts.
 			if (this.daylightDate.Month < this.standardDate.Month)
 			{
-				if (flag1 && flag2)
+				if (beforeStandardDate && onOrAfterDaylightDate)
 				{
 					return TimeZoneId.Daylight;
 				}
 			}
-			else if (flag1 || flag2)
+			else if (beforeStandardDate || onOrAfterDaylightDate)
 			{
 				return TimeZoneId.Daylight;
 			}
@@ -233,16 +233,16 @@ namespace LorvoNo.Connector.Exchange.Proxy.Common
 			dateDescriptionValue = (dateDescriptionValue + compareDate.Minute) * 0x3c;
 
 			// Generate a comparison value for the incoming time
-			int valueValue = (value.Day * 24 + value.Hour);
-			valueValue = (valueValue * 60 + value.Minute);
-			valueValue = (valueValue * 60 + value.Second);
+			int valueSeconds = (value.Day * 24 + value.Hour);
+			valueSeconds = (valueSeconds * 60 + value.Minute);
+			valueSeconds = (valueSeconds * 60 + value.Second);
 
-			if (valueValue < dateDescriptionValue)
+			if (valueSeconds < dateDescriptionValue)
 			{
 				return -1;
 			}
 
-			return valueValue > dateDescriptionValue ? 1 : 0;
+			return valueSeconds > dateDescriptionValue ? 1 : 0;
 		}
 
 		enum TimeZoneId

@@ -65,15 +65,15 @@ namespace LorvoNo.Connector.Exchange.Proxy.Recurrence
 		/// <param name="value">Value.</param>
 		public static DateTime WipeTimeFromDate(DateTime value)
 		{
-			long remainder = value.Ticks;
+			long ticks = value.Ticks;
 			unchecked
 			{
 				// Removes the ticks past midnight, where a day is 864,000,000,000 ticks.
-				remainder = remainder - remainder % (TimeSpan.TicksPerMinute * 1440);
+				ticks = ticks - ticks % (TimeSpan.TicksPerMinute * 1440);
 			}
 
 			// The Kind is not carried over, so the result is always Unspecified.
-			return new DateTime(remainder);
+			return new DateTime(ticks);
 		}
 	}
 }
