@@ -413,15 +413,15 @@ namespace LorvoNo.Connector.Lotus.Notes
 			}
 
 			//Get mappings first
-			Dictionary<ServerItem, List<UserConfig>> serverMap = new Dictionary<ServerItem, List<UserConfig>>();
+			Dictionary<ServerItem, List<UserConfig>> usersByServer = new Dictionary<ServerItem, List<UserConfig>>();
 			foreach (var user in this.userMap.Values)
 			{
 				List<UserConfig> list;
 				var serverItem = user.GetServerObject<ServerItem>();
-				if (!serverMap.TryGetValue(serverItem, out list))
+				if (!usersByServer.TryGetValue(serverItem, out list))
 				{
 					list = new List<UserConfig>();
-					serverMap[serverItem] = list;
+					usersByServer[serverItem] = list;
 					// Counted once per server that has at least one registered user, so
 					// ServerUserCount ends as 0 or 1 after one pass and keeps growing across
 					// repeated startups because it is never reset.
@@ -454,7 +454,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 				}
 			}
 
-			foreach (var pair in serverMap)
+			foreach (var pair in usersByServer)
 			{
 				try
 				{
@@ -1026,14 +1026,14 @@ namespace LorvoNo.Connector.Lotus.Notes
 			}
 		}
 
-		private static void WriteXml(string filename, SonoTransaction SonoTransaction)
+		private static void WriteXml(string filename, SonoTransaction transaction)
 		{
 			string folderPath = Path.Combine(Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName), "Transactions");
 			// Copies are written only at Debug level and only if the Transactions folder already
 			// exists; it is never created here.
 			if (Logger.LoggingLevel == Logger.Level.Debug && Directory.Exists(folderPath))
 			{
-				File.WriteAllText(Path.Combine(folderPath, filename + ".xml"), XmlSerializerHelper.SerializeObject<SonoTransaction>(SonoTransaction, true, true));
+				File.WriteAllText(Path.Combine(folderPath, filename + ".xml"), XmlSerializerHelper.SerializeObject<SonoTransaction>(transaction, true, true));
 			}
 		}
 

@@ -164,12 +164,12 @@ namespace LorvoNo.Connector.Lotus.Notes
 
             while (length > 0)
             {
-                var read = Math.Min(buffer.Length, length);
-                var size = input.Read(buffer, 0, (int)read);
-                if (size > 0)
+                var toRead = Math.Min(buffer.Length, length);
+                var bytesRead = input.Read(buffer, 0, (int)toRead);
+                if (bytesRead > 0)
                 {
-                    output.Write(buffer, 0, size);
-                    length -= size;
+                    output.Write(buffer, 0, bytesRead);
+                    length -= bytesRead;
                 }
                 else
                     throw new IOException("Premature End Of Stream");
