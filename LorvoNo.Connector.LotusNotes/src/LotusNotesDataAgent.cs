@@ -779,7 +779,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 			var calendar = new SonoCalendar();
 			// The token packs user id, message id and type so a later AssignDominoUNID reply can
 			// find the user and message again.
-			calendar.SOId = new LotusNotesMessageIdToken(userId, (int)message.Id.Value.Integer, (LotusNotesMessageType)messageType).ToString();
+			calendar.SOId = new LotusNotesMessageIdToken(userId, (int)message.Id.Value.Integer, messageType).ToString();
 
 			if (Field.IsAvailable(message.Subject))
 			{
@@ -1110,8 +1110,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 						switch (wrapper.TransactionType)
 						{
 							case TransactionType.Calendar:
-								var wrapperCalendar = wrapper.Data.Calendar;
-								QueueCalendarItem(wrapperCalendar, wrapper);
+								QueueCalendarItem(wrapper.Data.Calendar, wrapper);
 								break;
 						}
 						File.Delete(file);

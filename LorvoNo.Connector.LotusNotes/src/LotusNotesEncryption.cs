@@ -13,11 +13,11 @@ namespace LorvoNo.Connector.Lotus.Notes
 
         public LotusNotesEncryption(string encryptionKey, string IV)
         {
-            // Param check for null #1311
+            // Param check for null
             if (string.IsNullOrEmpty(encryptionKey))
                 throw new ArgumentNullException("'encryptionKey' parameter cannot be null.", "encryptionKey");
 
-            // Param check #1311
+            // Param check
             if (string.IsNullOrEmpty(IV))
                 throw new ArgumentException("'IV' parameter cannot be null or empty.", "IV");
 
@@ -63,15 +63,13 @@ namespace LorvoNo.Connector.Lotus.Notes
         public string Decrypt(byte[] dataToDecrypt)
         {
 
-            byte[] decodedData = dataToDecrypt;
-
             var des = new TripleDESCryptoServiceProvider();
 
             des.Key = EncryptionKey;
             des.IV = IV;
 
             byte[] decrypted = des.CreateDecryptor().TransformFinalBlock(
-                decodedData, 0, decodedData.Length);
+                dataToDecrypt, 0, dataToDecrypt.Length);
 
             string unencryptedText = new UTF8Encoding().GetString(decrypted);
 
@@ -81,15 +79,13 @@ namespace LorvoNo.Connector.Lotus.Notes
         public byte[] DecryptData(byte[] dataToDecrypt)
         {
 
-            byte[] decodedData = dataToDecrypt;
-
             var des = new TripleDESCryptoServiceProvider();
 
             des.Key = EncryptionKey;
             des.IV = IV;
             
             return des.CreateDecryptor().TransformFinalBlock(
-                decodedData, 0, decodedData.Length);
+                dataToDecrypt, 0, dataToDecrypt.Length);
         }
     }
 }
