@@ -186,7 +186,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices
             return IdConverter.ToExchangeId(new ItemId(
                 ((AlternateId)this.Service.DoOnce(service =>
                 {
-                    return service.ConvertId(new AlternateId(IdFormat.HexEntryId, ((IEC.ExchangeId)entryId).ToString(), _accountName), IdFormat.EwsId);
+                    return service.ConvertId(new AlternateId(IdFormat.HexEntryId, entryId.ToString(), _accountName), IdFormat.EwsId);
                 })).UniqueId
              ));
         }

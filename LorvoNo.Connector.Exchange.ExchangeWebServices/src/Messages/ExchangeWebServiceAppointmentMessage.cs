@@ -45,7 +45,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
                     AppointmentItem.TryGetProperty(CustomPropertiesHelper.Body, out body);
                     if (string.IsNullOrWhiteSpace(body))
                     {
-                        try { body = AppointmentItem.Body; body = ((string)body).ToTextFromHtml(); }
+                        try { body = AppointmentItem.Body; body = body.ToTextFromHtml(); }
                         catch (Exception ex)
                         {
                             LogDebug($"Unable to convert HTML to Plain Text: {ex}");
