@@ -277,9 +277,8 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Messages {
 
     protected IExchangeAppointmentException OpenException(RecurrencePatternException exception,
         AppointmentMessage exceptionMessage) {
-      IExchangeAppointmentException exchangeException = Activate<IExchangeAppointmentException>(
+      return Activate<IExchangeAppointmentException>(
           this._user, exceptionMessage);
-      return exchangeException;
     }
 
     public IRecurrencePatternIterator GetRecurrencePatternIterator() {
