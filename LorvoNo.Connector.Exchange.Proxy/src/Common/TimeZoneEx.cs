@@ -209,10 +209,9 @@ namespace LorvoNo.Connector.Exchange.Proxy.Common
 			int dateDescriptionValue = 0;
 			if (compareDate.DayOfWeek <= 0x6)
 			{
-				int val = compareDate.Day;
 				// Finds the Nth given weekday of the month. Example: a Sunday rule with index 2,
 				// where the 10th is a Wednesday, gives 8 + 7 = 15, the 2nd Sunday.
-				dateDescriptionValue = ((6 + compareDate.DayOfWeek - (int)value.DayOfWeek + value.Day) % 7) + 1 + 7 * (val - 1);
+				dateDescriptionValue = ((6 + compareDate.DayOfWeek - (int)value.DayOfWeek + value.Day) % 7) + 1 + 7 * (compareDate.Day - 1);
 
 				// Index 5 means the last one; if that day would fall past month end, go back one
 				// week.

@@ -17,7 +17,7 @@ namespace LorvoNo.Connector.Exchange.Proxy.Recurrence
 			// Minutes are turned into file-time ticks: one minute is 60 × 10,000,000 = 600,000,000
 			// ticks. The result is relabelled Local without shifting, so the wall clock value
 			// equals the UTC value.
-			return new DateTime(DateTime.FromFileTimeUtc((long)minutes * 60L * 10000000L).Ticks, DateTimeKind.Local);
+			return new DateTime(DateTime.FromFileTimeUtc(minutes * TimeSpan.TicksPerMinute).Ticks, DateTimeKind.Local);
 		}
 
 		/// <summary>
@@ -30,7 +30,7 @@ namespace LorvoNo.Connector.Exchange.Proxy.Recurrence
 			long ticks = date.ToFileTimeUtc();
 			// This is integer division, so seconds are truncated; a date before 1601 makes
 			// ToFileTimeUtc throw.
-			return (int)(ticks / (10000000L * 60));
+			return (int)(ticks / TimeSpan.TicksPerMinute);
 		}
 
 		/// <summary>
@@ -43,7 +43,7 @@ namespace LorvoNo.Connector.Exchange.Proxy.Recurrence
 			// The date is relabelled as UTC first, so its wall clock value is converted without
 			// any time-zone shift, the inverse of ConvertMinutesToDate.
 			long ticks = new DateTime(date.Ticks, DateTimeKind.Utc).ToFileTimeUtc();
-			return (int)(ticks / (10000000L * 60));
+			return (int)(ticks / TimeSpan.TicksPerMinute);
 		}
 
 		/// <summary>
