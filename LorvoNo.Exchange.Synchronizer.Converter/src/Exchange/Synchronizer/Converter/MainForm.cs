@@ -563,7 +563,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter
 
                         p = ProgressBarControl.Show("Matching V2 user(s) to EWS users");
 
-                        var session2 = Converter.Engine.Mapper.ExchangeProxyFactory.CreateExchangeWebServicesSession(false, txtEwsUrl.Text, txtEwsOabUrl.Text, txtEwsUserName.Text, txtEwsPassword.Text, txtEwsDomain.Text, true, rbDelegation.Checked, null);
+                        var ewsSession = Converter.Engine.Mapper.ExchangeProxyFactory.CreateExchangeWebServicesSession(false, txtEwsUrl.Text, txtEwsOabUrl.Text, txtEwsUserName.Text, txtEwsPassword.Text, txtEwsDomain.Text, true, rbDelegation.Checked, null);
 
                         List<ExchangeUserDetails> users = new List<ExchangeUserDetails>();
 
@@ -576,7 +576,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter
                                 // errors.
                                 ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, err) => err == SslPolicyErrors.None;
 
-                                users = session2.GetAllUsers(true, userProgress =>
+                                users = ewsSession.GetAllUsers(true, userProgress =>
                                 {
                                     Trace.WriteLine("Loading users: " + (int)(userProgress * 100));
                                 }).ToList();
@@ -594,7 +594,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter
 
                             if (users == null)
                             {
-                                users = session2.GetAllUsers(false, userProgress =>
+                                users = ewsSession.GetAllUsers(false, userProgress =>
                                 {
                                     Trace.WriteLine("Loading users: " + (int)(userProgress * 100));
                                 }).ToList();
@@ -742,7 +742,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter
                                 }
 
                                 ExchangeUserMapper mapper = new ExchangeUserMapper();
-                                mapper.Convert(session2, session, store, sourceUser);
+                                mapper.Convert(ewsSession, session, store, sourceUser);
                             }
                         }
 
