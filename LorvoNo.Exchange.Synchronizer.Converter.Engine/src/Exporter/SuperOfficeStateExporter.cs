@@ -8,7 +8,7 @@ using SynctaskConnector = LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Sync
 using SyncselectionConnector = LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Syncselection;
 using SyncsocontactConnector = LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Syncsocontact;
 using SyncsoappConnector = LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Syncsoapp;
-using SynusersConnector = LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Syncusers;
+using SyncusersConnector = LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Syncusers;
 using UserpreferenceConnector = LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Userpreference;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
 using LorvoNo.Exchange.Synchronizer.Conv;
@@ -41,23 +41,22 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Exporter
 							2, 0, "SO.Synchronizer%").ToList());
 				}
 				// Holds the AssociateId values of the Syncusers rows that pass the server filter.
-				// It is not filled with Rank values, despite its name.
-				HashSet<int> ranks = new HashSet<int>();
+				HashSet<int> serverAssociateIds = new HashSet<int>();
         // ToList takes a snapshot of the rows, so the later deletes act on a fixed list.
-        foreach(SynusersConnector server in provider.Catalog.Syncusers.SelectAll().ToList())
+        foreach(SyncusersConnector syncUser in provider.Catalog.Syncusers.SelectAll().ToList())
 				{
 					// A negative serverId keeps every row. Otherwise only rows whose Rank equals
 					// serverId are kept.
-					if((serverId>=0) && (server.Rank!=serverId))
+					if((serverId>=0) && (syncUser.Rank!=serverId))
 					{
 						continue;
 					}
             // AssociateId.Value throws if the column is null on a row that passes the filter.
-            ranks.Add(server.AssociateId.Value);
+            serverAssociateIds.Add(syncUser.AssociateId.Value);
             // Level 5 preferences are per user, keyed by the row's AssociateId; a personal export
             // clears only its associate's, as it does with the rows below.
-            if(includeSystemWideSettings || server.AssociateId == associateId)
-                allPrefs.AddRange(provider.Catalog.Userpreference.SelectPreferenceSectionPattern(5, server.AssociateId.GetValueOrDefault(), "SO.Synchronizer%"));
+            if(includeSystemWideSettings || syncUser.AssociateId == associateId)
+                allPrefs.AddRange(provider.Catalog.Userpreference.SelectPreferenceSectionPattern(5, syncUser.AssociateId.GetValueOrDefault(), "SO.Synchronizer%"));
 				}
 
 		    ConversionLogger.Log("Delete: " + allPrefs.Count + " synchronizer preferences.");
@@ -75,11 +74,11 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Exporter
             // cleared. Other servers keep their rows.
             if(serverId >= 0)
             {
-                Delete<SyncselectionConnector>(provider.Catalog.Syncselection, value => ranks.Contains(value.AssociateId.Value));
-                Delete<SyncsocontactConnector>(provider.Catalog.Syncsocontact, value => ranks.Contains(value.AssociateId.Value));
-                Delete<SynctaskConnector>     (provider.Catalog.Syncsotask,     value => ranks.Contains(value.AssociateId.Value));
-                Delete<SyncsoappConnector>    (provider.Catalog.Syncsoapp,      value => ranks.Contains(value.AssociateId.Value));
-                Delete<SynusersConnector>     (provider.Catalog.Syncusers,      value => value.Rank == serverId && ranks.Contains(value.AssociateId.Value));
+                Delete<SyncselectionConnector>(provider.Catalog.Syncselection, value => serverAssociateIds.Contains(value.AssociateId.Value));
+                Delete<SyncsocontactConnector>(provider.Catalog.Syncsocontact, value => serverAssociateIds.Contains(value.AssociateId.Value));
+                Delete<SynctaskConnector>     (provider.Catalog.Syncsotask,     value => serverAssociateIds.Contains(value.AssociateId.Value));
+                Delete<SyncsoappConnector>    (provider.Catalog.Syncsoapp,      value => serverAssociateIds.Contains(value.AssociateId.Value));
+                Delete<SyncusersConnector>    (provider.Catalog.Syncusers,      value => value.Rank == serverId && serverAssociateIds.Contains(value.AssociateId.Value));
             }
             else
             {
@@ -89,7 +88,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Exporter
                 Delete<SyncsocontactConnector>(provider.Catalog.Syncsocontact, null);
                 Delete<SynctaskConnector>     (provider.Catalog.Syncsotask, null);
                 Delete<SyncsoappConnector>    (provider.Catalog.Syncsoapp, null);
-                Delete<SynusersConnector>     (provider.Catalog.Syncusers, null);
+                Delete<SyncusersConnector>    (provider.Catalog.Syncusers, null);
             }
         }
         else if(serverId>=0)
@@ -97,11 +96,11 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Exporter
             // Both conditions must hold. The associate has to match and also appear among the
             // selected server's users, so nothing is removed if that associate has no Syncusers
             // row there.
-            Delete<SyncselectionConnector>(provider.Catalog.Syncselection, value => value.AssociateId == associateId && ranks.Contains(value.AssociateId.Value));
-            Delete<SyncsocontactConnector>(provider.Catalog.Syncsocontact, value => value.AssociateId == associateId && ranks.Contains(value.AssociateId.Value));
-            Delete<SynctaskConnector>     (provider.Catalog.Syncsotask    , value => value.AssociateId == associateId && ranks.Contains(value.AssociateId.Value));
-            Delete<SyncsoappConnector>    (provider.Catalog.Syncsoapp     , value => value.AssociateId == associateId && ranks.Contains(value.AssociateId.Value));
-            Delete<SynusersConnector>     (provider.Catalog.Syncusers     , value => value.AssociateId == associateId && value.Rank == serverId && ranks.Contains(value.AssociateId.Value));
+            Delete<SyncselectionConnector>(provider.Catalog.Syncselection, value => value.AssociateId == associateId && serverAssociateIds.Contains(value.AssociateId.Value));
+            Delete<SyncsocontactConnector>(provider.Catalog.Syncsocontact, value => value.AssociateId == associateId && serverAssociateIds.Contains(value.AssociateId.Value));
+            Delete<SynctaskConnector>     (provider.Catalog.Syncsotask    , value => value.AssociateId == associateId && serverAssociateIds.Contains(value.AssociateId.Value));
+            Delete<SyncsoappConnector>    (provider.Catalog.Syncsoapp     , value => value.AssociateId == associateId && serverAssociateIds.Contains(value.AssociateId.Value));
+            Delete<SyncusersConnector>    (provider.Catalog.Syncusers     , value => value.AssociateId == associateId && value.Rank == serverId && serverAssociateIds.Contains(value.AssociateId.Value));
         }
 				else
 				{
@@ -110,7 +109,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Exporter
             Delete<SyncsocontactConnector>(provider.Catalog.Syncsocontact, value => value.AssociateId == associateId);
             Delete<SynctaskConnector>     (provider.Catalog.Syncsotask,     value => value.AssociateId == associateId);
             Delete<SyncsoappConnector>    (provider.Catalog.Syncsoapp,      value => value.AssociateId == associateId);
-            Delete<SynusersConnector>     (provider.Catalog.Syncusers,      value => value.AssociateId == associateId);
+            Delete<SyncusersConnector>    (provider.Catalog.Syncusers,      value => value.AssociateId == associateId);
 				}
 				ConversionLogger.Log("Delete: Completed.");
 		
@@ -163,7 +162,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Exporter
 			ConversionLogger.Log("ImportUser: "+user.AssociateId+": "+(user.ConvertedUserStoreName ?? user.UserStoreName));
 			// Each external timestamp is stored as two 32-bit halves of its UTC file time (see
 			// GetDateHi and GetDateLo). The Opt flags become 1 or 0.
-			SynusersConnector converInfo = new SynusersConnector()
+			SyncusersConnector syncUser = new SyncusersConnector()
 			{
 				AssociateId = user.AssociateId,
 				Emailaddress = user.ConvertedEmailAddress ?? user.EmailAddress,
@@ -193,7 +192,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Exporter
 				UserstoreName = user.ConvertedUserStoreName ?? user.UserStoreName
 			};
 
-			provider.Catalog.Syncusers.Insert(converInfo);
+			provider.Catalog.Syncusers.Insert(syncUser);
 
 			foreach(AppointmentDefinition app in user.Appointments)
 			{

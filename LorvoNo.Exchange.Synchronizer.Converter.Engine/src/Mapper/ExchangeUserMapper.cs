@@ -173,28 +173,28 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
                                       where !string.IsNullOrWhiteSpace(id.ExternalId)
                                       select id)
                     .InBatchesOf(20)) {
-                    List<ConversionState<TaskDefinition>> appointments = new List<ConversionState<TaskDefinition>>();
-                    foreach (TaskDefinition appointment in items) {
-                        ConversionLogger.Log("Converting task: " + appointment.AppointmentId);
+                    List<ConversionState<TaskDefinition>> tasks = new List<ConversionState<TaskDefinition>>();
+                    foreach (TaskDefinition task in items) {
+                        ConversionLogger.Log("Converting task: " + task.AppointmentId);
 
-                        appointments.Add(
+                        tasks.Add(
                             new ConversionState<TaskDefinition>
                             {
-                                Item = appointment, 
-                                SourceKey = new EntryId(HexStringConverter.ToByteArray(appointment.ExternalId))
+                                Item = task, 
+                                SourceKey = new EntryId(HexStringConverter.ToByteArray(task.ExternalId))
                             });
                     }
 
                     // Convert source keys to entryids
                     var result = store.ConvertSourceKeyToEntryIdArray(
                         folder.SourceKey, 
-                        appointments.Select(item => item.SourceKey).ToArray());
+                        tasks.Select(item => item.SourceKey).ToArray());
 
                     // Assign back to tasks
                     if (result != null) {
                         for (int n = 0; n < result.Length; n++) {
                             // Positions match the order of the source keys sent for this batch.
-                            appointments[n].EntryId = result[n];
+                            tasks[n].EntryId = result[n];
                         }
                     }
 
@@ -202,12 +202,12 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
                     List<AlternateId> entryIds = new List<AlternateId>();
                     // The states sent, in the order of entryIds and so of the responses.
                     List<ConversionState<TaskDefinition>> sent = new List<ConversionState<TaskDefinition>>();
-                    for (int n = 0; n < appointments.Count; n++) {
-                        if (appointments[n].EntryId != null && appointments[n].EntryId.Id != null && appointments[n].EntryId.Id.Length > 0) {
+                    for (int n = 0; n < tasks.Count; n++) {
+                        if (tasks[n].EntryId != null && tasks[n].EntryId.Id != null && tasks[n].EntryId.Id.Length > 0) {
                             entryIds.Add(
                                 new AlternateId(
-                                    IdFormat.HexEntryId, appointments[n].EntryId.ToString(), user.ConvertedUserStoreId));
-                            sent.Add(appointments[n]);
+                                    IdFormat.HexEntryId, tasks[n].EntryId.ToString(), user.ConvertedUserStoreId));
+                            sent.Add(tasks[n]);
                         }
                     }
 
