@@ -111,7 +111,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper
 
         public ExchangeWebServiceWrapper OpenUserSession(string accountName, byte[] accountId)
         {
-            var wrapper = new ExchangeWebServiceWrapper(this, w =>
+            return new ExchangeWebServiceWrapper(this, w =>
             {
                 var service = CreateService();
                 if (!_configuration.UseDelegation)
@@ -120,8 +120,6 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper
                 }
                 return service;
             }, _configuration.UseDelegation, accountName);
-
-            return wrapper;
         }
 
         public IEnumerable<ExchangeUserDetails> GetAllUsersOfflineAddressBook(Action<double> progressCallback)
