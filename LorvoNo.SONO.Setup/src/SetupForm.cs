@@ -49,7 +49,7 @@ namespace LorvoNo.SONO.Setup
             (SuperTabControlX.Tabs[0].Tag as SetupPanel).ButtonXPrevious.Enabled = false;
             (SuperTabControlX.Tabs[SuperTabControlX.Tabs.Count - 1].Tag as SetupPanel).ButtonXNext.Enabled = false;
 
-            FrstTab();
+            FirstTab();
         }
 
         protected virtual void Init()
@@ -81,7 +81,7 @@ namespace LorvoNo.SONO.Setup
             _SetupTab.AttachedControl.Controls.Add(_SetupPanel);
         }
 
-        public void FrstTab()
+        public void FirstTab()
         {
             // Set before selecting and cleared after, so the Changing handler lets this
             // programmatic switch through.
@@ -119,7 +119,7 @@ namespace LorvoNo.SONO.Setup
 
         private void SuperTabControlX_SelectedTabChanging(object sender, SuperTabStripSelectedTabChangingEventArgs e)
         {
-            // Only FrstTab, PrevTab, NextTab and LastTab set TabChanging, so a click on a side tab
+            // Only FirstTab, PrevTab, NextTab and LastTab set TabChanging, so a click on a side tab
             // is cancelled here and the wizard buttons are the only way to move between stages.
             if (!TabChanging) {
                 e.Cancel = true;
@@ -129,7 +129,7 @@ namespace LorvoNo.SONO.Setup
         private void SuperTabControlX_SelectedTabChanged(object sender, SuperTabStripSelectedTabChangedEventArgs e)
         {
             // Refreshes a panel each time its tab becomes selected, including the first tab shown
-            // by FrstTab.
+            // by FirstTab.
             if (e.NewValue.Tag is SetupPanel) {
                 ((SetupPanel)e.NewValue.Tag).PanelRefresh();
             }
