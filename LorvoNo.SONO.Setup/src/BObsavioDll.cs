@@ -33,7 +33,6 @@ namespace LorvoNo.SONO.Setup
 			}
 			catch (Exception ex) {
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
 				ProjectData.ClearProjectError();
 			}
 			// The 64-bit build is copied under the 32-bit file name, so EXTMGR_ADDINS always names

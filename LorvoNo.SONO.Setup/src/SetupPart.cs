@@ -81,9 +81,8 @@ namespace LorvoNo.SONO.Setup {
 			}
 			catch (Exception ex) {
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
 				this.SetupPartStatus = ESetupPartStatus.SError;
-				this.SetupPartMessage = ex2.Message;
+				this.SetupPartMessage = ex.Message;
 				ProjectData.ClearProjectError();
 			}
 			return this.SetupPartStatus;
