@@ -19,7 +19,7 @@ namespace LorvoNo.SONO.Setup
 
 			// A missing value or key yields null, which converts to an empty string and is caught
 			// by the check below.
-			string text = Conversions.ToString(Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Lotus\\Domino\\1", "DataPath", null));
+			string text = Conversions.ToString(Microsoft.Win32.Registry.GetValue(SetupController.DominoRegKey, "DataPath", null));
 			if (string.IsNullOrEmpty(text)) {
 				throw new Exception("Unable to find the notes data path in the registry.");
 			}

@@ -17,7 +17,7 @@ namespace LorvoNo.SONO.Setup
 			// list.
 			if (!SetupFormModule._SetupController.ConfigGet(SetupFormModule._SetupController._NotesIniPath, "ServerTasks=", "HTTP", ",")) {
 				// Requires the notes.ini path set earlier by ANotesIni.
-				throw new Exception(string.Format("The HTTP server task is NOT enabled in '{0}'.", "notes.ini"));
+				throw new Exception(string.Format("The HTTP server task is NOT enabled in '{0}'.", SetupController.NotesIniFile));
 			}
 			this.SetupPartMessage = "Done.";
 			return ESetupPartStatus.SOK;

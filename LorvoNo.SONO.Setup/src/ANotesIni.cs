@@ -8,14 +8,14 @@ namespace LorvoNo.SONO.Setup
 	public class ANotesIni : SetupPart
 	{
 
-		public ANotesIni() : base(string.Format("Locate the '{0}' file.", "notes.ini")) {
+		public ANotesIni() : base(string.Format("Locate the '{0}' file.", SetupController.NotesIniFile)) {
 		}
 
 
 		protected override ESetupPartStatus DoExecute() {
 
 			// Needs _Path from APath; notes.ini is looked for in the program folder.
-			string text = Path.Combine(SetupFormModule._SetupController._Path, "notes.ini");
+			string text = Path.Combine(SetupFormModule._SetupController._Path, SetupController.NotesIniFile);
 			if (!File.Exists(text)) {
 				throw new Exception(string.Format("File '{0}' does not exist.", text));
 			}

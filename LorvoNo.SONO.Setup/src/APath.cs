@@ -17,7 +17,7 @@ namespace LorvoNo.SONO.Setup
 		protected override ESetupPartStatus DoExecute() {
 			
 			// Same registry key as the data path, but the "Path" value.
-			string text = Conversions.ToString(Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Lotus\\Domino\\1", "Path", null));
+			string text = Conversions.ToString(Microsoft.Win32.Registry.GetValue(SetupController.DominoRegKey, "Path", null));
 			if (string.IsNullOrEmpty(text)) {
 				throw new Exception("Unable to find the notes program path in the registry.");
 			}

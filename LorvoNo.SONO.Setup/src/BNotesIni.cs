@@ -6,7 +6,7 @@ namespace LorvoNo.SONO.Setup
 	public class BNotesIni : SetupPart
 	{
 
-		public BNotesIni() : base(string.Format("Create a backup of '{0}'.", "notes.ini")) {
+		public BNotesIni() : base(string.Format("Create a backup of '{0}'.", SetupController.NotesIniFile)) {
 		}
 
 

@@ -6,7 +6,7 @@ namespace LorvoNo.SONO.Setup
 	public class BServletsProperties : SetupPart
 	{
 
-		public BServletsProperties() : base(string.Format("Create a backup of '{0}'.", "servlets.properties")) {
+		public BServletsProperties() : base(string.Format("Create a backup of '{0}'.", SetupController.ServletsPropertiesFile)) {
 		}
 
 

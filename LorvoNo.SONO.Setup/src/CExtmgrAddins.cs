@@ -13,7 +13,7 @@ namespace LorvoNo.SONO.Setup
 		protected override ESetupPartStatus DoExecute() {
 
 			// Adds obsavio.dll to the comma-separated EXTMGR_ADDINS list in notes.ini.
-			this.SetupPartMessage = SetupFormModule._SetupController.ConfigSet(SetupFormModule._SetupController._NotesIniPath, "EXTMGR_ADDINS=", "obsavio.dll", ",", false);
+			this.SetupPartMessage = SetupFormModule._SetupController.ConfigSet(SetupFormModule._SetupController._NotesIniPath, "EXTMGR_ADDINS=", BObsavioDll.obsavio_dll, ",", false);
 			return ESetupPartStatus.SOK;
 		}
 	}
