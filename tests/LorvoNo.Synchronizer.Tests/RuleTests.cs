@@ -106,7 +106,7 @@ namespace LorvoNo.Synchronizer.Tests
         [Fact]
         public void SevenHelperCompiles()
         {
-            object helper = SuperOfficeComponentAccessor.BuilAndInstantiate();
+            object helper = SuperOfficeComponentAccessor.BuildAndInstantiate();
             Assert.Equal("LorvoNo.Synchronizer.SuperOfficeSevenHelper.Helper", helper.GetType().FullName);
             Assert.False((bool)helper.GetType().GetMethod("IsSeven").Invoke(null, null));
         }

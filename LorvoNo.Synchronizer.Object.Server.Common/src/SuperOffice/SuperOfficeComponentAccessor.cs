@@ -18,21 +18,21 @@ namespace LorvoNo.Synchronizer.Object.Server.Common.SuperOffice
 
         public static readonly Lazy<object> Instance = new Lazy<object>(() =>
         {
-            return BuilAndInstantiate();
+            return BuildAndInstantiate();
         });
 
-        public static object BuilAndInstantiate()
+        public static object BuildAndInstantiate()
         {
             var tree = CSharpSyntaxTree.ParseText(ComponentResourceContent);
             var assemblyName = Path.GetRandomFileName();
-            var refererences = new MetadataReference[]
+            var references = new MetadataReference[]
             {
                 MetadataReference.CreateFromFile(typeof(object).Assembly.Location),
                 MetadataReference.CreateFromFile(typeof(Enumerable).Assembly.Location),
                 MetadataReference.CreateFromFile(typeof(System.Dynamic.DynamicObject).Assembly.Location),
                 MetadataReference.CreateFromFile(typeof(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo).Assembly.Location),
             };
-            var compilation = CSharpCompilation.Create(assemblyName, new[] { tree }, refererences
+            var compilation = CSharpCompilation.Create(assemblyName, new[] { tree }, references
                                                        , new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
             using (var ms = new System.IO.MemoryStream())
             {
