@@ -10,7 +10,7 @@ namespace LorvoNo.Synchronizer.Object.Server.Common.SuperOffice
     {
         protected class LoginResult
         {
-            public bool LoginSucces;
+            public bool LoginSuccess;
             public bool UserCancelled;
         }
 
@@ -51,7 +51,7 @@ namespace LorvoNo.Synchronizer.Object.Server.Common.SuperOffice
             userCancelled = false;
             bool cancelled = false;
 
-            bool succes = ObjectServerWorker.ExecuteAction<bool>(() =>
+            bool success = ObjectServerWorker.ExecuteAction<bool>(() =>
             {
                 support = SuperOfficeDbSupport.CreateSupport(userName, password, useDirectLogin, useAdminInterface ? SuperOfficeDbGui.Admin : SuperOfficeDbGui.User, this);
 
@@ -59,7 +59,7 @@ namespace LorvoNo.Synchronizer.Object.Server.Common.SuperOffice
                 return support != null;
             });
             userCancelled = cancelled;
-            return succes;
+            return success;
         }
 
         public bool GetConnectionInformation(bool isSeven, out String dsn, out String prefix, out String uid, out String pwd, out String dbname, out String dbserver)

@@ -27,7 +27,7 @@ namespace LorvoNo.Synchronizer.Object.Server.Common.SuperOffice
 
         public String[] GetTables()
         {
-            return ((List<string>)(new List<string>(tableMap.Keys))).ToArray();
+            return new List<string>(tableMap.Keys).ToArray();
         }
 
         public void DropTable(String tableName)
