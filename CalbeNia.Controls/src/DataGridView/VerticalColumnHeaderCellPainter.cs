@@ -17,17 +17,16 @@ namespace CalbeNia.Controls.DataGridView
         /// </summary>
         public static VerticalColumnHeaderCellPainter Apply(System.Windows.Forms.DataGridView dataGridView)
         {
-            VerticalColumnHeaderCellPainter vColumnHeaderCellPainter = new VerticalColumnHeaderCellPainter(dataGridView);
-            return vColumnHeaderCellPainter;
+            return new VerticalColumnHeaderCellPainter(dataGridView);
         }
 
         public VerticalColumnHeaderCellPainter(System.Windows.Forms.DataGridView dataGridView)
         {
             this.dataGridView = dataGridView;
-            this.dataGridView.CellPainting += this.overviewDataGridView_CellPainting;
+            this.dataGridView.CellPainting += this.dataGridView_CellPainting;
         }
 
-        private void overviewDataGridView_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+        private void dataGridView_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
         {
             if (e.RowIndex == -1 && e.ColumnIndex >= 0)
             {//only the header is being drawn by me
