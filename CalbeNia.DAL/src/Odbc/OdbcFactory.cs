@@ -402,9 +402,7 @@ namespace CalbeNia.DAL.Odbc
                 // The key goes into the parameter right after the SET values, to match a trailing
                 // WHERE key placeholder. For example, with 4 enabled columns it is Parameters[4].
                 lease.Command.Parameters[index].Value = values[0];
-                int nonQueryResult = lease.Command.ExecuteNonQuery();
-
-                return nonQueryResult > 0;
+                return lease.Command.ExecuteNonQuery() > 0;
             }
         }
 
