@@ -111,8 +111,8 @@ namespace CalbeNia.DAL.Odbc
             if (connectionPool == null)
                 return null;
 
-            // A timeout of -1 waits without limit for a free connection once the pool is full.
-            IConnectionContext connectionContext = connectionPool.AcquireShared(-1);
+            // Timeout.Infinite waits without limit for a free connection once the pool is full.
+            IConnectionContext connectionContext = connectionPool.AcquireShared(System.Threading.Timeout.Infinite);
             if (connectionContext == null)
                 return null;
 

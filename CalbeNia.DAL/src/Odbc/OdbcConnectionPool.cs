@@ -165,7 +165,7 @@ namespace CalbeNia.DAL.Odbc
         /// <returns>Shared context.</returns>
         public IConnectionContext AcquireShared()
         {
-            return AcquireShared(-1);
+            return AcquireShared(Timeout.Infinite);
         }
 
         /// <summary>

@@ -251,7 +251,7 @@ namespace CalbeNia.DAL.Odbc
         public virtual TBusiness SelectOne(int primaryKey)
         {
             // Passes true so that the lease releases the shared reference when it ends.
-            return SelectOne(primaryKey, pool.AcquireShared(-1), true);
+            return SelectOne(primaryKey, pool.AcquireShared(System.Threading.Timeout.Infinite), true);
         } 
         #endregion
 
@@ -293,7 +293,7 @@ namespace CalbeNia.DAL.Odbc
         public virtual bool Delete(int primaryKey)
         {
             // Passes true so that the lease releases the shared reference when it ends.
-            return Delete(primaryKey, pool.AcquireShared(-1), true);
+            return Delete(primaryKey, pool.AcquireShared(System.Threading.Timeout.Infinite), true);
         } 
         #endregion
 
@@ -424,7 +424,7 @@ namespace CalbeNia.DAL.Odbc
         /// <returns></returns>
         public virtual bool Update(TBusiness transferObject)
         {
-            return Update(transferObject, pool.AcquireShared(-1), true);
+            return Update(transferObject, pool.AcquireShared(System.Threading.Timeout.Infinite), true);
         }
         #endregion
 
@@ -506,7 +506,7 @@ namespace CalbeNia.DAL.Odbc
         /// <returns></returns>
         public virtual bool Insert(TBusiness transferObject)
         {
-            return Insert(transferObject, pool.AcquireShared(-1), true);
+            return Insert(transferObject, pool.AcquireShared(System.Threading.Timeout.Infinite), true);
         }
         
         /// <summary>
