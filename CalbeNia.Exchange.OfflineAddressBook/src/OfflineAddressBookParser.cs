@@ -71,10 +71,10 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                 List<uint> props = propIndexes[rid > 0 ? 1 : 0];
 
                 // Fix alignment
-                int rem = ((props.Count + 7) & ~7);
+                int paddedPropertyCount = ((props.Count + 7) & ~7);
 
-                BitArray present = new BitArray(rem);
-                for (int i = 0; i < rem; i += 8)
+                BitArray present = new BitArray(paddedPropertyCount);
+                for (int i = 0; i < paddedPropertyCount; i += 8)
                 {
                     byte refBitmap = _reader.ReadByte();
 
@@ -85,20 +85,20 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                     }
                 }
 
-                OfflineAddressBookBag rdata = new OfflineAddressBookBag()
+                OfflineAddressBookBag bag = new OfflineAddressBookBag()
                 {
                     TotalRecords = (int)ulTotalRecs
                 };
 
-                for (int rno = 0; rno < rem; rno++)
+                for (int rno = 0; rno < paddedPropertyCount; rno++)
                 {
                     if (present[rno])
                     {
-                        uint propertyId = props[rno];
-                        LogProp("OAB: Reading property: " + propertyId.ToString("x"));
+                        uint propertyTag = props[rno];
+                        LogProp("OAB: Reading property: " + propertyTag.ToString("x"));
 
-                        uint dataType = propertyId & 0xffff;
-                        uint propertyType = propertyId >> 16;
+                        uint dataType = propertyTag & 0xffff;
+                        uint propertyId = propertyTag >> 16;
 
                         switch (dataType)
                         {
@@ -106,7 +106,7 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                             case 0x3:
                                 {
                                     uint value = ReadEncodedInt(_reader);
-                                    rdata[propertyType] = value;
+                                    bag[propertyId] = value;
                                     LogProp("Value: " + value);
                                 }
                                 break;
@@ -115,7 +115,7 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                             case 0xb:
                                 {
                                     bool value = _reader.ReadByte() != 0;
-                                    rdata[propertyType] = value;
+                                    bag[propertyId] = value;
                                     LogProp("Value: " + value);
                                 }
                                 break;
@@ -129,7 +129,7 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                                         sb.Add(ch);
                                     string value = Encoding.GetEncoding(1252).GetString(sb.ToArray());
                                     LogProp("Value: " + value);
-                                    rdata[propertyType] = value;
+                                    bag[propertyId] = value;
                                 }
                                 break;
 
@@ -142,7 +142,7 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                                         sb.Add(ch);
                                     string value = Encoding.UTF8.GetString(sb.ToArray());
                                     LogProp("Value: " + value);
-                                    rdata[propertyType] = value;
+                                    bag[propertyId] = value;
                                 }
                                 break;
 
@@ -152,7 +152,7 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                                     uint sz = ReadEncodedInt(_reader);
                                     var value = _reader.ReadBytes((int)sz);
                                     LogProp("Value: <binary> ..." + sz);
-                                    rdata[propertyType] = value;
+                                    bag[propertyId] = value;
                                 }
                                 break;
 
@@ -169,7 +169,7 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                                         LogProp("Value: " + value);
                                         rtn.Add((int)value);
                                     }
-                                    rdata[propertyType] = rtn.ToArray();
+                                    bag[propertyId] = rtn.ToArray();
                                 }
                                 break;
 
@@ -190,7 +190,7 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                                         LogProp("Value: " + sv);
                                         rtn.Add(sv);
                                     }
-                                    rdata[propertyType] = rtn.ToArray();
+                                    bag[propertyId] = rtn.ToArray();
                                 }
                                 break;
 
@@ -211,7 +211,7 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                                         LogProp("Value: " + sv);
                                         rtn.Add(sv);
                                     }
-                                    rdata[propertyType] = rtn.ToArray();
+                                    bag[propertyId] = rtn.ToArray();
                                 }
                                 break;
 
@@ -228,7 +228,7 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                                         var vv = _reader.ReadBytes((int)sz);
                                         rtn.Add(vv);
                                     }
-                                    rdata[propertyType] = rtn.ToArray();
+                                    bag[propertyId] = rtn.ToArray();
                                 }
                                 break;
 
@@ -239,7 +239,7 @@ namespace CalbeNia.Exchange.OfflineAddressBook
                 }
 
                 // yield the parsed user data
-                yield return rdata;
+                yield return bag;
             }
         }
 

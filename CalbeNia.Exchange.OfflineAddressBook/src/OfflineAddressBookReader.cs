@@ -51,14 +51,13 @@ namespace CalbeNia.Exchange.OfflineAddressBook
 
         public IEnumerable<OfflineAddressBookContact> GetContacts()
         {
-            Stream dataInput = ReadAddressBook();
-            return GetContacts(dataInput);
+            return GetContacts(ReadAddressBook());
         }
 
         public IEnumerable<OfflineAddressBookContact> GetContacts(Stream input)
         {
-            OfflineAddressBookParser indexParser = new OfflineAddressBookParser(input);
-            foreach (OfflineAddressBookBag bag in indexParser.Parse())
+            OfflineAddressBookParser parser = new OfflineAddressBookParser(input);
+            foreach (OfflineAddressBookBag bag in parser.Parse())
             {
                 // Filter in only user records
                 string displayName;
