@@ -13,11 +13,11 @@ namespace CalbeNia.Journalling
 
         public JournalRecordDescriptor StatusRecordDescriptor
         {
-            get { return statusRecordDesriptor; }
-            set { statusRecordDesriptor = value; }
+            get { return statusRecordDescriptor; }
+            set { statusRecordDescriptor = value; }
         }
 
-        private JournalRecordDescriptor statusRecordDesriptor;
+        private JournalRecordDescriptor statusRecordDescriptor;
 
         public IJournalProvider Provider
         {
@@ -49,7 +49,7 @@ namespace CalbeNia.Journalling
         {
             // Set StatusRecordDescriptor before calling this, because its current value is handed
             // to the provider here.
-            provider.Initialize(statusRecordDesriptor);
+            provider.Initialize(statusRecordDescriptor);
         }
 
         public void RegisterSource(IJournalSource journalSource)

@@ -60,8 +60,7 @@ namespace CalbeNia.Journalling.Providers.SQLite
         {
             lock (syncRoot)
             {
-                var select = Command("SELECT id FROM " + SourcesTable + " WHERE source_id = ?", source.SourceId);
-                var id = select.ExecuteScalar();
+                var id = Command("SELECT id FROM " + SourcesTable + " WHERE source_id = ?", source.SourceId).ExecuteScalar();
 
                 if (id == null)
                 {
@@ -101,12 +100,12 @@ namespace CalbeNia.Journalling.Providers.SQLite
                     record.RecordId = helper.GetLastInsertId();
 
                     var columns = record.Source.RecordDescriptor.Columns;
-                    var values = new SQLiteCommand(connection);
-                    values.CommandText = "INSERT INTO " + TableOf(record.Source) + " " + SQLiteQueryBuilder.GetFieldDefinitions(columns, "id") +
+                    var sourceInsert = new SQLiteCommand(connection);
+                    sourceInsert.CommandText = "INSERT INTO " + TableOf(record.Source) + " " + SQLiteQueryBuilder.GetFieldDefinitions(columns, "id") +
                         " VALUES " + SQLiteQueryBuilder.GetFieldMarkers(columns, 1);
-                    values.Parameters.AddWithValue("id", record.RecordId);
-                    AddValues(values, columns, record.Values);
-                    values.ExecuteNonQuery();
+                    sourceInsert.Parameters.AddWithValue("id", record.RecordId);
+                    AddValues(sourceInsert, columns, record.Values);
+                    sourceInsert.ExecuteNonQuery();
 
                     transaction.Commit();
                 }
