@@ -520,7 +520,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 				appointment.AllDayEvent = message.AllDayEvent.Value.Bool;
 				if (message.AllDayEvent.Value.Bool)
 				{
-					// Generate all day event for local timezone. See #80095
+					// Generate all day event for local timezone.
 
 					// This is the date into which the start date needs to be normalized
 					pstStart = new DateTime(startDateTime.Year, startDateTime.Month, startDateTime.Day, 0, 0, 0, DateTimeKind.Local);
@@ -528,7 +528,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					// The end has to be + 1 day, otherwise the calendar will show an event that runs from midnight to midnight: same day
 					pstEnd = new DateTime(endDateTime.Year, endDateTime.Month, endDateTime.Day, 0, 0, 0, DateTimeKind.Local).AddDays(1);
 					
-					//#88585: if a time zone override has been set, we need to interpret the dates as that time zone, and then convert them to our local time zone
+					//if a time zone override has been set, we need to interpret the dates as that time zone, and then convert them to our local time zone
 					if (!string.IsNullOrWhiteSpace(user.Config.ExtraSettings.ExchangeTimeZoneId))
 					{
 						// The local-midnight values are marked Unspecified so they are read as
@@ -655,7 +655,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 				task.End = GetDateOnlyLocalTime(endDateTime);
 			}
 
-			//#88585: if a time zone override has been set, we need to interpret the dates as that time zone, not from UTC
+			//if a time zone override has been set, we need to interpret the dates as that time zone, not from UTC
 			if (!string.IsNullOrWhiteSpace(user.Config.ExtraSettings.ExchangeTimeZoneId))
 			{
 				var startDate = TimeZoneInfo.ConvertTimeFromUtc(message.Start.Value.DateTime, TimeZoneInfo.FindSystemTimeZoneById(user.Config.ExtraSettings.ExchangeTimeZoneId));
@@ -1384,7 +1384,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 				return MessageProcessingResult.Permanent;
 			}
 
-			// SMARTY-2558: In very special cases we might have a situation where a Contact is messaged
+			// In very special cases we might have a situation where a Contact is messaged
 			// as an "ADD", but already exists in Exchange. That situation would result in the existing
 			// Exchange contact being overwritten and the SuperOffice message being lost
 			// forever (since it was acked in the previous update app run).
