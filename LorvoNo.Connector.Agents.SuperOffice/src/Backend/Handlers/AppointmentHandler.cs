@@ -96,7 +96,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     processor.RedirectMessageAsRecurringAppointment(message, MessageAction.Deleted);
                 }
 
-                // cs011383 - modified cannot be processed at this point, update entries are only written if syncstate set.
+                // modified cannot be processed at this point, update entries are only written if syncstate set.
                 if (action == MessageAction.Modified && syncState == null)
                 {
                     Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "AppointmentMessage", "Modified appointment is unknown in synchronizer, changing action Modified => Added");
