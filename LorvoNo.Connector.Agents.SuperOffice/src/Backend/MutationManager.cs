@@ -53,7 +53,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 
 			foreach (Traveltransactionlog transaction in provider.Catalog.Traveltransactionlog.SelectAll(connection))
 			{
-				if ( transaction.Tablenumber == 9 && transaction.Type == 4352)
+				if ( transaction.Tablenumber == 9 && transaction.Type == DataProviderLog.InsertType)
 				{
 					transactions.Add(transaction.RecordId);
 				}
@@ -116,7 +116,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 		{
 			int maxTransaction;
 
-			foreach (int transaction in GetChangeSet( state, mutationState.LastInsert, tableId, 4352, out maxTransaction ))
+			foreach (int transaction in GetChangeSet( state, mutationState.LastInsert, tableId, DataProviderLog.InsertType, out maxTransaction ))
 				yield return transaction;
 
 			mutationState.LastInsert = maxTransaction;
@@ -129,7 +129,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 		{
 			int maxTransaction;
 
-			foreach (int transaction in GetChangeSet( state, mutationState.LastUpdate, tableId, 4608, out maxTransaction ))
+			foreach (int transaction in GetChangeSet( state, mutationState.LastUpdate, tableId, DataProviderLog.UpdateType, out maxTransaction ))
 				yield return transaction;
 
 			mutationState.LastUpdate = maxTransaction;
@@ -142,7 +142,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 		{
 			int maxTransaction;
 
-			foreach (int transaction in GetChangeSet( state, mutationState.LastDeleted, tableId, 4864, out maxTransaction ))
+			foreach (int transaction in GetChangeSet( state, mutationState.LastDeleted, tableId, DataProviderLog.DeleteType, out maxTransaction ))
 				yield return transaction;
 
 			mutationState.LastDeleted = maxTransaction;

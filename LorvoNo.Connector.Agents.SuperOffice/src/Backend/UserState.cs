@@ -454,7 +454,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 		/// </summary>
 		public void DeleteAppointment(DAL.DataProvider provider, string externalId)
 		{
-			DALBusiness.Syncsoapp syncState = provider.Catalog.Syncsoapp.SelectExternalOne(UserId, 0, externalId);
+			DALBusiness.Syncsoapp syncState = provider.Catalog.Syncsoapp.SelectExternalOne(UserId, DAL.Constants.Appointment, externalId);
 
 			if (syncState != null)
 			{
@@ -637,7 +637,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 
 		public void DeleteTask(DAL.DataProvider provider, string externalId)
 		{
-			DALBusiness.Syncsotask syncState = provider.Catalog.Syncsotask.SelectExternalOne(UserId, 0, externalId);
+			DALBusiness.Syncsotask syncState = provider.Catalog.Syncsotask.SelectExternalOne(UserId, DAL.Constants.Appointment, externalId);
 
 			if(syncState != null)
 			{

@@ -100,7 +100,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Messages
 				RegisterFieldSource<string>("MiddleName", () => person.MiddleName);
 				RegisterFieldSource<string>("LastName", () => person.Lastname);
 				RegisterFieldSource<string>("HomeTelephoneNumber", () => GetPhone(person.PersonId, 16388));
-				RegisterFieldSource<string>("MobileTelephoneNumber", () => GetPhone(person.PersonId, 16389));
+				RegisterFieldSource<string>("MobileTelephoneNumber", () => GetPhone(person.PersonId, Phone.DialableTypes.PersonMobile));
 				RegisterFieldSource<string>("PagerNumber", () => GetPhone(person.PersonId, 16390));
 				RegisterFieldSource<string>("HomeFaxNumber", GetHomeFax);
 				RegisterFieldSource<string>("Business2TelephoneNumber", GetHomePhone);
@@ -410,7 +410,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Messages
 
 		public string GetBusinessPhoneInternal()
 		{
-			return GetPhone(message.ContactId, 1);
+			return GetPhone(message.ContactId, Phone.DialableTypes.CompanyPhone);
 		}
 
 		public string GetBusinessFaxInternal()
@@ -420,7 +420,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Messages
 		
 		public string GetHomePhoneInternal()
 		{
-			return GetPhone(person.PersonId, 16385);
+			return GetPhone(person.PersonId, Phone.DialableTypes.PersonPhone);
 		}
 
 		public string GetHomeFaxInternal()

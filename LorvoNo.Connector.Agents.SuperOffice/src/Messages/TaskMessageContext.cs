@@ -33,7 +33,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Messages
         {
             RegisterFieldSource<string>("ExternalId", GetExternalId, SetExternalId);
             // Status 3 is read as completed; a null status counts as 0 and so as not completed.
-            RegisterFieldSource<bool>("Completed", () => { return (message.Status.GetValueOrDefault() == 3); });
+            RegisterFieldSource<bool>("Completed", () => { return (message.Status.GetValueOrDefault() == (short)AppointmentStatus.Completed); });
             RegisterFieldSource<DateTime>("CompletedDate", () => {
                 // A zero Done value means not done and maps to DateTime.MinValue rather than being
                 // converted.

@@ -514,7 +514,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 			}
 
 			// This case is only logged and goes on to the checks below.
-			if (appointment.Type == (int)AppointmentType.InDiary && appointment.Status == 13)
+			if (appointment.Type == (int)AppointmentType.InDiary && appointment.Status == (int)AppointmentStatus.AssignmentDeclined)
 			{
 				Log("WARNING!: Appointment has been rejected/deleted (SO bug) and has a status 13");
 			}

@@ -114,7 +114,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
                     // Type 2 is treated as a task. Any other or missing type means the item became
                     // an appointment: the task is removed and an appointment add is queued if none
                     // is synced yet.
-                    if (type == null || type != 2)
+                    if (type == null || type != (int)AppointmentType.Task)
                     {
                         Log("Changed", "Detected move from task to appointment item");
 
@@ -146,7 +146,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
                     int? type = (appointment.Type.HasValue ? (int?)appointment.Type.GetValueOrDefault() : null);
 
                     // With no stored task state, a change to a type 2 item is sent as a new task.
-                    if (type != null && type == 2)
+                    if (type != null && type == (int)AppointmentType.Task)
                     {
                         DispatchTask(state, mutation, MessageAction.Added);
                         Log("Changed", " - Task state not available, changed action: Modified => Added");

@@ -122,8 +122,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             int endTime = SuperOfficeTools.ToUnixTime(end);
             appointment.DoBy = startTime;
             appointment.EndDate = endTime;
-            appointment.Status = 1;
-            appointment.Type = 1;
+            appointment.Status = (short)AppointmentStatus.NotStarted;
+            appointment.Type = (short)AppointmentType.InDiary;
 
 			// Set ActiveDate to startTime, so that follow-up reques will be based on start rather than end time:
 			appointment.ActiveDate = appointment.DoBy;
@@ -524,9 +524,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 insert = true;
                 rule = Recurrencerule.GetDefault();
             }            
-            if (rule.Pattern != 5)
+            if (rule.Pattern != (short)Recurrencerule.Patterns.Custom)
             {
-                rule.Pattern = 5; // no fixed pattern. expanded instance.
+                rule.Pattern = (short)Recurrencerule.Patterns.Custom; // no fixed pattern. expanded instance.
                 changed = true;
             }            
 

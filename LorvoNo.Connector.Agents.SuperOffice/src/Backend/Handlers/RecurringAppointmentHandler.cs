@@ -80,7 +80,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 
             // fetch existing syncstate info
             Syncsoapp existingSyncSoapp =
-                Provider.Catalog.Syncsoapp.SelectExternalOne(user.UserId, 0, extid.ExtendedKey.ToString());
+                Provider.Catalog.Syncsoapp.SelectExternalOne(user.UserId, DAL.Constants.Appointment, extid.ExtendedKey.ToString());
             // A normal-appointment mapping under the same external key means the series used to be
             // a single appointment. That appointment is removed through the normal handler before
             // the instances are created.

@@ -65,7 +65,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 return MessageProcessingResult.DropMessage;
             }
 
-            Syncsotask stateTask = Provider.Catalog.Syncsotask.SelectExternalOne(user.UserId, 0, messageId.ExtendedKey.ToString());
+            Syncsotask stateTask = Provider.Catalog.Syncsotask.SelectExternalOne(user.UserId, DAL.Constants.Appointment, messageId.ExtendedKey.ToString());
             if (stateTask != null)
             {
                 Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "TaskRecurringMessage", "Task has been moved from normal Task to recurring Task, deleting normal Task");
@@ -305,9 +305,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 rule = Recurrencerule.GetDefault();
             }
 
-            if (rule.Pattern != 5)
+            if (rule.Pattern != (short)Recurrencerule.Patterns.Custom)
             {
-                rule.Pattern = 5;
+                rule.Pattern = (short)Recurrencerule.Patterns.Custom;
                 updateRule = true;
             }
 

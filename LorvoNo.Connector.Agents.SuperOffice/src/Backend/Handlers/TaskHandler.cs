@@ -343,7 +343,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                                     // A soft-deleted task whose DoBy is not later than now gets
                                     // Status 3 and is kept. Every other removal goes on to the
                                     // delete below.
-                                    remove.Status = 3;
+                                    remove.Status = (short)StatusState.Finished;
                                     Provider.Catalog.Appointment.Update(remove);
                                     agent.IgnoreSet.AddIgnore(Provider.Log.Update(remove, destinationUser.UserId));
                                     destinationUser.DeleteTask(Provider, remove.AppointmentId);
