@@ -202,12 +202,12 @@ namespace LorvoNo.Connector.Agents.Exchange.Messages
         this.message.IsTenativeMeetingRequest)
       {
         // The value 2 is used for private sensitivity in both overrides.
-        return 2;
+        return LorvoNo.Connector.Exchange.Interface.Sensitivity.Private;
       }
       else if (this.user.Config.ExternalSettings.SyncAppointmentsAsPrivate &&
         ((IExchangeMessage)this.message).GetCustomField("OriginalFromSuperOffice") != 1)
       {
-        return 2;
+        return LorvoNo.Connector.Exchange.Interface.Sensitivity.Private;
       }
 
       return DivertedGet(

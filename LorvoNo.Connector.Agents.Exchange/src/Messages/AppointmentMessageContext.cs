@@ -241,13 +241,13 @@ namespace LorvoNo.Connector.Agents.Exchange.Messages
         {
             if (workItem.UserStore.Config.ExternalSettings.PendingInvitesPrivate && message.IsTenativeMeetingRequest)
             {
-                return 2;
+                return Sensitivity.Private;
             }
 
             // Overruling this option with the 'Marked as senstive' setting
             if(workItem.UserStore.Config.ExternalSettings.SyncAppointmentsAsPrivate && message.GetCustomField("OriginalFromSuperOffice") != 1)
             {
-                return 2;
+                return Sensitivity.Private;
             }
 
             return message.Sensitivity;

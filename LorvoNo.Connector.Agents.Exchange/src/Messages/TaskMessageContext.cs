@@ -85,7 +85,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Messages
                     // keeps its own value.
                     if (workItem.UserStore.Config.ExternalSettings.SyncTasksAsPrivate && msg.GetCustomField("OriginalFromSuperOffice") != 1)
                     {
-                        return 2;
+                        return LorvoNo.Connector.Exchange.Interface.Sensitivity.Private;
                     }
                     else
                     {
