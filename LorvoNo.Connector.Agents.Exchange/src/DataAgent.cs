@@ -504,9 +504,9 @@ namespace LorvoNo.Connector.Agents.Exchange
 			DateTime endDateTime = DateTime.Now;
 			
 			if (Field.IsAvailable(message.Start))
-				startDateTime = (DateTime)message.Start.Value.DateTime;
+				startDateTime = message.Start.Value.DateTime;
 			if (Field.IsAvailable(message.End))
-				endDateTime = (DateTime)message.End.Value.DateTime;
+				endDateTime = message.End.Value.DateTime;
 			
 			// For events that are not all-day, start and end are passed through as UTC conversions
 			// of the message times. DateTime.Now is used when a field is absent, but in that case
@@ -644,14 +644,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 			
 			if (LorvoNo.Connector.Plumbing.Field.IsAvailable(message.Start))
 			{
-				startDateTime = (DateTime)message.Start.Value.DateTime;
+				startDateTime = message.Start.Value.DateTime;
 				// Task dates keep only the calendar day. Any time of day from the message is
 				// discarded.
 				task.Start = GetDateOnlyLocalTime(startDateTime);
 			}
 			if (LorvoNo.Connector.Plumbing.Field.IsAvailable(message.End))
 			{
-				endDateTime = (DateTime)message.End.Value.DateTime;
+				endDateTime = message.End.Value.DateTime;
 				task.End = GetDateOnlyLocalTime(endDateTime);
 			}
 

@@ -80,13 +80,13 @@ namespace LorvoNo.Connector.Agents.Exchange.Messages
         try
         {
           // A failure on the exception falls back to the base; if both fail the result is 0.
-          return ((IExchangeMessage)diversion).GetCustomField(name);
+          return diversion.GetCustomField(name);
         }
         catch { }
 
         try
         {
-          return ((IExchangeMessage)original).GetCustomField(name);
+          return original.GetCustomField(name);
         }
         catch { }
 
@@ -184,7 +184,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Messages
           // Reading this field disposes the exception message, so no field that reads the
           // exception may be read after it.
           if (exception != null)
-            ((IDisposable)exception).Dispose();
+            exception.Dispose();
 
           return true;
         });
@@ -205,7 +205,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Messages
         return LorvoNo.Connector.Exchange.Interface.Sensitivity.Private;
       }
       else if (this.user.Config.ExternalSettings.SyncAppointmentsAsPrivate &&
-        ((IExchangeMessage)this.message).GetCustomField("OriginalFromSuperOffice") != 1)
+        this.message.GetCustomField("OriginalFromSuperOffice") != 1)
       {
         return LorvoNo.Connector.Exchange.Interface.Sensitivity.Private;
       }

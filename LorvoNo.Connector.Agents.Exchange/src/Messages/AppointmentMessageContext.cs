@@ -444,7 +444,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Messages
             IExchangeAppointmentException exception = message.OpenException(instance);
 
             var exceptionContext = new AppointmentExceptionMessageContext(message, exception, workItem.UserStore);
-            IAppointmentMessage connectorMessage = exceptionContext.GetInterface() as IAppointmentMessage;
+            IAppointmentMessage connectorMessage = exceptionContext.GetInterface();
 
             // Produce the message
             ((DataAgent)workItem.Agent).FireMessageInitializer(connectorMessage);
