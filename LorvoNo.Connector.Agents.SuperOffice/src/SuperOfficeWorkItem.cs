@@ -209,7 +209,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice
                     // Each id is multiplied by 2654435761 and truncated to 32 bits before XOR,
                     // spreading small sequential ids; e.g. id 1 gives unchecked (int)2654435761 =
                     // -1640531535.
-                    return (int)((int)(contactId) * 2654435761) ^ (int)((int)(personId) * 2654435761) ^ (int)((int)(selectionId) * 2654435761);
+                    return (int)(contactId * 2654435761) ^ (int)(personId * 2654435761) ^ (int)(selectionId * 2654435761);
             }
             return 0;
         }

@@ -57,7 +57,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 return MessageProcessingResult.Dropped;
             }
 
-            var syncState = Provider.Catalog.Syncsoapp.SelectExternalOne(user.UserId, (int)Constants.Appointment, externalId.ExtendedKey.ToString());
+            var syncState = Provider.Catalog.Syncsoapp.SelectExternalOne(user.UserId, Constants.Appointment, externalId.ExtendedKey.ToString());
 
             IDataValue start = null;
             IDataValue end = null;
@@ -88,7 +88,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 // A recurring sync state under the same key means the appointment used to be
                 // recurring; its recurring entries are deleted before it is handled as a single
                 // appointment.
-                var syncRecurring = Provider.Catalog.Syncsoapp.SelectExternalOne(user.UserId, (int)Constants.Appointment_Recurring, externalId.ExtendedKey.ToString());
+                var syncRecurring = Provider.Catalog.Syncsoapp.SelectExternalOne(user.UserId, Constants.Appointment_Recurring, externalId.ExtendedKey.ToString());
                 if (syncRecurring != null)
                 {
                     // previously recurring - delete recurring entries.
@@ -109,15 +109,15 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 // then recurring by instance key, and finally single by extended key again.
                 if (syncState == null)
                 {
-                    syncState = Provider.Catalog.Syncsoapp.SelectExternalOne(user.UserId, (int)Constants.Appointment_Recurring, externalId.ExtendedKey.ToString());
+                    syncState = Provider.Catalog.Syncsoapp.SelectExternalOne(user.UserId, Constants.Appointment_Recurring, externalId.ExtendedKey.ToString());
                     if (syncState == null)
                     {
                         if (!string.IsNullOrEmpty(externalId.InstanceKey.ToString()))
                         {
-                            syncState = Provider.Catalog.Syncsoapp.SelectExternalInstanceKey(user.UserId, (int)Constants.Appointment, externalId.InstanceKey.ToString());
+                            syncState = Provider.Catalog.Syncsoapp.SelectExternalInstanceKey(user.UserId, Constants.Appointment, externalId.InstanceKey.ToString());
                             if (syncState == null)
                             {
-                                syncState = Provider.Catalog.Syncsoapp.SelectExternalInstanceKey(user.UserId, (int)Constants.Appointment_Recurring, externalId.InstanceKey.ToString());
+                                syncState = Provider.Catalog.Syncsoapp.SelectExternalInstanceKey(user.UserId, Constants.Appointment_Recurring, externalId.InstanceKey.ToString());
                             }
 
                             if (syncState != null)
@@ -127,7 +127,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                         }
                         else
                         {
-                            syncState = Provider.Catalog.Syncsoapp.SelectExternalOne(user.UserId, (int)Constants.Appointment, externalId.ExtendedKey.ToString());
+                            syncState = Provider.Catalog.Syncsoapp.SelectExternalOne(user.UserId, Constants.Appointment, externalId.ExtendedKey.ToString());
                         }
                     }
 

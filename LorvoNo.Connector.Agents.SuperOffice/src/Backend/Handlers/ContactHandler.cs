@@ -87,7 +87,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                         Logger.Log(Logger.Level.DEBUG, "SuperOfficeAgent", "ContactHandler",
                             $"Newly added contact not found in synchronisation table, adding: contactId = {syncContactId}, personId = {syncPersonId}");
 
-                        ((IFactory<Syncsocontact>)Provider.Catalog.Syncsocontact).Insert(record);
+                        Provider.Catalog.Syncsocontact.Insert(record);
                         Provider.Log.Insert(record, source_user.UserId);
                     }
                     else

@@ -197,7 +197,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Providers
                 contact.AssociateId = criteria.UserState.UserId;
                 contact.ContactId = mutation.TrackerId;
                 contact.PersonId = mutation.RecordId;
-                ((IFactory<DAL.Business.Syncsocontact>)Provider.Catalog.Syncsocontact).Insert(contact);
+                Provider.Catalog.Syncsocontact.Insert(contact);
 
 
                 Provider.Log.Insert(contact, criteria.UserState.UserId);
