@@ -75,7 +75,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 		
 				// Update then select in one transaction, so no other writer can bump the counter
 				// between them and hand out the same key.
-				transaction = ((OdbcConnection)updateLease.Context.Connection).BeginTransaction();
+				transaction = updateLease.Context.Connection.BeginTransaction();
 				
 				updateLease.Command.Transaction = transaction;
 				// The table number is spliced into the SQL text rather than bound as a parameter;

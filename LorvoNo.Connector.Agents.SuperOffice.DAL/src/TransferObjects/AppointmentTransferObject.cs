@@ -205,7 +205,7 @@ new PrimaryKeyValue(0, typeof(int), delegate(){return appointmentId; }, delegate
 				// This is the only column that goes through Convert. It accepts any IConvertible
 				// numeric, so a boxed int 5 becomes (short)5, while 40000 throws
 				// OverflowException. DBNull is not IConvertible and throws InvalidCastException.
-				updatedCount = (Int16)Convert.ToInt16(values[30]);
+				updatedCount = Convert.ToInt16(values[30]);
 				activeLinks = (values[31] == DBNull.Value ? (Nullable<int>)null : (Nullable<int>)values[31]);
 				recurrenceRuleId = (values[32] == DBNull.Value ? (Nullable<int>)null : (Nullable<int>)values[32]);
 				// Strings are cast, not converted. A non-string value throws, and an empty string

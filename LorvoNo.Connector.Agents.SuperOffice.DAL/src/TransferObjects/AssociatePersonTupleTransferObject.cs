@@ -151,7 +151,7 @@ new PrimaryKeyValue(0, typeof(int), delegate(){return associateId; }, delegate(o
 				updatedAssociateId = (int)values[15];
 				// Convert.ToInt16 accepts any numeric boxed type but throws OverflowException
 				// outside -32768 to 32767, and InvalidCastException on DBNull.
-				updatedCount = (Int16)Convert.ToInt16(values[16]);
+				updatedCount = Convert.ToInt16(values[16]);
 				isLocation = (values[17] == DBNull.Value ? (Nullable<Int16>)null : (Nullable<Int16>)values[17]);
 				tzLocationId = (values[18] == DBNull.Value ? (Nullable<int>)null : (Nullable<int>)values[18]);
 				locationAddress = (values[19] == DBNull.Value ? (string)null : (string)values[19]);

@@ -185,7 +185,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 				// Convert.ToInt16 accepts any convertible numeric type, so a provider returning
 				// the counter as an int still loads, while a value outside the short range throws
 				// OverflowException.
-				this.updatedCount = (short)Convert.ToInt16(values[24]);
+				this.updatedCount = Convert.ToInt16(values[24]);
 				this.groupId = (int?)(values[25]==DBNull.Value? null: values[25]);
 				this.tzLocationId = (int?)(values[26]==DBNull.Value? null: values[26]);
 				this.ticketPriorityId = (int?)(values[27]==DBNull.Value? null: values[27]);

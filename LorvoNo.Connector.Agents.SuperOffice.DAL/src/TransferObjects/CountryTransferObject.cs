@@ -159,7 +159,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 				this.updatedAssociateId = (int)values[17];
 				// Convert.ToInt16 lets the counter arrive as any numeric type; a value above 32767
 				// throws OverflowException.
-				this.updatedCount = (short)Convert.ToInt16(values[18]);
+				this.updatedCount = Convert.ToInt16(values[18]);
 				this.defaultLcid = (int?)(values[19]==DBNull.Value? null: values[19]);
 				this.dialInPrefix = (string)(values[20]==DBNull.Value? null: values[20]);
 				this.dialOutPrefix = (string)(values[21]==DBNull.Value? null: values[21]);
