@@ -294,7 +294,7 @@ namespace LorvoNo.Connector.Google
         {
             IMessageHandle msg = null;
 
-            GoogleSynchronizer manager = this.userMap[(int)workItem.Config.Id];
+            GoogleSynchronizer manager = this.userMap[workItem.Config.Id];
 
             try
             {

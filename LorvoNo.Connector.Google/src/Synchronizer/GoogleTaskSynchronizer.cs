@@ -277,7 +277,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             var op = _tasks.Execute(svc => svc.Tasks.Insert(task, _taskGroupId).Fetch());
 
                             // Assign new external id
-                            ((ITaskMessage)message).ExternalId.Value = new DataValue(typeof(IMessageId), new GoogleMessageId(op.Id, null));
+                            message.ExternalId.Value = new DataValue(typeof(IMessageId), new GoogleMessageId(op.Id, null));
 
                             // Add this change to the ignore set, to prevent update loops.
                             Synchronizer.Agent.IgnoreSet.Add(op.Id, DateTime.Parse(op.Updated).ToUniversalTime());
