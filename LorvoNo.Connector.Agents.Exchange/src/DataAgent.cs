@@ -845,14 +845,12 @@ namespace LorvoNo.Connector.Agents.Exchange
 
             if (LorvoNo.Connector.Plumbing.Field.IsAvailable(message.HomeTelephoneNumber))
             {
-                string phone = message.HomeTelephoneNumber.Value.String;
-                contact.HomeTelephoneNumber = phone;
+                contact.HomeTelephoneNumber = message.HomeTelephoneNumber.Value.String;
             }
 
             if (LorvoNo.Connector.Plumbing.Field.IsAvailable(message.MobileTelephoneNumber))
             {
-				string phone = message.MobileTelephoneNumber.Value.String;
-                contact.MobileTelephoneNumber = phone;
+                contact.MobileTelephoneNumber = message.MobileTelephoneNumber.Value.String;
             }
 
             if (LorvoNo.Connector.Plumbing.Field.IsAvailable(message.PagerNumber))
@@ -865,8 +863,7 @@ namespace LorvoNo.Connector.Agents.Exchange
             
             if (LorvoNo.Connector.Plumbing.Field.IsAvailable(message.Email1Address))
             {
-				string addr = message.Email1Address.Value.String;
-                contact.Email1Address = addr;
+                contact.Email1Address = message.Email1Address.Value.String;
 
             }
 			if (LorvoNo.Connector.Plumbing.Field.IsAvailable(message.Email1DisplayName))
@@ -874,24 +871,21 @@ namespace LorvoNo.Connector.Agents.Exchange
 
 			if (LorvoNo.Connector.Plumbing.Field.IsAvailable(message.Email2Address))
 			{
-				string addr = message.Email2Address.Value.String;
-				contact.Email2Address = addr;
+				contact.Email2Address = message.Email2Address.Value.String;
 			}
 			if (LorvoNo.Connector.Plumbing.Field.IsAvailable(message.Email2DisplayName))
 				contact.Email2DisplayName = message.Email2DisplayName.Value.String;
 			
 			if (LorvoNo.Connector.Plumbing.Field.IsAvailable(message.Email3Address))
 			{
-				string addr = message.Email3Address.Value.String;
-				contact.Email3Address = addr;
+				contact.Email3Address = message.Email3Address.Value.String;
 			}
 			if (LorvoNo.Connector.Plumbing.Field.IsAvailable(message.Email3DisplayName))
 				contact.Email3DisplayName = message.Email3DisplayName.Value.String;
 			
 			if (LorvoNo.Connector.Plumbing.Field.IsAvailable(message.PersonImage))
 			{
-				byte[] picture = message.PersonImage.Value.GetValue<byte[]>();
-				contact.PersonImage = picture;
+				contact.PersonImage = message.PersonImage.Value.GetValue<byte[]>();
 			}
 			
 			if (LorvoNo.Connector.Plumbing.Field.IsAvailable(message.Categories))
