@@ -200,16 +200,12 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 
 		protected Contact GetContact( int contactId )
 		{
-			Contact contact = provider.Catalog.Contact.SelectOne( contactId, connection );
-			
-			return contact;
+			return provider.Catalog.Contact.SelectOne( contactId, connection );
 		}
 
 		protected Person GetPerson( int personId )
 		{
-			Person person = provider.Catalog.Person.SelectOne( personId, connection );
-
-			return person;
+			return provider.Catalog.Person.SelectOne( personId, connection );
 		}
 		
 
