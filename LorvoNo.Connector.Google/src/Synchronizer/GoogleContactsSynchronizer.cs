@@ -493,8 +493,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
             contact.Name.FullName = fullName.ToString();
 
             if (Field.IsAvailable(message.HomeTelephoneNumber)) {
-                var v = message.HomeTelephoneNumber.Value.String;
-                phoneHome.Value = v;
+                phoneHome.Value = message.HomeTelephoneNumber.Value.String;
             }
 
             if (Field.IsAvailable(message.MobileTelephoneNumber))
