@@ -1424,19 +1424,19 @@ namespace LorvoNo.Connector.Agents.Exchange
             switch (action)
 			{
 				case MessageAction.Add:
-					IExchangeContact appointment = user.Session.
+					IExchangeContact contact = user.Session.
 						CreateMessage<IExchangeContact>(FolderType.Contacts);
 
-					if (appointment == null)
+					if (contact == null)
 					{
 						this.Log(Logger.Level.Information, "HandleContact", "Unable to create contact message in mapi");
 						return MessageProcessingResult.WillNotSaveTryAgainLater;
 					}
 
-					this.UpdateContact(appointment, message);
+					this.UpdateContact(contact, message);
 					if (!this.isReadOnly)
-						appointment.Save();
-					IMessageId newMessageId = appointment.MessageId;
+						contact.Save();
+					IMessageId newMessageId = contact.MessageId;
 					if (newMessageId == null)
 					{
 						message.ExternalId.Value = new DataValue("@ERROR@");
@@ -1447,8 +1447,8 @@ namespace LorvoNo.Connector.Agents.Exchange
 						this.Log(Logger.Level.Information, "HandleContact", "Added contact with key: " + newMessageId.ExtendedKey);
 					}
 
-					folder.UpdateMessageState(appointment);
-					appointment.Dispose();
+					folder.UpdateMessageState(contact);
+					contact.Dispose();
 					return MessageProcessingResult.Success;
 				case MessageAction.Change:
 					IMessageId changedMessageId = this.GetMessageId(message.ExternalId);
@@ -1458,29 +1458,29 @@ namespace LorvoNo.Connector.Agents.Exchange
 						return MessageProcessingResult.Permanent;
 					}
 
-					ExchangeId changedAppointmentId = user.Session.Resolve(FolderType.Contacts, changedMessageId);
-					if (changedAppointmentId == null)
+					ExchangeId changedContactId = user.Session.Resolve(FolderType.Contacts, changedMessageId);
+					if (changedContactId == null)
 					{
 						this.Log(Logger.Level.Information, "HandleContact", "Unable to resolve external id");
 						return MessageProcessingResult.WillNotSaveTryAgainLater;
 					}
 
-					IExchangeContact changedAppointment = user.Session.
-						OpenMessage<IExchangeContact>(FolderType.Contacts, changedAppointmentId, isDelete: false);
+					IExchangeContact changedContact = user.Session.
+						OpenMessage<IExchangeContact>(FolderType.Contacts, changedContactId, isDelete: false);
 
-					if (changedAppointment == null)
+					if (changedContact == null)
 					{
-						Log(Logger.Level.Information, "HandleContact", "Unable to open contact message: " + changedAppointmentId.ToString());
+						Log(Logger.Level.Information, "HandleContact", "Unable to open contact message: " + changedContactId.ToString());
 						return MessageProcessingResult.WillNotSaveTryAgainLater;
 					}
 
 
-					this.UpdateContact(changedAppointment, message);
+					this.UpdateContact(changedContact, message);
 
 					if (!this.isReadOnly)
-						changedAppointment.Save();
-					folder.UpdateMessageState(changedAppointment);
-					changedAppointment.Dispose();
+						changedContact.Save();
+					folder.UpdateMessageState(changedContact);
+					changedContact.Dispose();
 					return MessageProcessingResult.Success;
 				case MessageAction.Delete:
 					IMessageId deletedMessageId = this.GetMessageId(message.ExternalId);
@@ -1490,16 +1490,16 @@ namespace LorvoNo.Connector.Agents.Exchange
 						return MessageProcessingResult.Permanent;
 					}
 
-					ExchangeId deletedAppointmentId = user.Session.Resolve(FolderType.Contacts, deletedMessageId);
-					if (deletedAppointmentId == null)
+					ExchangeId deletedContactId = user.Session.Resolve(FolderType.Contacts, deletedMessageId);
+					if (deletedContactId == null)
 					{
 						Log(Logger.Level.Information, "HandleContact", "Unable to resolve external id");
 						return MessageProcessingResult.WillNotSaveTryAgainLater;
 					}
 
-					user.GetFolder(FolderType.Contacts).TrackDeletion(deletedAppointmentId, deletedMessageId);
+					user.GetFolder(FolderType.Contacts).TrackDeletion(deletedContactId, deletedMessageId);
 					if (!this.isReadOnly)
-						user.Session.DeleteMessage(folder.Type, deletedAppointmentId);
+						user.Session.DeleteMessage(folder.Type, deletedContactId);
 					return MessageProcessingResult.Success;
 				default:
 					return MessageProcessingResult.Permanent;

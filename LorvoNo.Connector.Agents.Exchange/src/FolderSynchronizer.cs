@@ -44,7 +44,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
         /// <summary>
         /// This event is set while a worker is running. It is the "busy" flag tested in
-        /// StartChangeSetProviderRun and SycnhronizationIdle.
+        /// StartChangeSetProviderRun and SynchronizationIdle.
         /// </summary>
         private ManualResetEvent changeSetProcessingEnabled = new ManualResetEvent(false);
         private object changeSetProviderLock = new object();
@@ -173,15 +173,15 @@ namespace LorvoNo.Connector.Agents.Exchange
             if (type == FolderType.Appointment || type == FolderType.Task)
             {
                 Housekeeper housekeeper = new Housekeeper(user, type);
-                foreach (ExchangeId deletedMessageId in housekeeper.Scan(utcLastRun))
+                foreach (ExchangeId messageId in housekeeper.Scan(utcLastRun))
                 {
                     // The housekeeper's results are dispatched as Insert, not Delete.
-                    FireDispatchMessage(deletedMessageId, MessageAction.Insert);
+                    FireDispatchMessage(messageId, MessageAction.Insert);
                 }
 
-                foreach (ExchangeId deletedMessageId in housekeeper.ScanRecurring(utcLastRun))
+                foreach (ExchangeId messageId in housekeeper.ScanRecurring(utcLastRun))
                 {
-                    FireDispatchMessage(deletedMessageId, MessageAction.Insert);
+                    FireDispatchMessage(messageId, MessageAction.Insert);
                 }
             }
         }
@@ -190,7 +190,7 @@ namespace LorvoNo.Connector.Agents.Exchange
         /// Test if the sync processor is currently running.
         /// </summary>
         /// <returns></returns>
-        public bool SycnhronizationIdle()
+        public bool SynchronizationIdle()
         {
             // A zero-timeout wait only tests the busy flag and never blocks.
             return !changeSetProcessingEnabled.WaitOne(0, false);

@@ -297,9 +297,9 @@ namespace LorvoNo.Connector.Agents.Exchange
         /// </summary>
         public bool SynchronizationIdle()
         {
-            foreach (FolderSynchronizer synchonizer in folders)
+            foreach (FolderSynchronizer synchronizer in folders)
             {
-                if (!synchonizer.SycnhronizationIdle())
+                if (!synchronizer.SynchronizationIdle())
                 {
                     return false;
                 }
@@ -309,9 +309,9 @@ namespace LorvoNo.Connector.Agents.Exchange
 
         public void Start()
         {
-            foreach (FolderSynchronizer synchonizer in folders)
+            foreach (FolderSynchronizer synchronizer in folders)
             {
-                synchonizer.StartListener();
+                synchronizer.StartListener();
             }
         }
     }
