@@ -380,13 +380,13 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 			{
 				if ( !set.IsHandled( transaction ) )
 				{
-					Contact app = GetContact( transaction );
+					Contact contact = GetContact( transaction );
 
-					if ( app != null )
+					if ( contact != null )
 					{
 						set.SetHandled( transaction );
 
-						yield return app;
+						yield return contact;
 					}
 				}
 			}
@@ -399,13 +399,13 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 			{
 				if ( !set.IsHandled( transaction ) )
 				{
-					Contact app = GetContact( transaction );
+					Contact contact = GetContact( transaction );
 
-					if ( app != null )
+					if ( contact != null )
 					{
 						set.SetHandled( transaction );
 
-						yield return app;
+						yield return contact;
 					}
 				}
 			}
@@ -419,13 +419,13 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 			{
 				if ( !set.IsHandled( transaction ) )
 				{
-					Contact app = GetContact( transaction );
+					Contact contact = GetContact( transaction );
 
-					if ( app != null )
+					if ( contact != null )
 					{
 						set.SetHandled( transaction );
 
-						yield return app;
+						yield return contact;
 					}
 				}
 			}
@@ -461,13 +461,13 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 			{
 				if ( !set.IsHandled( transaction ) )
 				{
-					Person app = GetPerson( transaction );
+					Person person = GetPerson( transaction );
 
-					if ( app != null )
+					if ( person != null )
 					{
 						set.SetHandled( transaction );
 
-						yield return app;
+						yield return person;
 					}
 				}
 			}
@@ -480,13 +480,13 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 			{
 				if ( !set.IsHandled( transaction ) )
 				{
-					Person app = GetPerson( transaction );
+					Person person = GetPerson( transaction );
 
-					if ( app != null )
+					if ( person != null )
 					{
 						set.SetHandled( transaction );
 
-						yield return app;
+						yield return person;
 					}
 				}
 			}
@@ -500,13 +500,13 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 			{
 				if ( !set.IsHandled( transaction ) )
 				{
-					Person app = GetPerson( transaction );
+					Person person = GetPerson( transaction );
 
-					if ( app != null )
+					if ( person != null )
 					{
 						set.SetHandled( transaction );
 
-						yield return app;
+						yield return person;
 					}
 				}
 			}

@@ -96,7 +96,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
             Mutation mutation = null;
             // Drains the user's queue until empty, dispatching each mutation through the provider
             // stored on it.
-            while ((mutation = criteria.UserState.DeqeueMutation()) != null)
+            while ((mutation = criteria.UserState.DequeueMutation()) != null)
             {
                 mutation.Provider.DispatchMutation(mutation, criteria.UserState);
             }

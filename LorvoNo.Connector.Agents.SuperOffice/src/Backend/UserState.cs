@@ -84,7 +84,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 		/// Returns null on an empty queue instead of letting Queue.Dequeue throw, so callers can
 		/// loop until null.
 		/// </summary>
-		public Mutation DeqeueMutation()
+		public Mutation DequeueMutation()
 		{
 			if(mutations.Count < 1)
 				return null;

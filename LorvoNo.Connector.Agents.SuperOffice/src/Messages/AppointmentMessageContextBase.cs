@@ -220,8 +220,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Messages
 		/// </summary>
 		public bool GetSensitivity()
 		{
-			int numberOfAppointments = agent.Provider.TableMapping[typeof(Appointment)].TableNumber;
-			Visiblefor visibleInfo = agent.Provider.Catalog.Visiblefor.SelectRecord(numberOfAppointments, message.AppointmentId).FirstOrDefault();
+			int appointmentTableNumber = agent.Provider.TableMapping[typeof(Appointment)].TableNumber;
+			Visiblefor visibleInfo = agent.Provider.Catalog.Visiblefor.SelectRecord(appointmentTableNumber, message.AppointmentId).FirstOrDefault();
 
 			if (visibleInfo != null)
 			{
@@ -377,14 +377,14 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Messages
 		/// </summary>
 		protected string GetCompanyMergedValue(GetCompanyMergeValueDelegate getValue)
 		{
-			if (companyAddresess == null)
+			if (companyAddresses == null)
 			{
-				companyAddresess = new List<Address>(AddressHelper.GetAddress(agent.Provider, message.ContactId.GetValueOrDefault(), 2, 1));
+				companyAddresses = new List<Address>(AddressHelper.GetAddress(agent.Provider, message.ContactId.GetValueOrDefault(), 2, 1));
 			}
 
-			if (companyAddresess != null && companyAddresess.Count > 0)
+			if (companyAddresses != null && companyAddresses.Count > 0)
 			{
-				foreach (var address in companyAddresess)
+				foreach (var address in companyAddresses)
 				{
 					var val = getValue(address);
 					if (!String.IsNullOrEmpty(val) && !String.IsNullOrEmpty(val.Trim()))
@@ -506,7 +506,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Messages
 		private Country companyCountry;
 		protected List<Email> personEmail;
 		protected string companyCity;
-		protected IList<Address> companyAddresess;
+		protected IList<Address> companyAddresses;
 		private Project project;
 	}
 }

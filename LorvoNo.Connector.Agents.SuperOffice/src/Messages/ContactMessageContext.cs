@@ -37,7 +37,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Messages
 		private string title;
 		private string jobTitle;
 		private string department;
-		protected IList<Address> businessAddresess;
+		protected IList<Address> businessAddresses;
 
 		public ContactMessageContext(DataAgent agent, Contact msg, Person person, UserState state, IContactState contactState) : base(agent)
 		{
@@ -472,13 +472,13 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Messages
 		/// </summary>
 		protected string GetBusinessMergedValue(GetCompanyMergeValueDelegate getValue)
 		{
-			if (businessAddresess == null)
+			if (businessAddresses == null)
 			{
-				businessAddresess = new List<Address>(AddressHelper.GetAddress(agent.Provider, message.ContactId, new int[] { 2, 1 }));
+				businessAddresses = new List<Address>(AddressHelper.GetAddress(agent.Provider, message.ContactId, new int[] { 2, 1 }));
 			}
-			if (businessAddresess != null && businessAddresess.Count > 0)
+			if (businessAddresses != null && businessAddresses.Count > 0)
 			{
-				foreach (var businessAddress in businessAddresess)
+				foreach (var businessAddress in businessAddresses)
 				{
 					var value = getValue(businessAddress);
 					if (!string.IsNullOrEmpty(value))

@@ -84,10 +84,10 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 
 						try
 						{
-							var appoi = this.agent.Provider.Catalog.Appointment.SelectOne(mutation.RecordId);
-							if (appoi != null)
+							var appointment = this.agent.Provider.Catalog.Appointment.SelectOne(mutation.RecordId);
+							if (appointment != null)
 							{
-								Log("GlobalMutation", "Appointment: " + Newtonsoft.Json.JsonConvert.SerializeObject(appoi));
+								Log("GlobalMutation", "Appointment: " + Newtonsoft.Json.JsonConvert.SerializeObject(appointment));
 							}
 						}
 						catch { }
@@ -417,12 +417,12 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 		/// </summary>
 		private IMessage OpenRemovedAppointmentItem(SuperOfficeWorkItem workItem)
 		{
-			Syncsoapp ssoap = this.agent.Provider.Catalog.Syncsoapp.SelectAppointment(workItem.UserState.UserId, workItem.AppointmentId);
+			Syncsoapp syncsoapp = this.agent.Provider.Catalog.Syncsoapp.SelectAppointment(workItem.UserState.UserId, workItem.AppointmentId);
 
-			var appoi = Appointment.GetDefault();
-			appoi.AppointmentId = workItem.AppointmentId;
+			var appointment = Appointment.GetDefault();
+			appointment.AppointmentId = workItem.AppointmentId;
 
-			AppointmentMessageContext context = new AppointmentMessageContext(agent, appoi, workItem.UserState, ssoap);
+			AppointmentMessageContext context = new AppointmentMessageContext(agent, appointment, workItem.UserState, syncsoapp);
 			IAppointmentMessage message = context.GetInterface();
 
 			agent.FireMessageInitializer(message);
@@ -615,9 +615,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 			}
 			else if (item.AppointmentId > 0)
 			{
-				var appoi = Appointment.GetDefault();
-				appoi.AppointmentId = item.AppointmentId;
-				item.UserState.DeleteAppointment(agent.Provider, appoi);
+				var appointment = Appointment.GetDefault();
+				appointment.AppointmentId = item.AppointmentId;
+				item.UserState.DeleteAppointment(agent.Provider, appointment);
 			}
 			else
 			{

@@ -127,13 +127,13 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 			}
 
 			// Update artificially
-			var appoi = new Appointment();
+			var appointment = new Appointment();
 
 			foreach (var id in groupIds)
 			{
 				Log("CheckBuggedGroupAppointments", "Generating artificial transactionlog entry for child appointment: " + id);
-				appoi.AppointmentId = id;
-				this.agent.Provider.Log.Update(appoi, state.UserId);
+				appointment.AppointmentId = id;
+				this.agent.Provider.Log.Update(appointment, state.UserId);
 			}
 		}
 

@@ -213,8 +213,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 {
                     Logger.Log(Logger.Level.perf_diag, "SuperOffice", "InsertAppointment", $"Appointment: {JsonConvert.SerializeObject(appointment)}");
 
-                    LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Appointment arget = Provider.Catalog.Appointment.SelectOne(appointment.AppointmentId);
-                    Logger.Log(Logger.Level.perf_diag, "SuperOffice", "InsertAppointment", $"Inserted Appointment: {JsonConvert.SerializeObject(arget)}");
+                    LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Appointment insertedAppointment = Provider.Catalog.Appointment.SelectOne(appointment.AppointmentId);
+                    Logger.Log(Logger.Level.perf_diag, "SuperOffice", "InsertAppointment", $"Inserted Appointment: {JsonConvert.SerializeObject(insertedAppointment)}");
                 }
                 catch { }
             }
@@ -470,14 +470,14 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             // Visibility rows are collected first, then deleted, so the rows are not removed while
             // the query is still being enumerated.
             List<Visiblefor> deletes = new List<Visiblefor>();
-            foreach (var id in Provider.Catalog.Visiblefor.SelectRecord(Provider.TableMapping[appointment.GetType()].TableNumber, appointment.AppointmentId))
+            foreach (var visibleFor in Provider.Catalog.Visiblefor.SelectRecord(Provider.TableMapping[appointment.GetType()].TableNumber, appointment.AppointmentId))
             {
-                deletes.Add(id);
+                deletes.Add(visibleFor);
             }
-            foreach (var id in deletes)
+            foreach (var visibleFor in deletes)
             {
-                Provider.Catalog.Visiblefor.Delete(id.VisibleForId);
-                Provider.Log.Delete(id, state.UserId);
+                Provider.Catalog.Visiblefor.Delete(visibleFor.VisibleForId);
+                Provider.Log.Delete(visibleFor, state.UserId);
             }
 
             Provider.Catalog.Appointment.Delete(appointment.AppointmentId);
