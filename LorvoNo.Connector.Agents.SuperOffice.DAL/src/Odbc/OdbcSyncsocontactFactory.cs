@@ -515,13 +515,13 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                 // The update must run before the select so that the value read is the counter
                 // after this caller's increment.
                 updater.Command.ExecuteNonQuery();
-                object count = reader.Command.ExecuteScalar();
+                object newKeyValue = reader.Command.ExecuteScalar();
 
                 // Only committed after both statements succeed. If either throws, the catch
                 // returns null and the transaction is never committed.
                 transaction.Commit();
 
-                return (new[] { count });
+                return (new[] { newKeyValue });
             }
             catch
             {

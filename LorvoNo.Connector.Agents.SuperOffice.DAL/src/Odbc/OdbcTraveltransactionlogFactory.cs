@@ -684,28 +684,28 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                     return null;
                }
 
-               OdbcCommandLease command2 = null;
-               OdbcCommandLease command1 = null;
+               OdbcCommandLease updateLease = null;
+               OdbcCommandLease selectLease = null;
 
                try
                {
-                    command2 = updateSequenceCommand.Acquire(connection, false);
-                    command1 = selectSequenceCommand.Acquire(connection, false);
+                    updateLease = updateSequenceCommand.Acquire(connection, false);
+                    selectLease = selectSequenceCommand.Acquire(connection, false);
 
-                    using (OdbcTransaction transaction1 = command2.Context.Connection.BeginTransaction())
+                    using (OdbcTransaction transaction = updateLease.Context.Connection.BeginTransaction())
                     {
 
-                    command2.Command.Transaction = transaction1;
-                    command2.Command.CommandText = command2.Command.CommandText.Replace("@__tableId__@", physicalTableId.ToString());
+                    updateLease.Command.Transaction = transaction;
+                    updateLease.Command.CommandText = updateLease.Command.CommandText.Replace("@__tableId__@", physicalTableId.ToString());
 
-                    command1.Command.Transaction = transaction1;
-                    command1.Command.CommandText = command1.Command.CommandText.Replace("@__tableId__@", physicalTableId.ToString());
+                    selectLease.Command.Transaction = transaction;
+                    selectLease.Command.CommandText = selectLease.Command.CommandText.Replace("@__tableId__@", physicalTableId.ToString());
 
-                    command2.Command.ExecuteNonQuery();
+                    updateLease.Command.ExecuteNonQuery();
 
-                    object value = command1.Command.ExecuteScalar();
+                    object value = selectLease.Command.ExecuteScalar();
 
-                    transaction1.Commit();
+                    transaction.Commit();
 
                     return new object[] { value };
                     }
@@ -716,14 +716,14 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
                }
                finally
                {
-                    if (command2 != null)
+                    if (updateLease != null)
                     {
-                         command2.Dispose(); 
+                         updateLease.Dispose(); 
                     }
 
-                    if (command1 != null)
+                    if (selectLease != null)
                     {
-                         command1.Dispose();
+                         selectLease.Dispose();
                     }
                }          
           }
