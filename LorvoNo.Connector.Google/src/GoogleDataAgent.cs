@@ -114,15 +114,15 @@ namespace LorvoNo.Connector.Google
                 this.synchronizedUsers = true; // Ok to back off
                 Log(Logger.Level.info, "Synchronize", "Starting synchronization for all users");
 
-                foreach (GoogleSynchronizer userManager in userMap.Values)
+                foreach (GoogleSynchronizer synchronizer in userMap.Values)
                 {
                     try
                     {
-                        userManager.Synchronize();
+                        synchronizer.Synchronize();
                     }
                     catch (Exception e)
                     {
-                        Log(Logger.Level.error, "Synchronize", "Unable to synchronize user: " + userManager.User.Id + " error: " + e.Message);
+                        Log(Logger.Level.error, "Synchronize", "Unable to synchronize user: " + synchronizer.User.Id + " error: " + e.Message);
                         Log(Logger.Level.info, "Synchronize", "Error: " + e.ToString());
                     }
                 }
@@ -170,8 +170,8 @@ namespace LorvoNo.Connector.Google
                 return MessageProcessingResult.Fail;
             }
 
-            GoogleSynchronizer manager;
-            if (!userMap.TryGetValue((int)sourceUser.Value.Integer, out manager))
+            GoogleSynchronizer synchronizer;
+            if (!userMap.TryGetValue((int)sourceUser.Value.Integer, out synchronizer))
             {
                 Log(Logger.Level.warn, "PostMessage", "Unable to locate source user of message, dropping message");
                 return MessageProcessingResult.Fail;
@@ -180,17 +180,17 @@ namespace LorvoNo.Connector.Google
             if (message is ITaskMessage)
             {
                 Log(Logger.Level.info, "PostMessage", "Incoming TaskMessage: " + action);
-                return manager.HandleMessage(message as ITaskMessage, action);
+                return synchronizer.HandleMessage(message as ITaskMessage, action);
             }
             else if (message is IAppointmentMessage)
             {
                 Log(Logger.Level.info, "PostMessage", "Incoming AppointmentMessage: " + action);
-                return manager.HandleMessage(message as IAppointmentMessage, action);
+                return synchronizer.HandleMessage(message as IAppointmentMessage, action);
             }
             else if (message is IContactMessage)
             {
                 Log(Logger.Level.info, "PostMessage", "Incoming ContactMessage: " + action);
-                return manager.HandleMessage(message as IContactMessage, action);
+                return synchronizer.HandleMessage(message as IContactMessage, action);
             }
 
             return LorvoNo.Connector.MessageProcessingResult.Fail;
@@ -241,10 +241,10 @@ namespace LorvoNo.Connector.Google
 
         public LorvoNo.Synchronizer.Administrator.Configuration.Entities.UserConfig GetUser(int userId)
         {
-            GoogleSynchronizer syncer;
-            if (userMap.TryGetValue(userId, out syncer))
+            GoogleSynchronizer synchronizer;
+            if (userMap.TryGetValue(userId, out synchronizer))
             {
-                return syncer.User;
+                return synchronizer.User;
             }
             else
                 return null;
@@ -294,11 +294,11 @@ namespace LorvoNo.Connector.Google
         {
             IMessageHandle msg = null;
 
-            GoogleSynchronizer manager = this.userMap[workItem.Config.Id];
+            GoogleSynchronizer synchronizer = this.userMap[workItem.Config.Id];
 
             try
             {
-                msg = manager.OpenMessage(workItem);
+                msg = synchronizer.OpenMessage(workItem);
             }
             catch (Exception e)
             {

@@ -135,30 +135,30 @@ namespace LorvoNo.Connector.Google
         /// </summary>
         public override JournalRecordBuilder Serialize()
         {
-            JournalRecordBuilder m = base.Serialize();
-            m.Extend(
+            JournalRecordBuilder builder = base.Serialize();
+            builder.Extend(
                 (long)messageType,
                 userIdFull,
                 (long)userId,
                 id,
                 (isRecurring ? 1 : 0));
-            return m;
+            return builder;
         }
 
 
         public override void Deserialize(JournalRecordReader reader)
         {
             base.Deserialize(reader);
-            JournalRecordTupleReader m = reader.Record;
+            JournalRecordTupleReader tuple = reader.Record;
 
             // Needs a GoogleWorkItemJournalSource as the source; the agent is taken from it
             // because agent references are not stored in the journal.
             GoogleDataAgent agent = (reader.Source as GoogleWorkItemJournalSource).Agent;
             source = agent;
-            userIdFull = m.StringAt(1);
-            userId = (int)m.IntegerAt(2);
-            messageType = (GoogleMessageType)(int)m.IntegerAt(0);
-            id = m.StringAt(3);
+            userIdFull = tuple.StringAt(1);
+            userId = (int)tuple.IntegerAt(2);
+            messageType = (GoogleMessageType)(int)tuple.IntegerAt(0);
+            id = tuple.StringAt(3);
             // The user is looked up by numeric id in the current configuration; a record whose
             // user no longer exists fails to load.
             config = agent.GetUser(userId);
@@ -166,9 +166,9 @@ namespace LorvoNo.Connector.Google
             {
                 throw new Exception("Unable to locate user for GoogleWorkItem : " + userIdFull);
             }
-            isRecurring = m.IntegerAt(4) == 0 ? false : true;
+            isRecurring = tuple.IntegerAt(4) == 0 ? false : true;
             // Moves the reader past the five columns of this class.
-            m.Seek(5);
+            tuple.Seek(5);
             connection = agent.Connection;
         }
 

@@ -128,10 +128,10 @@ namespace LorvoNo.Connector.Google
         /// </summary>
         public T Execute<T>(GoogleMessageType type, Func<IItemSynchronizer, T> action, Action whenSyncNotAvailable = null)
         {
-            var syncr = GetItemSynchronizer(type);
-            if (syncr != null)
+            var synchronizer = GetItemSynchronizer(type);
+            if (synchronizer != null)
             {
-                return action(syncr);
+                return action(synchronizer);
             }
             else if (whenSyncNotAvailable != null)
             {

@@ -334,8 +334,8 @@ namespace LorvoNo.Connector.Google.Synchronizer
 
             // When CRM alarms are turned off, default reminders are disabled and every override is
             // removed, so the event has no reminder at all.
-            var noOutlookAlarm = Synchronizer.User.SuperOfficeSIXSettings.NoSuperOfficeAlarm;
-            if (noOutlookAlarm)
+            var noSuperOfficeAlarm = Synchronizer.User.SuperOfficeSIXSettings.NoSuperOfficeAlarm;
+            if (noSuperOfficeAlarm)
             {
                 if (appointment.Reminders == null) appointment.Reminders = new Event.RemindersData();
                 appointment.Reminders.UseDefault = false;
@@ -345,12 +345,12 @@ namespace LorvoNo.Connector.Google.Synchronizer
             // A set reminder with no minutes given uses 15 minutes.
             long timeBefore = 15;
 
-            if (!noOutlookAlarm && message.ReminderMinutesBeforeStart.IsAvailable())
+            if (!noSuperOfficeAlarm && message.ReminderMinutesBeforeStart.IsAvailable())
             {
                 timeBefore = message.ReminderMinutesBeforeStart.Value.Integer;
             }
 
-            if (!noOutlookAlarm && message.ReminderSet.IsAvailable())
+            if (!noSuperOfficeAlarm && message.ReminderSet.IsAvailable())
             {
                 if (appointment.Reminders == null) appointment.Reminders = new Event.RemindersData();
                 appointment.Reminders.UseDefault = false;
