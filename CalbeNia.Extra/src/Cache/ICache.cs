@@ -144,7 +144,7 @@ namespace CalbeNia.Extra.Cache.EvictionPolicies
     /// Keys are insertion timestamps in local time. Entries older than EvictionThreshold are
     /// evicted.
     /// </summary>
-    public class DateTimeAgeEvictionPolicy<TVAlue> : IEvictionPolicy<DateTime, TVAlue>
+    public class DateTimeAgeEvictionPolicy<TValue> : IEvictionPolicy<DateTime, TValue>
     {
         public TimeSpan EvictionThreshold { get; set; }
 
@@ -153,7 +153,7 @@ namespace CalbeNia.Extra.Cache.EvictionPolicies
             EvictionThreshold = evictionThreshold;
         }
 
-        public bool Evict(DateTime key, TVAlue value)
+        public bool Evict(DateTime key, TValue value)
         {
             return DateTime.Now - key > EvictionThreshold;
         }

@@ -9,7 +9,7 @@ namespace CalbeNia.Extra.Collections
         /// <summary>
         /// Node children
         /// </summary>
-        NodeList<T> Childeren { get; }
+        NodeList<T> Children { get; }
         /// <summary>
         /// Node parent
         /// </summary>
@@ -33,7 +33,7 @@ namespace CalbeNia.Extra.Collections
         /// </summary>
         /// <param name="other">other node</param>
         /// <returns>True if it is</returns>
-        bool IsDescedant(INode<T> other);
+        bool IsDescendant(INode<T> other);
         /// <summary>
         /// Is the other node in this hierarchy
         /// </summary>

@@ -9,9 +9,9 @@ namespace CalbeNia.Extra.Collections
     /// </summary>
     public class Node<T> : INode<T>
     {
-        public NodeList<T> Childeren
+        public NodeList<T> Children
         {
-            get { return childeren; }
+            get { return children; }
         }
 
         public INode<T> Parent
@@ -45,13 +45,13 @@ namespace CalbeNia.Extra.Collections
             set { data = value; }
         }
 
-        private NodeList<T> childeren;
+        private NodeList<T> children;
         private INode<T> parent;
         private T data;
 
         public Node(T data)
         {
-            childeren = new NodeList<T>(this);
+            children = new NodeList<T>(this);
             this.Data = data;
         }
 
@@ -61,13 +61,13 @@ namespace CalbeNia.Extra.Collections
         /// </summary>
         public bool IsAncestor(INode<T> other)
         {
-            if (childeren.Contains(other))
+            if (children.Contains(other))
             {
                 return true;
             }
             else
             {
-                foreach (INode<T> child in childeren)
+                foreach (INode<T> child in children)
                 {
                     if (child.IsAncestor(other))
                     { 
@@ -83,7 +83,7 @@ namespace CalbeNia.Extra.Collections
         /// gives false, a parent equal to other gives true, and otherwise the question moves up to
         /// the parent.
         /// </summary>
-        public bool IsDescedant(INode<T> other)
+        public bool IsDescendant(INode<T> other)
         {
             var nRet = Evaluate.CompareRef<bool?>(other, null, false);
             if (nRet == null)
@@ -94,7 +94,7 @@ namespace CalbeNia.Extra.Collections
                     nRet = Evaluate.CompareRef<bool?>(other, parent, true);
                     if (nRet == null)
                     {
-                        return Evaluate.Return(parent.IsDescedant(other));
+                        return Evaluate.Return(parent.IsDescendant(other));
                     }
                     return nRet.GetValueOrDefault();
                 }
@@ -109,7 +109,7 @@ namespace CalbeNia.Extra.Collections
         /// </summary>
         public bool InHierarchy(INode<T> other)
         {
-            return this == other || IsAncestor(other) || IsDescedant(other);
+            return this == other || IsAncestor(other) || IsDescendant(other);
         }
     }
 }

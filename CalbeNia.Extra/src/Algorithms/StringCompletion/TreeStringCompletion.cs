@@ -96,11 +96,11 @@ namespace CalbeNia.Extra.Algorithms.StringCompletion
                 var node = cur;
                 foreach (var ch in Iterator.Skip(chars, 1))
                 {
-                    var res = FindNode(node.Childeren, ch);
+                    var res = FindNode(node.Children, ch);
                     if (res == null)
                     {
                         res = new Node<char>(ch);
-                        node.Childeren.Add(res);
+                        node.Children.Add(res);
                     }
                     node = res;
                 }
@@ -132,7 +132,7 @@ namespace CalbeNia.Extra.Algorithms.StringCompletion
 
             foreach (var c in Iterator.Skip(text.ToCharArray(), 1))
             {
-                var res = FindNode(node.Childeren, c);
+                var res = FindNode(node.Children, c);
                 if (res == null)
                 {
                     return node;
