@@ -22,7 +22,7 @@ namespace LorvoNo.Connector
 		/// Counts outstanding SuspendProcessing calls. Processing resumes only when every suspend
 		/// has been matched by a resume.
 		/// </summary>
-		private int processingEnabledSentinal;
+		private int suspendCount;
 		private object processingLock = new object();
 		
 		private Engine engine;
@@ -208,13 +208,13 @@ namespace LorvoNo.Connector
 				lock(processingLock)
 				{
 					processingEnabled.Reset();
-					Interlocked.Increment(ref processingEnabledSentinal);
+					Interlocked.Increment(ref suspendCount);
 				}
 			}
 			else
 			{
 				processingEnabled.Reset();
-				Interlocked.Increment(ref processingEnabledSentinal);
+				Interlocked.Increment(ref suspendCount);
 			}
 		}
 
@@ -222,7 +222,7 @@ namespace LorvoNo.Connector
 		{
 			// Only the resume that brings the count below 1 re-enables processing. Extra resumes
 			// drive the count negative, so a later suspend may not pause.
-			if(Interlocked.Decrement(ref processingEnabledSentinal) < 1)
+			if(Interlocked.Decrement(ref suspendCount) < 1)
 			{
 				processingEnabled.Set();
 			}
