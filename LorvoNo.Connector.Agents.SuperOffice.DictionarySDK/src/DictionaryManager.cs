@@ -17,11 +17,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DictionarySDK
         /// </summary>
         public DictionaryManager()
         {
-            Guid iid = new Guid("01CECC00-DB6A-4015-8AC7-D9E591F4457F");
+            Guid clsid = new Guid("01CECC00-DB6A-4015-8AC7-D9E591F4457F");
             Type type;
             try
             {
-                type = System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(iid);
+                type = System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(clsid);
             }
             catch (PlatformNotSupportedException)
             {
