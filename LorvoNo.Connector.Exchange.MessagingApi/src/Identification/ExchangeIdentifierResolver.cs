@@ -56,7 +56,8 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Identification
             // Both keys are fetched before either is checked, so a missing folder key is reported
             // only after the message key retries finish.
             EntryId msKey = GetSourceKey(message);
-            EntryId fsKey = folder == null ? null : folder.FolderSourceKey;
+            // A folder source key that is missing or not 22 bytes long has no normalized key.
+            EntryId fsKey = folder == null ? null : folder.FolderSourceKeyNormalized;
 
             if (msKey == null)
             {
@@ -82,13 +83,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Identification
 
             // The second element is the 6 byte tail (bytes 16 to 21); the folder part is taken
             // from the normalized folder key, not from the message key.
-            if (folder.FolderSourceKeyNormalized == null)
-            {
-                Logger.Log(Logger.Level.Error, "ExchangeIdentifierResolver", "Unable to retrieve Folder Source Key of message!");
-                return null;
-            }
-
-            return new MessageId(msKey.Id, msKeyElements[1], folder.FolderSourceKeyNormalized.Id);
+            return new MessageId(msKey.Id, msKeyElements[1], fsKey.Id);
         }
 
         public IMessageId ResolveDeleted(IExchangeUserSession user, FolderType folderType, ExchangeId messageKey)
@@ -98,7 +93,8 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Identification
             // Deleted messages cannot be queried, so the stored key itself is taken as the source
             // key and must pass the same 22 byte check.
             EntryId msKey = IdConverter.ToEntryId(messageKey);
-            EntryId fsKey = folder == null ? null : folder.FolderSourceKey;
+            // A folder source key that is missing or not 22 bytes long has no normalized key.
+            EntryId fsKey = folder == null ? null : folder.FolderSourceKeyNormalized;
 
             if (msKey == null)
             {
@@ -120,13 +116,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Identification
 
             byte[][] msKeyElements = SpliceSourceKey(msKey.Id);
 
-            if (folder.FolderSourceKeyNormalized == null)
-            {
-                Logger.Log(Logger.Level.Error, "ExchangeIdentifierResolver", "Unable to retrieve Folder Source Key of message!");
-                return null;
-            }
-
-            return new MessageId(msKey.Id, msKeyElements[1], folder.FolderSourceKeyNormalized.Id);
+            return new MessageId(msKey.Id, msKeyElements[1], fsKey.Id);
         }
 
         /// <summary>
