@@ -76,16 +76,11 @@ namespace LorvoNo.Connector.Queue
 
 		public void RemoveItem(IMessageWorkItem workItem)
 		{
-			int cnt = this.queue.Count;
-			// Only a node that is linked into this list is removed, so the agent
-			// counter is decremented only when a node was actually removed.
+			// Only a node that is linked into this list is removed, and only then is the agent
+			// counter decremented.
 			if(workItem.KeyedEntry.QueueNode.List == this.queue)
 			{
 				this.queue.Remove(workItem.KeyedEntry.QueueNode);
-			}
-
-			if(this.queue.Count != cnt)
-			{
 				this.counters.Decrement(workItem.Source);
 			}
 		}
