@@ -59,7 +59,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 
 			OdbcCommandLease updateSequence = null, selectSequence = null;
-			System.Data.IDbTransaction openTransaction = null;
+			System.Data.Odbc.OdbcTransaction transaction = null;
 
 			try
 			{
@@ -67,8 +67,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 				selectSequence = selectSequenceCommand.Acquire(connection, false);
 
 				// set one transaction to both commands
-				var transaction = updateSequence.Context.Connection.BeginTransaction();
-				openTransaction = transaction;
+				transaction = updateSequence.Context.Connection.BeginTransaction();
 
 				// modify ranked command texts (parameters) - unable to use parameters there
 
@@ -90,11 +89,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			catch
 			{
-				if (openTransaction != null)
+				if (transaction != null)
 				{
 					try
 					{
-						openTransaction.Rollback();
+						transaction.Rollback();
 					}
 					catch
 					{
@@ -105,9 +104,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			finally
 			{
-				if (openTransaction != null)
+				if (transaction != null)
 				{
-					openTransaction.Dispose();
+					transaction.Dispose();
 				}
 
 				if (updateSequence != null)

@@ -252,7 +252,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 
 			OdbcCommandLease updateSequence = null, selectSequence = null;
-			System.Data.IDbTransaction sequenceTransaction = null;
+			System.Data.Odbc.OdbcTransaction transaction = null;
 
 			try
 			{
@@ -260,8 +260,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 				selectSequence = selectSequenceCommand.Acquire(connection, false);
 
 				// set one transaction to both commands
-				var transaction = updateSequence.Context.Connection.BeginTransaction();
-				sequenceTransaction = transaction;
+				transaction = updateSequence.Context.Connection.BeginTransaction();
 
 				// modify ranked command texts (parameters) - unable to use parameters there
 
@@ -287,10 +286,10 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			finally
 			{
-				if (sequenceTransaction != null)
+				if (transaction != null)
 				{
 					// disposing an uncommitted transaction rolls it back
-					sequenceTransaction.Dispose();
+					transaction.Dispose();
 				}
 
 				if (updateSequence != null)

@@ -59,7 +59,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 
 			OdbcCommandLease updateSequence = null, selectSequence = null;
-			System.Data.IDbTransaction currentTransaction = null;
+			System.Data.Odbc.OdbcTransaction transaction = null;
 
 			try
 			{
@@ -67,8 +67,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 				selectSequence = selectSequenceCommand.Acquire(connection, false);
 
 				// set one transaction to both commands
-				var transaction = updateSequence.Context.Connection.BeginTransaction();
-				currentTransaction = transaction;
+				transaction = updateSequence.Context.Connection.BeginTransaction();
 
 				// modify ranked command texts (parameters) - unable to use parameters there
 
@@ -90,11 +89,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			catch
 			{
-				if (currentTransaction != null)
+				if (transaction != null)
 				{
 					try
 					{
-						currentTransaction.Rollback();
+						transaction.Rollback();
 					}
 					catch
 					{
@@ -105,9 +104,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			finally
 			{
-				if (currentTransaction != null)
+				if (transaction != null)
 				{
-					currentTransaction.Dispose();
+					transaction.Dispose();
 				}
 				if (updateSequence != null)
 				{

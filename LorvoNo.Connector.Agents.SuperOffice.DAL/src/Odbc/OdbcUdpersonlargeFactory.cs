@@ -59,7 +59,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 
 			OdbcCommandLease updateSequence = null, selectSequence = null;
-			IDisposable transactionScope = null;
+			System.Data.Odbc.OdbcTransaction transaction = null;
 
 			try
 			{
@@ -67,9 +67,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 				selectSequence = selectSequenceCommand.Acquire(connection, false);
 
 				// set one transaction to both commands
-				var transaction = updateSequence.Context.Connection.BeginTransaction();
-				// disposing an uncommitted transaction rolls it back
-				transactionScope = transaction;
+				transaction = updateSequence.Context.Connection.BeginTransaction();
 
 				// modify ranked command texts (parameters) - unable to use parameters there
 
@@ -95,9 +93,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Odbc
 			}
 			finally
 			{
-				if (transactionScope != null)
+				if (transaction != null)
 				{
-					transactionScope.Dispose();
+					transaction.Dispose();
 				}
 
 				if (updateSequence != null)
