@@ -68,7 +68,11 @@ namespace LorvoNo.Connector.Agents.Exchange.Tests
         public void UsersComeFromTheOfflineAddressBookAndFromTheContactsWithResolveName()
         {
             var book = AddressBook(new[] { "Ann Berg", "ann@test.local", "SMTP:ann@test.local", "smtp:anna@test.local" }, new[] { "Service", "svc@test.local", "SMTP:svc@test.local" });
-            var port = 20000 + new Random().Next(20000);
+            // A port the system hands out as free, as the other test projects take theirs.
+            var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            var port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/OAB/");
             listener.Start();
