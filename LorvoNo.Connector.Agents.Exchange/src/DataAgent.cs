@@ -397,14 +397,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 			{
                 try
                 {
-					Logger.Log(Logger.Level.Verbose, "IcsScheduler", "Scheduling user: " + user.Config.ToString());
+					Logger.Log(Logger.Level.Debug, "IcsScheduler", "Scheduling user: " + user.Config.ToString());
 					// Set before the call, so a failed run still counts as a synchronization and
 					// the scheduler still waits before moving on.
 					userHasBeenSynchronized = true;
 				
 					user.SynchronizeAndWaitForCompletion();
 
-					Logger.Log(Logger.Level.Verbose, "IcsScheduler", "Request completed for user: " + user.Config.ToString());
+					Logger.Log(Logger.Level.Debug, "IcsScheduler", "Request completed for user: " + user.Config.ToString());
 				}
 				catch (Exception ex)
 				{
@@ -425,14 +425,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 			// recurring item.
 			DateTime dateTime = message.RecurrenceOriginalDate.Value.DateTime;
 
-			Log(Logger.Level.Verbose, "UpdateRecurringAppointment", "Original instance date: " + dateTime);
+			Log(Logger.Level.Debug, "UpdateRecurringAppointment", "Original instance date: " + dateTime);
 
 			if (!this.isReadOnly)
 			{
 				if (delete)
 				{
 					appointment.DeleteException(dateTime);
-					Log(Logger.Level.Information, "UpdateRecurrenceAppointment", "Delete appointment instance: " + dateTime);
+					Log(Logger.Level.Info, "UpdateRecurrenceAppointment", "Delete appointment instance: " + dateTime);
 				}
 				else
 				{
@@ -938,13 +938,13 @@ namespace LorvoNo.Connector.Agents.Exchange
 			UserStoreTracker user = this.FindUserStore((int)message.SourceUser.Value.Integer);
 			if (user == null)
 			{
-				Log(Logger.Level.Information, "HandleTask", "Unable to locate source user of appointment, dropping message");
+				Log(Logger.Level.Info, "HandleTask", "Unable to locate source user of appointment, dropping message");
 				return MessageProcessingResult.Permanent;
 			}
 			FolderSynchronizer folder = user.GetFolder(FolderType.Tasks);
 			if (folder == null)
 			{
-				Log(Logger.Level.Information, "HandleTask", "Unable to locate task folder for user, dropping message");
+				Log(Logger.Level.Info, "HandleTask", "Unable to locate task folder for user, dropping message");
 				return MessageProcessingResult.Permanent;
 			}
 
@@ -964,14 +964,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 				{
 					if (message.Start.Value.DateTime < minDate && message.End.Value.DateTime < minDate)
 					{
-						Log(Logger.Level.Information, "HandleApp",
+						Log(Logger.Level.Info, "HandleApp",
 							"Exchange Message falls outside date range: " + message.Start.Value.DateTime
 							+ " minimum date: " + minDate);
 						return MessageProcessingResult.Transient;
 					}
 					if (message.Start.Value.DateTime >= maxDate && message.End.Value.DateTime >= maxDate)
 					{
-						Log(Logger.Level.Information, "HandleApp",
+						Log(Logger.Level.Info, "HandleApp",
 							"Exchange Message falls outside date range: " + message.End.Value.DateTime
 							+ " maximum date: " + maxDate);
 						return MessageProcessingResult.Transient;
@@ -1006,7 +1006,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 						return MessageProcessingResult.WillNotSaveTryAgainLater;
 					}
 					else
-						Log(Logger.Level.Information, "HandleTask", "Added task with id: " + taskId.ToString());
+						Log(Logger.Level.Info, "HandleTask", "Added task with id: " + taskId.ToString());
 
 					IMessageId newMessageId = task.MessageId;
 					if (newMessageId == null)
@@ -1018,7 +1018,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					else
 					{
 						message.ExternalId.Value = new DataValue(typeof(IMessageId), newMessageId);
-						this.Log(Logger.Level.Information, "HandleTask", "Added task with key: " + newMessageId.ExtendedKey);
+						this.Log(Logger.Level.Info, "HandleTask", "Added task with key: " + newMessageId.ExtendedKey);
 					}
 
 					// The folder's recorded state is updated after the write, so the tracker
@@ -1031,14 +1031,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 					IMessageId changedMessageId = this.GetMessageId(message.ExternalId);
 					if (changedMessageId == null)
 					{
-						Log(Logger.Level.Information, "HandleTask", "No external id given.");
+						Log(Logger.Level.Info, "HandleTask", "No external id given.");
 						return MessageProcessingResult.Permanent;
 					}
 
 					ExchangeId changedTaskId = user.Session.Resolve(FolderType.Tasks, changedMessageId);
 					if (changedTaskId == null)
 					{
-						Log(Logger.Level.Information, "HandleTask", "Unable to resolve external id");
+						Log(Logger.Level.Info, "HandleTask", "Unable to resolve external id");
 						return MessageProcessingResult.WillNotSaveTryAgainLater;
 					}
 
@@ -1047,7 +1047,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
 					if (changedTask == null)
 					{
-						Log(Logger.Level.Information, "HandleTask", "Unable to locate task: " + changedTaskId.ToString()
+						Log(Logger.Level.Info, "HandleTask", "Unable to locate task: " + changedTaskId.ToString()
 							+ ", dropping message");
 						return MessageProcessingResult.WillNotSaveTryAgainLater;
 					}
@@ -1066,14 +1066,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 					{
 						// A delete with no usable external id is dropped permanently. A delete
 						// whose id cannot be resolved is retried later.
-						Log(Logger.Level.Information, "HandleTask", "No external id given.");
+						Log(Logger.Level.Info, "HandleTask", "No external id given.");
 						return MessageProcessingResult.Permanent;
 					}
 
 					ExchangeId deletedTaskId = user.Session.Resolve(FolderType.Tasks, deletedMessageId);
 					if (deletedTaskId == null)
 					{
-						Log(Logger.Level.Information, "HandleTask", "Unable to resolve external id");
+						Log(Logger.Level.Info, "HandleTask", "Unable to resolve external id");
 						return MessageProcessingResult.WillNotSaveTryAgainLater;
 					}
 
@@ -1109,7 +1109,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 				}
 				catch
 				{
-					Log(Logger.Level.Information, "RetrieveEntryId", 
+					Log(Logger.Level.Info, "RetrieveEntryId", 
 						"Unable to retrieve entry id from message! (try: " + (x + 1)+")\n");
 				}
 				Thread.Sleep(1000); // allow Exchange to catch up
@@ -1128,13 +1128,13 @@ namespace LorvoNo.Connector.Agents.Exchange
 			UserStoreTracker user = this.FindUserStore((int)message.SourceUser.Value.Integer);
 			if (user == null)
 			{
-				Log(Logger.Level.Information, "HandleApp", "Unable to locate source user of appointment, dropping message");
+				Log(Logger.Level.Info, "HandleApp", "Unable to locate source user of appointment, dropping message");
 				return MessageProcessingResult.Permanent;
 			}
 			var folder = user.GetFolder(FolderType.Calendar);
 			if (folder == null)
 			{
-				Log(Logger.Level.Information, "HandleApp", "Unable to locate appointment folder, dropping message");
+				Log(Logger.Level.Info, "HandleApp", "Unable to locate appointment folder, dropping message");
 				// With no calendar folder, a delete has nothing left to remove, so it succeeds
 				// with a cleared id. Adds and changes are dropped.
 				if (action == MessageAction.Delete)
@@ -1164,7 +1164,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					// the window. An item that spans a window boundary is still written.
 					if (message.Start.Value.DateTime < minDate && message.End.Value.DateTime < minDate)
 					{
-						Log(Logger.Level.Information, "HandleApp", 
+						Log(Logger.Level.Info, "HandleApp", 
 							"Exchange Message falls outside date range: " + message.Start.Value.DateTime
 							+ " minimum date: " + minDate);
 						// Out-of-window items return Transient, not Permanent.
@@ -1172,7 +1172,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					}
 					if (message.Start.Value.DateTime >= maxDate && message.End.Value.DateTime >= maxDate)
 					{
-						Log(Logger.Level.Information, "HandleApp",
+						Log(Logger.Level.Info, "HandleApp",
 							"Exchange Message falls outside date range: " + message.End.Value.DateTime
 							+ " maximum date: " + maxDate);
 						return MessageProcessingResult.Transient;
@@ -1208,7 +1208,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
 					}
 					else
-						Log(Logger.Level.Information, "HandleAppointment", "Added appointment with id: " + appointmentId.ToString());
+						Log(Logger.Level.Info, "HandleAppointment", "Added appointment with id: " + appointmentId.ToString());
 
 
 					IMessageId newMessageId = appointment.MessageId;
@@ -1219,7 +1219,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					else
 					{
 						message.ExternalId.Value = new DataValue(typeof(IMessageId), newMessageId);
-						this.Log(Logger.Level.Information, "HandleAppointment", "Added appointment with key: " + newMessageId.ExtendedKey);
+						this.Log(Logger.Level.Info, "HandleAppointment", "Added appointment with key: " + newMessageId.ExtendedKey);
 					}
 
 					folder.UpdateMessageState(appointment);
@@ -1246,7 +1246,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
 					if (changedAppointment == null)
 					{
-						Log(Logger.Level.Information, "HandleApp", "Unable to locate appointment: " + changedAppointmentId.ToString()
+						Log(Logger.Level.Info, "HandleApp", "Unable to locate appointment: " + changedAppointmentId.ToString()
 							+ ", dropping message");
 						return MessageProcessingResult.WillNotSaveTryAgainLater;
 					}
@@ -1287,7 +1287,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 							OpenMessage<IExchangeAppointment>(FolderType.Calendar, deletedAppointmentId, isDelete: true);
 						if (deletedAppointment == null)
 						{
-							Log(Logger.Level.Information, "HandleApp", "Unable to locate appointment: " + deletedAppointmentId.ToString()
+							Log(Logger.Level.Info, "HandleApp", "Unable to locate appointment: " + deletedAppointmentId.ToString()
 								+ ", dropping message");
 							return MessageProcessingResult.WillNotSaveTryAgainLater;
 						}
@@ -1368,13 +1368,13 @@ namespace LorvoNo.Connector.Agents.Exchange
 			UserStoreTracker user = this.FindUserStore((int)message.SourceUser.Value.Integer);
 			if (user == null)
 			{
-				Log(Logger.Level.Information, "HandleContact", "Unable to locate source user of contact, dropping message");
+				Log(Logger.Level.Info, "HandleContact", "Unable to locate source user of contact, dropping message");
 				return MessageProcessingResult.Permanent;
 			}
 			FolderSynchronizer folder = user.GetFolder(FolderType.Contacts);
 			if (folder == null)
 			{
-				Log(Logger.Level.Information, "HandleContact", "Contact folder not available for users, dropping message");
+				Log(Logger.Level.Info, "HandleContact", "Contact folder not available for users, dropping message");
 				return MessageProcessingResult.Permanent;
 			}
 
@@ -1415,7 +1415,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 				
 				if (!insert)
 				{
-					Log(Logger.Level.Information, "Contact", "Changed Action Added => Modified");
+					Log(Logger.Level.Info, "Contact", "Changed Action Added => Modified");
 					action = MessageAction.Change;
 				}
             }
@@ -1429,7 +1429,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
 					if (contact == null)
 					{
-						this.Log(Logger.Level.Information, "HandleContact", "Unable to create contact message in mapi");
+						this.Log(Logger.Level.Info, "HandleContact", "Unable to create contact message in mapi");
 						return MessageProcessingResult.WillNotSaveTryAgainLater;
 					}
 
@@ -1444,7 +1444,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					else
 					{
 						message.ExternalId.Value = new DataValue(typeof(IMessageId), newMessageId);
-						this.Log(Logger.Level.Information, "HandleContact", "Added contact with key: " + newMessageId.ExtendedKey);
+						this.Log(Logger.Level.Info, "HandleContact", "Added contact with key: " + newMessageId.ExtendedKey);
 					}
 
 					folder.UpdateMessageState(contact);
@@ -1454,14 +1454,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 					IMessageId changedMessageId = this.GetMessageId(message.ExternalId);
 					if (changedMessageId == null)
 					{
-						this.Log(Logger.Level.Information, "HandleContact", "No external id given.");
+						this.Log(Logger.Level.Info, "HandleContact", "No external id given.");
 						return MessageProcessingResult.Permanent;
 					}
 
 					ExchangeId changedContactId = user.Session.Resolve(FolderType.Contacts, changedMessageId);
 					if (changedContactId == null)
 					{
-						this.Log(Logger.Level.Information, "HandleContact", "Unable to resolve external id");
+						this.Log(Logger.Level.Info, "HandleContact", "Unable to resolve external id");
 						return MessageProcessingResult.WillNotSaveTryAgainLater;
 					}
 
@@ -1470,7 +1470,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
 					if (changedContact == null)
 					{
-						Log(Logger.Level.Information, "HandleContact", "Unable to open contact message: " + changedContactId.ToString());
+						Log(Logger.Level.Info, "HandleContact", "Unable to open contact message: " + changedContactId.ToString());
 						return MessageProcessingResult.WillNotSaveTryAgainLater;
 					}
 
@@ -1486,14 +1486,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 					IMessageId deletedMessageId = this.GetMessageId(message.ExternalId);
 					if (deletedMessageId == null)
 					{
-						this.Log(Logger.Level.Information, "HandleContact", "No external id given.");
+						this.Log(Logger.Level.Info, "HandleContact", "No external id given.");
 						return MessageProcessingResult.Permanent;
 					}
 
 					ExchangeId deletedContactId = user.Session.Resolve(FolderType.Contacts, deletedMessageId);
 					if (deletedContactId == null)
 					{
-						Log(Logger.Level.Information, "HandleContact", "Unable to resolve external id");
+						Log(Logger.Level.Info, "HandleContact", "Unable to resolve external id");
 						return MessageProcessingResult.WillNotSaveTryAgainLater;
 					}
 
@@ -1523,21 +1523,21 @@ namespace LorvoNo.Connector.Agents.Exchange
 			{
 				if (message is ITaskMessage)
 				{
-					Log(Logger.Level.Verbose, "PostMessage", "Incoming TaskMessage: " + action.ToString());
+					Log(Logger.Level.Debug, "PostMessage", "Incoming TaskMessage: " + action.ToString());
 					return HandleTaskMessage(message as ITaskMessage, action);
 				}
 				else
 				{
 					if (message is IAppointmentMessage)
 					{
-						Log(Logger.Level.Verbose, "PostMessage", "Incoming AppointmentMessage: " + action.ToString());
+						Log(Logger.Level.Debug, "PostMessage", "Incoming AppointmentMessage: " + action.ToString());
 						return this.HandleAppointmentMessage(message as IAppointmentMessage, action);
 					}
 					else
 					{
 						if (message is IContactMessage)
 						{
-							Log(Logger.Level.Verbose, "PostMessage", "Incoming ContactMessage: " + action.ToString());
+							Log(Logger.Level.Debug, "PostMessage", "Incoming ContactMessage: " + action.ToString());
 							return this.HandleContactMessage(message as IContactMessage, action);
 						}
 					}
@@ -1546,7 +1546,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 			catch (Exception e)
 			{
 				this.Log(Logger.Level.Error, "PostMessage", "Unable to processed message: " + e.Message);
-				this.Log(Logger.Level.Verbose, "PostMessage", "Stacktrace: " + e.ToString());
+				this.Log(Logger.Level.Debug, "PostMessage", "Stacktrace: " + e.ToString());
 				if (this.backend.IsFatalException(e))
 				{
 					this.Log(Logger.Level.Error, "PostMessage", "Stopping synchronization process");
@@ -1559,7 +1559,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
 		private void Folder_DispatchMessage(ExchangeMessageWorkItem workItem)
 		{
-			Log(Logger.Level.Verbose, "DispatchMessage", "Dispatch work item to engine: " + workItem.Id.ToString()
+			Log(Logger.Level.Debug, "DispatchMessage", "Dispatch work item to engine: " + workItem.Id.ToString()
 				+ " Action: " + workItem.Action.ToString());
 			engine.PostMessageWorkItem(workItem);
 		}
@@ -1596,7 +1596,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 				// FindSystemTimeZoneById throws for an id unknown on this machine. This exception
 				// is not caught here.
 				timeZone = TimeZoneInfo.FindSystemTimeZoneById(userConfig.ExtraSettings.ExchangeTimeZoneId);
-				Log(Logger.Level.Verbose, "RegisterUser", "Using custom time zone for user: " + timeZone.DisplayName + " (server timezone: " + TimeZoneInfo.Local.DisplayName + ")");
+				Log(Logger.Level.Debug, "RegisterUser", "Using custom time zone for user: " + timeZone.DisplayName + " (server timezone: " + TimeZoneInfo.Local.DisplayName + ")");
 			}
 
 			// Over EWS the store id is the account's SMTP address, which has no hex form (and the session takes no id).

@@ -81,7 +81,7 @@ namespace LorvoNo.Connector.Agents.Exchange
             }
             catch (Exception ex)
             {
-                Logger.Log(Logger.Level.Crash, "Cannot read ICS state file: " + ex.Message);
+                Logger.Log(Logger.Level.Fatal, "Cannot read ICS state file: " + ex.Message);
                 return null;
             }
         }
@@ -103,8 +103,8 @@ namespace LorvoNo.Connector.Agents.Exchange
             }
             catch (Exception exception)
             {
-                Logger.Log(Logger.Level.Crash, "IcsChangeSetProvider", "Unable to save synchronizer state to file: " + path + " message: " + exception.Message);
-                Logger.Log(Logger.Level.Dev, "IcsChangeSetProvider", "Stacktrace: " + exception);
+                Logger.Log(Logger.Level.Fatal, "IcsChangeSetProvider", "Unable to save synchronizer state to file: " + path + " message: " + exception.Message);
+                Logger.Log(Logger.Level.Debug, "IcsChangeSetProvider", "Stacktrace: " + exception);
             }
         }
 

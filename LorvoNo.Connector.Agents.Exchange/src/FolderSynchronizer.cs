@@ -251,7 +251,7 @@ namespace LorvoNo.Connector.Agents.Exchange
             }
             catch (Exception exception)
             {
-                Logger.Log(Logger.Level.Dev, "Error during change set provider run: " + exception.ToString());
+                Logger.Log(Logger.Level.Debug, "Error during change set provider run: " + exception.ToString());
             }
             finally
             {
@@ -366,7 +366,7 @@ namespace LorvoNo.Connector.Agents.Exchange
                 }
                 else
                 {
-                    Logger.Log(Logger.Level.Dev, "UpdateMessage", "Ignoring deletion (handled by synchronizer: " + change.MessageId.ToString());
+                    Logger.Log(Logger.Level.Debug, "UpdateMessage", "Ignoring deletion (handled by synchronizer: " + change.MessageId.ToString());
                 }
             }
         }
@@ -442,7 +442,7 @@ namespace LorvoNo.Connector.Agents.Exchange
             }
             catch
             {
-                Logger.Log(Logger.Level.Crash, "UpdateMessageState", "Unable to retrieve change key");
+                Logger.Log(Logger.Level.Fatal, "UpdateMessageState", "Unable to retrieve change key");
                 return;
             }
 
@@ -467,7 +467,7 @@ namespace LorvoNo.Connector.Agents.Exchange
             }
             catch
             {
-                Logger.Log(Logger.Level.Crash, "CompareMessageState", "Unable to retrieve change key");
+                Logger.Log(Logger.Level.Fatal, "CompareMessageState", "Unable to retrieve change key");
                 return false;
             }
 
@@ -480,7 +480,7 @@ namespace LorvoNo.Connector.Agents.Exchange
         /// </summary>
         public void TrackDeletion(ExchangeId id, IMessageId messageId)
         {
-            Logger.Log(Logger.Level.Dev, "TrackDeletion", "Added to deletion map: " + id.ToString());
+            Logger.Log(Logger.Level.Debug, "TrackDeletion", "Added to deletion map: " + id.ToString());
 
             if (messageId != null && messageId.ExtendedKey != null && messageId.ExtendedKey.Value != null)
             {
@@ -488,7 +488,7 @@ namespace LorvoNo.Connector.Agents.Exchange
             }
             else
             {
-                Logger.Log(Logger.Level.Dev, "TrackDeletion", "Empty extended key, appointment was probably never fully synchronized or not tracked by us.");
+                Logger.Log(Logger.Level.Debug, "TrackDeletion", "Empty extended key, appointment was probably never fully synchronized or not tracked by us.");
             }
         }
 

@@ -79,7 +79,7 @@ namespace LorvoNo.Connector.Agents.Exchange
                     }
                     catch (Exception e)
                     {
-                        Logger.Log(Logger.Level.Warn, "Unable to execution action worker: " + e.ToString());
+                        Logger.Log(Logger.Level.Warning, "Unable to execution action worker: " + e.ToString());
                     }
                 }
             }

@@ -212,7 +212,7 @@ namespace LorvoNo.Connector.Agents.Exchange
                             // marked deleted.
                             DateTime exceptionBaseDate = WipeOffTime(attachment.GetRecurringBaseDate(false));
 
-                            Logger.Log(Logger.Level.Dev, "Attachment: " + element.Index + " Exception base: " + exceptionBaseDate);
+                            Logger.Log(Logger.Level.Debug, "Attachment: " + element.Index + " Exception base: " + exceptionBaseDate);
 
                             // When base dates repeat, only the first match is updated.
                             RecurrenceExceptionAdapter match = Array.Find<RecurrenceExceptionAdapter>(exceptions,
@@ -273,7 +273,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
             foreach (DateTime date in list)
             {
-                Logger.Log(Logger.Level.Dev, "AddExceptionBaseDate", "Date: " + date);
+                Logger.Log(Logger.Level.Debug, "AddExceptionBaseDate", "Date: " + date);
             }
 
             // Adding a date that is already present leaves a duplicate, because the list is not
@@ -283,7 +283,7 @@ namespace LorvoNo.Connector.Agents.Exchange
             list.Sort();
             foreach (DateTime date in list)
             {
-                Logger.Log(Logger.Level.Dev, "AddExceptionBaseDate", "Date after: " + date);
+                Logger.Log(Logger.Level.Debug, "AddExceptionBaseDate", "Date after: " + date);
             }
 
             pattern.ExceptionBaseDates = list.ToArray();
@@ -300,7 +300,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
             foreach (DateTime date in list)
             {
-                Logger.Log(Logger.Level.Dev, "AddExceptionChangedStartDate", "Date: " + date);
+                Logger.Log(Logger.Level.Debug, "AddExceptionChangedStartDate", "Date: " + date);
             }
 
             list.Add(WipeOffTime(newInstanceDate));
@@ -308,7 +308,7 @@ namespace LorvoNo.Connector.Agents.Exchange
             list.Sort();
             foreach (DateTime date in list)
             {
-                Logger.Log(Logger.Level.Dev, "AddExceptionChangedStartDate", "Date after: " + date);
+                Logger.Log(Logger.Level.Debug, "AddExceptionChangedStartDate", "Date after: " + date);
             }
 
             pattern.ExceptionChangedBaseDates = list.ToArray();

@@ -56,7 +56,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
         private void LogDebug(string minorModule, string message)
         {
-            Logger.Log(Logger.Level.Verbose, "UserStoreTracker", minorModule, message);
+            Logger.Log(Logger.Level.Debug, "UserStoreTracker", minorModule, message);
         }
 
         private void LogWarning(string minorModule, string message)

@@ -354,7 +354,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices
                     else
                         dt = ((Appointment)item).Start;
 
-                    Logger.Log(Logger.Level.Verbose, "Housekeeping", "Scan", "Item: " + dt + " Folder: " + folderType);
+                    Logger.Log(Logger.Level.Debug, "Housekeeping", "Scan", "Item: " + dt + " Folder: " + folderType);
                     list.Add(IdConverter.ToExchangeId(item.Id));
                 }
 
@@ -441,7 +441,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices
                         break;
                     }
 
-                    Logger.Log(Logger.Level.Verbose, "Housekeeping", "ScanRecurring", "Item: " + start + " Folder: " + folderType);
+                    Logger.Log(Logger.Level.Debug, "Housekeeping", "ScanRecurring", "Item: " + start + " Folder: " + folderType);
                     list.Add(IdConverter.ToExchangeId(item.Id));
                 }
 

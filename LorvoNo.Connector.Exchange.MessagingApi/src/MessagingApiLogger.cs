@@ -10,12 +10,12 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
     {
         void ILogger.Log(string message)
         {
-            Logger.Log(Logger.Level.Minor, message);
+            Logger.Log(Logger.Level.Debug, message);
         }
 
         void ILogger.LogDebug(string message)
         {
-            Logger.Log(Logger.Level.Minor, message);
+            Logger.Log(Logger.Level.Debug, message);
         }
 
         int ILogger.GetOption(string name)

@@ -85,7 +85,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
         {
             MessageStoreDescription msgStore = null;
 
-            Log(Logger.Level.Major, "IPM", "Initializing IPM folder synchronizers...");
+            Log(Logger.Level.Info, "IPM", "Initializing IPM folder synchronizers...");
             foreach (MessageStoreDescription storeDesc in _backend.GetMessageStores(false))
             {
                 if (storeDesc.IsDefaultStore)
@@ -103,9 +103,9 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
 
             {
                 if (msgStore.ProviderKind == ProviderType.Exchange)
-                    Log(Logger.Level.Major, "IPM", "ProviderType: Exchange");
+                    Log(Logger.Level.Info, "IPM", "ProviderType: Exchange");
                 else
-                    Log(Logger.Level.Major, "IPM", "ProviderType: " + msgStore.ProviderKind);
+                    Log(Logger.Level.Info, "IPM", "ProviderType: " + msgStore.ProviderKind);
 
                 _providerType = msgStore.ProviderKind;
 

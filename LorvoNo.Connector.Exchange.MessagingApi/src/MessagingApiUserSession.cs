@@ -517,7 +517,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
         // Wrapper methods
         private void LogDebug(string minorModule, string message)
         {
-            Logger.Log(Logger.Level.Minor, this.GetType().Name, minorModule, message);
+            Logger.Log(Logger.Level.Debug, this.GetType().Name, minorModule, message);
         }
 
         private void LogWarning(string minorModule, string message)
@@ -527,7 +527,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
 
         private void Log(string minorModule, string message)
         {
-            Logger.Log(Logger.Level.Major, this.GetType().Name, minorModule, message);
+            Logger.Log(Logger.Level.Info, this.GetType().Name, minorModule, message);
         }
 
         public override string ToString()
@@ -661,7 +661,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
 
                             
 
-                            Logger.Log(Logger.Level.Major, "Housekeeping", "Scan", "Item: " + item.StartDate + " Folder: " + folderType);
+                            Logger.Log(Logger.Level.Info, "Housekeeping", "Scan", "Item: " + item.StartDate + " Folder: " + folderType);
 
                             result.Add(IdConverter.ToExchangeId(item.Id));
                         }
@@ -696,7 +696,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
 
                             ++count;
 
-                            Logger.Log(Logger.Level.Major, "Housekeeping", "ScanRecurring", "Item: " + item.StartDate + " Folder: " + folderType);
+                            Logger.Log(Logger.Level.Info, "Housekeeping", "ScanRecurring", "Item: " + item.StartDate + " Folder: " + folderType);
 
                             result.Add(IdConverter.ToExchangeId(item.Id));
                         }

@@ -197,7 +197,7 @@ namespace LorvoNo.Connector.Google
 
             if (result != null)
             {
-                Logger.Log(Logger.Level.info, "AssertionFlowClient", "GetState", "Updating tokens");
+                Logger.Log(Logger.Level.Info, "AssertionFlowClient", "GetState", "Updating tokens");
                 LastAccessToken = result.AccessToken;
                 LastRefreshToken = result.RefreshToken;
             }
@@ -263,7 +263,7 @@ namespace LorvoNo.Connector.Google
 
         protected IAuthorizationState GetAuthorization(NativeApplicationClient arg)
         {
-            Logger.Log(Logger.Level.info, this.GetType().Name, "Authorization", "Authorization requested for user: " + arg.ToString());
+            Logger.Log(Logger.Level.Info, this.GetType().Name, "Authorization", "Authorization requested for user: " + arg.ToString());
             if (_state == null)
             {
                 var state = new AuthorizationState(GetAuthScopes()) { Callback = new Uri(NativeApplicationClient.OutOfBandCallbackUrl) };
@@ -279,9 +279,9 @@ namespace LorvoNo.Connector.Google
                     }
                     catch (Exception e)
                     {
-                        Logger.Log(Logger.Level.error, this.GetType().Name, "Authorization", "Unable to request access token by refresh token: " + arg.ToString());
-                        Logger.Log(Logger.Level.error, this.GetType().Name, "Authorization", e.ToString());
-                        Logger.Log(Logger.Level.warn, this.GetType().Name, "Authorization", "Refreshing platform codes");
+                        Logger.Log(Logger.Level.Error, this.GetType().Name, "Authorization", "Unable to request access token by refresh token: " + arg.ToString());
+                        Logger.Log(Logger.Level.Error, this.GetType().Name, "Authorization", e.ToString());
+                        Logger.Log(Logger.Level.Warning, this.GetType().Name, "Authorization", "Refreshing platform codes");
 
                         // Refresh token is probably invalid, retrieve new one from platform
                         // server, if configured to do so.
@@ -306,7 +306,7 @@ namespace LorvoNo.Connector.Google
                         }
                         catch (Exception err)
                         {
-                            Logger.Log(Logger.Level.error, this.GetType().Name, "Authorization", "Unable to refresh, refresh token: " + err);
+                            Logger.Log(Logger.Level.Error, this.GetType().Name, "Authorization", "Unable to refresh, refresh token: " + err);
                         }
                     }
                 }

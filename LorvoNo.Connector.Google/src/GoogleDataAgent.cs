@@ -72,7 +72,7 @@ namespace LorvoNo.Connector.Google
                 }
                 catch (Exception e)
                 {
-                    Log(Logger.Level.error, "Initialize", "Unable to set synchronization interval for google client to: " + setting + " error: " + e);
+                    Log(Logger.Level.Error, "Initialize", "Unable to set synchronization interval for google client to: " + setting + " error: " + e);
                 }
             }
             mutationTimer.AutoReset = false;
@@ -107,12 +107,12 @@ namespace LorvoNo.Connector.Google
             synchronizedUsers = false;
 
             if (inbound > 0)
-                Log(Logger.Level.info, "Update", "Items still in queue for agent: " + inbound);
+                Log(Logger.Level.Info, "Update", "Items still in queue for agent: " + inbound);
 
             if (inbound < 1 && this.trackingEnabled)
             {
                 this.synchronizedUsers = true; // Ok to back off
-                Log(Logger.Level.info, "Synchronize", "Starting synchronization for all users");
+                Log(Logger.Level.Info, "Synchronize", "Starting synchronization for all users");
 
                 foreach (GoogleSynchronizer synchronizer in userMap.Values)
                 {
@@ -122,8 +122,8 @@ namespace LorvoNo.Connector.Google
                     }
                     catch (Exception e)
                     {
-                        Log(Logger.Level.error, "Synchronize", "Unable to synchronize user: " + synchronizer.User.Id + " error: " + e.Message);
-                        Log(Logger.Level.info, "Synchronize", "Error: " + e.ToString());
+                        Log(Logger.Level.Error, "Synchronize", "Unable to synchronize user: " + synchronizer.User.Id + " error: " + e.Message);
+                        Log(Logger.Level.Info, "Synchronize", "Error: " + e.ToString());
                     }
                 }
             }
@@ -166,30 +166,30 @@ namespace LorvoNo.Connector.Google
 
             if (!LorvoNo.Connector.Plumbing.Field.IsAvailable(sourceUser))
             {
-                Log(Logger.Level.error, "PostMessage", "Message has no source user, dropping message");
+                Log(Logger.Level.Error, "PostMessage", "Message has no source user, dropping message");
                 return MessageProcessingResult.Fail;
             }
 
             GoogleSynchronizer synchronizer;
             if (!userMap.TryGetValue((int)sourceUser.Value.Integer, out synchronizer))
             {
-                Log(Logger.Level.warn, "PostMessage", "Unable to locate source user of message, dropping message");
+                Log(Logger.Level.Warning, "PostMessage", "Unable to locate source user of message, dropping message");
                 return MessageProcessingResult.Fail;
             }
 
             if (message is ITaskMessage)
             {
-                Log(Logger.Level.info, "PostMessage", "Incoming TaskMessage: " + action);
+                Log(Logger.Level.Info, "PostMessage", "Incoming TaskMessage: " + action);
                 return synchronizer.HandleMessage(message as ITaskMessage, action);
             }
             else if (message is IAppointmentMessage)
             {
-                Log(Logger.Level.info, "PostMessage", "Incoming AppointmentMessage: " + action);
+                Log(Logger.Level.Info, "PostMessage", "Incoming AppointmentMessage: " + action);
                 return synchronizer.HandleMessage(message as IAppointmentMessage, action);
             }
             else if (message is IContactMessage)
             {
-                Log(Logger.Level.info, "PostMessage", "Incoming ContactMessage: " + action);
+                Log(Logger.Level.Info, "PostMessage", "Incoming ContactMessage: " + action);
                 return synchronizer.HandleMessage(message as IContactMessage, action);
             }
 
@@ -223,7 +223,7 @@ namespace LorvoNo.Connector.Google
 
         public bool RegisterUser(LorvoNo.Synchronizer.Administrator.Configuration.Entities.UserConfig user)
         {
-            Logger.Log(Logger.Level.warn, "Registering user in Google Agent: " + user);
+            Logger.Log(Logger.Level.Warning, "Registering user in Google Agent: " + user);
             try
             {
                 var googleSynchronizer = new GoogleSynchronizer(this, user);
@@ -234,7 +234,7 @@ namespace LorvoNo.Connector.Google
             }
             catch (Exception e)
             {
-                Logger.Log(Logger.Level.error, "Unable to register user: " + user + " error: " + e.ToString());
+                Logger.Log(Logger.Level.Error, "Unable to register user: " + user + " error: " + e.ToString());
                 return false;
             }
         }
@@ -265,7 +265,7 @@ namespace LorvoNo.Connector.Google
         {
             var workItem = new GoogleMessageWorkItem(this, user, GoogleMessageType.Appointment, user.Id, user.ExternalAccount, messageId, action, false);
 
-            Log(Logger.Level.warn, "QueueCalendarItem", "Queuing new item: " + calendarId + " @ " + messageId);
+            Log(Logger.Level.Warning, "QueueCalendarItem", "Queuing new item: " + calendarId + " @ " + messageId);
 
             engine.PostMessageWorkItem(workItem);
         }
@@ -274,7 +274,7 @@ namespace LorvoNo.Connector.Google
         {
             var workItem = new GoogleMessageWorkItem(this, user, GoogleMessageType.Contact, user.Id, user.ExternalAccount, contactId, action, false);
 
-            Log(Logger.Level.warn, "QueueContactItem", "Queuing new item: " + contactId);
+            Log(Logger.Level.Warning, "QueueContactItem", "Queuing new item: " + contactId);
 
             engine.PostMessageWorkItem(workItem);
         }
@@ -283,7 +283,7 @@ namespace LorvoNo.Connector.Google
         {
             var workItem = new GoogleMessageWorkItem(this, user, GoogleMessageType.Task, user.Id, user.ExternalAccount, messageId, action, false);
 
-            Log(Logger.Level.warn, "QueueTaskItem", "Queuing new item: " + taskGroupId + " @ " + messageId);
+            Log(Logger.Level.Warning, "QueueTaskItem", "Queuing new item: " + taskGroupId + " @ " + messageId);
 
             engine.PostMessageWorkItem(workItem);
         }
@@ -302,7 +302,7 @@ namespace LorvoNo.Connector.Google
             }
             catch (Exception e)
             {
-                Logger.Log(Logger.Level.info, "Unable to load message: " + e.Message);
+                Logger.Log(Logger.Level.Info, "Unable to load message: " + e.Message);
                 return null;
             }
 

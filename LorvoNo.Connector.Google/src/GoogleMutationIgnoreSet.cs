@@ -42,7 +42,7 @@ namespace LorvoNo.Connector.Google
         {
             lock (_setLock)
             {
-                Logger.Log(Logger.Level.Informational, GetType().Name, "Cleanup", "Running automatic clean up routine.");
+                Logger.Log(Logger.Level.Info, GetType().Name, "Cleanup", "Running automatic clean up routine.");
                 var compareDate = DateTime.UtcNow;
                 // Age is measured from UpdatedDate, not AddedDateUtc, so an item whose updated
                 // date is already more than a day old is dropped on the next sweep, up to three
@@ -51,7 +51,7 @@ namespace LorvoNo.Connector.Google
                 // The stale rows are copied to a list first because removing from the dictionary
                 // while enumerating Values would throw.
                 staleRows.ForEach(item => _set.Remove(item.Id));
-                Logger.Log(Logger.Level.Informational, GetType().Name, "Cleanup", "Expunged " + staleRows.Count + " stale item(s)");
+                Logger.Log(Logger.Level.Info, GetType().Name, "Cleanup", "Expunged " + staleRows.Count + " stale item(s)");
             }
         }
 
@@ -68,7 +68,7 @@ namespace LorvoNo.Connector.Google
                     UpdatedDate = updatedDate
                 };
             }
-            Logger.Log(Logger.Level.Informational, GetType().Name, "Add", "Adding " + id + " to ignore set with updated date: " + updatedDate);
+            Logger.Log(Logger.Level.Info, GetType().Name, "Add", "Adding " + id + " to ignore set with updated date: " + updatedDate);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace LorvoNo.Connector.Google
             {
                 _set.Remove(id);
             }
-            Logger.Log(Logger.Level.Informational, GetType().Name, "Remove", "Removing " + id + " from ignore set");
+            Logger.Log(Logger.Level.Info, GetType().Name, "Remove", "Removing " + id + " from ignore set");
         }
     }
 }

@@ -48,7 +48,7 @@ namespace LorvoNo.Connector.Google
                 if (e.HttpStatusCode == HttpStatusCode.Unauthorized
                     || e.InnerException.IsUnauthorizedResponse())
                 {
-                    Logger.Log(Logger.Level.Informational, "GoogleServiceWrapper", typeof(T).Name, "Authorization token invalid or expired");
+                    Logger.Log(Logger.Level.Info, "GoogleServiceWrapper", typeof(T).Name, "Authorization token invalid or expired");
                     _authenticator.InvalidateToken();
                 }
 
@@ -56,7 +56,7 @@ namespace LorvoNo.Connector.Google
             }
             catch (Exception e)
             {
-                Logger.Log(Logger.Level.Informational, "GoogleServiceWrapper", typeof(T).Name, "Unable to complete request: " + e.ToString());
+                Logger.Log(Logger.Level.Info, "GoogleServiceWrapper", typeof(T).Name, "Unable to complete request: " + e.ToString());
                 throw;
             }
         }

@@ -74,7 +74,7 @@ namespace LorvoNo.Connector.Google
 
         public void Initialize()
         {
-            Log(Logger.Level.Informational, "Initialize", "Registering user: " + User);
+            Log(Logger.Level.Info, "Initialize", "Registering user: " + User);
             // A service account is used only when the agent allows it and the user is not a token
             // platform user; token platform users always authenticate with their own token.
             _authenticator = new GoogleAuthenticator(User, Agent.UseServiceAccount && !User.IsGoogleTokenPlatformUser, User.IsGoogleTokenPlatformUser);
@@ -163,7 +163,7 @@ namespace LorvoNo.Connector.Google
                 totalDays = 1;
             }
             endDateRangeStart = endDateRangeStart.AddDays(-totalDays);
-            Logger.Log(Logger.Level.Informational, "GoogleSynchronizer", "Housekeeping", "Starting google housekeeping for range: " + endDateRangeStart + " - " + DateRangeEndNow);
+            Logger.Log(Logger.Level.Info, "GoogleSynchronizer", "Housekeeping", "Starting google housekeeping for range: " + endDateRangeStart + " - " + DateRangeEndNow);
             GetAllItemSynchronizers().ToList().ForEach((sync) => sync.SynchronizeHouseKeeping(endDateRangeStart, DateRangeEndNow));
         }
 

@@ -107,7 +107,7 @@ namespace LorvoNo.Synchronizer.Administrator
             catch (Exception ex)
             {
                 MessageControl.ShowError("Unable to initialize COM object server! " + ex.Message);
-                Logger.Log(Logger.Level.ERROR, ex.ToString());
+                Logger.Log(Logger.Level.Error, ex.ToString());
 
                 Application.Exit();
 

@@ -135,11 +135,11 @@ namespace LorvoNo.Synchronizer.Core
             if (!Context.LogLevelSet)
             {
                 if (config.OptionsSettings.SaveDebug)
-                    Logger.LoggingLevel = Logger.Level.VERBOSE;
+                    Logger.LoggingLevel = Logger.Level.Debug;
                 if (config.OptionsSettings.SaveInformation)
-                    Logger.LoggingLevel = Logger.Level.INFO;
+                    Logger.LoggingLevel = Logger.Level.Info;
                 if (config.OptionsSettings.SaveWarning)
-                    Logger.LoggingLevel = Logger.Level.WARNING;
+                    Logger.LoggingLevel = Logger.Level.Warning;
             }
             return config;
         }

@@ -44,7 +44,7 @@ namespace LorvoNo.Synchronizer.Service
                 // are absorbed.
                 if (RestartTimer == null)
                 {
-                    Logger.Log(Logger.Level.Information, "SynchronizerService", AppDomain.CurrentDomain.FriendlyName ,
+                    Logger.Log(Logger.Level.Info, "SynchronizerService", AppDomain.CurrentDomain.FriendlyName ,
                         $"Synchronizer has stopped, scheduling restart over: {RestartTimeout}");
                     RestartTimer = new Timer();
                     RestartTimer.Interval = RestartTimeout.TotalMilliseconds;
@@ -114,7 +114,7 @@ namespace LorvoNo.Synchronizer.Service
                 RestartTimer = null;
                 try
                 {
-                    Logger.Log(Logger.Level.Information, "SynchronizerService", "Restarting synchronizer");
+                    Logger.Log(Logger.Level.Info, "SynchronizerService", "Restarting synchronizer");
                     // Clears any remaining domain before a new one is created.
                     Stop();
                     CreateDomain();
@@ -123,7 +123,7 @@ namespace LorvoNo.Synchronizer.Service
                 catch (Exception ex)
                 {
                     // A failed restart is only logged; no new timer is scheduled here.
-                    Logger.Log(Logger.Level.Information, "SynchronizerService", $"Unable to restart synchronizer: {ex}");
+                    Logger.Log(Logger.Level.Info, "SynchronizerService", $"Unable to restart synchronizer: {ex}");
                 }
             }
         }

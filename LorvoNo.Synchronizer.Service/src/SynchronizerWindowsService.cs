@@ -37,7 +37,7 @@ namespace LorvoNo.Synchronizer.Service
             context.SetupPathHelper();
             Logger.LogFileNameSuffix = "Service";
             Logger.LoggingLevel = context.LogLevel;
-            Logger.Log(Logger.Level.Information, "SynchronizerService", "Starting service");
+            Logger.Log(Logger.Level.Info, "SynchronizerService", "Starting service");
             SynchronizerAppDomainManager.Stopping = false;
             SynchronizerAppDomainManager.CreateDomain();
             SynchronizerAppDomainManager.Run(arguments);
@@ -45,7 +45,7 @@ namespace LorvoNo.Synchronizer.Service
 
         protected override void OnStop()
         {
-            Logger.Log(Logger.Level.Information, "SynchronizerService", "Stopping service");
+            Logger.Log(Logger.Level.Info, "SynchronizerService", "Stopping service");
             SynchronizerAppDomainManager.Stopping = true;
             SynchronizerAppDomainManager.Stop();
         }

@@ -36,7 +36,7 @@ namespace LorvoNo.Synchronizer.Tests
             Assert.Equal(12, sc.ServerId);
             Assert.True(sc.IsLotusNotesMode && sc.IsGoogleMode && sc.LogLevelSet);
             Assert.False(sc.PersonalEdition);
-            Assert.Equal(LorvoNo.Connector.Logger.Level.DEBUG, sc.LogLevel);
+            Assert.Equal(LorvoNo.Connector.Logger.Level.Debug, sc.LogLevel);
             Assert.Equal(new[] { "user", "secret" }, new[] { sc.User, sc.Password });
             Assert.Equal(new object[] { "dsn|1", "crm7", "uid", "p|w", "CREATE", true, false, "", "" },
                 new object[] { sc.SdkParameters.DatabaseDSN, sc.SdkParameters.DatabasePrefix, sc.SdkParameters.DatabaseUID, sc.SdkParameters.DatabasePWD, sc.SdkParameters.Command, sc.SdkParameters.IsSeven, sc.SdkParameters.Is81, sc.SdkParameters.DatabaseServer, sc.SdkParameters.DatabaseName });

@@ -53,7 +53,7 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
                 catch (Exception e)
                 {
                     Logger.Log(Logger.Level.Fatal, "IcsChangeSetProvider", "Unable to save synchronizer state to file: " + this.stateFileName + " message: " + e.Message);
-                    Logger.Log(Logger.Level.Warn, "IcsChangeSetProvider", "Stacktrace: " + e);
+                    Logger.Log(Logger.Level.Warning, "IcsChangeSetProvider", "Stacktrace: " + e);
                 }
             }
         }

@@ -102,7 +102,7 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
 						}
 						else
 						{
-							Logger.Log(Logger.Level.Warn, "Unable to open message item in folder: " + this.folderType + " id: " + keyID);
+							Logger.Log(Logger.Level.Warning, "Unable to open message item in folder: " + this.folderType + " id: " + keyID);
 						}
 					}
 				}

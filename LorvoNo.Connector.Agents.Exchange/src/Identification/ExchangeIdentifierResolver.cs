@@ -123,7 +123,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Identification
             catch (Exception e)
             {
                 Logger.Log(Logger.Level.Fatal, "ExchangeIdentifierResolver", "ConvertSourceKeyToEntryId() failure: " + e.Message);
-                Logger.Log(Logger.Level.Warn, "ExchangeIdentifierResolver", "Stacktrace: " + e.StackTrace);
+                Logger.Log(Logger.Level.Warning, "ExchangeIdentifierResolver", "Stacktrace: " + e.StackTrace);
             }
 
             if (eidLongTerm == null)

@@ -125,7 +125,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Notification
     /// <param name="message">Message to write to log</param>
     protected void Log(string minor, string message)
     {
-      Logger.Log(Logger.Level.Minimal, "NotificationServer", minor, message);
+      Logger.Log(Logger.Level.Warning, "NotificationServer", minor, message);
     }
     #endregion
   }

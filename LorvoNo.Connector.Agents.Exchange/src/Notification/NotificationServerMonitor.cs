@@ -66,10 +66,10 @@ namespace LorvoNo.Connector.Agents.Exchange.Notification
       }
       catch (Exception ex)
       {
-        Logger.Log(Logger.Level.Minimal,
+        Logger.Log(Logger.Level.Warning,
           typeof(NotificationServerMonitor).Name,
           "Initialization failed: " + ex.Message);
-        Logger.Log(Logger.Level.Information,
+        Logger.Log(Logger.Level.Info,
           typeof(NotificationServerMonitor).Name,
           "Stacktrace: " + ex.StackTrace);
         return false;
@@ -108,10 +108,10 @@ namespace LorvoNo.Connector.Agents.Exchange.Notification
       }
       catch (Exception ex)
       {
-        Logger.Log(Logger.Level.Information,
+        Logger.Log(Logger.Level.Info,
           typeof(NotificationServerMonitor).Name, "StartNotifier", 
           "Notifier startup failed: " + ex.Message);
-        Logger.Log(Logger.Level.Information,
+        Logger.Log(Logger.Level.Info,
           typeof(NotificationServerMonitor).Name, "StartNotifier", 
           "Stacktrace: " + ex.StackTrace);
         instance.State = NotificationServiceState.Stopped;

@@ -280,7 +280,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Common
                     // capped at 30 s. The cut-off is 5000 ms, so the shortest delay ever taken is
                     // 2.5 s.
                     TimeSpan backOffDuration = TimeSpan.FromMilliseconds(Math.Min(latency / 2, TimeSpan.FromSeconds(30).TotalMilliseconds));
-                    Logger.Log(Logger.Level.Warn, "BackOffRequestOnHighLatency", "Delay request for: " + backOffDuration);
+                    Logger.Log(Logger.Level.Warning, "BackOffRequestOnHighLatency", "Delay request for: " + backOffDuration);
 
                     DebugHelper.IntrospectMessage("ews.delayRequest", new
                     {
@@ -349,7 +349,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Common
             catch (Exception ex)
             {
                 //reset service on any kind of error, ensures we can always move forward from failed requests
-                Logger.Log(Logger.Level.Warn, "ExchangeWebServiceWrapper", "Do", ex.ToString());
+                Logger.Log(Logger.Level.Warning, "ExchangeWebServiceWrapper", "Do", ex.ToString());
                 // Dropping the service makes the next GetService call run _serviceCreator again
                 // and register with the resource tracker again. This is how each retry in Do gets
                 // a fresh service.

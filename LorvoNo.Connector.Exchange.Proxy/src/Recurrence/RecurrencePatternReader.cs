@@ -101,7 +101,7 @@ namespace LorvoNo.Connector.Exchange.Proxy.Recurrence
 			// outside the enum still throws.
 			if (firstDayOfWeek == -1)
 			{
-				Logger.Log(Logger.Level.Warn, "Recurrence pattern has invalid first day of week: " + firstDayOfWeek + " defaulting to Monday");
+				Logger.Log(Logger.Level.Warning, "Recurrence pattern has invalid first day of week: " + firstDayOfWeek + " defaulting to Monday");
 				firstDayOfWeek = 1; // Monday
 			}
 

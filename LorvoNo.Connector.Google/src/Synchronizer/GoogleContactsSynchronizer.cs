@@ -39,7 +39,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
 
             Synchronizer.User.GetMessageLastModified(typeof(IContactMessage));
  
-            Log(Logger.Level.DebugInfo, "Initialize", "Loading contact groups");
+            Log(Logger.Level.Debug, "Initialize", "Loading contact groups");
 
             var requestFactory = new ContactsRequest(_settings);
             var groups = requestFactory.GetGroups();
@@ -48,7 +48,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
             {
                 if (!String.IsNullOrEmpty(group.SystemGroup))
                 {
-                    Log(Logger.Level.DebugInfo, "Initialize", "System group: " + @group.SystemGroup);
+                    Log(Logger.Level.Debug, "Initialize", "System group: " + @group.SystemGroup);
 
                     // The comparison ignores case. Only this system group's id is kept as the
                     // default group for new contacts.
@@ -103,7 +103,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
             // Users with contact sync turned off are skipped without any request.
             if (!Synchronizer.User.SynchronizeContact) return;
 
-            Log(Logger.Level.DebugInfo, "Synchronize", "Starting synchronization");
+            Log(Logger.Level.Debug, "Synchronize", "Starting synchronization");
 
             try
             {
@@ -133,7 +133,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                 foreach (var entry in contacts.Entries)
                 {
                     bool isDeleted = entry.Deleted;
-                    Log(Logger.Level.DebugInfo, "Synchronize", "Updated message: " + entry.Id + " is deleted: " + isDeleted);
+                    Log(Logger.Level.Debug, "Synchronize", "Updated message: " + entry.Id + " is deleted: " + isDeleted);
 
                     //find ignored updates
                     var ignoreUpdate = false;
@@ -151,7 +151,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             var milliseconds = Math.Abs((ignoreUpdateDate.Value - updated).TotalMilliseconds);
                             if (milliseconds <= 100)
                             {
-                                Log(Logger.Level.DebugInfo, "Synchronize", "Ignoring synchronizer update.");
+                                Log(Logger.Level.Debug, "Synchronize", "Ignoring synchronizer update.");
                                 ignoreUpdate = true;
                             }
                         }
@@ -198,7 +198,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                 Log(Logger.Level.Error, "Synchronize", "Unable to complete contacts synchronization: " + ex.ToString());
             }
 
-            Log(Logger.Level.DebugInfo, "Synchronize", "Ending synchronization");
+            Log(Logger.Level.Debug, "Synchronize", "Ending synchronization");
         }
 
         public IMessageHandle OpenMessage(GoogleMessageWorkItem workItem)
@@ -613,13 +613,13 @@ namespace LorvoNo.Connector.Google.Synchronizer
                 else
                 {
                     Log(Logger.Level.Error, "UpdateContactPhoto", "Unable to update photo of contact, error: " + ex.Message);
-                    Log(Logger.Level.DebugInfo, "Error", ex.ToString());
+                    Log(Logger.Level.Debug, "Error", ex.ToString());
                 }
             }
             catch (Exception ex)
             {
                 Log(Logger.Level.Error, "UpdateContactPhoto", "Unable to update photo of contact, error: " + ex.Message);
-                Log(Logger.Level.DebugInfo, "Error", ex.ToString());
+                Log(Logger.Level.Debug, "Error", ex.ToString());
             }
 
             // False is returned when no photo was set, including deletions and swallowed errors,
@@ -638,7 +638,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                 }
             }
             catch(Exception ex) {
-                Log(Logger.Level.DebugInfo, "GetPhoto", "Unable to read photo of contact: " + ex.ToString());
+                Log(Logger.Level.Debug, "GetPhoto", "Unable to read photo of contact: " + ex.ToString());
             }
             return null;
         }

@@ -32,7 +32,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
 
         public void Initialize()
         {
-            Log(Logger.Level.Noise, "Initialize", "Loading tasks service.");
+            Log(Logger.Level.Debug, "Initialize", "Loading tasks service.");
             _tasks = new GoogleServiceWrapper<GoogleTaskService.TasksService>(
                 Synchronizer.Authenticator,
                 new GoogleTaskService.TasksService(
@@ -45,10 +45,10 @@ namespace LorvoNo.Connector.Google.Synchronizer
                 if (_taskGroupId == null)
                     _taskGroupId = taskList.Id;
 
-                Log(Logger.Level.Noise, "Initialize", "Available task group: " + taskList.Id);
+                Log(Logger.Level.Debug, "Initialize", "Available task group: " + taskList.Id);
             }
 
-            Log(Logger.Level.Noise, "Initilaize", "Loading contacts service.");
+            Log(Logger.Level.Debug, "Initilaize", "Loading contacts service.");
         }
         
         public void SynchronizeHouseKeeping(DateTime startRange, DateTime endRange)
@@ -57,7 +57,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
             if (!Synchronizer.User.SynchronizeTask)
                 return;
 
-            Log(Logger.Level.Noise, "SynchronizeHouseKeeping", "Starting housekeeping synchronization.");
+            Log(Logger.Level.Debug, "SynchronizeHouseKeeping", "Starting housekeeping synchronization.");
 
             Synchronizer.User.GetMessageLastModified(typeof(IAppointmentMessage)).ToUniversalTime();
 
@@ -81,7 +81,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                     // A missing Deleted flag counts as not deleted.
                     var isDeleted = task.Deleted.GetValueOrDefault();
 
-                    Log(Logger.Level.Noise, "SynchronizeHouseKeeping", "New message: " +
+                    Log(Logger.Level.Debug, "SynchronizeHouseKeeping", "New message: " +
                         task.Id + " due: " + task.Due + " updated: " + task.Updated + " is deleted: " + isDeleted);
 
                     // Insert new task item
@@ -89,7 +89,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                 }
             }
 
-            Log(Logger.Level.Noise, "SynchronizeHouseKeeping", "Ended housekeeping synchronization.");
+            Log(Logger.Level.Debug, "SynchronizeHouseKeeping", "Ended housekeeping synchronization.");
         }
 
         public void Synchronize()
@@ -98,7 +98,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
             if (!Synchronizer.User.SynchronizeTask)
                 return;
 
-            Log(Logger.Level.Noise, "Synchronize", "Starting synchronization.");
+            Log(Logger.Level.Debug, "Synchronize", "Starting synchronization.");
             // Find task last modified date
             var lastModified = Synchronizer.User.GetMessageLastModified(typeof(ITaskMessage)).ToUniversalTime();
 
@@ -128,7 +128,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                 {
                     var isDeleted = task.Deleted.GetValueOrDefault();
 
-                    Log(Logger.Level.Noise, "Synchronize", "Updated message: " +
+                    Log(Logger.Level.Debug, "Synchronize", "Updated message: " +
                         task.Id + " due: " + task.Due + " updated: " + task.Updated + " is deleted: " + isDeleted);
 
                     // Parsed to UTC so it compares with the stored watermark, which is also UTC.
@@ -150,7 +150,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             Synchronizer.Agent.IgnoreSet.RemoveIgnoredUpdatedDate(task.Id);
                             if (thisUpdated <= ignoredDate.Value)
                             {
-                                Log(Logger.Level.Noise, "Synchronize", "Ignoring synchronizer update.");
+                                Log(Logger.Level.Debug, "Synchronize", "Ignoring synchronizer update.");
                                 isIgnored = true;
                             }
                         }
@@ -174,7 +174,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
             if(date != lastModified)
                 Synchronizer.User.SetMessageLastModified(typeof(ITaskMessage), date);
 
-            Log(Logger.Level.Noise, "Synchronize", "Ended synchronization.");
+            Log(Logger.Level.Debug, "Synchronize", "Ended synchronization.");
         }
         
         public IMessageHandle OpenMessage(GoogleMessageWorkItem workItem)
@@ -355,7 +355,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
 
                             var d = _tasks.Execute(svc => svc.Tasks.Delete(_taskGroupId, task.Id).Fetch());
 
-                            Log(Logger.Level.Noise, "HandleTask", "Deleted task: " + d);
+                            Log(Logger.Level.Debug, "HandleTask", "Deleted task: " + d);
                         }
                         catch(System.Exception ex)
                         {

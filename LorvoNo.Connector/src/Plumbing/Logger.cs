@@ -19,17 +19,11 @@ namespace LorvoNo.Connector
         public static int LogFileSuffixCounter { get; set; }  // Autoincrement
         /// <summary>
         /// An entry is kept when its level is at or below LoggingLevel, so the default Warning
-        /// keeps warnings, errors and fatal entries. The other names the parts use are aliases
-        /// of these five tiers.
+        /// keeps warnings, errors and fatal entries.
         /// </summary>
         public enum Level
         {
-            Fatal = -2, Error = -1, Warning = 0, Info = 1, Debug = 2,
-            Crash = Fatal,
-            ERROR = Error, error = Error, Rude = Error,
-            WARNING = Warning, Warn = Warning, WARN = Warning, warn = Warning, Minimal = Warning,
-            INFO = Info, info = Info, Information = Info, Informational = Info, Major = Info,
-            DEBUG = Debug, Verbose = Debug, VERBOSE = Debug, DebugInfo = Debug, Minor = Debug, Dev = Debug, Noise = Debug, perf_diag = Debug
+            Fatal = -2, Error = -1, Warning = 0, Info = 1, Debug = 2
         };
         public static Level LoggingLevel = Level.Warning;
 

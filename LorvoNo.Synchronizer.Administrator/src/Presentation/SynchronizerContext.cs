@@ -258,17 +258,17 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation
       {
         if (userConfigSystemWide.OptionsSettings.SaveDebug)
         {
-          Logger.LoggingLevel = Logger.Level.VERBOSE;
+          Logger.LoggingLevel = Logger.Level.Debug;
         }
 
         if (userConfigSystemWide.OptionsSettings.SaveInformation)
         {
-          Logger.LoggingLevel = Logger.Level.INFO;
+          Logger.LoggingLevel = Logger.Level.Info;
         }
 
         if (userConfigSystemWide.OptionsSettings.SaveWarning)
         {
-          Logger.LoggingLevel = Logger.Level.WARNING;
+          Logger.LoggingLevel = Logger.Level.Warning;
         }
       }
     }

@@ -191,7 +191,7 @@ namespace LorvoNo.Synchronizer.Configuration
                 {
                     Trace.Listeners.Add(new ConsoleTraceListener());
                     sc.LogLevelSet = true;
-                    sc.LogLevel = Connector.Logger.Level.DEBUG;
+                    sc.LogLevel = Connector.Logger.Level.Debug;
                 }
                 else if (ParseParameter(args, ref index, "/TRACEFILE"))
                 {
@@ -201,7 +201,7 @@ namespace LorvoNo.Synchronizer.Configuration
                 else if (ParseParameter(args, ref index, "/INFO"))
                 {
                     sc.LogLevelSet = true;
-                    sc.LogLevel = Connector.Logger.Level.INFO;
+                    sc.LogLevel = Connector.Logger.Level.Info;
                 }
                 else if (ParseParameter(args, ref index, "/STATS"))
                 {
@@ -511,7 +511,7 @@ namespace LorvoNo.Synchronizer.Configuration
             }
             catch (Exception e)
             {
-                Connector.Logger.Log(Connector.Logger.Level.DEBUG, "Synchronizer tables do not exist: " + e);
+                Connector.Logger.Log(Connector.Logger.Level.Debug, "Synchronizer tables do not exist: " + e);
                 return false;
             }
         }
@@ -701,7 +701,7 @@ namespace LorvoNo.Synchronizer.Configuration
 
                 if (string.IsNullOrEmpty(companyName) || string.IsNullOrEmpty(serialNo))
                 {
-                    Logger.Log(Logger.Level.DEBUG, "Company name or serial number is empty, trying user preference table");
+                    Logger.Log(Logger.Level.Debug, "Company name or serial number is empty, trying user preference table");
                     var prefSerial = provider.Catalog.Userpreference.SelectPreference(2, 0, "LorvoNo.Licensing.Client", "SOSerialNumber");
                     var prefOwner = provider.Catalog.Userpreference.SelectPreference(2, 0, "LorvoNo.Licensing.Client", "SOOwnerContactId");
 
@@ -714,14 +714,14 @@ namespace LorvoNo.Synchronizer.Configuration
                         }
                     }
 
-                    Logger.Log(Logger.Level.DEBUG, "Serial No: " + serialNo);
+                    Logger.Log(Logger.Level.Debug, "Serial No: " + serialNo);
 
                     if (prefOwner != null)
                     {
                         Business.Text val = provider.Catalog.Text.SelectOwner(16, prefOwner.UserpreferenceId);
                         if (val != null)
                         {
-                            Logger.Log(Logger.Level.DEBUG, "Owner contact: " + val.TextValue);
+                            Logger.Log(Logger.Level.Debug, "Owner contact: " + val.TextValue);
                             var contact = provider.Catalog.Contact.SelectOne(int.Parse(DataStatics.DecompressText(val.TextValue)));
                             if (contact != null)
                             {
@@ -733,7 +733,7 @@ namespace LorvoNo.Synchronizer.Configuration
 
                 if (string.IsNullOrEmpty(serialNo))
                 {
-                    Logger.Log(Logger.Level.ERROR, "Unable to locate serial number for company");
+                    Logger.Log(Logger.Level.Error, "Unable to locate serial number for company");
                     return false;
                 }
 
@@ -741,14 +741,14 @@ namespace LorvoNo.Synchronizer.Configuration
 
                 var values = provider.Catalog.Userpreference.SelectPreferenceSection(2, 0, "LorvoNo.Licensing.Client").ToList();
 
-                Logger.Log(Logger.Level.DEBUG, "Company: " + companyName);
+                Logger.Log(Logger.Level.Debug, "Company: " + companyName);
 
                 foreach (var val in values)
                 {
                     if (!String.IsNullOrEmpty(val.Prefkey) && val.Prefkey.StartsWith("L"))
                     {
 
-                        Logger.Log(Logger.Level.DEBUG, "Loading product id: " + val.Prefkey);
+                        Logger.Log(Logger.Level.Debug, "Loading product id: " + val.Prefkey);
 
                         // product id?
                         var text = provider.Catalog.Text.SelectOwner(16, val.UserpreferenceId);
@@ -759,7 +759,7 @@ namespace LorvoNo.Synchronizer.Configuration
                     }
                 }
 
-                Logger.Log(Logger.Level.DEBUG, "Company: " + companyName + " Serial: " + serialNo + " Product cache: " + products.Count + " entries");
+                Logger.Log(Logger.Level.Debug, "Company: " + companyName + " Serial: " + serialNo + " Product cache: " + products.Count + " entries");
 
                 if (
                   licenseService.CheckRegistrationService(
@@ -775,9 +775,9 @@ namespace LorvoNo.Synchronizer.Configuration
                       ))
                 {
                     Registered = true;
-                    Logger.Log(Logger.Level.DEBUG, "Registered!: Users = " + LicensedUsers + ", Sites = " + LicensedSites);
+                    Logger.Log(Logger.Level.Debug, "Registered!: Users = " + LicensedUsers + ", Sites = " + LicensedSites);
                     this.IsLiteEdition = new[] { 15 }.Contains(LicensedUsers);
-                    Logger.Log(Logger.Level.DEBUG, "Registered!: Users = " + LicensedUsers + ", Sites = " + LicensedSites + ", Lite Edition: " + this.IsLiteEdition.ToString());
+                    Logger.Log(Logger.Level.Debug, "Registered!: Users = " + LicensedUsers + ", Sites = " + LicensedSites + ", Lite Edition: " + this.IsLiteEdition.ToString());
 
                     return true;
                 }
@@ -791,8 +791,8 @@ namespace LorvoNo.Synchronizer.Configuration
             {
                 if( System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName.Contains( "Service.exe" ) )
                 {
-                    Logger.Log( Logger.Level.ERROR, "Unable to verify license regisration! " + e.Message );
-                    Logger.Log( Logger.Level.DEBUG, e.ToString() );
+                    Logger.Log( Logger.Level.Error, "Unable to verify license regisration! " + e.Message );
+                    Logger.Log( Logger.Level.Debug, e.ToString() );
                 }
                 else
                 {
@@ -848,7 +848,7 @@ namespace LorvoNo.Synchronizer.Configuration
                 if (ObjectServerHelper.GetInstance().GetLicenseService().CheckRegistration(DatabaseDSN, DatabaseUID, DatabasePWD, DatabasePrefix, DatabaseADOConnectionString, SuperOfficeSerial, SuperOfficeOwnerContactId.ToString(), IsLotusNotesMode, PersonalEdition, IsGoogleMode, ref LicensedUsers, ref LicensedSites))
                 {
                     Registered = true;
-                    Logger.Log(Logger.Level.DEBUG, "Registered!: Users = " + LicensedUsers + ", Sites = " + LicensedSites + ", Lite Edition: " + this.IsLiteEdition.ToString());
+                    Logger.Log(Logger.Level.Debug, "Registered!: Users = " + LicensedUsers + ", Sites = " + LicensedSites + ", Lite Edition: " + this.IsLiteEdition.ToString());
                     this.IsLiteEdition = new[] { 15 }.Contains(LicensedUsers);
                     
                     return true;
@@ -863,8 +863,8 @@ namespace LorvoNo.Synchronizer.Configuration
             {
                 if( System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName.Contains( "Service.exe" ) )
                 {
-                    Logger.Log( Logger.Level.ERROR, "Unable to verify license regisration! " + e.Message );
-                    Logger.Log( Logger.Level.DEBUG, e.ToString() );
+                    Logger.Log( Logger.Level.Error, "Unable to verify license regisration! " + e.Message );
+                    Logger.Log( Logger.Level.Debug, e.ToString() );
                 }
                 else
                 {

@@ -134,7 +134,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
 							// Strip the time from the exception original date
 							exceptionBaseDateLocal = RecurrencePatternTools.WipeTimeFromDate(exceptionBaseDateLocal);
 
-							Logger.Log(Logger.Level.INFO, "Attachment: " + attachment.Index + " Exception base: " + exceptionBaseDateLocal);
+							Logger.Log(Logger.Level.Info, "Attachment: " + attachment.Index + " Exception base: " + exceptionBaseDateLocal);
 
 							// Search for an exception matching the original index date
 							RecurrencePatternInstanceException exception = Array.Find( list, delegate( RecurrencePatternInstanceException instance ) { return( instance.OriginalDate == exceptionBaseDateLocal); } );
@@ -294,8 +294,8 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
 			}
 			catch( Exception e )
 			{
-				Logger.Log( Logger.Level.ERROR, "RecurrencePatternIterator", "Unable to parse pattern start or enddate: " + this.pattern.StartDate + "/" + this.pattern.EndDate );
-				Logger.Log( Logger.Level.INFO, "RecurrencePatternIterator", "Pattern: " + new EntryId( this.message.GetRecurrencePattern( false ) ) );
+				Logger.Log( Logger.Level.Error, "RecurrencePatternIterator", "Unable to parse pattern start or enddate: " + this.pattern.StartDate + "/" + this.pattern.EndDate );
+				Logger.Log( Logger.Level.Info, "RecurrencePatternIterator", "Pattern: " + new EntryId( this.message.GetRecurrencePattern( false ) ) );
 
 				this.instanceStart = this.instanceEnd = DateTime.MinValue;
 				
@@ -305,7 +305,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
 			this.exceptions = GetExceptions();
 			foreach( RecurrencePatternInstanceException exception in this.exceptions )
 			{
-				Logger.Log( Logger.Level.INFO, "RecurrencePatternIterator", "Exception", "OriginalDate: " + exception.OriginalDate + " Deleted: " + exception.Deleted.ToString() );
+				Logger.Log( Logger.Level.Info, "RecurrencePatternIterator", "Exception", "OriginalDate: " + exception.OriginalDate + " Deleted: " + exception.Deleted.ToString() );
 			}
 
 			// int.MaxValue is the default limit; for unending or date-ended rules the loop is
@@ -330,7 +330,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
 				break;
 			}
 
-			Logger.Log( Logger.Level.INFO, "Number of occurences: " + this.numberOfOccurrences );
+			Logger.Log( Logger.Level.Info, "Number of occurences: " + this.numberOfOccurrences );
 		}
 
 		/// <summary>

@@ -60,7 +60,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
 				// Find next valid instance (after mask)
 				this.instanceStart = NextValidInstance( this.instanceStart );
 
-				Logger.Log( Logger.Level.INFO, "RecurrencePatternIterator", "GetDailyInstances", "Instance " + x + ": Start = " + this.instanceStart + ", Interval = " + this.pattern.Period + ", StartTime = " + this.pattern.StartTime + ", EndTime = " + this.pattern.EndTime );
+				Logger.Log( Logger.Level.Info, "RecurrencePatternIterator", "GetDailyInstances", "Instance " + x + ": Start = " + this.instanceStart + ", Interval = " + this.pattern.Period + ", StartTime = " + this.pattern.StartTime + ", EndTime = " + this.pattern.EndTime );
 
 				RecurrencePatternInstance instance = new RecurrencePatternInstance();
 
@@ -83,8 +83,8 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
 					// later exceptions from matching.
 					if( exception.OriginalDate == this.instanceStart )
 					{
-						Logger.Log( Logger.Level.INFO, "RecurrencePatternIterator", "GetDailyInstances", "Found exception for instance: " + x + " exceptionIndex: " + exceptionIndex );
-						Logger.Log( Logger.Level.INFO, "RecurrencePatternIterator", "GetDailyInstances", " - Start = " + exception.StartDateUtc + ", End = " + exception.EndDateUtc + ", Deleted = " + exception.Deleted.ToString() );
+						Logger.Log( Logger.Level.Info, "RecurrencePatternIterator", "GetDailyInstances", "Found exception for instance: " + x + " exceptionIndex: " + exceptionIndex );
+						Logger.Log( Logger.Level.Info, "RecurrencePatternIterator", "GetDailyInstances", " - Start = " + exception.StartDateUtc + ", End = " + exception.EndDateUtc + ", Deleted = " + exception.Deleted.ToString() );
 
 						instance.IsException = true;
 						instance.Exception = exception;

@@ -49,7 +49,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
 					}
 					catch( Exception )
 					{
-						Logger.Log( Logger.Level.ERROR, "Unable to parse date: " + instance.Year + "-" + instance.Month + "-" + maxDayInMonth + " DaysInMonth: " + daysInMonth );
+						Logger.Log( Logger.Level.Error, "Unable to parse date: " + instance.Year + "-" + instance.Month + "-" + maxDayInMonth + " DaysInMonth: " + daysInMonth );
 					}
 					return result;
 
@@ -114,7 +114,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
 			{
 				this.instanceStart = NextValidInstance( this.instanceStart );
 
-				Logger.Log( Logger.Level.INFO, "RecurrencePatternIterator", "GetMonthlyInstances", "Instance " + x + ": Start = " + this.instanceStart + ", Interval = " + this.pattern.Period + ", StartTime = " + this.pattern.StartTime + ", EndTime = " + this.pattern.EndTime );
+				Logger.Log( Logger.Level.Info, "RecurrencePatternIterator", "GetMonthlyInstances", "Instance " + x + ": Start = " + this.instanceStart + ", Interval = " + this.pattern.Period + ", StartTime = " + this.pattern.StartTime + ", EndTime = " + this.pattern.EndTime );
 
 				RecurrencePatternInstance instance = new RecurrencePatternInstance();
 
@@ -135,8 +135,8 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
 					IRecurrenceException exception = this.exceptions[exceptionIndex];
 					if( exception.OriginalDate == this.instanceStart )
 					{
-						Logger.Log( Logger.Level.INFO, "RecurrencePatternIterator", "GetMonthlyInstances", "Found exception for instance: " + x + " exceptionIndex: " + exceptionIndex );
-						Logger.Log( Logger.Level.INFO, "RecurrencePatternIterator", "GetMonthlyInstances", " - Start = " + exception.StartDateUtc + ", End = " + exception.EndDateUtc + ", Deleted = " + exception.Deleted.ToString() );
+						Logger.Log( Logger.Level.Info, "RecurrencePatternIterator", "GetMonthlyInstances", "Found exception for instance: " + x + " exceptionIndex: " + exceptionIndex );
+						Logger.Log( Logger.Level.Info, "RecurrencePatternIterator", "GetMonthlyInstances", " - Start = " + exception.StartDateUtc + ", End = " + exception.EndDateUtc + ", Deleted = " + exception.Deleted.ToString() );
 
 						instance.IsException = true;
 						instance.Exception = exception;

@@ -70,7 +70,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
 				// Find next valid instance (after mask)
 				this.instanceStart = NextValidInstance( this.instanceStart );
 
-				Logger.Log( Logger.Level.INFO, "RecurrencePatternIterator", "GetWeeklyInstances", "Instance " + x + ": Start = " + this.instanceStart + ", Interval = " + this.pattern.Period + ", StartTime = " + this.pattern.StartTime + ", EndTime = " + this.pattern.EndTime );
+				Logger.Log( Logger.Level.Info, "RecurrencePatternIterator", "GetWeeklyInstances", "Instance " + x + ": Start = " + this.instanceStart + ", Interval = " + this.pattern.Period + ", StartTime = " + this.pattern.StartTime + ", EndTime = " + this.pattern.EndTime );
 
 				RecurrencePatternInstance instance = new RecurrencePatternInstance();
 
@@ -93,8 +93,8 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
 					IRecurrenceException exception = this.exceptions[exceptionIndex];
 					if( exception.OriginalDate == this.instanceStart )
 					{
-						Logger.Log( Logger.Level.INFO, "RecurrencePatternIterator", "GetWeeklyInstances", "Found exception for instance: " + x + " exceptionIndex: " + exceptionIndex );
-						Logger.Log( Logger.Level.INFO, "RecurrencePatternIterator", "GetWeeklyInstances", " - Start = " + exception.StartDateUtc + ", End = " + exception.EndDateUtc + ", Deleted = " + exception.Deleted.ToString() );
+						Logger.Log( Logger.Level.Info, "RecurrencePatternIterator", "GetWeeklyInstances", "Found exception for instance: " + x + " exceptionIndex: " + exceptionIndex );
+						Logger.Log( Logger.Level.Info, "RecurrencePatternIterator", "GetWeeklyInstances", " - Start = " + exception.StartDateUtc + ", End = " + exception.EndDateUtc + ", Deleted = " + exception.Deleted.ToString() );
 
 						instance.IsException = true;
 						instance.Exception = exception;

@@ -126,7 +126,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
       {
         instanceStart = NextValidInstance(instanceStart);
 
-        Logger.Log(Logger.Level.Information, "RecurrencePatternIterator",
+        Logger.Log(Logger.Level.Info, "RecurrencePatternIterator",
           "GetYearlyInstances", "Instance " + instanceNumber +
           ": Start = " + instanceStart +
           ", Interval = " + pattern.Period +
@@ -159,11 +159,11 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence.Iterators
           if (exception.OriginalDate == instanceStart)
           {
             // Found an exception for this instance
-            Logger.Log(Logger.Level.Information, "RecurrencePatternIterator",
+            Logger.Log(Logger.Level.Info, "RecurrencePatternIterator",
               "GetYearlyInstances", "Found exception for instance: " +
               instanceNumber + " exceptionIndex: " + exceptionIndex);
 
-            Logger.Log(Logger.Level.Information, "RecurrencePatternIterator",
+            Logger.Log(Logger.Level.Info, "RecurrencePatternIterator",
               "GetYearlyInstances", " - Start = " + exception.StartDateUtc +
               ", End = " + exception.EndDateUtc + ", Deleted = " +
               exception.Deleted);

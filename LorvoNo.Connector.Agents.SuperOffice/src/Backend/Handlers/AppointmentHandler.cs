@@ -46,7 +46,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             // there are several cases here.. appointment add, appointment modify, appointment deletion.
             var messageHash = message.MessageHash.Value.String;
 
-            Logger.Log(Logger.Level.Verbose, "SuperOfficeAgent", "AppointmentMessage", " - Message hash: " + messageHash);
+            Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "AppointmentMessage", " - Message hash: " + messageHash);
 
             var externalId = message.Id.Value.GetDirect<IMessageId>();
             if (externalId == null || externalId.ExtendedKey == null)
@@ -169,17 +169,17 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     {
                         Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "AppointmentMessage", "Ignoring appointment add, appointment already exists or does not have a start/end date");
                         if (syncState != null)
-                            Logger.Log(Logger.Level.Verbose, "SuperOfficeAgent", "AppointmentMessage", "SyncState: " + syncState.ExternalId + " id: " + syncState.AppointmentId);
+                            Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "AppointmentMessage", "SyncState: " + syncState.ExternalId + " id: " + syncState.AppointmentId);
 
                         if (start == null)
-                            Logger.Log(Logger.Level.Verbose, "SuperOfficeAgent", "AppointmentMessage", "Start date empty");
+                            Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "AppointmentMessage", "Start date empty");
                         else
-                            Logger.Log(Logger.Level.Verbose, "SuperOfficeAgent", "AppointmentMessage", "Start date: " + start.DateTime.ToLocalTime());
+                            Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "AppointmentMessage", "Start date: " + start.DateTime.ToLocalTime());
 
                         if (end == null)
-                            Logger.Log(Logger.Level.Verbose, "SuperOfficeAgent", "AppointmentMessage", "End date empty");
+                            Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "AppointmentMessage", "End date empty");
                         else
-                            Logger.Log(Logger.Level.Verbose, "SuperOfficeAgent", "AppointmentMessage", "End date: " + end.DateTime.ToLocalTime());
+                            Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "AppointmentMessage", "End date: " + end.DateTime.ToLocalTime());
                     }
 
                     break;

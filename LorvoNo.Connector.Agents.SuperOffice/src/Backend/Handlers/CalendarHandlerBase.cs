@@ -108,7 +108,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             // callers must handle a missing appointment.
             if (start < startDateThreshold || start >= endDateThreshold)
             {
-                Logger.Log(Logger.Level.DEBUG, this.GetType().Name, "InsertAppointment", 
+                Logger.Log(Logger.Level.Debug, this.GetType().Name, "InsertAppointment", 
                     $"Appointment falls outside date range: Start: {startDateThreshold} End: {endDateThreshold} StartDate of item: {start}");
                 return null;
             }
@@ -211,10 +211,10 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             {
                 try
                 {
-                    Logger.Log(Logger.Level.perf_diag, "SuperOffice", "InsertAppointment", $"Appointment: {JsonConvert.SerializeObject(appointment)}");
+                    Logger.Log(Logger.Level.Debug, "SuperOffice", "InsertAppointment", $"Appointment: {JsonConvert.SerializeObject(appointment)}");
 
                     LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Appointment insertedAppointment = Provider.Catalog.Appointment.SelectOne(appointment.AppointmentId);
-                    Logger.Log(Logger.Level.perf_diag, "SuperOffice", "InsertAppointment", $"Inserted Appointment: {JsonConvert.SerializeObject(insertedAppointment)}");
+                    Logger.Log(Logger.Level.Debug, "SuperOffice", "InsertAppointment", $"Inserted Appointment: {JsonConvert.SerializeObject(insertedAppointment)}");
                 }
                 catch { }
             }
@@ -247,7 +247,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             Appointment appointment = Provider.Catalog.Appointment.SelectOne(appointmentId);
             if (appointment == null)
             {
-                Logger.Log(Logger.Level.DEBUG, "SuperOfficeAgent", GetType().Name, "Could not locate appointment: " + appointmentId);
+                Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name, "Could not locate appointment: " + appointmentId);
                 return null;
             }
 
@@ -259,7 +259,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             DateTime endDateThreshold = today.AddDays(user.Config.FollowUpSettings.DaysInFuture + 1); // inclusive
             if (start < startDateThreshold || start >= endDateThreshold)
             {
-                Logger.Log(Logger.Level.DEBUG, this.GetType().Name, "UpdateAppointment",
+                Logger.Log(Logger.Level.Debug, this.GetType().Name, "UpdateAppointment",
                     $"Appointment falls outside date range: Start: {startDateThreshold} End: {endDateThreshold} StartDate of item: {start}");
                 return null;
             }
@@ -311,7 +311,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 m.RecordId = appointmentId;
                 m.Artificial = true;
                 user.AddMutation(m);
-                Logger.Log(Logger.Level.DEBUG, "SuperOfficeAgent", GetType().Name, "Rolling back user-change to group appointment: " + appointmentId);
+                Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name, "Rolling back user-change to group appointment: " + appointmentId);
                 return null;
             }
 
@@ -380,12 +380,12 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 
         public IEnumerable<Appointment> DeleteAppointment(UserState state, int appointmentId)
         {
-            Logger.Log(Logger.Level.DEBUG, "SuperOfficeAgent", GetType().Name, "Deleting SO appointment...");
+            Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name, "Deleting SO appointment...");
             Appointment app = Provider.Catalog.Appointment.SelectOne(appointmentId);
 
             if (app == null)
             {
-                Logger.Log(Logger.Level.DEBUG, "SuperOfficeAgent", GetType().Name, "SuperOffice appointment is already deleted or unavailable: " + appointmentId);
+                Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name, "SuperOffice appointment is already deleted or unavailable: " + appointmentId);
             }
             else
             {
@@ -417,7 +417,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                             var childToDelete = new LorvoNo.Connector.Agents.SuperOffice.DAL.Business.Appointment();
                             childToDelete.AppointmentId = childId;
                             var transactionId = Provider.Log.Update(childToDelete, state.UserId);
-                            Logger.Log(Logger.Level.perf_diag, $"Creating update travel transaction log entry for updated mother/child appointment: {childId} ttl: {transactionId}");
+                            Logger.Log(Logger.Level.Debug, $"Creating update travel transaction log entry for updated mother/child appointment: {childId} ttl: {transactionId}");
                         }
                     }
 
@@ -483,7 +483,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             Provider.Catalog.Appointment.Delete(appointment.AppointmentId);
             // As on insert, the agent's own delete is ignored when the log is read back.
             agent.IgnoreSet.AddIgnore(Provider.Log.Delete(appointment, state.UserId));
-            Logger.Log(Logger.Level.DEBUG, "SuperOfficeAgent", GetType().Name, "--- Deleted appointment: " + appointment.AppointmentId);
+            Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name, "--- Deleted appointment: " + appointment.AppointmentId);
         }
 
         /// <summary>
@@ -571,7 +571,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 
                 if (count < 1)
                 {
-                    Logger.Log(Logger.Level.DEBUG, "AppointmentHandler", "CheckRecurrenceRuleUsageForExpandedInstance", "Deleting recurrence rule (not in use anymore): " + recurrenceRuleId);
+                    Logger.Log(Logger.Level.Debug, "AppointmentHandler", "CheckRecurrenceRuleUsageForExpandedInstance", "Deleting recurrence rule (not in use anymore): " + recurrenceRuleId);
                     var rule = new Recurrencerule();
                     rule.RecurrenceRuleId = recurrenceRuleId;
                     Provider.Catalog.Recurrencerule.Delete(recurrenceRuleId);

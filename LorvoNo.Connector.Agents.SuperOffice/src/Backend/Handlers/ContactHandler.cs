@@ -21,7 +21,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
         {
             if (!Field.IsAvailable(message.SourceUser))
             {
-                Logger.Log(Logger.Level.WARN, "SuperOfficeAgent", "ContactMessage", " - Unable to retrieve source user");
+                Logger.Log(Logger.Level.Warning, "SuperOfficeAgent", "ContactMessage", " - Unable to retrieve source user");
                 return MessageProcessingResult.INVALID;
             }
 
@@ -30,7 +30,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             // should not happen, but being thorough
             if (source_user == null)
             {
-                Logger.Log(Logger.Level.DEBUG, "SuperOfficeAgent", "ContactMessage", " - Unable to locate destination user.");
+                Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "ContactMessage", " - Unable to locate destination user.");
                 return MessageProcessingResult.INVALID;
             }
 
@@ -64,7 +64,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     // same case as INVALID.
                     if (contactId == null || contactId.ExtendedKey == null)
                     {
-                        Logger.Log(Logger.Level.DEBUG, "SuperOfficeAgent", GetType().Name, "Unable to resolve external id of message, dropping action..");
+                        Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name, "Unable to resolve external id of message, dropping action..");
                         return MessageProcessingResult.CONSUMED;
                     }
 
@@ -84,7 +84,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     // message never adds a second row.
                     if (checkContact == null && checkSelection == null)
                     {
-                        Logger.Log(Logger.Level.DEBUG, "SuperOfficeAgent", "ContactHandler",
+                        Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "ContactHandler",
                             $"Newly added contact not found in synchronisation table, adding: contactId = {syncContactId}, personId = {syncPersonId}");
 
                         Provider.Catalog.Syncsocontact.Insert(record);
@@ -92,7 +92,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     }
                     else
                     {
-                        Logger.Log(Logger.Level.DEBUG, "SuperOfficeAgent", "ContactHandler", $"Duplicate contact/selection added: contactId = {syncContactId}, personId = {syncPersonId}, generating delete mutation");
+                        Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "ContactHandler", $"Duplicate contact/selection added: contactId = {syncContactId}, personId = {syncPersonId}, generating delete mutation");
                     }
 
                     // The result is ACCEPTED both when a row was written and when a duplicate was
@@ -104,7 +104,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     var externalId = message.Id.Value.GetDirect<IMessageId>();
                     if (externalId == null || externalId.ExtendedKey == null)
                     {
-                        Logger.Log(Logger.Level.DEBUG, "SuperOfficeAgent", GetType().Name, "Unable to resolve external id of message, dropping action..");
+                        Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name, "Unable to resolve external id of message, dropping action..");
                         return MessageProcessingResult.INVALID;
                     }
 
@@ -127,7 +127,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     // this would trigger an insert, which would actually be a duplicate.
                     if (contact != null)
                     {
-                        Logger.Log(Logger.Level.DEBUG, "SuperOfficeAgent", "ContactHandler", $"Delete contact state: {contact.SyncsocontactId} (contact_id: {contact.ContactId}, person_id: {contact.PersonId})");
+                        Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "ContactHandler", $"Delete contact state: {contact.SyncsocontactId} (contact_id: {contact.ContactId}, person_id: {contact.PersonId})");
 
                         source_user.DeleteContact(agent.Provider, contact);
                     }
@@ -143,7 +143,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 
                     if (select != null)
                     {
-                        Logger.Log(Logger.Level.DEBUG, "SuperOfficeAgent", "ContactHandler", $"Delete selection state: {select.SyncselectionId} (contact_id: {select.ContactId}, person_id: {select.PersonId})");
+                        Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "ContactHandler", $"Delete selection state: {select.SyncselectionId} (contact_id: {select.ContactId}, person_id: {select.PersonId})");
 
                         source_user.DeleteSelection(agent.Provider, select);
                     }

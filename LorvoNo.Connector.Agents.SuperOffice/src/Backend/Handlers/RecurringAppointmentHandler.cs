@@ -247,7 +247,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                                     // An exception without its own external id is mapped under the
                                     // series id.
                                     IMessageId exid = instance.Exception.ExternalId ?? extid;
-                                    Logger.Log(Logger.Level.Verbose, "SuperOfficeAgent", "AppointmentRecurringMessage", "Recurring external id: " + exid.ExtendedKey + " instance id: " + exid.InstanceKey);
+                                    Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "AppointmentRecurringMessage", "Recurring external id: " + exid.ExtendedKey + " instance id: " + exid.InstanceKey);
 
                                     if (existingMapping == null)
                                     {
@@ -305,7 +305,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 // Returning here skips the stale cleanup and the rule usage check below. Stale
                 // appointments stay until a later message for the series succeeds.
                 Logger.Log(Logger.Level.Error, "SuperOfficeAgent", "AppointmentRecurringMessage", "Unable to handle recurring message: " + ex.Message);
-                Logger.Log(Logger.Level.Verbose, "SuperOfficeAgent", "AppontmentRecurringMessage", ex.ToString());
+                Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "AppontmentRecurringMessage", ex.ToString());
 
                 return MessageProcessingResult.UndeterminedErrorOccurred;
             }

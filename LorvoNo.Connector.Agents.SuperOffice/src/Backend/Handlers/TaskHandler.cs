@@ -34,7 +34,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 
             if (!message.SourceUser.IsAvailable())
             {
-                Logger.Log(Logger.Level.Rude, "SuperOfficeAgent", "TaskMessage", " - Unable to retrieve source user");
+                Logger.Log(Logger.Level.Error, "SuperOfficeAgent", "TaskMessage", " - Unable to retrieve source user");
                 return MessageProcessingResult.Failed;
             }
 
@@ -64,7 +64,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 
             string messageHash = message.MessageHash.Value.String;
 
-            Logger.Log(Logger.Level.Verbose, "SuperOfficeAgent", "TaskMessage", " - Message hash: " + messageHash);
+            Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "TaskMessage", " - Message hash: " + messageHash);
 
             IMessageId messageExtended = message.Id.Value.GetDirect<IMessageId>();
             Business.Syncsotask syncIds = null;

@@ -37,7 +37,7 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Controls.Configuration
             }
             catch (Exception ex)
             {
-                Logger.Log(Logger.Level.DEBUG, "Unable to count synchronized users: " + ex.Message);
+                Logger.Log(Logger.Level.Debug, "Unable to count synchronized users: " + ex.Message);
             }
             lblStatus.Text = string.Join(Environment.NewLine, new[]
             {

@@ -91,8 +91,8 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Linking.Providers
         }
       } catch(Exception exc)
       {
-        Logger.Log(Logger.Level.WARNING, "FullExchangeGalProvider", "Unable to load GAL: " + exc.Message);
-        Logger.Log(Logger.Level.VERBOSE, "FullExchangeGalProvider", "Stacktrace: " + exc.StackTrace);
+        Logger.Log(Logger.Level.Warning, "FullExchangeGalProvider", "Unable to load GAL: " + exc.Message);
+        Logger.Log(Logger.Level.Debug, "FullExchangeGalProvider", "Stacktrace: " + exc.StackTrace);
         return false;
       }
       return true;
