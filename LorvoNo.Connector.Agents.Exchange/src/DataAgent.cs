@@ -932,20 +932,20 @@ namespace LorvoNo.Connector.Agents.Exchange
 			if (!Field.IsAvailable(message.SourceUser))
 			{
 				Log(Logger.Level.Error, "HandleTask", "Task message has no source user, dropping message");
-				return MessageProcessingResult.Permanent;
+				return MessageProcessingResult.Error;
 			}
 
 			UserStoreTracker user = this.FindUserStore((int)message.SourceUser.Value.Integer);
 			if (user == null)
 			{
 				Log(Logger.Level.Info, "HandleTask", "Unable to locate source user of appointment, dropping message");
-				return MessageProcessingResult.Permanent;
+				return MessageProcessingResult.Error;
 			}
 			FolderSynchronizer folder = user.GetFolder(FolderType.Tasks);
 			if (folder == null)
 			{
 				Log(Logger.Level.Info, "HandleTask", "Unable to locate task folder for user, dropping message");
-				return MessageProcessingResult.Permanent;
+				return MessageProcessingResult.Error;
 			}
 
 			if (action != MessageAction.Delete)
@@ -967,14 +967,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 						Log(Logger.Level.Info, "HandleApp",
 							"Exchange Message falls outside date range: " + message.Start.Value.DateTime
 							+ " minimum date: " + minDate);
-						return MessageProcessingResult.Transient;
+						return MessageProcessingResult.Skip;
 					}
 					if (message.Start.Value.DateTime >= maxDate && message.End.Value.DateTime >= maxDate)
 					{
 						Log(Logger.Level.Info, "HandleApp",
 							"Exchange Message falls outside date range: " + message.End.Value.DateTime
 							+ " maximum date: " + maxDate);
-						return MessageProcessingResult.Transient;
+						return MessageProcessingResult.Skip;
 					}
 				}
 			}
@@ -988,7 +988,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					if (task == null)
 					{
 						Log(Logger.Level.Error, "HandleTask", "Unable to create task message in mapi");
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 					}
 
 					this.UpdateTask(task, message, user);
@@ -1003,7 +1003,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					if (taskId == null)
 					{
 						Log(Logger.Level.Error, "HandleTask", "Unable to retrieve entry id of message! Regarding it as not saved");
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 					}
 					else
 						Log(Logger.Level.Info, "HandleTask", "Added task with id: " + taskId.ToString());
@@ -1032,14 +1032,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 					if (changedMessageId == null)
 					{
 						Log(Logger.Level.Info, "HandleTask", "No external id given.");
-						return MessageProcessingResult.Permanent;
+						return MessageProcessingResult.Error;
 					}
 
 					ExchangeId changedTaskId = user.Session.Resolve(FolderType.Tasks, changedMessageId);
 					if (changedTaskId == null)
 					{
 						Log(Logger.Level.Info, "HandleTask", "Unable to resolve external id");
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 					}
 
 					IExchangeTask changedTask = user.Session.
@@ -1049,7 +1049,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					{
 						Log(Logger.Level.Info, "HandleTask", "Unable to locate task: " + changedTaskId.ToString()
 							+ ", dropping message");
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 					}
 
 					this.UpdateTask(changedTask, message, user);
@@ -1067,14 +1067,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 						// A delete with no usable external id is dropped permanently. A delete
 						// whose id cannot be resolved is retried later.
 						Log(Logger.Level.Info, "HandleTask", "No external id given.");
-						return MessageProcessingResult.Permanent;
+						return MessageProcessingResult.Error;
 					}
 
 					ExchangeId deletedTaskId = user.Session.Resolve(FolderType.Tasks, deletedMessageId);
 					if (deletedTaskId == null)
 					{
 						Log(Logger.Level.Info, "HandleTask", "Unable to resolve external id");
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 					}
 
 					// The deletion is registered before the item is deleted, for the same reason.
@@ -1084,7 +1084,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					return MessageProcessingResult.Success;
 
 				default:
-					return MessageProcessingResult.Permanent;
+					return MessageProcessingResult.Error;
 			}
 		}
 
@@ -1122,14 +1122,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 			if (!Field.IsAvailable(message.SourceUser))
 			{
 				Log(Logger.Level.Error, "HandleApp", "Appointment message has no source user, dropping message");
-				return MessageProcessingResult.Permanent;
+				return MessageProcessingResult.Error;
 			}
 
 			UserStoreTracker user = this.FindUserStore((int)message.SourceUser.Value.Integer);
 			if (user == null)
 			{
 				Log(Logger.Level.Info, "HandleApp", "Unable to locate source user of appointment, dropping message");
-				return MessageProcessingResult.Permanent;
+				return MessageProcessingResult.Error;
 			}
 			var folder = user.GetFolder(FolderType.Calendar);
 			if (folder == null)
@@ -1143,7 +1143,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					return MessageProcessingResult.Success;
 				}
 				else
-					return MessageProcessingResult.Permanent;
+					return MessageProcessingResult.Error;
 			}
 
             if (action != MessageAction.Delete)
@@ -1168,14 +1168,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 							"Exchange Message falls outside date range: " + message.Start.Value.DateTime
 							+ " minimum date: " + minDate);
 						// Out-of-window items return Transient, not Permanent.
-						return MessageProcessingResult.Transient;
+						return MessageProcessingResult.Skip;
 					}
 					if (message.Start.Value.DateTime >= maxDate && message.End.Value.DateTime >= maxDate)
 					{
 						Log(Logger.Level.Info, "HandleApp",
 							"Exchange Message falls outside date range: " + message.End.Value.DateTime
 							+ " maximum date: " + maxDate);
-						return MessageProcessingResult.Transient;
+						return MessageProcessingResult.Skip;
 					}
 				}
             }
@@ -1190,7 +1190,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					if (appointment == null)
 					{
 						Log(Logger.Level.Error, "HandleAppointment", "Unable to create appointment message in MAPI");
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 					}
 
 					this.UpdateAppointment(appointment, message, user);
@@ -1204,7 +1204,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					if (appointmentId == null)
 					{
 						Log(Logger.Level.Error, "HandleAppointment", "Unable to retrieve entry id of message! Regarding it as not saved");
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 
 					}
 					else
@@ -1231,14 +1231,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 					if (changedMessageId == null)
 					{
 						Log(Logger.Level.Error, "HandleApp", "No external id given.");
-						return MessageProcessingResult.Permanent;
+						return MessageProcessingResult.Error;
 					}
 
 					ExchangeId changedAppointmentId = user.Session.Resolve(FolderType.Calendar, changedMessageId);
 					if (changedAppointmentId == null)
 					{
 						Log(Logger.Level.Error, "HandleApp", "Unable to resolve external id");
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 					}
 
 					IExchangeAppointment changedAppointment = user.Session.
@@ -1248,7 +1248,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					{
 						Log(Logger.Level.Info, "HandleApp", "Unable to locate appointment: " + changedAppointmentId.ToString()
 							+ ", dropping message");
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 					}
 					// For a recurring item, a change affects only the occurrence named by the
 					// message; the series itself is not rewritten.
@@ -1270,14 +1270,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 					if (deletedMessageId == null)
 					{
 						Log(Logger.Level.Error, "HandleApp", "No external id given.");
-						return MessageProcessingResult.Permanent;
+						return MessageProcessingResult.Error;
 					}
 
 					ExchangeId deletedAppointmentId = user.Session.Resolve(FolderType.Calendar, deletedMessageId);
 					if (deletedAppointmentId == null)
 					{
 						Log(Logger.Level.Error, "HandleApp", "Unable to resolve external id");
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 					}
 
 					IExchangeAppointment deletedAppointment = null;
@@ -1289,7 +1289,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 						{
 							Log(Logger.Level.Info, "HandleApp", "Unable to locate appointment: " + deletedAppointmentId.ToString()
 								+ ", dropping message");
-							return MessageProcessingResult.WillNotSaveTryAgainLater;
+							return MessageProcessingResult.Retry;
 						}
 					}
 					catch (ApplicationException)
@@ -1321,7 +1321,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					}
 					return MessageProcessingResult.Success;
 			}
-			return MessageProcessingResult.Permanent;
+			return MessageProcessingResult.Error;
 
 		}
 
@@ -1363,19 +1363,19 @@ namespace LorvoNo.Connector.Agents.Exchange
 			if (!LorvoNo.Connector.Plumbing.Field.IsAvailable(message.SourceUser))
 			{
 				Log(Logger.Level.Error, "HandleContact", "Contact message has no source user, dropping message");
-				return MessageProcessingResult.Permanent;
+				return MessageProcessingResult.Error;
 			}
 			UserStoreTracker user = this.FindUserStore((int)message.SourceUser.Value.Integer);
 			if (user == null)
 			{
 				Log(Logger.Level.Info, "HandleContact", "Unable to locate source user of contact, dropping message");
-				return MessageProcessingResult.Permanent;
+				return MessageProcessingResult.Error;
 			}
 			FolderSynchronizer folder = user.GetFolder(FolderType.Contacts);
 			if (folder == null)
 			{
 				Log(Logger.Level.Info, "HandleContact", "Contact folder not available for users, dropping message");
-				return MessageProcessingResult.Permanent;
+				return MessageProcessingResult.Error;
 			}
 
 			// In very special cases we might have a situation where a Contact is messaged
@@ -1430,7 +1430,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					if (contact == null)
 					{
 						this.Log(Logger.Level.Info, "HandleContact", "Unable to create contact message in mapi");
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 					}
 
 					this.UpdateContact(contact, message);
@@ -1455,14 +1455,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 					if (changedMessageId == null)
 					{
 						this.Log(Logger.Level.Info, "HandleContact", "No external id given.");
-						return MessageProcessingResult.Permanent;
+						return MessageProcessingResult.Error;
 					}
 
 					ExchangeId changedContactId = user.Session.Resolve(FolderType.Contacts, changedMessageId);
 					if (changedContactId == null)
 					{
 						this.Log(Logger.Level.Info, "HandleContact", "Unable to resolve external id");
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 					}
 
 					IExchangeContact changedContact = user.Session.
@@ -1471,7 +1471,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					if (changedContact == null)
 					{
 						Log(Logger.Level.Info, "HandleContact", "Unable to open contact message: " + changedContactId.ToString());
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 					}
 
 
@@ -1487,14 +1487,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 					if (deletedMessageId == null)
 					{
 						this.Log(Logger.Level.Info, "HandleContact", "No external id given.");
-						return MessageProcessingResult.Permanent;
+						return MessageProcessingResult.Error;
 					}
 
 					ExchangeId deletedContactId = user.Session.Resolve(FolderType.Contacts, deletedMessageId);
 					if (deletedContactId == null)
 					{
 						Log(Logger.Level.Info, "HandleContact", "Unable to resolve external id");
-						return MessageProcessingResult.WillNotSaveTryAgainLater;
+						return MessageProcessingResult.Retry;
 					}
 
 					user.GetFolder(FolderType.Contacts).TrackDeletion(deletedContactId, deletedMessageId);
@@ -1502,7 +1502,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 						user.Session.DeleteMessage(folder.Type, deletedContactId);
 					return MessageProcessingResult.Success;
 				default:
-					return MessageProcessingResult.Permanent;
+					return MessageProcessingResult.Error;
 			}
 		}
 		internal void FireMessageInitializer(IMessage msg)
@@ -1554,7 +1554,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					System.Environment.Exit(0);
 				}
 			}
-			return MessageProcessingResult.Permanent;
+			return MessageProcessingResult.Error;
 		}
 
 		private void Folder_DispatchMessage(ExchangeMessageWorkItem workItem)

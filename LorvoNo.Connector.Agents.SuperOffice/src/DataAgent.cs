@@ -218,7 +218,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice
                 catch (Exception e)
                 {
                     Logger.Log(Logger.Level.Error, "SuperOfficeAgent", "PostMessage", "Unable to process message: " + e);
-                    return MessageProcessingResult.Permanent;
+                    return MessageProcessingResult.Error;
                 }
             }
         }

@@ -167,14 +167,14 @@ namespace LorvoNo.Connector.Google
             if (!LorvoNo.Connector.Plumbing.Field.IsAvailable(sourceUser))
             {
                 Log(Logger.Level.Error, "PostMessage", "Message has no source user, dropping message");
-                return MessageProcessingResult.Fail;
+                return MessageProcessingResult.Error;
             }
 
             GoogleSynchronizer synchronizer;
             if (!userMap.TryGetValue((int)sourceUser.Value.Integer, out synchronizer))
             {
                 Log(Logger.Level.Warning, "PostMessage", "Unable to locate source user of message, dropping message");
-                return MessageProcessingResult.Fail;
+                return MessageProcessingResult.Error;
             }
 
             if (message is ITaskMessage)
@@ -193,7 +193,7 @@ namespace LorvoNo.Connector.Google
                 return synchronizer.HandleMessage(message as IContactMessage, action);
             }
 
-            return LorvoNo.Connector.MessageProcessingResult.Fail;
+            return LorvoNo.Connector.MessageProcessingResult.Error;
         }
 
         public void Start()

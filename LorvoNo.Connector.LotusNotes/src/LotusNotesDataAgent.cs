@@ -771,7 +771,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 				return HandleContactMessage(message as IContactMessage, action);
 			}
 
-			return MessageProcessingResult.Unsupported;
+			return MessageProcessingResult.Error;
 		}
 
 		protected SonoCalendar GetSonoCalendarBase(ICalendarMessage message, int userId, LotusNotesMessageType messageType)
@@ -870,14 +870,14 @@ namespace LorvoNo.Connector.Lotus.Notes
 			if (!Field.IsAvailable(message.SourceUser))
 			{
 				Log(Logger.Level.Error, "HandleTask", "Task message has no source user, dropping message");
-				return MessageProcessingResult.Unsupported;
+				return MessageProcessingResult.Error;
 			}
 
 			UserConfig user = GetUser((int)message.SourceUser.Value.Integer);
 			if (user == null)
 			{
 				Log(Logger.Level.Info, "HandleTask", "Unable to locate source user of task, dropping message");
-				return MessageProcessingResult.Unsupported;
+				return MessageProcessingResult.Error;
 			}
 
 			var calendar = this.GetSonoCalendar(message, user.Id);
@@ -913,7 +913,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 					if (LotusNotesTransactionDispatcher.DispatchTransaction(serverItem.Address, serverItem.UserName, serverItem.Password, wrapper) == null)
 					{
 						message.ExternalId.Value = new DataValue(typeof(IMessageId), new LotusNotesMessageId(""));
-						return MessageProcessingResult.Fail;
+						return MessageProcessingResult.Error;
 					}
 					return MessageProcessingResult.Success;
 
@@ -925,7 +925,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 						LotusNotesDataAgent.ServerItem serverItem1 = user.GetServerObject<LotusNotesDataAgent.ServerItem>();
 						if (LotusNotesTransactionDispatcher.DispatchTransaction(serverItem1.Address, serverItem1.UserName, serverItem1.Password, wrapper) == null)
 						{
-							return MessageProcessingResult.Fail;
+							return MessageProcessingResult.Error;
 						}
 						return MessageProcessingResult.Success;
 					}
@@ -938,12 +938,12 @@ namespace LorvoNo.Connector.Lotus.Notes
 						LotusNotesDataAgent.ServerItem serverItem2 = user.GetServerObject<LotusNotesDataAgent.ServerItem>();
 						if (LotusNotesTransactionDispatcher.DispatchTransaction(serverItem2.Address, serverItem2.UserName, serverItem2.Password, wrapper) == null)
 						{
-							return MessageProcessingResult.Fail;
+							return MessageProcessingResult.Error;
 						}
 						return MessageProcessingResult.Success;
 					}
 				default:
-					return MessageProcessingResult.Unsupported;
+					return MessageProcessingResult.Error;
 			}
 		}
 
@@ -952,14 +952,14 @@ namespace LorvoNo.Connector.Lotus.Notes
 			if (!Field.IsAvailable(message.SourceUser))
 			{
 				Log(Logger.Level.Error, "HandleAppointment", "Appointment message has no source user, dropping message");
-				return MessageProcessingResult.Unsupported;
+				return MessageProcessingResult.Error;
 			}
 
 			UserConfig user = GetUser((int)message.SourceUser.Value.Integer);
 			if (user == null)
 			{
 				Log(Logger.Level.Info, "HandleAppointment", "Unable to locate source user of appointment, dropping message");
-				return MessageProcessingResult.Unsupported;
+				return MessageProcessingResult.Error;
 			}
 
 			var calendar = this.GetSonoCalendar(message, user.Id);
@@ -992,7 +992,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 					if (LotusNotesTransactionDispatcher.DispatchTransaction(serverItem.Address, serverItem.UserName, serverItem.Password, wrapper) == null)
 					{
 						message.ExternalId.Value = new DataValue(typeof(IMessageId), new LotusNotesMessageId(""));
-						return MessageProcessingResult.Fail;
+						return MessageProcessingResult.Error;
 					}
 					return MessageProcessingResult.Success;
 
@@ -1004,7 +1004,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 						ServerItem serverItem1 = user.GetServerObject<ServerItem>();
 						if (LotusNotesTransactionDispatcher.DispatchTransaction(serverItem1.Address, serverItem1.UserName, serverItem1.Password, wrapper) == null)
 						{
-							return MessageProcessingResult.Fail;
+							return MessageProcessingResult.Error;
 						}
 						return MessageProcessingResult.Success;
 					}
@@ -1017,12 +1017,12 @@ namespace LorvoNo.Connector.Lotus.Notes
 						ServerItem serverItem2 = user.GetServerObject<ServerItem>();
 						if (LotusNotesTransactionDispatcher.DispatchTransaction(serverItem2.Address, serverItem2.UserName, serverItem2.Password, wrapper) == null)
 						{
-							return MessageProcessingResult.Fail;
+							return MessageProcessingResult.Error;
 						}
 						return MessageProcessingResult.Success;
 					}
 				default:
-					return MessageProcessingResult.Unsupported;
+					return MessageProcessingResult.Error;
 			}
 		}
 
@@ -1039,7 +1039,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 
 		protected MessageProcessingResult HandleContactMessage(IContactMessage message, MessageAction action)
 		{
-			return MessageProcessingResult.Unsupported;
+			return MessageProcessingResult.Error;
 		}
 
 		/// <summary>

@@ -129,7 +129,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Tests
 
             var past = DateTime.Now.Date.AddDays(-6);
             var old = h.Message<IAppointmentMessage>("Subject", "Old", "Start", past, "End", past.AddHours(1));
-            Assert.Equal(MessageProcessingResult.Transient, h.Agent.PostMessage(old, MessageAction.Add));
+            Assert.Equal(MessageProcessingResult.Skip, h.Agent.PostMessage(old, MessageAction.Add));
             Assert.Equal(2, h.Items<Appointment>(WellKnownFolderName.Calendar).Count);
         }
 

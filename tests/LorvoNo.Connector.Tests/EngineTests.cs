@@ -59,7 +59,7 @@ namespace LorvoNo.Connector.Tests
             Build();
             engine.Queue.RetryTimes = new[] { TimeSpan.FromSeconds(1) };
             var calls = 0;
-            sink.Handler = message => Interlocked.Increment(ref calls) == 1 ? MessageProcessingResult.WillNotSaveTryAgainLater : MessageProcessingResult.Success;
+            sink.Handler = message => Interlocked.Increment(ref calls) == 1 ? MessageProcessingResult.Retry : MessageProcessingResult.Success;
 
             var item = source.Post("Meeting");
             Assert.Equal("Meeting", Next(sink));
@@ -79,13 +79,13 @@ namespace LorvoNo.Connector.Tests
         public void DropsRemoveTheItemAndRetriesEndAtTheLimit()
         {
             Build();
-            sink.Handler = message => MessageProcessingResult.DroppedPermanent;
+            sink.Handler = message => MessageProcessingResult.Error;
             var dropped = source.Post("Dropped");
             Assert.Equal("Dropped", Next(sink));
             Until(() => !engine.FindQueueItems(dropped).Any());
 
             engine.Queue.MaxRetries = 0;
-            sink.Handler = message => MessageProcessingResult.Postponed;
+            sink.Handler = message => MessageProcessingResult.Retry;
             var retried = source.Post("Retried");
             Assert.Equal("Retried", Next(sink));
             Until(() => !engine.FindQueueItems(retried).Any());

@@ -86,7 +86,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend
 
 
             // Messages of any other type are reported as not handled, not as an error.
-            return MessageProcessingResult.NotHandled;
+            return MessageProcessingResult.Skip;
         }
 
         /// <summary>

@@ -429,7 +429,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
             
             if (!Synchronizer.User.SynchronizeCalendar)
             {
-                return MessageProcessingResult.Skipped;
+                return MessageProcessingResult.Skip;
             }
 
             switch (action)
@@ -454,12 +454,12 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             // incremental pass recognizes this insert as our own change.
                             Synchronizer.Agent.IgnoreSet.Add(insertedResult.Id, DateTime.Parse(insertedResult.Updated).ToUniversalTime());
 
-                            return MessageProcessingResult.Sucessful;
+                            return MessageProcessingResult.Success;
                         }
                         catch(Exception ex)
                         {
                             Log(Logger.Level.Error, "HandleAppointment", "Unable to add appointment: " + ex.ToString());
-                            return MessageProcessingResult.Failed;
+                            return MessageProcessingResult.Error;
                         }
                     }
                 case MessageAction.Update:
@@ -471,7 +471,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             if (string.IsNullOrEmpty(messageId))
                             {
                                 Log(Logger.Level.Error, "HandleAppointment", "External id is empty: " + messageId);
-                                return MessageProcessingResult.Skipped;
+                                return MessageProcessingResult.Skip;
                             }
 
                             var appointment = _calendar.Execute(svc => svc.Events.Get(_calendarId, messageId).Fetch());
@@ -479,7 +479,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             if (appointment == null)
                             {
                                 Log(Logger.Level.Error, "HandleAppointment", "Unable to locate appointment: " + messageId);
-                                return MessageProcessingResult.Failed;
+                                return MessageProcessingResult.Error;
                             }
                             
                             UpdateAppointment(message, appointment);
@@ -491,7 +491,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             if (appointment == null)
                             {
                                 Log(Logger.Level.Error, "HandleAppointment", "Unable to update appointment: " + messageId);
-                                return MessageProcessingResult.Failed;
+                                return MessageProcessingResult.Error;
                             }
 
                             // The time from the update response is recorded, because the
@@ -499,12 +499,12 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             Synchronizer.Agent.IgnoreSet.Add(appointment.Id,
                                 DateTime.Parse(appointment.Updated).ToUniversalTime());
                             
-                            return MessageProcessingResult.Sucessful;
+                            return MessageProcessingResult.Success;
                         }
                         catch (Exception ex)
                         {
                             Log(Logger.Level.Error, "HandleAppointment", "Unable to modify appointment: " + ex.ToString());
-                            return MessageProcessingResult.Failed;
+                            return MessageProcessingResult.Error;
                         }
                     }
                 case MessageAction.Delete:
@@ -514,7 +514,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             Log(Logger.Level.Error, "HandleAppointment", "No external id given.");
                             // With no external id, the delete is requeued, since the insert may
                             // not have produced an id yet.
-                            return MessageProcessingResult.RequeueOnConflict;
+                            return MessageProcessingResult.Retry;
                         }
 
                         try
@@ -525,23 +525,23 @@ namespace LorvoNo.Connector.Google.Synchronizer
                                 Log(Logger.Level.Error, "HandleAppointment", "Unable to locate appointment");
                                 // An event that can no longer be found counts as already deleted,
                                 // so the message is skipped rather than failed.
-                                return MessageProcessingResult.Skipped;
+                                return MessageProcessingResult.Skip;
                             }
 
                             GoogleMessageLogger.LogMessage(new { messageId, action, appointment, _calendarId });
 
                             var deletedEvent = _calendar.Execute(svc => svc.Events.Delete(_calendarId, appointment.Id).Fetch());
                             Log(Logger.Level.Debug, "HandleAppointment", "Deleted appointment: " + deletedEvent);
-                            return MessageProcessingResult.Sucessful;
+                            return MessageProcessingResult.Success;
                         }
                         catch (Exception ex)
                         {
                             Log(Logger.Level.Error, "HandleAppointment", "Unable to delete appointment: " + ex.ToString());
-                            return MessageProcessingResult.Failed;
+                            return MessageProcessingResult.Error;
                         }
                     }
             }
-            return MessageProcessingResult.Skipped;
+            return MessageProcessingResult.Skip;
         }
     }
 }

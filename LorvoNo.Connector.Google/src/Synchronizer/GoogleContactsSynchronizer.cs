@@ -647,7 +647,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
         {
             // When contact sync is off, the message is Ignored so it is not counted as a failure.
             if (!Synchronizer.User.SynchronizeContact)
-                return MessageProcessingResult.Ignored;
+                return MessageProcessingResult.Skip;
 
             InitializeRequest();
             var contactsRequest = new ContactsRequest(_settings);
@@ -682,11 +682,11 @@ namespace LorvoNo.Connector.Google.Synchronizer
                         // remote change.
                         Synchronizer.Agent.IgnoreSet.Add(newEntry.Id, newEntry.Updated);
 
-                        return MessageProcessingResult.Succeeded;
+                        return MessageProcessingResult.Success;
                     } catch (ProtocolViolationException protocolViolationException) {
                         Log(Logger.Level.Error, "HandleMessage", "Unable to add contact (invalidating token): " + protocolViolationException.ToString());
                         Synchronizer.Authenticator.InvalidateToken();
-                        return MessageProcessingResult.Failed;
+                        return MessageProcessingResult.Error;
                     } catch (GDataRequestException gDataRequestException) {
                         if (ExceptionHelper.IsUnauthorizedResponse(gDataRequestException.InnerException)) {
                             Log(Logger.Level.Error, "HandleMessage", "Request is unauthorized: " + gDataRequestException.ToString());
@@ -694,10 +694,10 @@ namespace LorvoNo.Connector.Google.Synchronizer
                         } else {
                             Log(Logger.Level.Error, "HandleMessage", "Unable to add contact: " + gDataRequestException.ToString());
                         }
-                        return MessageProcessingResult.Failed;
+                        return MessageProcessingResult.Error;
                     } catch (Exception ex) {
                         Log(Logger.Level.Error, "HandleMessage", "Unable to add contact: " + ex.ToString());
-                        return MessageProcessingResult.Failed;
+                        return MessageProcessingResult.Error;
                     }
                 }
 
@@ -713,7 +713,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                         // a failure.
                         if (String.IsNullOrEmpty(messageId)) {
                             Log(Logger.Level.Error, "HandleMessage", "External id is empty: " + messageId);
-                            return MessageProcessingResult.Ignored;
+                            return MessageProcessingResult.Skip;
                         }
 
                         var fullIdUri = GetFullIdUri(messageId);
@@ -723,7 +723,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                         // A missing entry fails the message, so it can be handled again.
                         if (entry == null) {
                             Log(Logger.Level.Error, "HandleMessage", "Unable to locate contact: " + messageId);
-                            return MessageProcessingResult.Failed;
+                            return MessageProcessingResult.Error;
                         }
 
                         var photo = GetPhoto(message);
@@ -740,16 +740,16 @@ namespace LorvoNo.Connector.Google.Synchronizer
                         entry = contactsRequest.Update(entry);
                         if (entry == null) {
                             Log(Logger.Level.Error, "HandleMessage", "Unable to update contact: " + messageId);
-                            return MessageProcessingResult.Failed;
+                            return MessageProcessingResult.Error;
                         }
 
                         Synchronizer.Agent.IgnoreSet.Add(entry.Id, entry.Updated);
 
-                        return MessageProcessingResult.Succeeded;
+                        return MessageProcessingResult.Success;
                     } catch (ProtocolViolationException protocolViolationException) {
                         Log(Logger.Level.Error, "HandleMessage", "Unable to add contact (invalidating token): " + protocolViolationException.ToString());
                         Synchronizer.Authenticator.InvalidateToken();
-                        return MessageProcessingResult.Failed;
+                        return MessageProcessingResult.Error;
                     } catch (GDataRequestException gDataRequestException) {
                         if (ExceptionHelper.IsUnauthorizedResponse(gDataRequestException.InnerException)) {
                             Log(Logger.Level.Error, "HandleMessage", "Request is unauthorized: " + gDataRequestException.ToString());
@@ -758,10 +758,10 @@ namespace LorvoNo.Connector.Google.Synchronizer
                         else {
                             Log(Logger.Level.Error, "HandleMessage", "Unable to modify contact: " + gDataRequestException.ToString());
                         }
-                        return MessageProcessingResult.Failed;
+                        return MessageProcessingResult.Error;
                     } catch (Exception ex) {
                         Log(Logger.Level.Error, "HandleMessage", "Unable to modify contact: " + ex.ToString());
-                        return MessageProcessingResult.Failed;
+                        return MessageProcessingResult.Error;
                     }
                 }
 
@@ -774,7 +774,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                         // Ignored result for modify.
                         if (string.IsNullOrEmpty(messageId)) {
                             Log(Logger.Level.Error, "HandleMessage", "No external id given.");
-                            return MessageProcessingResult.Denied;
+                            return MessageProcessingResult.Error;
                         }
                         try
                         {
@@ -783,12 +783,12 @@ namespace LorvoNo.Connector.Google.Synchronizer
 
                             contactsRequest.Delete(entry);
 
-                            return MessageProcessingResult.Succeeded;
+                            return MessageProcessingResult.Success;
                         }
                         catch (ProtocolViolationException protocolViolationException) {
                             Log(Logger.Level.Error, "HandleMessage", "Unable to add contact (invalidating token): " + protocolViolationException.ToString());
                             Synchronizer.Authenticator.InvalidateToken();
-                            return MessageProcessingResult.Failed;
+                            return MessageProcessingResult.Error;
                         } catch (GDataRequestException gDataRequestException) {
                             if (ExceptionHelper.IsUnauthorizedResponse(gDataRequestException.InnerException)) {
                                 Log(Logger.Level.Error, "HandleMessage", "Request is unauthorized: " + gDataRequestException.ToString());
@@ -798,18 +798,18 @@ namespace LorvoNo.Connector.Google.Synchronizer
                                 Log(Logger.Level.Error, "HandleMessage", "Unable to delete contact: " + gDataRequestException.ToString());
                             }
 
-                            return MessageProcessingResult.Failed;
+                            return MessageProcessingResult.Error;
                         }
                         catch (Exception ex)
                         {
                             Log(Logger.Level.Error, "HandleMessage", "Unable to delete contact: " + ex.ToString());
 
-                            return MessageProcessingResult.Failed;
+                            return MessageProcessingResult.Error;
                         }
                     }
                 #endregion
                 default:
-                    return MessageProcessingResult.Ignored;
+                    return MessageProcessingResult.Skip;
             }
         }
 

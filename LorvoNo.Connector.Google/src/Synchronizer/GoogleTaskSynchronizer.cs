@@ -263,7 +263,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
             // Postponed rather than failed, so the message stays queued while task sync is turned
             // off.
             if (!Synchronizer.User.SynchronizeTask)
-                return MessageProcessingResult.Postponed;
+                return MessageProcessingResult.Retry;
 
             switch (action)
             {
@@ -285,7 +285,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                         catch (System.Exception ex)
                         {
                             Log(Logger.Level.Error, "HandleTask", "Unable to add task: " + ex.ToString());
-                            return MessageProcessingResult.Failed;
+                            return MessageProcessingResult.Error;
                         }
 
                         return MessageProcessingResult.Success;
@@ -298,7 +298,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             {
                                 Log(Logger.Level.Error, "HandleTask", "External id is empty: " + messageId);
                                 // A modify without an external id is postponed rather than failed.
-                                return MessageProcessingResult.Postponed;
+                                return MessageProcessingResult.Retry;
                             }
 
                             // Get existing task.
@@ -307,7 +307,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             if(task == null)
                             {
                                 Log(Logger.Level.Error, "HandleTask", "Unable to locate task: " + messageId);
-                                return MessageProcessingResult.Failed;
+                                return MessageProcessingResult.Error;
                             }
 
                             UpdateTask(message, task);
@@ -317,7 +317,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             if(task == null)
                             {
                                 Log(Logger.Level.Error, "HandleTask", "Unable to update task: " + messageId);
-                                return MessageProcessingResult.Failed;
+                                return MessageProcessingResult.Error;
                             }
 
                             // Recorded so the change made here is skipped when it returns in the
@@ -327,7 +327,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                         catch(System.Exception ex)
                         {
                             Log(Logger.Level.Error, "HandleTask", "Unable to modify task: " + ex.ToString());
-                            return MessageProcessingResult.Failed;
+                            return MessageProcessingResult.Error;
                         }
 
                         return MessageProcessingResult.Success;
@@ -338,7 +338,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                         {
                             Log(Logger.Level.Error, "HandleTask", "No external id given.");
                             // A delete with no external id has nothing to remove on the task side.
-                            return MessageProcessingResult.MissingReference;
+                            return MessageProcessingResult.Error;
                         }
 
                         try
@@ -350,7 +350,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                                 Log(Logger.Level.Error, "HandleTask", "Unable to locate task");
                                 // A task that cannot be found is postponed, not reported as
                                 // deleted.
-                                return MessageProcessingResult.Postponed;
+                                return MessageProcessingResult.Retry;
                             }
 
                             var d = _tasks.Execute(svc => svc.Tasks.Delete(_taskGroupId, task.Id).Fetch());
@@ -360,14 +360,14 @@ namespace LorvoNo.Connector.Google.Synchronizer
                         catch(System.Exception ex)
                         {
                             Log(Logger.Level.Error, "HandleTask", "Unable to delete task: " + ex.ToString());
-                            return MessageProcessingResult.Failed;
+                            return MessageProcessingResult.Error;
                         }
 
                         return MessageProcessingResult.Success;
                     }
             }
             // Any other action leaves the message postponed.
-            return MessageProcessingResult.Postponed;
+            return MessageProcessingResult.Retry;
         }
     }
 }

@@ -628,7 +628,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 		public override void OnWorkItemProcessed(SuperOfficeWorkItem item, MessageProcessingResult result)
 		{
 			// Any result other than OK leaves the sync state untouched.
-			if (result == MessageProcessingResult.OK)
+			if (result == MessageProcessingResult.Success)
 			{
 				if (item.Action == MessageAction.Remove)
 				{

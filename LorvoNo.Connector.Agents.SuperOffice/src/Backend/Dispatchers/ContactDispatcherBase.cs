@@ -286,7 +286,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 
         public override void OnWorkItemProcessed(SuperOfficeWorkItem item, MessageProcessingResult result)
         {
-            if (result == MessageProcessingResult.Successful)
+            if (result == MessageProcessingResult.Success)
             {
                 // Removed items skip the state update; their stored state is handled when the
                 // deleted state is built in GetDeletedContactState.

@@ -287,7 +287,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 
         public override void OnWorkItemProcessed(SuperOfficeWorkItem item, MessageProcessingResult result)
         {
-            if (result == MessageProcessingResult.Successful)
+            if (result == MessageProcessingResult.Success)
             {
                 if (item.Action == MessageAction.Removed)
                 {

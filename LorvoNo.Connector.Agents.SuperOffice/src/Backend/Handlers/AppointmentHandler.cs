@@ -30,18 +30,18 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             if (!Field.IsAvailable(message.SourceUser))
             {
                 Logger.Log(Logger.Level.Error, "SuperOfficeAgent", "AppointmentMessage", " - Unable to retrieve source user");
-                return MessageProcessingResult.DroppedPermanent;
+                return MessageProcessingResult.Error;
             }
 
             var user = Agent.FindUser((int)message.SourceUser.Value.Integer);
             if (user == null)
             {
                 Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "AppointmentMessage", " - Unable to locate destination user.");
-                return MessageProcessingResult.DroppedPermanent;
+                return MessageProcessingResult.Error;
             }
 
             if (SkipMessage(message, user))
-                return MessageProcessingResult.DroppedAllowRedrop;
+                return MessageProcessingResult.Skip;
 
             // there are several cases here.. appointment add, appointment modify, appointment deletion.
             var messageHash = message.MessageHash.Value.String;
@@ -54,7 +54,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 Logger.Log(Logger.Level.Info, "SuperOfficeAgent", GetType().Name, "Unable to resolve external id of message, dropping action..");
                 // Without an extended key no sync state can be looked up, so the message is
                 // dropped.
-                return MessageProcessingResult.Dropped;
+                return MessageProcessingResult.Error;
             }
 
             var syncState = Provider.Catalog.Syncsoapp.SelectExternalOne(user.UserId, Constants.Appointment, externalId.ExtendedKey.ToString());
@@ -71,7 +71,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     if (messageHash == syncState.ExternalHash)
                     {
                         Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "AppointmentMessage", "Appointment hash equal to message hash, dropping change.");
-                        return MessageProcessingResult.DroppedAllowRedrop;
+                        return MessageProcessingResult.Skip;
                     }
                 }
 
@@ -79,7 +79,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 if (Field.IsAvailable(message.IsRecurring) && message.IsRecurring.Value.Bool)
                 {
                     Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "AppointmentMessage", "Appointment is recurring, dropping change.");
-                    return MessageProcessingResult.DroppedAllowRedrop;
+                    return MessageProcessingResult.Skip;
                 }
 
                 if (Field.IsAvailable(message.Start)) start = message.Start.Value;
@@ -136,7 +136,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     if (syncState == null)
                     {
                         Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "AppointmentMessage", "Unable to resolve external deletion");
-                        return MessageProcessingResult.DroppedPermanent;
+                        return MessageProcessingResult.Error;
                     }
                 }
 

@@ -22,7 +22,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             if (!Field.IsAvailable(message.SourceUser))
             {
                 Logger.Log(Logger.Level.Warning, "SuperOfficeAgent", "ContactMessage", " - Unable to retrieve source user");
-                return MessageProcessingResult.INVALID;
+                return MessageProcessingResult.Error;
             }
 
             var source_user = Agent.FindUser((int)message.SourceUser.Value.Integer);
@@ -31,7 +31,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             if (source_user == null)
             {
                 Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "ContactMessage", " - Unable to locate destination user.");
-                return MessageProcessingResult.INVALID;
+                return MessageProcessingResult.Error;
             }
 
             switch (action)
@@ -51,7 +51,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     // A missing or non-positive contact id ends the insert as UNKNOWN. The person
                     // id may stay 0, meaning no person link.
                     if (syncContactId < 1)
-                        return MessageProcessingResult.UNKNOWN;
+                        return MessageProcessingResult.Error;
 
                     if (Field.IsAvailable(message.PersonId))
                     {
@@ -65,7 +65,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     if (contactId == null || contactId.ExtendedKey == null)
                     {
                         Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name, "Unable to resolve external id of message, dropping action..");
-                        return MessageProcessingResult.CONSUMED;
+                        return MessageProcessingResult.Error;
                     }
 
                     // Both tables are checked with the same user, contact and person ids.
@@ -97,7 +97,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 
                     // The result is ACCEPTED both when a row was written and when a duplicate was
                     // found.
-                    return MessageProcessingResult.ACCEPTED;
+                    return MessageProcessingResult.Success;
 
                 case MessageAction.Delete:
 
@@ -105,7 +105,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     if (externalId == null || externalId.ExtendedKey == null)
                     {
                         Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name, "Unable to resolve external id of message, dropping action..");
-                        return MessageProcessingResult.INVALID;
+                        return MessageProcessingResult.Error;
                     }
 
                     Syncsocontact contact = null;
@@ -148,12 +148,12 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                         source_user.DeleteSelection(agent.Provider, select);
                     }
 
-                    return MessageProcessingResult.ACCEPTED;
+                    return MessageProcessingResult.Success;
 
             }
 
             // Actions other than Insert and Delete fall through the switch and end here.
-            return MessageProcessingResult.INVALID;
+            return MessageProcessingResult.Error;
 
         }
     }

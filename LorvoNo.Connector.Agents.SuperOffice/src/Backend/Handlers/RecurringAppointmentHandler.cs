@@ -28,13 +28,13 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             if (!Field.IsAvailable(message.SourceUser))
             {
                 Logger.Log(Logger.Level.Error, "SuperOfficeAgent", "AppointmentRecurringMessage", " - Unable to retrieve source user");
-                return MessageProcessingResult.UnableToRetrieveDestinationUser;
+                return MessageProcessingResult.Error;
             }
             UserState user = Agent.FindUser((int)message.SourceUser.Value.Integer);
             if (user == null)
             {
                 Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "AppointmentRecurringMessage", " - Unable to locate destination user.");
-                return MessageProcessingResult.UnableToRetrieveDestinationUser;
+                return MessageProcessingResult.Error;
             }
 
             if (action == MessageAction.Delete)
@@ -46,14 +46,14 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 
             // ignore on which this agent is the origin
             if (SkipMessageBase(message, user))
-                return MessageProcessingResult.IgnoreMessage;
+                return MessageProcessingResult.Skip;
 
             // resolve external ID from message
             IMessageId extid = message.Id.Value.GetDirect<IMessageId>();
             if (extid == null || extid.ExtendedKey == null)
             {
                 Logger.Log(Logger.Level.Error, "SuperOfficeAgent", GetType().Name, "Unable to resolve external id of message, dropping action..");
-                return MessageProcessingResult.UndeterminedErrorOccurred;
+                return MessageProcessingResult.Error;
             }
 
             // convert to recurring message
@@ -64,7 +64,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 if (!Field.IsAvailable(message.RecurrencePattern))
                 {
                     Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "AppointmentRecurringMessage", "No recurrence pattern available");
-                    return MessageProcessingResult.UndeterminedErrorOccurred;
+                    return MessageProcessingResult.Error;
                 }
                 patternIterator = message.RecurrencePattern.Value.GetDirect<IRecurrencePatternIterator>();
             }
@@ -75,7 +75,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             if (patternIterator == null)
             {
                 Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "AppointmentRecurringMessage", "Unable to open recurrence pattern iterator interface on message");
-                return MessageProcessingResult.UndeterminedErrorOccurred;
+                return MessageProcessingResult.Error;
             }
 
             // fetch existing syncstate info
@@ -307,7 +307,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 Logger.Log(Logger.Level.Error, "SuperOfficeAgent", "AppointmentRecurringMessage", "Unable to handle recurring message: " + ex.Message);
                 Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "AppontmentRecurringMessage", ex.ToString());
 
-                return MessageProcessingResult.UndeterminedErrorOccurred;
+                return MessageProcessingResult.Error;
             }
 
             // delete stale instances
@@ -333,7 +333,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 CheckRecurrenceRuleUsage(rule.RecurrenceRuleId, user);
             }
 
-            return MessageProcessingResult.Successful;
+            return MessageProcessingResult.Success;
         }
 
         protected int GetRecurrenceRuleId(IRecurrencePatternIterator iterator, IMessageId externalId, UserState user, ref Recurrencerule rule)
@@ -448,7 +448,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             if (extid == null || extid.ExtendedKey == null)
             {
                 Logger.Log(Logger.Level.Info, "SuperOfficeAgent", GetType().Name, "Unable to resolve external id of message, dropping action..");
-                return MessageProcessingResult.UndeterminedErrorOccurred;
+                return MessageProcessingResult.Error;
             }
 
             // resolve existing recurrence rule
@@ -522,7 +522,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 CheckRecurrenceRuleUsage(recurrenceRuleInfo.RecurrenceRuleId.GetValueOrDefault(), user);
             }
 
-            return MessageProcessingResult.Successful;
+            return MessageProcessingResult.Success;
         }
 
         /// <summary>

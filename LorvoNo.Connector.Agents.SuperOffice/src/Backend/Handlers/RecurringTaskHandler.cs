@@ -26,14 +26,14 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             if (!message.SourceUser.IsAvailable())
             {
                 Logger.Log(Logger.Level.Error, "SuperOfficeAgent", "TaskRecurringMessage", " - Unable to retrieve source user");
-                return MessageProcessingResult.ResubmitError;
+                return MessageProcessingResult.Retry;
             }
 
             UserState user = Agent.FindUser((int)message.SourceUser.Value.Integer);
             if (user == null)
             {
                 Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "TaskRecurringMessage", " - Unable to locate destination user.");
-                return MessageProcessingResult.ResubmitError;
+                return MessageProcessingResult.Retry;
             }
 
 
@@ -48,21 +48,21 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             if (messageId == null || messageId.ExtendedKey == null)
             {
                 Logger.Log(Logger.Level.Error, "SuperOfficeAgent", GetType().Name, "Unable to resolve external id of message, dropping action..");
-                return MessageProcessingResult.DropMessage;
+                return MessageProcessingResult.Error;
             }
 
 
             if (!message.RecurrencePattern.IsAvailable())
             {
                 Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "TaskRecurringMessage", "No recurrence pattern available");
-                return MessageProcessingResult.DropMessage;
+                return MessageProcessingResult.Error;
             }
 
             IRecurrencePatternIterator iterator = message.RecurrencePattern.Value.GetDirect<IRecurrencePatternIterator>();
             if (iterator == null)
             {
                 Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "TaskRecurringMessage", "Unable to open recurrence pattern iterator interface on message");
-                return MessageProcessingResult.DropMessage;
+                return MessageProcessingResult.Error;
             }
 
             Syncsotask stateTask = Provider.Catalog.Syncsotask.SelectExternalOne(user.UserId, DAL.Constants.Appointment, messageId.ExtendedKey.ToString());
@@ -248,7 +248,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 Logger.Log(Logger.Level.Error, "SuperOfficeAgent", "TaskRecurringMessage", "Unable to handle recurring message: " + ex.Message);
                 Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "TaskRecurringMessage", ex.ToString());
 
-                return MessageProcessingResult.DropMessage;
+                return MessageProcessingResult.Error;
             }
 
             foreach (SyncsotaskBookmark bookmark in mapSync.Values)
@@ -374,7 +374,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             if (messageId == null || messageId.ExtendedKey == null)
             {
                 Logger.Log(Logger.Level.Info, "SuperOfficeAgent", GetType().Name, "Unable to resolve external id of message, dropping action..");
-                return MessageProcessingResult.DropMessage;
+                return MessageProcessingResult.Error;
             }
 
             SyncsotaskRecurrenceRuleTuple recurrenceTuple = Provider.Catalog.Syncsotask.SelectRecurrenceRule(

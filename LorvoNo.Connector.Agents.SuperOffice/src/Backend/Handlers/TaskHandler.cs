@@ -35,7 +35,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             if (!message.SourceUser.IsAvailable())
             {
                 Logger.Log(Logger.Level.Error, "SuperOfficeAgent", "TaskMessage", " - Unable to retrieve source user");
-                return MessageProcessingResult.Failed;
+                return MessageProcessingResult.Error;
             }
 
             UserState destinationUser = Agent.FindUser((int)message.SourceUser.Value.Integer);
@@ -43,7 +43,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             if (destinationUser == null)
             {
                 Logger.Log(Logger.Level.Debug, "SuperOfficeAgent","TaskMessage", " - Unable to locate destination user.");
-                return MessageProcessingResult.Failed;
+                return MessageProcessingResult.Error;
             }
 
             // User settings are checked before any lookup, so skipped users cause no store access.
@@ -51,7 +51,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             {
                 Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name,
                     " - Skipping message because of synchronisation direction, on user request");
-                return MessageProcessingResult.Ignored;
+                return MessageProcessingResult.Skip;
             }
 
             // reject tasks..
@@ -59,7 +59,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             {
                 Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name,
                     " - Skipping task messages, on user request");
-                return MessageProcessingResult.Ignored;
+                return MessageProcessingResult.Skip;
             }
 
             string messageHash = message.MessageHash.Value.String;
@@ -75,7 +75,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             {
                 Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name,
                     "Unable to resolve external id of message, dropping action..");
-                return MessageProcessingResult.Blocked;
+                return MessageProcessingResult.Error;
             }
 
             syncIds = Provider.Catalog.Syncsotask.SelectExternalOne(destinationUser.UserId,
@@ -101,7 +101,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                         {
                             Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "TaskMessage",
                                 "Task hash equal to message hash, dropping change.");
-                            return MessageProcessingResult.Ignored;
+                            return MessageProcessingResult.Skip;
 
                         }
                     }
@@ -114,7 +114,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     {
                         Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "TaskMessage",
                             "Task Appointment is recurring, dropping change.");
-                        return MessageProcessingResult.Ignored;
+                        return MessageProcessingResult.Skip;
                     }
                 }
 
@@ -193,7 +193,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     if (syncIds == null)
                     {
                         Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "TaskMessage", "Unable to resolve external deletion");
-                        return MessageProcessingResult.Failed;
+                        return MessageProcessingResult.Error;
                     }
                 }
 
@@ -211,7 +211,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     else // recurring removed.. 
                     {
                         // ignore recurring appointments..
-                        return MessageProcessingResult.Ignored;
+                        return MessageProcessingResult.Skip;
                     }
                 }
 
@@ -267,7 +267,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     {
                         Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", this.GetType().Name,
                             " - Skipping private task messages, on user request");
-                        return MessageProcessingResult.Ignored;
+                        return MessageProcessingResult.Skip;
                     }
                 }
             }
