@@ -242,8 +242,8 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
         {
             foreach (IPMFolder folder in ipmFolders)
             {
-                string cclass = folder.ContainerClass;
-                switch (cclass)
+                string containerClass = folder.ContainerClass;
+                switch (containerClass)
                 {
                     #region Task
                     case "IPF.Task":

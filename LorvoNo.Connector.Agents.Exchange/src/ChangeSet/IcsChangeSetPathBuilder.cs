@@ -35,7 +35,7 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
 		/// Prefix shared by every state file of one user, e.g. user 26 gives "ics.state.0000001a.";
 		/// also used as the search pattern.
 		/// </summary>
-		public static string BuileStateFileNamePortion(int userId)
+		public static string BuildStateFileNamePortion(int userId)
 		{
 			return "ics.state." + userId.ToString("x08") + ".";
 		}
@@ -47,7 +47,7 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
 		/// <returns>The state file name.</returns>
 		public static string BuildStateFileName(int userId)
 		{
-			return Path.Combine(BuildStateFileDirectory(), BuileStateFileNamePortion(userId));
+			return Path.Combine(BuildStateFileDirectory(), BuildStateFileNamePortion(userId));
 		}
 
 		/// <summary>
@@ -70,7 +70,7 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
 
 			try
 			{
-				return Directory.GetFiles(stateDirectory, BuileStateFileNamePortion(userId) + "*").Length > 0;
+				return Directory.GetFiles(stateDirectory, BuildStateFileNamePortion(userId) + "*").Length > 0;
 			}
 			catch{}
 
@@ -88,7 +88,7 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
 			{
 				List<string> files = new List<string>();
 
-				foreach (var file in Directory.GetFiles(stateDirectory, BuileStateFileNamePortion(userId) + "*"))
+				foreach (var file in Directory.GetFiles(stateDirectory, BuildStateFileNamePortion(userId) + "*"))
 				{
 					files.Add(file);
 				}

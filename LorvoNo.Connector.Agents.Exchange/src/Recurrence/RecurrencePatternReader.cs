@@ -286,7 +286,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Recurrence
         /// </summary>
         private string ParseExceptionString()
         {
-            int lenght2 = reader.Read16();
+            int length2 = reader.Read16();
             int length = reader.Read16();
 
             if (length == 0)

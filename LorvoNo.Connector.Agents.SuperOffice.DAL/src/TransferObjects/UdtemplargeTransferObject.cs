@@ -32,7 +32,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         /// </summary>
         public UdtemplargeTransferObject()
         {
-            #region Initailizer
+            #region Initializer
             _primaryKey = new PrimaryKey(new PrimaryKeyValue[] { new PrimaryKeyValue(0, typeof(System.Int32), delegate() { return udtempLargeId; }, delegate(object value) { udtempLargeId = (System.Int32)value; }) });
             #endregion
         }

@@ -12,9 +12,9 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
 		/// <summary>
 		/// Builds the service item for the folder type: a new unsaved item when id is null,
 		/// otherwise binds the existing one with the extra properties that folder needs.
-		/// occurenceIndex is zero-based; -1 means the item itself, not an occurrence.
+		/// occurrenceIndex is zero-based; -1 means the item itself, not an occurrence.
 		/// </summary>
-		public static TMessage Activate<TMessage>(ExchangeWebServiceWrapper wrapper, proxy.Common.FolderType folderType, ItemId id, int occurenceIndex = -1)
+		public static TMessage Activate<TMessage>(ExchangeWebServiceWrapper wrapper, proxy.Common.FolderType folderType, ItemId id, int occurrenceIndex = -1)
 			where TMessage : proxyMessages.IExchangeMessage
 		{
 			// Starts from first-class properties plus every custom definition; each branch below
@@ -67,7 +67,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
 						propertySet.Add(CustomPropertiesHelper.Contacts);
 						propertySet.Add(AppointmentSchema.StartTimeZone);
 
-						if (occurenceIndex == -1)
+						if (occurrenceIndex == -1)
 						{
 							calendarItem = wrapper.DoOnce(service => Appointment.Bind(service, id, propertySet));
 						}
@@ -75,7 +75,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
 						{
 							// BindToOccurrence counts from 1, so the zero-based index is shifted;
 							// index 0 binds occurrence 1.
-							calendarItem = wrapper.DoOnce(service => Appointment.BindToOccurrence(service, id, 1 + occurenceIndex, propertySet));
+							calendarItem = wrapper.DoOnce(service => Appointment.BindToOccurrence(service, id, 1 + occurrenceIndex, propertySet));
 						}
 
 						// A bound appointment keeps its stored zone; the fallback applies only

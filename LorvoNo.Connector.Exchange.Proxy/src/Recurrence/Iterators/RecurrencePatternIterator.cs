@@ -359,12 +359,12 @@ namespace LorvoNo.Connector.Exchange.Proxy.Recurrence.Iterators
         {
 
             int instanceIndex = 0;
-            bool requiredOccurenceFoundButItIsSkipped = false; //Required occurence is original one or specified inside params
+            bool requiredOccurrenceFoundButItIsSkipped = false; //Required occurence is original one or specified inside params
 
             //Note that start and end date must be min and max possible
             foreach (IRecurrencePatternInstance instance in GetInstances(PatternStartDate, SafePatternEndDate.AddSeconds(((new TimeSpan(23, 59, 59)).TotalSeconds))))
             {
-                if (requiredOccurenceFoundButItIsSkipped)
+                if (requiredOccurrenceFoundButItIsSkipped)
                 {
                     bool isInSkippedList = deletedOccurrencesToSkip != null && deletedOccurrencesToSkip.Any(occurrence => occurrence.Date == instance.StartDate.Date);
                     if (!isInSkippedList)
@@ -379,11 +379,11 @@ namespace LorvoNo.Connector.Exchange.Proxy.Recurrence.Iterators
                     {
                         if (deletedOccurrencesToSkip != null)
                         {
-                            //If the occurence is in the deleted list then simply go and find next occurence by setting requiredOccurenceFoundButItIsSkipped to true
+                            //If the occurence is in the deleted list then simply go and find next occurence by setting requiredOccurrenceFoundButItIsSkipped to true
                             if (deletedOccurrencesToSkip.Any(occurrence => occurrence.Date == originalStartDate.Date))
                             {
                                 Logger.Log(Logger.Level.Debug, GetType().Name, "FindIndex", "Skipping original start date occurrence (occurrence is deleted)");
-                                requiredOccurenceFoundButItIsSkipped = true;
+                                requiredOccurrenceFoundButItIsSkipped = true;
                                 instanceIndex++;
                                 continue;
                             }
