@@ -257,14 +257,14 @@ namespace LorvoNo.Connector.Agents.SuperOffice
         public static JournalRecordColumnDescriptor[] GetSuperOfficeJournalDescriptors()
         {
             return new[]{
-                JournalRecordColumnDescriptor.Build("user_id", JournalRecordColumnType.INTEGER),
-                JournalRecordColumnDescriptor.Build("source_type", JournalRecordColumnType.INTEGER),
-                JournalRecordColumnDescriptor.Build("appointment_id", JournalRecordColumnType.INTEGER),
-                JournalRecordColumnDescriptor.Build("person_id", JournalRecordColumnType.INTEGER),
-                JournalRecordColumnDescriptor.Build("contact_id", JournalRecordColumnType.INTEGER),
-                JournalRecordColumnDescriptor.Build("selection_id", JournalRecordColumnType.INTEGER),
-                JournalRecordColumnDescriptor.Build("external_id", JournalRecordColumnType.STRING),
-                JournalRecordColumnDescriptor.Build("soft_delete", JournalRecordColumnType.INTEGER),
+                JournalRecordColumnDescriptor.Build("user_id", JournalRecordColumnType.Integer),
+                JournalRecordColumnDescriptor.Build("source_type", JournalRecordColumnType.Integer),
+                JournalRecordColumnDescriptor.Build("appointment_id", JournalRecordColumnType.Integer),
+                JournalRecordColumnDescriptor.Build("person_id", JournalRecordColumnType.Integer),
+                JournalRecordColumnDescriptor.Build("contact_id", JournalRecordColumnType.Integer),
+                JournalRecordColumnDescriptor.Build("selection_id", JournalRecordColumnType.Integer),
+                JournalRecordColumnDescriptor.Build("external_id", JournalRecordColumnType.String),
+                JournalRecordColumnDescriptor.Build("soft_delete", JournalRecordColumnType.Integer),
             };
         }
 

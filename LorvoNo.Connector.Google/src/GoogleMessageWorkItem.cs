@@ -120,11 +120,11 @@ namespace LorvoNo.Connector.Google
         {
             return new JournalRecordColumnDescriptor[]
 			{
-				JournalRecordColumnDescriptor.Build("message_type", JournalRecordColumnType.INTEGER),
-				JournalRecordColumnDescriptor.Build("user_id", JournalRecordColumnType.STRING),
-				JournalRecordColumnDescriptor.Build("user_id_so", JournalRecordColumnType.INTEGER),
-				JournalRecordColumnDescriptor.Build("external_id", JournalRecordColumnType.STRING),
-                JournalRecordColumnDescriptor.Build("is_recurring", JournalRecordColumnType.INTEGER)
+				JournalRecordColumnDescriptor.Build("message_type", JournalRecordColumnType.Integer),
+				JournalRecordColumnDescriptor.Build("user_id", JournalRecordColumnType.String),
+				JournalRecordColumnDescriptor.Build("user_id_so", JournalRecordColumnType.Integer),
+				JournalRecordColumnDescriptor.Build("external_id", JournalRecordColumnType.String),
+                JournalRecordColumnDescriptor.Build("is_recurring", JournalRecordColumnType.Integer)
 			};
         }
 

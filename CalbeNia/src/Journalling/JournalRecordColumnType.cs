@@ -13,12 +13,6 @@ namespace CalbeNia.Journalling
         /// </summary>
         Integer,
         String,
-        Binary,
-
-        /// <summary>
-        /// Names that some sources use for the same types.
-        /// </summary>
-        INTEGER = Integer,
-        STRING = String
+        Binary
     }
 }
