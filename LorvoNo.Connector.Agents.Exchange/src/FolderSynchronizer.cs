@@ -319,7 +319,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
             // For non-deletes, the item is opened and its stored change key compared. An unchanged
             // item is skipped, and an item that could not be opened is still dispatched.
-            if (change.Action != ChangeSetType.HardDelete)
+            if (change.Action != ChangeSetType.Removed)
             {
                 if (!deleteOnly)
                 {
@@ -378,10 +378,10 @@ namespace LorvoNo.Connector.Agents.Exchange
         {
             switch (type)
             {
-                case ChangeSetType.Insert:
+                case ChangeSetType.Added:
                     return MessageAction.Insert;
 
-                case ChangeSetType.HardDelete:
+                case ChangeSetType.Removed:
                     return MessageAction.Delete;
 
                 default:

@@ -113,7 +113,7 @@ namespace LorvoNo.Connector.Exchange.Proxy.Tests
 
 			var created = Changes(user, FolderType.Contact);
 			Assert.Equal(2, created.Count);
-			Assert.All(created, c => Assert.Equal(ChangeSetType.Create, c.Action));
+			Assert.All(created, c => Assert.Equal(ChangeSetType.Added, c.Action));
 			Assert.Empty(Changes(user, FolderType.Contact));
 
 			using (var contact = user.OpenMessage<IExchangeContact>(FolderType.Contact, first))
@@ -122,12 +122,12 @@ namespace LorvoNo.Connector.Exchange.Proxy.Tests
 				contact.Save();
 			}
 			var changed = Changes(user, FolderType.Contact).Single();
-			Assert.Equal(ChangeSetType.Modify, changed.Action);
+			Assert.Equal(ChangeSetType.Modified, changed.Action);
 			Assert.Equal(first, changed.MessageId);
 
 			Assert.True(user.DeleteMessage(FolderType.Contact, second));
 			var deleted = Changes(user, FolderType.Contact).Single();
-			Assert.Equal(ChangeSetType.HardDelete, deleted.Action);
+			Assert.Equal(ChangeSetType.Removed, deleted.Action);
 			// A deletion carries the item's key only, and that still resolves to the item's id.
 			Assert.Equal(secondKey.ExtendedKey.ToString(), user.ResolveDeleted(FolderType.Contact, deleted.MessageId).ExtendedKey.ToString());
 			Assert.Null(user.OpenMessage<IExchangeContact>(FolderType.Contact, second));
@@ -142,7 +142,7 @@ namespace LorvoNo.Connector.Exchange.Proxy.Tests
 			IExchangeUserSession user = Open("Pst", null, recordKey);
 
 			ExchangeId id = Create<IExchangeTask>(user, FolderType.Task, t => t.Subject = "Plan");
-			Assert.Equal(ChangeSetType.Create, Changes(user, FolderType.Task).Single().Action);
+			Assert.Equal(ChangeSetType.Added, Changes(user, FolderType.Task).Single().Action);
 			using (var task = user.OpenMessage<IExchangeTask>(FolderType.Task, id))
 				state.Known[task.MessageId] = true;
 			Assert.Empty(Changes(user, FolderType.Task));
@@ -153,11 +153,11 @@ namespace LorvoNo.Connector.Exchange.Proxy.Tests
 				task.Subject = "Plan B";
 				task.Save();
 			}
-			Assert.Equal(ChangeSetType.Modify, Changes(user, FolderType.Task).Single().Action);
+			Assert.Equal(ChangeSetType.Modified, Changes(user, FolderType.Task).Single().Action);
 
 			user.DeleteMessage(FolderType.Task, id);
 			var deleted = Changes(user, FolderType.Task).Single();
-			Assert.Equal(new object[] { ChangeSetType.Delete, id }, new object[] { deleted.Action, deleted.MessageId });
+			Assert.Equal(new object[] { ChangeSetType.Removed, id }, new object[] { deleted.Action, deleted.MessageId });
 		}
 
 		[Fact]

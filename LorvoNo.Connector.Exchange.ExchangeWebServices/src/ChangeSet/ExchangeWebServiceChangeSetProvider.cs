@@ -240,11 +240,11 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.ChangeSet
 				case EWS.ChangeType.Create:
 					return ChangeSetType.Added;
 				case EWS.ChangeType.ReadFlagChange:
-					return ChangeSetType.Changed;
+					return ChangeSetType.Modified;
 				case EWS.ChangeType.Update:
-					return ChangeSetType.Changed;
+					return ChangeSetType.Modified;
 				case EWS.ChangeType.Delete:
-					return ChangeSetType.Deleted;
+					return ChangeSetType.Removed;
 				default:
 					throw new ArgumentException("Unknown change type: " + type, "type");
 			}

@@ -149,11 +149,11 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.ChangeSet
             switch (type)
             {
                 case EventType.Create:
-                    return ChangeSetType.Create;
+                    return ChangeSetType.Added;
                 case EventType.Delete:
-                    return ChangeSetType.Delete;
+                    return ChangeSetType.Removed;
                 default:
-                    return ChangeSetType.Modify;
+                    return ChangeSetType.Modified;
             }
         }
     }

@@ -65,11 +65,11 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.ChangeSet
                 // create. Removing it leaves only ids unseen this run as deletion candidates.
                 if (all.Remove(item.Id.Id))
                 {
-                    mutation.Action = ChangeSetType.Modify;
+                    mutation.Action = ChangeSetType.Modified;
                 }
                 else
                 {
-                    mutation.Action = ChangeSetType.Create;
+                    mutation.Action = ChangeSetType.Added;
                 }
 
                 changes.Add(mutation);
@@ -93,7 +93,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.ChangeSet
 
                 if (user.Store.IsMessageDeleted(folder, new EntryId(key)))
                 {
-                    SequentialChangeSetMutation mutation = new SequentialChangeSetMutation(folderType, id, ChangeSetType.Delete);
+                    SequentialChangeSetMutation mutation = new SequentialChangeSetMutation(folderType, id, ChangeSetType.Removed);
                     changes.Add(mutation);
                 }
             }

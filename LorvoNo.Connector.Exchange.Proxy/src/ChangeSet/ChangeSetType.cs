@@ -15,22 +15,7 @@ namespace LorvoNo.Connector.Exchange.Proxy.ChangeSet
 		
 		Moved, 
 		
-		Removed,
-
-		// The same kinds under the names their callers use.
-		Insert = Added,
-
-		Create = Added,
-
-		Changed = Modified,
-
-		Modify = Modified,
-
-		HardDelete = Removed,
-
-		Deleted = Removed,
-
-		Delete = Removed
+		Removed 
 	};
 
 	public interface IChangeSetProvider
