@@ -209,9 +209,9 @@ namespace LorvoNo.Connector.Agents.Exchange
 			if (messageType == typeof(IAppointmentMessage))
 				return user.Session.ResolveAsEntryId(FolderType.Calendar, id);
 			else if (messageType == typeof(ITaskMessage))
-				return user.Session.ResolveAsEntryId(FolderType.Tasks, id);
+				return user.Session.ResolveAsEntryId(FolderType.Task, id);
 			else if (messageType == typeof(IContactMessage))
-				return user.Session.ResolveAsEntryId(FolderType.Contacts, id);
+				return user.Session.ResolveAsEntryId(FolderType.Contact, id);
 			else return null;
 		}
 
@@ -941,7 +941,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 				Log(Logger.Level.Info, "HandleTask", "Unable to locate source user of appointment, dropping message");
 				return MessageProcessingResult.Error;
 			}
-			FolderSynchronizer folder = user.GetFolder(FolderType.Tasks);
+			FolderSynchronizer folder = user.GetFolder(FolderType.Task);
 			if (folder == null)
 			{
 				Log(Logger.Level.Info, "HandleTask", "Unable to locate task folder for user, dropping message");
@@ -983,7 +983,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 			{
 				case MessageAction.Add:
 					IExchangeTask task = user.Session.
-						CreateMessage<IExchangeTask>(FolderType.Tasks);
+						CreateMessage<IExchangeTask>(FolderType.Task);
 
 					if (task == null)
 					{
@@ -1035,7 +1035,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 						return MessageProcessingResult.Error;
 					}
 
-					ExchangeId changedTaskId = user.Session.Resolve(FolderType.Tasks, changedMessageId);
+					ExchangeId changedTaskId = user.Session.Resolve(FolderType.Task, changedMessageId);
 					if (changedTaskId == null)
 					{
 						Log(Logger.Level.Info, "HandleTask", "Unable to resolve external id");
@@ -1043,7 +1043,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					}
 
 					IExchangeTask changedTask = user.Session.
-						OpenMessage<IExchangeTask>(FolderType.Tasks, changedTaskId, isDelete: false);
+						OpenMessage<IExchangeTask>(FolderType.Task, changedTaskId, isDelete: false);
 
 					if (changedTask == null)
 					{
@@ -1070,7 +1070,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 						return MessageProcessingResult.Error;
 					}
 
-					ExchangeId deletedTaskId = user.Session.Resolve(FolderType.Tasks, deletedMessageId);
+					ExchangeId deletedTaskId = user.Session.Resolve(FolderType.Task, deletedMessageId);
 					if (deletedTaskId == null)
 					{
 						Log(Logger.Level.Info, "HandleTask", "Unable to resolve external id");
@@ -1078,7 +1078,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					}
 
 					// The deletion is registered before the item is deleted, for the same reason.
-					user.GetFolder(FolderType.Tasks).TrackDeletion(deletedTaskId, deletedMessageId);
+					user.GetFolder(FolderType.Task).TrackDeletion(deletedTaskId, deletedMessageId);
 					if (!this.isReadOnly)
 						user.Session.DeleteMessage(folder.Type, deletedTaskId);
 					return MessageProcessingResult.Success;
@@ -1371,7 +1371,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 				Log(Logger.Level.Info, "HandleContact", "Unable to locate source user of contact, dropping message");
 				return MessageProcessingResult.Error;
 			}
-			FolderSynchronizer folder = user.GetFolder(FolderType.Contacts);
+			FolderSynchronizer folder = user.GetFolder(FolderType.Contact);
 			if (folder == null)
 			{
 				Log(Logger.Level.Info, "HandleContact", "Contact folder not available for users, dropping message");
@@ -1399,10 +1399,10 @@ namespace LorvoNo.Connector.Agents.Exchange
 				}
 				else
 				{
-					ExchangeId id = user.Session.Resolve(FolderType.Contacts, contactMessageId);
+					ExchangeId id = user.Session.Resolve(FolderType.Contact, contactMessageId);
 					// When the key resolves to no contact, the open returns null and the Add
 					// proceeds.
-					IExchangeContact contact = user.Session.OpenMessage<IExchangeContact>(FolderType.Contacts, id, isDelete: false);
+					IExchangeContact contact = user.Session.OpenMessage<IExchangeContact>(FolderType.Contact, id, isDelete: false);
 					if (contact == null)
 					{
 						insert = true;
@@ -1425,7 +1425,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 			{
 				case MessageAction.Add:
 					IExchangeContact contact = user.Session.
-						CreateMessage<IExchangeContact>(FolderType.Contacts);
+						CreateMessage<IExchangeContact>(FolderType.Contact);
 
 					if (contact == null)
 					{
@@ -1458,7 +1458,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 						return MessageProcessingResult.Error;
 					}
 
-					ExchangeId changedContactId = user.Session.Resolve(FolderType.Contacts, changedMessageId);
+					ExchangeId changedContactId = user.Session.Resolve(FolderType.Contact, changedMessageId);
 					if (changedContactId == null)
 					{
 						this.Log(Logger.Level.Info, "HandleContact", "Unable to resolve external id");
@@ -1466,7 +1466,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					}
 
 					IExchangeContact changedContact = user.Session.
-						OpenMessage<IExchangeContact>(FolderType.Contacts, changedContactId, isDelete: false);
+						OpenMessage<IExchangeContact>(FolderType.Contact, changedContactId, isDelete: false);
 
 					if (changedContact == null)
 					{
@@ -1490,14 +1490,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 						return MessageProcessingResult.Error;
 					}
 
-					ExchangeId deletedContactId = user.Session.Resolve(FolderType.Contacts, deletedMessageId);
+					ExchangeId deletedContactId = user.Session.Resolve(FolderType.Contact, deletedMessageId);
 					if (deletedContactId == null)
 					{
 						Log(Logger.Level.Info, "HandleContact", "Unable to resolve external id");
 						return MessageProcessingResult.Retry;
 					}
 
-					user.GetFolder(FolderType.Contacts).TrackDeletion(deletedContactId, deletedMessageId);
+					user.GetFolder(FolderType.Contact).TrackDeletion(deletedContactId, deletedMessageId);
 					if (!this.isReadOnly)
 						user.Session.DeleteMessage(folder.Type, deletedContactId);
 					return MessageProcessingResult.Success;

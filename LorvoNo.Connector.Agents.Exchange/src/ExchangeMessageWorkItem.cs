@@ -50,7 +50,7 @@ namespace LorvoNo.Connector.Agents.Exchange
             {
                 switch (folder.Type)
                 {
-                    case FolderType.Appointment:
+                    case FolderType.Calendar:
                         return typeof(IAppointmentMessage);
 
                     case FolderType.Contact:
@@ -129,7 +129,7 @@ namespace LorvoNo.Connector.Agents.Exchange
                 IExchangeMessage exchangeMessage = null;
                 switch (folder.Type)
                 {
-                    case FolderType.Appointment:
+                    case FolderType.Calendar:
                         exchangeMessage = userStore.Session.OpenMessage<IExchangeAppointment>(folder.Type, id, false);
                         break;
 

@@ -35,7 +35,7 @@ namespace LorvoNo.Connector.Agents.Exchange
         {
             switch (folderType)
             {
-                case FolderType.Appointment:
+                case FolderType.Calendar:
                     return typeof(IAppointmentMessage);
 
                 case FolderType.Task:

@@ -170,7 +170,7 @@ namespace LorvoNo.Connector.Agents.Exchange
         public void StartHousekeeping(DateTime utcLastRun)
         {
             // only appointment and tasks are checked
-            if (type == FolderType.Appointment || type == FolderType.Task)
+            if (type == FolderType.Calendar || type == FolderType.Task)
             {
                 Housekeeper housekeeper = new Housekeeper(user, type);
                 foreach (ExchangeId messageId in housekeeper.Scan(utcLastRun))
@@ -326,7 +326,7 @@ namespace LorvoNo.Connector.Agents.Exchange
                     IExchangeMessage message = null;
                     switch (change.Folder)
                     {
-                        case FolderType.Appointment:
+                        case FolderType.Calendar:
                             message = user.Session.OpenMessage<IExchangeAppointment>(change.Folder, change.MessageId, false);
                             break;
 

@@ -139,7 +139,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
             }
 
             // Check IPM folders
-            if ((_state.SynchronizeCalendar && this.GetFolder(FolderType.Appointment) == null) || (_state.SynchronizeContact && this.GetFolder(FolderType.Contact) == null) || (_state.SynchronizeTask && this.GetFolder(FolderType.Task) == null))
+            if ((_state.SynchronizeCalendar && this.GetFolder(FolderType.Calendar) == null) || (_state.SynchronizeContact && this.GetFolder(FolderType.Contact) == null) || (_state.SynchronizeTask && this.GetFolder(FolderType.Task) == null))
             {
                 LogWarning("InitializeIPM", "Unable to locate appointment, contact or task IPM folder on Exchange User account, make sure the synchronizer user has sufficient rights to the following account: " + _accountName);
 
@@ -176,7 +176,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
                     EntryId folderSourceKey = _store.GetFolderSourceKey(id);
                     LogDebug("Initialize", "Trying to resolve special folder Calendar Source Key: " + folderSourceKey);
                     if (folderSourceKey != null)
-                        AddFolder(FolderType.Appointment, id, folderSourceKey);
+                        AddFolder(FolderType.Calendar, id, folderSourceKey);
                 }
             }
 
@@ -330,7 +330,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
 
                     #region Appointment
                     case "IPF.Appointment":
-                        if (this.GetFolder(FolderType.Appointment) != null)
+                        if (this.GetFolder(FolderType.Calendar) != null)
                             continue;    // Ignore multiple appointment folders
 
                         Log("Initialize", "Found appointment folder: " + folder.Id);
@@ -389,7 +389,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
                         // Yeah, it's the calendar folder
                         if (_state.SynchronizeCalendar)
                         {
-                            AddFolder(FolderType.Appointment, folder.Id, folder.SourceKey);
+                            AddFolder(FolderType.Calendar, folder.Id, folder.SourceKey);
                         }
                         else
                         {
@@ -569,7 +569,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
             Message message = null;
             switch (folderType)
             {
-                case FolderType.Appointment:
+                case FolderType.Calendar:
                     message = _store.OpenAppointmentMessage(IdConverter.ToEntryId(id));
                     break;
 
@@ -600,7 +600,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi
             Message message = null;
             switch (folderType)
             {
-                case FolderType.Appointment:
+                case FolderType.Calendar:
                     message = _store.CreateAppointmentMessage(this.GetFolder(folderType).FolderId);
                     break;
 

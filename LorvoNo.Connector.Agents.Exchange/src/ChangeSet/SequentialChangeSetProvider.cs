@@ -39,7 +39,7 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
 		{
 			switch (folderType)
 			{
-				case FolderSynchronizer.FolderType.Appointment:
+				case FolderSynchronizer.FolderType.Calendar:
 					return typeof(IAppointmentMessage);
 
 				case FolderSynchronizer.FolderType.Task:

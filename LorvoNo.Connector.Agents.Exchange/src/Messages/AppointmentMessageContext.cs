@@ -64,7 +64,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Messages
                 {
                     // Any folder type other than Appointment is reported by its enum name, so the
                     // Appointment branch always yields the same literal either way.
-                    if (workItem.Folder.Type != FolderType.Appointment)
+                    if (workItem.Folder.Type != FolderType.Calendar)
                     {
                         return workItem.Folder.Type.ToString();
                     }

@@ -178,7 +178,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Messages
                     entry = workItem.UserStore.Session.ResolveEntryId(entry);
 
                     using (IExchangeContact contact = workItem.UserStore.Session.OpenMessage<IExchangeContact>(
-                       FolderType.Contacts, entry, false))
+                       FolderType.Contact, entry, false))
                     {
 
                         if (contact != null)

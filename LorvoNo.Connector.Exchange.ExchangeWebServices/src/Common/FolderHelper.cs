@@ -31,17 +31,17 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Common
 			// Only these six kinds map; any other FolderType value falls to the default and
 			// throws.
 			switch (folderType) {
-				case FolderType.Inbox:
+				case FolderType.Mail:
                     return EWS.WellKnownFolderName.Inbox;
-				case FolderType.Outbox:
+				case FolderType.OutBox:
                     return EWS.WellKnownFolderName.Outbox;
-				case FolderType.Contacts:
+				case FolderType.Contact:
                     return EWS.WellKnownFolderName.Contacts;
 				case FolderType.Calendar:
                     return EWS.WellKnownFolderName.Calendar;
-				case FolderType.Tasks:
+				case FolderType.Task:
                     return EWS.WellKnownFolderName.Tasks;
-				case FolderType.SentItems:
+				case FolderType.SentMail:
                     return EWS.WellKnownFolderName.SentItems;
 				default:
 					throw new ArgumentException("Unknown folder type: " + folderType, "folderType");

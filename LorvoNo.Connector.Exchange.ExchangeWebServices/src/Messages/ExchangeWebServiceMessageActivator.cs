@@ -111,7 +111,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
 						FolderHelper.GetWellKnownFolderName(taskWrapper, folderType));
 				}
 
-			case proxy.Common.FolderType.Contacts:
+			case proxy.Common.FolderType.Contact:
 				{
 
 					Contact contactItem;
@@ -159,7 +159,7 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
 					   calendarMessage.AppointmentItem.AppointmentType == AppointmentType.Single;
 			case proxy.Common.FolderType.Task:
 				return true;
-			case proxy.Common.FolderType.Contacts:
+			case proxy.Common.FolderType.Contact:
 				return true;
 			default:
 				return true;

@@ -36,7 +36,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Messages {
     }
 
     public override IMessageId MessageId {
-      get { return _user.Session.Resolver.Resolve(_user, FolderType.Appointment, this); }
+      get { return _user.Session.Resolver.Resolve(_user, FolderType.Calendar, this); }
     }
 
     public bool IsRecurring {

@@ -21,7 +21,7 @@ namespace LorvoNo.Connector.Exchange.MessagingApi.Messages {
 
 
     public override IMessageId MessageId {
-      get { return _user.Session.Resolver.Resolve(_user, FolderType.Contacts, this); }
+      get { return _user.Session.Resolver.Resolve(_user, FolderType.Contact, this); }
     }
 
     public string FileUnderName {

@@ -16,19 +16,6 @@ namespace LorvoNo.Connector.Exchange.Proxy.Common
 		
 		OutBox, 
 		
-		SentMail,
-
-		// The same kinds under the names their callers use.
-		Appointment = Calendar,
-
-		Tasks = Task,
-
-		Contacts = Contact,
-
-		Inbox = Mail,
-
-		Outbox = OutBox,
-
-		SentItems = SentMail
+		SentMail 
 	};
 }
