@@ -948,7 +948,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 				return MessageProcessingResult.Error;
 			}
 
-			if (action != MessageAction.Delete)
+			if (action != MessageAction.Removed)
 			{
 				DateTime now = DateTime.Now;
 				DateTime minDate, maxDate;
@@ -981,7 +981,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
 			switch (action)
 			{
-				case MessageAction.Add:
+				case MessageAction.Added:
 					IExchangeTask task = user.Session.
 						CreateMessage<IExchangeTask>(FolderType.Task);
 
@@ -1027,7 +1027,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					task.Dispose();
 					return MessageProcessingResult.Success;
 
-				case MessageAction.Change:
+				case MessageAction.Modified:
 					IMessageId changedMessageId = this.GetMessageId(message.ExternalId);
 					if (changedMessageId == null)
 					{
@@ -1060,7 +1060,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					changedTask.Dispose();
 					return MessageProcessingResult.Success;
 
-				case MessageAction.Delete:
+				case MessageAction.Removed:
 					IMessageId deletedMessageId = this.GetMessageId(message.ExternalId);
 					if (deletedMessageId == null)
 					{
@@ -1137,7 +1137,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 				Log(Logger.Level.Info, "HandleApp", "Unable to locate appointment folder, dropping message");
 				// With no calendar folder, a delete has nothing left to remove, so it succeeds
 				// with a cleared id. Adds and changes are dropped.
-				if (action == MessageAction.Delete)
+				if (action == MessageAction.Removed)
 				{
 					message.ExternalId.Value = new DataValue(typeof(IMessageId), new MessageId(string.Empty, string.Empty));
 					return MessageProcessingResult.Success;
@@ -1146,7 +1146,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					return MessageProcessingResult.Error;
 			}
 
-            if (action != MessageAction.Delete)
+            if (action != MessageAction.Removed)
             {
                 DateTime now = DateTime.Now;
                 DateTime minDate, maxDate;
@@ -1183,7 +1183,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 
 			switch (action)
 			{
-				case MessageAction.Add:
+				case MessageAction.Added:
 					IExchangeAppointment appointment = user.Session.
 						CreateMessage<IExchangeAppointment>(FolderType.Calendar);
 
@@ -1226,7 +1226,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					appointment.Dispose();
 					return MessageProcessingResult.Success;
 
-				case MessageAction.Change:
+				case MessageAction.Modified:
 					IMessageId changedMessageId = this.GetMessageId(message.ExternalId);
 					if (changedMessageId == null)
 					{
@@ -1265,7 +1265,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					changedAppointment.Dispose();
 					return MessageProcessingResult.Success;
 
-				case MessageAction.Delete:
+				case MessageAction.Removed:
 					IMessageId deletedMessageId = this.GetMessageId(message.ExternalId);
 					if (deletedMessageId == null)
 					{
@@ -1387,7 +1387,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 			// external id given by the message.
 			//
 			// If such a situation is detected, then we change the message action to Change.
-            if (action == MessageAction.Add)
+            if (action == MessageAction.Added)
             {
                 IMessageId contactMessageId = this.GetMessageId(message.ExternalId);
 
@@ -1416,14 +1416,14 @@ namespace LorvoNo.Connector.Agents.Exchange
 				if (!insert)
 				{
 					Log(Logger.Level.Info, "Contact", "Changed Action Added => Modified");
-					action = MessageAction.Change;
+					action = MessageAction.Modified;
 				}
             }
         
 
             switch (action)
 			{
-				case MessageAction.Add:
+				case MessageAction.Added:
 					IExchangeContact contact = user.Session.
 						CreateMessage<IExchangeContact>(FolderType.Contact);
 
@@ -1450,7 +1450,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					folder.UpdateMessageState(contact);
 					contact.Dispose();
 					return MessageProcessingResult.Success;
-				case MessageAction.Change:
+				case MessageAction.Modified:
 					IMessageId changedMessageId = this.GetMessageId(message.ExternalId);
 					if (changedMessageId == null)
 					{
@@ -1482,7 +1482,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 					folder.UpdateMessageState(changedContact);
 					changedContact.Dispose();
 					return MessageProcessingResult.Success;
-				case MessageAction.Delete:
+				case MessageAction.Removed:
 					IMessageId deletedMessageId = this.GetMessageId(message.ExternalId);
 					if (deletedMessageId == null)
 					{

@@ -176,12 +176,12 @@ namespace LorvoNo.Connector.Agents.Exchange
                 foreach (ExchangeId messageId in housekeeper.Scan(utcLastRun))
                 {
                     // The housekeeper's results are dispatched as Insert, not Delete.
-                    FireDispatchMessage(messageId, MessageAction.Insert);
+                    FireDispatchMessage(messageId, MessageAction.Added);
                 }
 
                 foreach (ExchangeId messageId in housekeeper.ScanRecurring(utcLastRun))
                 {
-                    FireDispatchMessage(messageId, MessageAction.Insert);
+                    FireDispatchMessage(messageId, MessageAction.Added);
                 }
             }
         }
@@ -362,7 +362,7 @@ namespace LorvoNo.Connector.Agents.Exchange
                 // other deletion is dispatched as Delete. The map entry is not removed here.
                 if (deletionMap.GetMessageState(new ExchangeId(messageId.ExtendedKey.Value)) == null)
                 {
-                    FireDispatchMessage(change.MessageId, MessageAction.Delete);
+                    FireDispatchMessage(change.MessageId, MessageAction.Removed);
                 }
                 else
                 {
@@ -379,13 +379,13 @@ namespace LorvoNo.Connector.Agents.Exchange
             switch (type)
             {
                 case ChangeSetType.Added:
-                    return MessageAction.Insert;
+                    return MessageAction.Added;
 
                 case ChangeSetType.Removed:
-                    return MessageAction.Delete;
+                    return MessageAction.Removed;
 
                 default:
-                    return MessageAction.Update;
+                    return MessageAction.Modified;
             }
         }
 

@@ -617,7 +617,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 			{
 				switch (workItem.Action)
 				{
-					case MessageAction.Create:
+					case MessageAction.Added:
 						break;
 				}
 			}
@@ -902,7 +902,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 
 			switch (action)
 			{
-				case MessageAction.Create:
+				case MessageAction.Added:
 					calendar.UpdateType = UpdateType.Create;
 					SonoTransaction wrapper = CalendarTransactionBuilder.CalendarItem(new SonoTransaction(), calendar);
 					WriteXml(message.Id.Value.Integer.ToString() + "." + DateTime.UtcNow.Ticks.ToString(), wrapper);
@@ -917,7 +917,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 					}
 					return MessageProcessingResult.Success;
 
-				case MessageAction.Update:
+				case MessageAction.Modified:
 					{
 						calendar.UpdateType = UpdateType.Update;
 						wrapper = CalendarTransactionBuilder.CalendarItem(new SonoTransaction(), calendar);
@@ -930,7 +930,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 						return MessageProcessingResult.Success;
 					}
 
-				case MessageAction.Delete:
+				case MessageAction.Removed:
 					{
 						calendar.UpdateType = UpdateType.Delete;
 						wrapper = CalendarTransactionBuilder.CalendarItem(new SonoTransaction(), calendar);
@@ -982,7 +982,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 
 			switch (action)
 			{
-				case MessageAction.Create:
+				case MessageAction.Added:
 					calendar.UpdateType = UpdateType.Create;
 					message.ExternalId.Value = new DataValue(typeof(IMessageId), new LotusNotesMessageId(calendar.DomId));
 					SonoTransaction wrapper = CalendarTransactionBuilder.CalendarItem(new SonoTransaction(), calendar);
@@ -996,7 +996,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 					}
 					return MessageProcessingResult.Success;
 
-				case MessageAction.Update:
+				case MessageAction.Modified:
 					{
 						calendar.UpdateType = UpdateType.Update;
 						wrapper = CalendarTransactionBuilder.CalendarItem(new SonoTransaction(), calendar);
@@ -1009,7 +1009,7 @@ namespace LorvoNo.Connector.Lotus.Notes
 						return MessageProcessingResult.Success;
 					}
 
-				case MessageAction.Delete:
+				case MessageAction.Removed:
 					{
 						calendar.UpdateType = UpdateType.Delete;
 						wrapper = CalendarTransactionBuilder.CalendarItem(new SonoTransaction(), calendar);
@@ -1080,13 +1080,13 @@ namespace LorvoNo.Connector.Lotus.Notes
 			switch (updateType)
 			{
 				case UpdateType.Create:
-					return MessageAction.Create;
+					return MessageAction.Added;
 				case UpdateType.Update:
-					return MessageAction.Update;
+					return MessageAction.Modified;
 				case UpdateType.Delete:
-					return MessageAction.Delete;
+					return MessageAction.Removed;
 				default:
-					return MessageAction.Create;
+					return MessageAction.Added;
 			}
 		}
 

@@ -64,9 +64,9 @@ namespace LorvoNo.Connector.Agents.Exchange.Tests
             var appointment = h.Message<IAppointmentMessage>("Subject", "Lunch", "Location", "Cafe", "Start", start, "End", start.AddHours(1));
             var task = h.Message<ITaskMessage>("Id", 42, "Subject", "Send offer", "Start", start, "End", start);
             var contact = h.Message<IContactMessage>("FirstName", "Eva", "LastName", "Lund");
-            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(appointment, MessageAction.Add));
-            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(task, MessageAction.Add));
-            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(contact, MessageAction.Add));
+            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(appointment, MessageAction.Added));
+            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(task, MessageAction.Added));
+            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(contact, MessageAction.Added));
 
             var stored = h.Items<Appointment>(WellKnownFolderName.Calendar).Single();
             Assert.Equal(new object[] { "Lunch", "Cafe", start.ToUniversalTime() }, new object[] { stored.Subject, stored.Location, stored.Start.ToUniversalTime() });
@@ -76,9 +76,9 @@ namespace LorvoNo.Connector.Agents.Exchange.Tests
             Assert.Null(h.Crm.Next(500));
 
             var moved = h.Message<IAppointmentMessage>("Subject", "Lunch moved", "ExternalId", appointment.ExternalId.Value, "Start", start.AddHours(2), "End", start.AddHours(3));
-            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(moved, MessageAction.Change));
-            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(h.Message<ITaskMessage>("ExternalId", task.ExternalId.Value), MessageAction.Delete));
-            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(h.Message<IContactMessage>("ExternalId", contact.ExternalId.Value), MessageAction.Delete));
+            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(moved, MessageAction.Modified));
+            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(h.Message<ITaskMessage>("ExternalId", task.ExternalId.Value), MessageAction.Removed));
+            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(h.Message<IContactMessage>("ExternalId", contact.ExternalId.Value), MessageAction.Removed));
 
             stored = h.Items<Appointment>(WellKnownFolderName.Calendar).Single();
             Assert.Equal("Lunch moved", stored.Subject);
@@ -100,9 +100,9 @@ namespace LorvoNo.Connector.Agents.Exchange.Tests
 
             var third = start.AddDays(2);
             var moved = h.Message<IAppointmentMessage>("Subject", "Standup (late)", "ExternalId", externalId, "RecurrenceOriginalDate", third, "Start", third.AddHours(3), "End", third.AddHours(4));
-            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(moved, MessageAction.Change));
+            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(moved, MessageAction.Modified));
             var dropped = h.Message<IAppointmentMessage>("ExternalId", externalId, "RecurrenceOriginalDate", start.AddDays(3));
-            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(dropped, MessageAction.Delete));
+            Assert.Equal(MessageProcessingResult.Success, h.Agent.PostMessage(dropped, MessageAction.Removed));
 
             series = Appointment.Bind(h.Mailbox(), series.Id, PropertySet.FirstClassProperties);
             var exception = Appointment.Bind(h.Mailbox(), series.ModifiedOccurrences.Single().ItemId, PropertySet.FirstClassProperties);
@@ -129,7 +129,7 @@ namespace LorvoNo.Connector.Agents.Exchange.Tests
 
             var past = DateTime.Now.Date.AddDays(-6);
             var old = h.Message<IAppointmentMessage>("Subject", "Old", "Start", past, "End", past.AddHours(1));
-            Assert.Equal(MessageProcessingResult.Skip, h.Agent.PostMessage(old, MessageAction.Add));
+            Assert.Equal(MessageProcessingResult.Skip, h.Agent.PostMessage(old, MessageAction.Added));
             Assert.Equal(2, h.Items<Appointment>(WellKnownFolderName.Calendar).Count);
         }
 

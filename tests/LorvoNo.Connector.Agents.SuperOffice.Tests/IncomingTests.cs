@@ -34,7 +34,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Tests
                 Assert.Equal(MessageProcessingResult.Skip, crm.Post<IAppointmentMessage>(MessageAction.Modified, crm.Incoming("a1", Start.AddHours(2), "Dinner")));
 
                 var id = crm.Scalar("SELECT appointment_id FROM @syncsoapp WHERE associate_id = ? AND external_id = ?", crm.UserId, "a1");
-                Assert.Equal(MessageProcessingResult.Success, crm.Post<IAppointmentMessage>(MessageAction.Deleted, crm.Incoming("a1", Start, "")));
+                Assert.Equal(MessageProcessingResult.Success, crm.Post<IAppointmentMessage>(MessageAction.Removed, crm.Incoming("a1", Start, "")));
                 Assert.Null(crm.Scalar("SELECT appointment_id FROM @appointment WHERE appointment_id = ?", id));
                 Assert.Null(crm.Scalar("SELECT appointment_id FROM @syncsoapp WHERE appointment_id = ?", id));
             }
@@ -53,7 +53,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Tests
                 const string Instances = "SELECT COUNT(*) FROM @syncsoapp s JOIN @appointment a ON a.appointment_id = s.appointment_id WHERE s.associate_id = ? AND s.external_id = ? AND s.recurring = 1 AND a.recurrence_rule_id <> 0";
                 Assert.Equal(8L, Convert.ToInt64(crm.Scalar(Instances, crm.UserId, "b1")));
 
-                Assert.Equal(MessageProcessingResult.Success, crm.Post<IAppointmentMessage>(MessageAction.Deleted, crm.Incoming("b1", Start, "")));
+                Assert.Equal(MessageProcessingResult.Success, crm.Post<IAppointmentMessage>(MessageAction.Removed, crm.Incoming("b1", Start, "")));
                 Assert.Equal(0L, Convert.ToInt64(crm.Scalar(Instances, crm.UserId, "b1")));
             }
         }
@@ -88,7 +88,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Tests
                 Assert.Equal(MessageProcessingResult.Success, crm.Post<ITaskMessage>(MessageAction.Modified, crm.Incoming("c1", Start.AddDays(1), "Call back")));
                 Assert.Equal("2 " + SuperOfficeTools.ToUnixTime(Start.Date.AddDays(1)), crm.Scalar(Task, crm.UserId, "c1"));
 
-                Assert.Equal(MessageProcessingResult.Success, crm.Post<ITaskMessage>(MessageAction.Deleted, crm.Incoming("c1", Start, "")));
+                Assert.Equal(MessageProcessingResult.Success, crm.Post<ITaskMessage>(MessageAction.Removed, crm.Incoming("c1", Start, "")));
                 Assert.Null(crm.Scalar(Task, crm.UserId, "c1"));
             }
         }
@@ -108,7 +108,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Tests
 
                 Assert.Equal(MessageProcessingResult.Error, crm.Post<IContactMessage>(MessageAction.Modified, contact()));
 
-                Assert.Equal(MessageProcessingResult.Success, crm.Post<IContactMessage>(MessageAction.Deleted, contact()));
+                Assert.Equal(MessageProcessingResult.Success, crm.Post<IContactMessage>(MessageAction.Removed, contact()));
                 Assert.Null(crm.Scalar(Link, crm.UserId, "d1"));
             }
         }

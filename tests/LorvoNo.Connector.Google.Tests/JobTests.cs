@@ -47,38 +47,38 @@ namespace LorvoNo.Connector.Google.Tests
             {
                 var calendar = new CalendarService(rig.Auth());
                 var appointment = new CrmContext().Set("Subject", "Lunch").Set("Location", "Cafe").Set("Start", Start).Set("End", Start.AddHours(1));
-                Assert.Equal(MessageProcessingResult.Success, rig.Post<IAppointmentMessage>(MessageAction.Add, appointment));
+                Assert.Equal(MessageProcessingResult.Success, rig.Post<IAppointmentMessage>(MessageAction.Added, appointment));
                 var written = calendar.Events.Get("primary", appointment.GoogleId).Fetch();
                 Assert.Equal(new[] { "Lunch", "Cafe" }, new[] { written.Summary, written.Location });
                 Assert.Equal(Start, DateTime.Parse(written.Start.DateTime));
-                Assert.Equal(MessageProcessingResult.Success, rig.Post<IAppointmentMessage>(MessageAction.Modify, new CrmContext(appointment.ExternalId).Set("Subject", "Dinner")));
+                Assert.Equal(MessageProcessingResult.Success, rig.Post<IAppointmentMessage>(MessageAction.Modified, new CrmContext(appointment.ExternalId).Set("Subject", "Dinner")));
                 written = calendar.Events.Get("primary", appointment.GoogleId).Fetch();
                 Assert.Equal(new[] { "Dinner", "Cafe" }, new[] { written.Summary, written.Location });
-                Assert.Equal(MessageProcessingResult.Success, rig.Post<IAppointmentMessage>(MessageAction.Delete, new CrmContext(appointment.ExternalId)));
+                Assert.Equal(MessageProcessingResult.Success, rig.Post<IAppointmentMessage>(MessageAction.Removed, new CrmContext(appointment.ExternalId)));
                 Assert.Equal("cancelled", calendar.Events.Get("primary", appointment.GoogleId).Fetch().Status);
 
                 var tasks = new TasksService(rig.Auth());
                 string list = tasks.Tasklists.List().Fetch().Items[0].Id;
                 var task = new CrmContext().Set("Subject", "Call Bob").Set("Start", Start);
-                Assert.Equal(MessageProcessingResult.Success, rig.Post<ITaskMessage>(MessageAction.Add, task));
+                Assert.Equal(MessageProcessingResult.Success, rig.Post<ITaskMessage>(MessageAction.Added, task));
                 GoogleTask writtenTask = tasks.Tasks.Get(list, task.GoogleId).Fetch();
                 Assert.Equal(new[] { "Call Bob", "needsAction" }, new[] { writtenTask.Title, writtenTask.Status });
                 Assert.Equal(Start.Date, DateTime.Parse(writtenTask.Due).ToUniversalTime().Date);
-                Assert.Equal(MessageProcessingResult.Success, rig.Post<ITaskMessage>(MessageAction.Modify, new CrmContext(task.ExternalId).Set("Subject", "Called Bob").Set("Start", Start).Set("Completed", true)));
+                Assert.Equal(MessageProcessingResult.Success, rig.Post<ITaskMessage>(MessageAction.Modified, new CrmContext(task.ExternalId).Set("Subject", "Called Bob").Set("Start", Start).Set("Completed", true)));
                 writtenTask = tasks.Tasks.Get(list, task.GoogleId).Fetch();
                 Assert.Equal(new[] { "Called Bob", "completed" }, new[] { writtenTask.Title, writtenTask.Status });
-                Assert.Equal(MessageProcessingResult.Success, rig.Post<ITaskMessage>(MessageAction.Delete, new CrmContext(task.ExternalId)));
+                Assert.Equal(MessageProcessingResult.Success, rig.Post<ITaskMessage>(MessageAction.Removed, new CrmContext(task.ExternalId)));
                 Assert.True(tasks.Tasks.Get(list, task.GoogleId).Fetch().Deleted);
 
                 var contacts = new ContactsRequest(rig.Contacts());
                 var contact = new CrmContext().Set("FirstName", "Ann").Set("LastName", "Lee").Set("Email1Address", "ann@example.com").Set("CompanyName", "Acme");
-                Assert.Equal(MessageProcessingResult.Success, rig.Post<IContactMessage>(MessageAction.Add, contact));
+                Assert.Equal(MessageProcessingResult.Success, rig.Post<IContactMessage>(MessageAction.Added, contact));
                 Contact writtenContact = contacts.Retrieve<Contact>(new Uri(contact.GoogleId));
                 Assert.Equal(new[] { "Ann", "Lee", "ann@example.com", "Acme" },
                     new[] { writtenContact.Name.GivenName, writtenContact.Name.FamilyName, writtenContact.PrimaryEmail.Address, writtenContact.Organizations[0].Name });
-                Assert.Equal(MessageProcessingResult.Success, rig.Post<IContactMessage>(MessageAction.Modify, new CrmContext(contact.ExternalId).Set("FirstName", "Ann").Set("LastName", "Smith")));
+                Assert.Equal(MessageProcessingResult.Success, rig.Post<IContactMessage>(MessageAction.Modified, new CrmContext(contact.ExternalId).Set("FirstName", "Ann").Set("LastName", "Smith")));
                 Assert.Equal("Smith", contacts.Retrieve<Contact>(new Uri(contact.GoogleId)).Name.FamilyName);
-                Assert.Equal(MessageProcessingResult.Success, rig.Post<IContactMessage>(MessageAction.Delete, new CrmContext(contact.ExternalId)));
+                Assert.Equal(MessageProcessingResult.Success, rig.Post<IContactMessage>(MessageAction.Removed, new CrmContext(contact.ExternalId)));
                 Assert.Throws<GDataRequestException>(() => contacts.Retrieve<Contact>(new Uri(contact.GoogleId)));
             }
         }
@@ -95,9 +95,9 @@ namespace LorvoNo.Connector.Google.Tests
                 var own = new CrmContext().Set("Subject", "Own").Set("Start", Start).Set("End", Start.AddHours(1));
                 var ownTask = new CrmContext().Set("Subject", "Own task").Set("Start", Start);
                 var ownContact = new CrmContext().Set("FirstName", "Ann").Set("LastName", "Lee");
-                rig.Post<IAppointmentMessage>(MessageAction.Add, own);
-                rig.Post<ITaskMessage>(MessageAction.Add, ownTask);
-                rig.Post<IContactMessage>(MessageAction.Add, ownContact);
+                rig.Post<IAppointmentMessage>(MessageAction.Added, own);
+                rig.Post<ITaskMessage>(MessageAction.Added, ownTask);
+                rig.Post<IContactMessage>(MessageAction.Added, ownContact);
 
                 var board = calendar.Events.Insert(new Event { Summary = "Board", Location = "Room 1", Start = new EventDateTime { DateTime = Utc(Start) }, End = new EventDateTime { DateTime = Utc(Start.AddHours(2)) } }, "primary").Fetch();
                 var report = tasks.Tasks.Insert(new GoogleTask { Title = "Report", Notes = "Q3", Due = Utc(Start.Date) }, list).Fetch();
@@ -141,11 +141,11 @@ namespace LorvoNo.Connector.Google.Tests
                 var tasks = new TasksService(rig.Auth());
                 string list = tasks.Tasklists.List().Fetch().Items[0].Id;
                 var done = new CrmContext().Set("Subject", "Done").Set("Completed", true);
-                Assert.Equal(MessageProcessingResult.Success, rig.Post<ITaskMessage>(MessageAction.Add, done));
+                Assert.Equal(MessageProcessingResult.Success, rig.Post<ITaskMessage>(MessageAction.Added, done));
                 Assert.Equal("completed", tasks.Tasks.Get(list, done.GoogleId).Fetch().Status);
 
                 var own = new CrmContext().Set("Subject", "Own task").Set("Start", Start);
-                rig.Post<ITaskMessage>(MessageAction.Add, own);
+                rig.Post<ITaskMessage>(MessageAction.Added, own);
                 System.Threading.Thread.Sleep(1100);
                 var edited = tasks.Tasks.Get(list, own.GoogleId).Fetch();
                 edited.Title = "Own task, edited on Google";
@@ -186,10 +186,10 @@ namespace LorvoNo.Connector.Google.Tests
                 // The stand-in refuses the access tokens issued so far, as Google does once it revokes them.
                 File.WriteAllText(Path.Combine(Rig.Store, rig.Account, "revoked"), DateTime.UtcNow.Ticks.ToString());
                 var appointment = new CrmContext().Set("Subject", "Lunch").Set("Start", Start).Set("End", Start.AddHours(1));
-                Assert.Equal(MessageProcessingResult.Error, rig.Post<IAppointmentMessage>(MessageAction.Add, appointment));
+                Assert.Equal(MessageProcessingResult.Error, rig.Post<IAppointmentMessage>(MessageAction.Added, appointment));
                 Assert.Null(appointment.ExternalId);
 
-                Assert.Equal(MessageProcessingResult.Success, rig.Post<IAppointmentMessage>(MessageAction.Add, appointment));
+                Assert.Equal(MessageProcessingResult.Success, rig.Post<IAppointmentMessage>(MessageAction.Added, appointment));
                 Assert.Equal("Lunch", new CalendarService(rig.Auth()).Events.Get("primary", appointment.GoogleId).Fetch().Summary);
             }
         }

@@ -33,9 +33,9 @@ namespace LorvoNo.Connector.Google.Tests
             using (var rig = new Rig())
             {
                 var stranger = new CrmContext().Set("SourceUser", (long)rig.User.Id + 1).Set("Subject", "Lunch").Set("Start", JobTests.Start).Set("End", JobTests.Start.AddHours(1));
-                Assert.Equal(MessageProcessingResult.Error, rig.Crm.Post(typeof(IAppointmentMessage), MessageAction.Add, stranger));
-                Assert.Equal(MessageProcessingResult.Skip, rig.Post<IAppointmentMessage>(MessageAction.Modify, new CrmContext().Set("Subject", "Lunch")));
-                Assert.Equal(MessageProcessingResult.Error, rig.Post<ITaskMessage>(MessageAction.Delete, new CrmContext()));
+                Assert.Equal(MessageProcessingResult.Error, rig.Crm.Post(typeof(IAppointmentMessage), MessageAction.Added, stranger));
+                Assert.Equal(MessageProcessingResult.Skip, rig.Post<IAppointmentMessage>(MessageAction.Modified, new CrmContext().Set("Subject", "Lunch")));
+                Assert.Equal(MessageProcessingResult.Error, rig.Post<ITaskMessage>(MessageAction.Removed, new CrmContext()));
                 Assert.Empty(new CalendarService(rig.Auth()).Events.List("primary").Fetch().Items);
             }
         }

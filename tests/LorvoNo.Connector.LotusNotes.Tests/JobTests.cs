@@ -27,7 +27,7 @@ namespace LorvoNo.Connector.Lotus.Notes.Tests
             int id = new Random().Next(1, 1000000000);
             var start = new DateTime(2026, 12, 15, 9, 0, 0, DateTimeKind.Local);
             domino.Link(id, "");
-            Assert.Equal(MessageProcessingResult.Success, domino.CrmSide.Post(new CrmMessage(typeof(IAppointmentMessage), id, domino.User, "Budget review", start), MessageAction.Create));
+            Assert.Equal(MessageProcessingResult.Success, domino.CrmSide.Post(new CrmMessage(typeof(IAppointmentMessage), id, domino.User, "Budget review", start), MessageAction.Added));
             var entry = domino.Calendar().Single(e => e.Title == "Budget review");
             Assert.Equal(CalendarType.Appointment, entry.CalendarType);
             Assert.Equal(start.AddHours(1), DateTime.Parse(entry.EndDateTime));
@@ -37,15 +37,15 @@ namespace LorvoNo.Connector.Lotus.Notes.Tests
             Domino.Until(() => unid == (string)Domino.Sql("SELECT external_id FROM crm7.syncsoapp WHERE associate_id = ? AND appointment_id = ?", domino.User.Id, id));
 
             var linked = new MessageId(unid, null);
-            Assert.Equal(MessageProcessingResult.Success, domino.CrmSide.Post(new CrmMessage(typeof(IAppointmentMessage), id, domino.User, "Budget review, moved", start.AddDays(1), linked), MessageAction.Update));
+            Assert.Equal(MessageProcessingResult.Success, domino.CrmSide.Post(new CrmMessage(typeof(IAppointmentMessage), id, domino.User, "Budget review, moved", start.AddDays(1), linked), MessageAction.Modified));
             entry = domino.Calendar().Single(e => e.DomId == entry.DomId);
             Assert.Equal("Budget review, moved", entry.Title);
             Assert.Equal(start.AddDays(1), DateTime.Parse(entry.StartDateTime));
 
-            Assert.Equal(MessageProcessingResult.Success, domino.CrmSide.Post(new CrmMessage(typeof(IAppointmentMessage), id, domino.User, "Budget review, moved", start.AddDays(1), linked), MessageAction.Delete));
+            Assert.Equal(MessageProcessingResult.Success, domino.CrmSide.Post(new CrmMessage(typeof(IAppointmentMessage), id, domino.User, "Budget review, moved", start.AddDays(1), linked), MessageAction.Removed));
             Assert.DoesNotContain(domino.Calendar(), e => e.DomId == entry.DomId);
 
-            Assert.Equal(MessageProcessingResult.Success, domino.CrmSide.Post(new CrmMessage(typeof(ITaskMessage), id, domino.User, "Call the bank", start), MessageAction.Create));
+            Assert.Equal(MessageProcessingResult.Success, domino.CrmSide.Post(new CrmMessage(typeof(ITaskMessage), id, domino.User, "Call the bank", start), MessageAction.Added));
             Assert.Equal(CalendarType.Task, domino.Calendar().Single(e => e.Title == "Call the bank").CalendarType);
         }
 
@@ -53,9 +53,9 @@ namespace LorvoNo.Connector.Lotus.Notes.Tests
         public void ADominoChangePushedToTheConnectorReachesTheCrmSideAndABadRequestGetsAFailure()
         {
             var unid = domino.Run("change", "--user", Domino.Anna, "--title", "Dentist", "--start", "2026-12-16T09:00", "--end", "2026-12-16T10:00");
-            Assert.Equal(MessageAction.Create + " appointment Dentist", domino.CrmSide.Next());
+            Assert.Equal(MessageAction.Added + " appointment Dentist", domino.CrmSide.Next());
             domino.Run("change", "--user", Domino.Anna, "--id", unid, "--delete");
-            Assert.Equal(MessageAction.Delete + " appointment Dentist", domino.CrmSide.Next());
+            Assert.Equal(MessageAction.Removed + " appointment Dentist", domino.CrmSide.Next());
 
             // A body that is no transaction, and a change of someone not registered, are answered with a failure.
             foreach (var body in new[] { "Data=bm8gdHJhbnNhY3Rpb24=", Data(CalendarTransactionBuilder.CalendarItem(new SonoTransaction(), new SonoCalendar { DominoUserName = "CN=Nobody/O=Acme", Title = "x", UpdateType = UpdateType.Create })) })

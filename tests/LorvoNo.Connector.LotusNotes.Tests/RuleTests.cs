@@ -27,13 +27,13 @@ namespace LorvoNo.Connector.Lotus.Notes.Tests
         public void AnUnlinkedDominoUpdateArrivesAsACreate()
         {
             var unid = domino.Run("change", "--user", Domino.Anna, "--title", "Review", "--start", "2026-12-17T09:00", "--end", "2026-12-17T10:00");
-            Assert.Equal(MessageAction.Create + " appointment Review", domino.CrmSide.Next());
+            Assert.Equal(MessageAction.Added + " appointment Review", domino.CrmSide.Next());
             domino.Run("change", "--user", Domino.Anna, "--id", unid, "--title", "Review at ten");
-            Assert.Equal(MessageAction.Create + " appointment Review at ten", domino.CrmSide.Next());
+            Assert.Equal(MessageAction.Added + " appointment Review at ten", domino.CrmSide.Next());
 
             domino.Link(new Random().Next(1, 1000000000), unid.ToLowerInvariant());
             domino.Run("change", "--user", Domino.Anna, "--id", unid, "--title", "Review at eleven");
-            Assert.Equal(MessageAction.Update + " appointment Review at eleven", domino.CrmSide.Next());
+            Assert.Equal(MessageAction.Modified + " appointment Review at eleven", domino.CrmSide.Next());
         }
 
         /// <summary>The same Domino entry sent twice unchanged hashes the same, so the CRM side does not take it for a change.</summary>
@@ -41,10 +41,10 @@ namespace LorvoNo.Connector.Lotus.Notes.Tests
         public void AnUnchangedDominoEntryHashesTheSame()
         {
             var unid = domino.Run("change", "--user", Domino.Anna, "--title", "Audit", "--start", "2026-12-18T09:00", "--end", "2026-12-18T10:00");
-            Assert.Equal(MessageAction.Create + " appointment Audit", domino.CrmSide.Next());
+            Assert.Equal(MessageAction.Added + " appointment Audit", domino.CrmSide.Next());
             var first = domino.CrmSide.LastHash;
             domino.Run("change", "--user", Domino.Anna, "--id", unid, "--title", "Audit");
-            Assert.Equal(MessageAction.Create + " appointment Audit", domino.CrmSide.Next());
+            Assert.Equal(MessageAction.Added + " appointment Audit", domino.CrmSide.Next());
             Assert.Equal(first, domino.CrmSide.LastHash);
         }
 
@@ -93,12 +93,12 @@ namespace LorvoNo.Connector.Lotus.Notes.Tests
                 agent.RegisterUser(domino.User);
                 if (round == 0)
                 {
-                    engine.PostMessageWorkItem(new LotusNotesMessageWorkItem(agent, domino.User, LotusNotesMessageType.Task, domino.User.Id, Domino.Anna, "<SONO/>", MessageAction.Update, false));
+                    engine.PostMessageWorkItem(new LotusNotesMessageWorkItem(agent, domino.User, LotusNotesMessageType.Task, domino.User.Id, Domino.Anna, "<SONO/>", MessageAction.Modified, false));
                     continue;
                 }
                 engine.Queue.RestoreQueue();
                 var item = (LotusNotesMessageWorkItem)engine.Queue.GetQueuedItems(agent).Single();
-                Assert.Equal(new object[] { "<SONO/>", Domino.Anna, domino.User, MessageAction.Update, typeof(ITaskMessage) }, new object[] { item.Id, item.UserIdFull, item.Config, item.Action, item.MessageType });
+                Assert.Equal(new object[] { "<SONO/>", Domino.Anna, domino.User, MessageAction.Modified, typeof(ITaskMessage) }, new object[] { item.Id, item.UserIdFull, item.Config, item.Action, item.MessageType });
             }
             File.Delete(file);
         }

@@ -126,7 +126,7 @@ namespace LorvoNo.Connector.Tests
             var restored = engine.Queue.GetQueuedItems(source).Cast<TestWorkItem>().ToList();
             Assert.Equal(new[] { "One", "Two" }, restored.Select(item => item.Subject));
             Assert.All(restored, item => Assert.Same(source, item.Source));
-            Assert.All(restored, item => Assert.Equal(MessageAction.Update, item.Action));
+            Assert.All(restored, item => Assert.Equal(MessageAction.Modified, item.Action));
 
             engine.Initialize();
             engine.Start();

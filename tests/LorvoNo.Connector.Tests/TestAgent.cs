@@ -61,7 +61,7 @@ namespace LorvoNo.Connector.Tests
 
         public TestWorkItem Post(string subject)
         {
-            var item = new TestWorkItem(this, MessageAction.Update, subject);
+            var item = new TestWorkItem(this, MessageAction.Modified, subject);
             Engine.PostMessageWorkItem(item);
             return item;
         }

@@ -196,12 +196,12 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
                     return MessageAction.Added;
 
                 case EventType.Deleted:
-                    return MessageAction.Deleted;
+                    return MessageAction.Removed;
 
                 // Any unknown event type is reported as an update.
                 case EventType.Updated:
                 default:
-                    return MessageAction.Updated;
+                    return MessageAction.Modified;
             }
         }
     }

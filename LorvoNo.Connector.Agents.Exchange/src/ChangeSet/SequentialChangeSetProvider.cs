@@ -109,7 +109,7 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
 
 				if (config.Remove(keyID.Id))
 				{
-					mutation.Action = MessageAction.Updated;
+					mutation.Action = MessageAction.Modified;
 				}
 				else
 				{
@@ -140,7 +140,7 @@ namespace LorvoNo.Connector.Agents.Exchange.ChangeSet
 					SequentialChangeSetMutation mutation = new SequentialChangeSetMutation();
 
 					mutation.MessageId = msgId;
-					mutation.Action = MessageAction.Deleted;
+					mutation.Action = MessageAction.Removed;
 
 					items.Add(mutation);
 				}

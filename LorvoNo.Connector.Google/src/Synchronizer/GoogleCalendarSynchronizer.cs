@@ -125,7 +125,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
 					Log(Logger.Level.Debug, "SynchronizeHouseKeeping", "New message: " + entry.Id + " start: " + entry.Start.DateTime + " end: " + entry.End.DateTime + " updated: " + entry.Updated + " is deleted: " + entry.Status);
 
                     Synchronizer.Agent.EnqueueAppointmentItem(Synchronizer.User, _calendarId, entry.Id,
-                    isDeleted ? MessageAction.Delete : MessageAction.Update);
+                    isDeleted ? MessageAction.Removed : MessageAction.Modified);
                 }
             }
 
@@ -213,7 +213,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                     if (!ignoreMessage)
                     {
                         Synchronizer.Agent.EnqueueAppointmentItem(Synchronizer.User, _calendarId, entry.Id,
-                        isDeleted ? MessageAction.Delete : MessageAction.Update);
+                        isDeleted ? MessageAction.Removed : MessageAction.Modified);
                     }
                     
 					// The high-water mark also advances for ignored entries, so our own writes are
@@ -434,7 +434,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
 
             switch (action)
             {
-                case MessageAction.Insert:
+                case MessageAction.Added:
                     {
                         try
                         {
@@ -462,7 +462,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             return MessageProcessingResult.Error;
                         }
                     }
-                case MessageAction.Update:
+                case MessageAction.Modified:
                     {
                         try
                         {
@@ -507,7 +507,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                             return MessageProcessingResult.Error;
                         }
                     }
-                case MessageAction.Delete:
+                case MessageAction.Removed:
                     {
                         if (string.IsNullOrEmpty(messageId))
                         {

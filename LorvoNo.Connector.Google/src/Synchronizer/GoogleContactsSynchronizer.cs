@@ -161,7 +161,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                     // Since isDeleted is true here, the action passed is always Delete.
                     if (!ignoreUpdate && isDeleted) // only process deletes, creates/updates is handled in local changes
                     {
-                        Synchronizer.Agent.EnqueueContactItem(Synchronizer.User, entry.Id, isDeleted ? MessageAction.Delete : MessageAction.Add);
+                        Synchronizer.Agent.EnqueueContactItem(Synchronizer.User, entry.Id, isDeleted ? MessageAction.Removed : MessageAction.Added);
                     }
 
                     // The stored mark is compared and saved in UTC, so each timestamp is converted
@@ -655,7 +655,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
             {
                 #region Add
 
-                case MessageAction.Add:
+                case MessageAction.Added:
                 {
                     try
                     {
@@ -705,7 +705,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
 
                 #region Modified
 
-                case MessageAction.Modify:
+                case MessageAction.Modified:
                 {
                     try
                     {
@@ -768,7 +768,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                 #endregion
 
                 #region Deleted
-                case MessageAction.Delete:
+                case MessageAction.Removed:
                     {
                         // A delete with no external id is Denied, which is different from the
                         // Ignored result for modify.

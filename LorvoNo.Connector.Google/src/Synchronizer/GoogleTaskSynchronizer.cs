@@ -85,7 +85,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                         task.Id + " due: " + task.Due + " updated: " + task.Updated + " is deleted: " + isDeleted);
 
                     // Insert new task item
-                    Synchronizer.Agent.EnqueueTaskItem(Synchronizer.User, _taskGroupId, task.Id, isDeleted ? MessageAction.Delete : MessageAction.Modify);
+                    Synchronizer.Agent.EnqueueTaskItem(Synchronizer.User, _taskGroupId, task.Id, isDeleted ? MessageAction.Removed : MessageAction.Modified);
                 }
             }
 
@@ -159,7 +159,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
                     if(!isIgnored)
                     {
                         // Insert new task item
-                        Synchronizer.Agent.EnqueueTaskItem(Synchronizer.User, _taskGroupId, task.Id, isDeleted ? MessageAction.Delete : MessageAction.Modify);
+                        Synchronizer.Agent.EnqueueTaskItem(Synchronizer.User, _taskGroupId, task.Id, isDeleted ? MessageAction.Removed : MessageAction.Modified);
                     }
 
                     // The watermark advances to the newest Updated value seen, including ignored
@@ -267,7 +267,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
 
             switch (action)
             {
-                case MessageAction.Add:
+                case MessageAction.Added:
                     {
                         try
                         {
@@ -290,7 +290,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
 
                         return MessageProcessingResult.Success;
                     }
-                case MessageAction.Modify:
+                case MessageAction.Modified:
                     {
                         try
                         {
@@ -332,7 +332,7 @@ namespace LorvoNo.Connector.Google.Synchronizer
 
                         return MessageProcessingResult.Success;
                     }
-                case MessageAction.Delete:
+                case MessageAction.Removed:
                     {
                         if(string.IsNullOrEmpty(messageId))
                         {

@@ -35,7 +35,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 		{
 			// A Remove already listed for this user means the deletion is handled, so no second
 			// Remove item is added.
-			SuperOfficeWorkItem item = FindWorkItem(MessageAction.Remove, mutation.RecordId, state.UserId);
+			SuperOfficeWorkItem item = FindWorkItem(MessageAction.Removed, mutation.RecordId, state.UserId);
 			if (item == null)
 			{
 				Log("Deleted", "Dispatching deleted mutation [user: " + state.UserId + ", id: " + mutation.RecordId + ", ttl_id: " + mutation.TrackerId + "]");
@@ -101,11 +101,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 						Log("GlobalMutation", "Move: Removing appointment by source user");
 						// The -1 makes this match a Remove for the appointment under any user, not
 						// only the source user.
-						SuperOfficeWorkItem item = FindWorkItem(MessageAction.Remove, mutation.RecordId, -1);
+						SuperOfficeWorkItem item = FindWorkItem(MessageAction.Removed, mutation.RecordId, -1);
 
 						if (item == null)
 						{
-							if (!FindQueuedItem(MessageAction.Remove, mutation.RecordId, null))
+							if (!FindQueuedItem(MessageAction.Removed, mutation.RecordId, null))
 							{
 								// Soft delete is set only when a destination user exists, so the
 								// source user's sync state is then kept after the Remove succeeds.
@@ -136,8 +136,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 					Log("GlobalMutation", "Move: Adding appointment by destination user");
 					// Pending Add items for this appointment are dropped for every user before the
 					// new Add, so that only one Add remains.
-					RemoveDuplicatedAction(MessageAction.Add, mutation.RecordId, dest);
-					DispatchAppointment(dest, mutation, MessageAction.Add);
+					RemoveDuplicatedAction(MessageAction.Added, mutation.RecordId, dest);
+					DispatchAppointment(dest, mutation, MessageAction.Added);
 				}
 			}
 			else if (mutation.Type == MutationType.Deleted)
@@ -149,7 +149,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 				// If the appointment is deleted, there is no need to dispatch an removed appoitment
 				// message.
 
-				SuperOfficeWorkItem item = FindWorkItem(MessageAction.Remove, mutation.RecordId, mutation.SourceAssociateId);
+				SuperOfficeWorkItem item = FindWorkItem(MessageAction.Removed, mutation.RecordId, mutation.SourceAssociateId);
 				// A Remove already listed for the source associate means this deletion was picked
 				// up elsewhere, so none is added here.
 				if (item == null)
@@ -256,14 +256,14 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 
 		protected override void DispatchAddedMutation(Mutation mutation, UserState state)
 		{
-			SuperOfficeWorkItem item = FindWorkItem(MessageAction.Add, mutation.RecordId, state.UserId);
+			SuperOfficeWorkItem item = FindWorkItem(MessageAction.Added, mutation.RecordId, state.UserId);
 			
 			// The Add is skipped when one is already listed or still waiting in the queue for this
 			// user.
-			if (item == null && !FindQueuedItem(MessageAction.Add, mutation.RecordId, state))
+			if (item == null && !FindQueuedItem(MessageAction.Added, mutation.RecordId, state))
 			{
 				Log("Added", "Dispatching added mutation [user: " + state.UserId + ", id: " + mutation.RecordId + ", ttl_id: " + mutation.TrackerId + "]");
-				DispatchAppointment(state, mutation, MessageAction.Add);
+				DispatchAppointment(state, mutation, MessageAction.Added);
 			}
 		}
 
@@ -316,7 +316,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 
 					// The change is dropped only when an Add is listed locally but not yet in the
 					// queue, since that Add will read the current record anyway.
-					if (FindWorkItem(MessageAction.Add, mutation.RecordId, state.UserId) != null && !FindQueuedItem(MessageAction.Add, mutation.RecordId, state))
+					if (FindWorkItem(MessageAction.Added, mutation.RecordId, state.UserId) != null && !FindQueuedItem(MessageAction.Added, mutation.RecordId, state))
 					{
 						Log("Changed", "Ignoring change, appointment is scheduled to be added");
 						return;
@@ -331,7 +331,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 					}
 
 					// appointment with syncstate: valid type and still executing
-					DispatchAppointment(state, mutation, MessageAction.Change);
+					DispatchAppointment(state, mutation, MessageAction.Modified);
 				}
 				else
 				{
@@ -359,7 +359,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 							Log("Changed", " - Appointment is booking/child appointment and appointment state is not available, propable a move from todo -> appointment item, changed action: Modified => Added");
 
 							// CONVERT TO ADD ACTION
-							DispatchAppointment(state, mutation, MessageAction.Add);
+							DispatchAppointment(state, mutation, MessageAction.Added);
 						}
 						else
 						{
@@ -372,7 +372,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 							}
 							else
 							{
-								DispatchAppointment(state, mutation, MessageAction.Add);
+								DispatchAppointment(state, mutation, MessageAction.Added);
 								Log("Changed", " - Appointment state not available (task synchronization is not enabled), changed action: Modified => Added (executed)");
 							}
 						}
@@ -438,7 +438,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 		/// </summary>
 		private void DispatchRemovedAppointment(UserState user, Mutation mutation, bool softDelete)
 		{
-			SuperOfficeWorkItem workItem = new SuperOfficeWorkItem(agent, SuperOfficeWorkItem.SourceTypes.Appointment, MessageAction.Remove, user, mutation.RecordId, mutation.ExternalId);
+			SuperOfficeWorkItem workItem = new SuperOfficeWorkItem(agent, SuperOfficeWorkItem.SourceTypes.Appointment, MessageAction.Removed, user, mutation.RecordId, mutation.ExternalId);
 			workItem.SoftDelete = softDelete;
 
 			agent.WorkItems.Add(workItem);
@@ -455,7 +455,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 		/// </summary>
 		private bool IsAppointmentStillValid(SuperOfficeWorkItem item)
 		{
-			if (item.Action == MessageAction.Remove)
+			if (item.Action == MessageAction.Removed)
 			{
 				return (true);
 			}
@@ -472,7 +472,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 			{
 				Log("Appointment is no longer valid, moved from user: " + item.UserState.UserId + " to user: " + appointment.AssociateId);
 
-				if (item.Action == MessageAction.Add)
+				if (item.Action == MessageAction.Added)
 				{
 					// Generate artificial move mutation when this item is an Add item.
 					// The move can have been generated between, appointment added and processing the item.
@@ -527,7 +527,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 			}
 
 			// Check if the appointment is synced
-			if (item.Action == MessageAction.Add)
+			if (item.Action == MessageAction.Added)
 			{
 				int type = appointment.Type.GetValueOrDefault();
 				int status = appointment.Status.GetValueOrDefault();
@@ -560,7 +560,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 					}
 				}
 			}
-			else if (item.Action == MessageAction.Change)
+			else if (item.Action == MessageAction.Modified)
 			{
 				Syncsoapp syncsoapp = agent.Provider.Catalog.Syncsoapp.SelectAppointmentGlobalOne(item.UserState.ServerId, item.UserState.ServerId, item.AppointmentId);
 				if (syncsoapp != null)
@@ -630,7 +630,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 			// Any result other than OK leaves the sync state untouched.
 			if (result == MessageProcessingResult.Success)
 			{
-				if (item.Action == MessageAction.Remove)
+				if (item.Action == MessageAction.Removed)
 				{
 					// A soft delete keeps the sync state; the moved appointment is then added for
 					// the destination user.
@@ -650,7 +650,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 
 		public override IMessage OpenWorkItemMessage(SuperOfficeWorkItem item)
 		{
-			if (item.Action == MessageAction.Remove)
+			if (item.Action == MessageAction.Removed)
 			{
 				return (OpenRemovedAppointmentItem(item));
 			}

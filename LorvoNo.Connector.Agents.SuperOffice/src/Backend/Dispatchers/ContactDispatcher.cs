@@ -42,7 +42,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 			// Mutations without a positive tracker id, such as generated ones, are not dispatched.
 			if (mutation.TrackerId > 0)
 			{				
-				DispatchContact(state, mutation, MessageAction.Add);
+				DispatchContact(state, mutation, MessageAction.Added);
 			}
 		}
 
@@ -52,7 +52,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 
 			if (mutation.TrackerId > 0)
 			{
-				DispatchContact(state, mutation, MessageAction.Change);
+				DispatchContact(state, mutation, MessageAction.Modified);
 			}
 
 			// Runs even when the tracker id is not positive, so associated mutations are generated
@@ -89,7 +89,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 
 		public override bool IsWorkItemStillValid(SuperOfficeWorkItem item)
 		{
-			if (item.Action == MessageAction.Add)
+			if (item.Action == MessageAction.Added)
 			{
 				//
 				// Some tests have shown that appointments/contact/notes files can be moved async to the sending sales agent

@@ -119,7 +119,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
 
             if (mutation.TrackerId > 0)
             {
-                DispatchContact(state, mutation, MessageAction.Changed);
+                DispatchContact(state, mutation, MessageAction.Modified);
             }
 
             // Runs even when no contact item was queued, so linked appointments and tasks are

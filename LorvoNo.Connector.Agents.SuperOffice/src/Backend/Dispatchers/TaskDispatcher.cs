@@ -139,7 +139,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Dispatchers
                         CheckBuggedUpdateGroupAppointments(appointment.AppointmentId, mutation.TrackerId, state);
                     }
 
-                    DispatchTask(state, mutation, MessageAction.Changed);
+                    DispatchTask(state, mutation, MessageAction.Modified);
                 }
                 else
                 {

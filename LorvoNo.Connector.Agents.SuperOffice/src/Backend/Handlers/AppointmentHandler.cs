@@ -62,7 +62,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             IDataValue start = null;
             IDataValue end = null;
 
-            if (action != MessageAction.Deleted)
+            if (action != MessageAction.Removed)
             {
                 // An identical hash means the calendar sends nothing new, so the change is
                 // skipped; if either hash is missing, processing continues.
@@ -93,7 +93,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 {
                     // previously recurring - delete recurring entries.
                     Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "AppointmentMessage", "Appointment was recurring, deleting recurring appointments.");
-                    processor.RedirectMessageAsRecurringAppointment(message, MessageAction.Deleted);
+                    processor.RedirectMessageAsRecurringAppointment(message, MessageAction.Removed);
                 }
 
                 // modified cannot be processed at this point, update entries are only written if syncstate set.
@@ -195,7 +195,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     }
 
                     break;
-                case MessageAction.Deleted:
+                case MessageAction.Removed:
                     if (syncState != null)
                     {
                         if (user.Config.ExternalSettings.SoftDelete)

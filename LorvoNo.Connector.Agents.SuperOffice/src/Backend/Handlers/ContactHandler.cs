@@ -39,7 +39,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 default:
                     break;
 
-                case MessageAction.Insert:
+                case MessageAction.Added:
                     // The ids default to 0 when the message does not carry the field.
                     int syncContactId = 0, syncPersonId = 0;
 
@@ -99,7 +99,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     // found.
                     return MessageProcessingResult.Success;
 
-                case MessageAction.Delete:
+                case MessageAction.Removed:
 
                     var externalId = message.Id.Value.GetDirect<IMessageId>();
                     if (externalId == null || externalId.ExtendedKey == null)

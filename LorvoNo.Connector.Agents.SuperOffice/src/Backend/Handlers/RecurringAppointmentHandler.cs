@@ -37,7 +37,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 return MessageProcessingResult.Error;
             }
 
-            if (action == MessageAction.Delete)
+            if (action == MessageAction.Removed)
             {
                 // Deletes are handled before the origin check below, so SkipMessageBase never
                 // filters them.
@@ -89,7 +89,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                 // if a normal appointment already exists for the external id, it must have been converted to recurring
                 Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "AppointmentRecurringMessage", "Appointment has been moved from normal appointment to recurring appointment, deleting normal appointment");
                 // delete normal appointment
-                processor.RedirectMessageAsNormalAppointment(message, MessageAction.Delete);
+                processor.RedirectMessageAsNormalAppointment(message, MessageAction.Removed);
             }
 
             // fetch existing sync bookmarks

@@ -37,7 +37,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             }
 
 
-            if (action == MessageAction.Delete)
+            if (action == MessageAction.Removed)
             {
                 return DeleteTasks(message, user);
             }
@@ -69,7 +69,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             if (stateTask != null)
             {
                 Logger.Log(Logger.Level.Info, "SuperOfficeAgent", "TaskRecurringMessage", "Task has been moved from normal Task to recurring Task, deleting normal Task");
-                processor.RedirectMessageAsNormalTask(message, MessageAction.Delete);
+                processor.RedirectMessageAsNormalTask(message, MessageAction.Removed);
             }
 
             SortedDictionary<int, SyncsotaskBookmark>  mapSync = new SortedDictionary<int,SyncsotaskBookmark>();

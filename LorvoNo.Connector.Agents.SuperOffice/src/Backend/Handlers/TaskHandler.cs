@@ -89,7 +89,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 
             // For removals no dates are read, so startDate and endDate stay at their default
             // value.
-            if (action != MessageAction.Remove)
+            if (action != MessageAction.Removed)
             {
 
                 // reject tasks updated back by superoffice synchronization..
@@ -139,11 +139,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
 
                 // An update for an item with no sync record is turned into an add, so it gets
                 // created instead of dropped.
-                if (action == MessageAction.Update && syncIds == null)
+                if (action == MessageAction.Modified && syncIds == null)
                 {
                     Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", "TaskMessage",
                          "Modified task is unknown in synchronizer, changing action Modified => Added");
-                    action = MessageAction.Add;
+                    action = MessageAction.Added;
                 }
 
             }
@@ -278,7 +278,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             {
 
                 //--------------------------------------------------Add-------------------------------
-                case MessageAction.Add:
+                case MessageAction.Added:
 
                     // An add needs both dates and no existing record. A repeated add for a known
                     // item is logged and skipped.
@@ -306,7 +306,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     break;
 
                 //--------------------------------------------------Update-------------------------------
-                case MessageAction.Update:
+                case MessageAction.Modified:
 
                     // An update missing a date does nothing but still ends in Success.
                     if (syncIds != null && dtmStart != null && dtmEnd != null)
@@ -324,7 +324,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
                     break;
 
                 //--------------------------------------------------Remove-------------------------------
-                case MessageAction.Remove:
+                case MessageAction.Removed:
 
                     if (syncIds != null)
                     {
