@@ -103,7 +103,7 @@ namespace LorvoNo.Connector.Google
         public void Synchronize()
         {
             // Do not synchronize if there's work to take care of
-            int inbound = engine.Queue.QueueCountForAgentAndQueue(this, new MessageStatus[] { MessageStatus.Inbound, MessageStatus.RetryInbound });
+            int inbound = engine.Queue.QueueCountForAgentAndQueue(this, new MessageStatus[] { MessageStatus.Queued, MessageStatus.Retry });
             synchronizedUsers = false;
 
             if (inbound > 0)
