@@ -111,7 +111,7 @@ namespace LorvoNo.Connector.Agents.Exchange
         /// </summary>
         private void AddFolderSync(FolderType folderType)
         {
-            bool synchronizationDirectionAllowed = userConfig.SynchronizationDirectionSettings.SynchronizationDirection == SynchronizationDirection.Bidirectional;
+            bool synchronizationDirectionAllowed = userConfig.SynchronizationDirectionSettings.SynchronizationDirection == SynchronizationDirection.BothWays;
             if (!synchronizationDirectionAllowed)
             {
                 this.LogDebug("AddFolderSync", "Tracking disabled for user: " + this.Config.ToString() + " on folder: " + folderType.ToString());

@@ -258,7 +258,7 @@ namespace LorvoNo.Connector.Google
         {
             this.systemWideUserConfig = config;
 
-            trackingEnabled = config.SynchronizationDirectionSettings.SynchronizationDirection == LorvoNo.Synchronizer.Administrator.Configuration.Entities.SynchronizationDirection.Incoming;
+            trackingEnabled = config.SynchronizationDirectionSettings.SynchronizationDirection == LorvoNo.Synchronizer.Administrator.Configuration.Entities.SynchronizationDirection.BothWays;
         }
 
         public void EnqueueAppointmentItem(UserConfig user, string calendarId, string messageId, LorvoNo.Connector.MessageAction action)

@@ -88,7 +88,7 @@ namespace LorvoNo.Synchronizer.Tests
             config.TechnicalEwsSettings.ServerCount = 2;
             config.TechnicalEwsSettings.GetSettingsForIndex(1).Url = "https://127.0.0.1/EWS/Exchange.asmx";
             config.TechnicalEwsSettings.GetSettingsForIndex(1).Password = "pässword";
-            config.SynchronizationDirectionSettings.SynchronizationDirection = SynchronizationDirection.Both;
+            config.SynchronizationDirectionSettings.SynchronizationDirection = SynchronizationDirection.BothWays;
             config.OptionsSettings.ShowAndSaveDebugInfo = true;
             config.ExternalSettings.SoftDelete = true;
             config.FollowUpSettings.DaysInFuture = 90;

@@ -47,7 +47,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
         /// </summary>
         protected bool SkipMessageBase(IAppointmentMessage message, UserState user)
         {
-            if (user.Config.SynchronizationDirectionSettings.SynchronizationDirection == SynchronizationDirection.Inactive)
+            if (user.Config.SynchronizationDirectionSettings.SynchronizationDirection == SynchronizationDirection.SixToExternal)
             {
                 Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name, " - Skipping message because of synchronisation direction, on user request");
                 return true;

@@ -47,7 +47,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.Backend.Handlers
             }
 
             // User settings are checked before any lookup, so skipped users cause no store access.
-            if (destinationUser.Config.SynchronizationDirectionSettings.SynchronizationDirection == SynchronizationDirection.Inactive)
+            if (destinationUser.Config.SynchronizationDirectionSettings.SynchronizationDirection == SynchronizationDirection.SixToExternal)
             {
                 Logger.Log(Logger.Level.Debug, "SuperOfficeAgent", GetType().Name,
                     " - Skipping message because of synchronisation direction, on user request");

@@ -17,7 +17,7 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Controls.Configuration
         /// </summary>
         protected void SetSettings(SynchronizationDirectionSettings settings)
         {
-            if (settings.SynchronizationDirection == SynchronizationDirection.Both)
+            if (settings.SynchronizationDirection == SynchronizationDirection.BothWays)
             {
                 this.radioBothWays.Checked = true;
                 return;
@@ -33,10 +33,10 @@ namespace LorvoNo.Synchronizer.Administrator.Presentation.Controls.Configuration
         {
             if (this.radioBothWays.Checked)
             {
-                settings.SynchronizationDirection = SynchronizationDirection.Both;
+                settings.SynchronizationDirection = SynchronizationDirection.BothWays;
                 return;
             }
-            settings.SynchronizationDirection = SynchronizationDirection.SuperOfficeCRMToExternal;
+            settings.SynchronizationDirection = SynchronizationDirection.SixToExternal;
         }
 
         public override void SetUserConfiguration(UserConfig config)

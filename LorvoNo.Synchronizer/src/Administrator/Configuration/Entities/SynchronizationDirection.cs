@@ -15,14 +15,6 @@ namespace LorvoNo.Synchronizer.Administrator.Configuration.Entities
 		[Description( "Synchronize from Superoffice to external system" )]
 		SixToExternal,
 		[Description( "Synchronize in both directions" )]
-		BothWays,
-
-		// The same two values under the names the Administrator and the agents use: from SuperOffice only (nothing comes
-		// in from the external system), or both ways (the external system is tracked and its changes come in).
-		SuperOfficeCRMToExternal = SixToExternal,
-		Inactive = SixToExternal,
-		Both = BothWays,
-		Bidirectional = BothWays,
-		Incoming = BothWays
+		BothWays
 	}
 }
