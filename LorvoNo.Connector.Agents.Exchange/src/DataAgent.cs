@@ -269,7 +269,7 @@ namespace LorvoNo.Connector.Agents.Exchange
 		{
 			switch (state)
 			{
-				case EngineThreadState.Stopped:
+				case EngineThreadState.Stopping:
 					break;
 			}
 		}

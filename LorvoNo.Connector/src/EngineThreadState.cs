@@ -2,12 +2,11 @@ namespace LorvoNo.Connector
 {
 	/// <summary>
 	/// Lifecycle phase reported for an engine's worker thread. Stopping is reported once the
-	/// worker has left its loop, so Stopped names the same state.
+	/// worker has left its loop.
 	/// </summary>
 	public enum EngineThreadState
 	{
 		Starting,
-		Stopping,
-		Stopped = Stopping
+		Stopping
 	}
 }
