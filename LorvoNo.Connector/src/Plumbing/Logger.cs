@@ -128,9 +128,6 @@ namespace LorvoNo.Connector
             }
         }
 
-        /// <summary>
-        /// Aliases share a value, so an entry names the tier rather than the alias.
-        /// </summary>
         private static string TierName(Level level)
         {
             return level <= Level.Fatal ? "FATAL" : level == Level.Error ? "ERROR" : level == Level.Warning ? "WARNING" : level == Level.Info ? "INFO" : "DEBUG";
