@@ -95,13 +95,27 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices
                         X509Chain chain,
                         SslPolicyErrors err
                         )
-                    { return true; }
+                    { return IsValidOrFromConfiguredServer(s, cert, chain, err); }
                 );
 
                 _invalidCertificatesLoaded = true;
             }
 
         }
+        /// <summary>
+        /// With invalid certificates allowed, a certificate with errors is accepted only on a request to
+        /// the server this configuration names (its URL or its Offline Address Book URL); every other
+        /// connection of the process keeps the normal check.
+        /// </summary>
+        private bool IsValidOrFromConfiguredServer(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)
+        {
+            WebRequest request = sender as WebRequest;
+            Uri url;
+            return errors == SslPolicyErrors.None || (request != null
+                && ((Uri.TryCreate(_configuration.Url, UriKind.Absolute, out url) && string.Equals(url.Host, request.RequestUri.Host, StringComparison.OrdinalIgnoreCase))
+                    || (Uri.TryCreate(_configuration.OabUrl, UriKind.Absolute, out url) && string.Equals(url.Host, request.RequestUri.Host, StringComparison.OrdinalIgnoreCase))));
+        }
+
         private ExchangeService CreateService(TimeZoneInfo overrideTimeZoneInfo = null)
         {
             ExchangeService service = null;

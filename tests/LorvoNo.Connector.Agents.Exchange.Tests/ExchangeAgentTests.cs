@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Security;
+using LorvoNo.Connector.Exchange.ExchangeWebServices.Common;
 using LorvoNo.Connector.Exchange.Proxy.Factory;
 using LorvoNo.Connector.Messages;
 using Microsoft.Exchange.WebServices.Data;
@@ -161,6 +164,25 @@ namespace LorvoNo.Connector.Agents.Exchange.Tests
             new Appointment(h.Mailbox()) { Subject = "After", Start = start, End = start.AddHours(1) }.Save(WellKnownFolderName.Calendar);
             h.Synchronize();
             Assert.Equal("After", h.Crm.Next()["Subject"]);
+        }
+
+        [Fact]
+        public void InvalidCertificatesAreAllowedForTheConfiguredServerOnly()
+        {
+            h.Start();
+            var callback = ServicePointManager.ServerCertificateValidationCallback;
+            ServicePointManager.ServerCertificateValidationCallback = null;
+            Assert.True(callback(WebRequest.Create(Harness.Url), null, null, SslPolicyErrors.RemoteCertificateChainErrors));
+            Assert.False(callback(WebRequest.Create("https://www.example.com/"), null, null, SslPolicyErrors.RemoteCertificateChainErrors));
+            Assert.True(callback(WebRequest.Create("https://www.example.com/"), null, null, SslPolicyErrors.None));
+        }
+
+        [Fact]
+        public void TheAverageResponseTimeOfEqualTimesIsThatTime()
+        {
+            var times = new WeightedMovingAverageCollection();
+            for (int i = 0; i < 5; i++) times.Add(1000);
+            Assert.Equal(1000, times.GetWeightedAverage(), 6);
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Net;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using System.Collections.Generic;
 using Microsoft.Exchange.WebServices.Data;
 using LorvoNo.Connector;
@@ -30,12 +32,26 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper
             _service = new ExchangeWebServiceWrapper(this, wrapper => CreateService(), configuration.UseDelegation, configuration.AccountEmailAddress);
         }
 
+        /// <summary>
+        /// With invalid certificates allowed, a certificate with errors is accepted only on a request to
+        /// the server this configuration names (its URL or its Offline Address Book URL); every other
+        /// connection of the process keeps the normal check.
+        /// </summary>
+        private bool IsValidOrFromConfiguredServer(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)
+        {
+            WebRequest request = sender as WebRequest;
+            Uri url;
+            return errors == SslPolicyErrors.None || (request != null
+                && ((Uri.TryCreate(_configuration.Url, UriKind.Absolute, out url) && string.Equals(url.Host, request.RequestUri.Host, StringComparison.OrdinalIgnoreCase))
+                    || (Uri.TryCreate(_configuration.OabUrl, UriKind.Absolute, out url) && string.Equals(url.Host, request.RequestUri.Host, StringComparison.OrdinalIgnoreCase))));
+        }
+
         private ExchangeService CreateService()
         {
             if (_configuration.AllowInvalidSSLCertificates)
             {
                 Logger.Log(Logger.Level.Info, "Overriding security settings: Allowing invalid SSL certificates!");
-                ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, err) => true;
+                ServicePointManager.ServerCertificateValidationCallback = IsValidOrFromConfiguredServer;
             }
 
             ExchangeService result = null;
@@ -265,7 +281,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper
             if (_configuration.AllowInvalidSSLCertificates)
             {
                 Logger.Log(Logger.Level.Info, "Overriding security settings: Allowing invalid SSL certificates!");
-                ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, err) => true;
+                ServicePointManager.ServerCertificateValidationCallback = IsValidOrFromConfiguredServer;
             }
 
             var autoDiscoverService = new Microsoft.Exchange.WebServices.Autodiscover.AutodiscoverService(ExchangeVersion.Exchange2007_SP1);
