@@ -31,16 +31,18 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Common
 		public double GetWeightedAverage()
 		{
 			lock (((ICollection)_data).SyncRoot) {
-				// Weights are 1, 1/2, 1/3 ... from newest, and the sum is not divided by total
-				// weight, so points 4 then 2 give 2 + 4/2 = 4. Empty gives 0.
+				// Weights are 1, 1/2, 1/3 ... from newest, and the sum is divided by the total
+				// weight, so points 4 then 2 give (2 + 4/2) / 1.5 = 2.67. Empty gives 0.
 				var wa = 0.0;
 				var weight = 1;
+				var total = 0.0;
 				foreach (var point in _data) {
 					var w = 1.0 / weight;
 					wa += point * w;
+					total += w;
 					weight++;
 				}
-				return wa;
+				return total > 0 ? wa / total : 0;
 			}
 		}
 	}
