@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Security;
+using LorvoNo.Exchange.Synchronizer.Conv;
 using LorvoNo.Connector.Agents.SuperOffice.DAL;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Tests;
 using LorvoNo.Connector.Exchange.Interface;
@@ -47,6 +50,12 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Tests
                     user.Appointments.Add(new AppointmentDefinition { AppointmentId = 2, ExternalId = kept.GetSourceKey().ToString() });
                     var ews = ExchangeProxyFactory.CreateExchangeWebServicesSession(false, StandIns.Url, "", "sync", "secret", StandIns.Domain, true, true, null);
                     new ExchangeUserMapper().Convert(ews, session, store, user);
+
+                    // A batch in which no item is left to convert asks nothing of the service.
+                    var lone = new UserDefinition { UserStoreId = StandIns.Account, ConvertedUserStoreId = StandIns.Smtp };
+                    lone.Appointments.Add(new AppointmentDefinition { AppointmentId = 3, ExternalId = user.Appointments[0].ExternalId });
+                    new ExchangeUserMapper().Convert(ews, session, store, lone);
+                    Assert.Null(lone.Appointments[0].ConvertedExternalId);
                 }
 
                 Assert.Null(user.Appointments[0].ConvertedExternalId);
@@ -54,6 +63,45 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Tests
                 var id = new AlternateId(IdFormat.EwsId, Convert.ToBase64String(HexStringConverter.ToByteArray(user.Appointments[1].ConvertedExternalId)), StandIns.Smtp);
                 Assert.Equal(kept.GetEntryId().ToString(), ((AlternateId)service.ConvertId(id, IdFormat.HexEntryId)).UniqueId, StringComparer.OrdinalIgnoreCase);
             }
+        }
+
+        private class FolderMapper : ExchangeUserMapper
+        {
+            public void Load(Backend backend, IPMFolder[] folders, EntryId[] defaults) { LoadIpmFolders(backend, folders, defaults); }
+        }
+
+        [Fact]
+        public void FoldersMissingFromTheDefaultListAreSkipped()
+        {
+            StandIns.Use();
+            using (var session = new Backend(false))
+            {
+                Assert.True(session.Login("Sync"));
+                Assert.True(session.OpenRootMessageStore(session.GetMessageStores(false)[0].Id, false));
+                var log = new List<string>();
+                Action<string> before = ConversionLogger.OnLogMessage;
+                ConversionLogger.OnLogMessage = log.Add;
+                try
+                {
+                    using (MessageStore store = session.OpenMessageStore(StandIns.Account, false))
+                        new FolderMapper().Load(session, store.GetIPMFolders(), new[] { store.GetSpecialFolderContact() });
+                }
+                finally { ConversionLogger.OnLogMessage = before; }
+
+                Assert.Contains("- Skipping appointment folder, does not exist in default list", log);
+                Assert.Contains("- Skipping task folder, does not exist in default list", log);
+                Assert.DoesNotContain("- Skipping contact folder, does not exist in default list", log);
+            }
+        }
+
+        [Fact]
+        public void InvalidCertificatesAreAllowedForTheConfiguredServerOnly()
+        {
+            Assert.Equal("", ExchangeProxyFactory.TestExchangeWebServicesConnection(false, StandIns.Url, "sync", "secret", StandIns.Domain, true, false, ""));
+            var callback = ServicePointManager.ServerCertificateValidationCallback;
+            ServicePointManager.ServerCertificateValidationCallback = null;
+            Assert.True(callback(WebRequest.Create(StandIns.Url), null, null, SslPolicyErrors.RemoteCertificateNameMismatch));
+            Assert.False(callback(WebRequest.Create("https://www.example.com/"), null, null, SslPolicyErrors.RemoteCertificateNameMismatch));
         }
 
         [Fact]

@@ -144,6 +144,9 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
                         }
                     }
 
+                    // A batch with no entry id is skipped without a request.
+                    if (entryIds.Count == 0) continue;
+
                     // Resolve them
                     var response = exchangeService.DoOnce(service => service.ConvertIds(entryIds.ToArray(), IdFormat.EwsId));
 
@@ -211,6 +214,9 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
                         }
                     }
 
+                    // A batch with no entry id is skipped without a request.
+                    if (entryIds.Count == 0) continue;
+
                     // Resolve them
                     var response = exchangeService.DoOnce(service => service.ConvertIds(entryIds.ToArray(), IdFormat.EwsId));
 
@@ -274,6 +280,9 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
                             sent.Add(contacts[n]);
                         }
                     }
+
+                    // A batch with no entry id is skipped without a request.
+                    if (entryIds.Count == 0) continue;
 
                     // Resolve them
                     var response = exchangeService.DoOnce(service => service.ConvertIds(entryIds.ToArray(), IdFormat.EwsId));
@@ -367,7 +376,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
             // Get special folders
             var defaultFolders = store.GetDefaultIPMFolders();
             // An empty default list is treated the same as none at all. With null,
-            // ExistsInDefaultFolders returns false for every folder, so no IPM folder is filtered
+            // ExistsInDefaultFolders returns true for every folder, so no IPM folder is filtered
             // out.
             if (defaultFolders != null && defaultFolders.Length < 1) {
                 ConversionLogger.Log("Unable to retrieve default IPM folders for user");
@@ -472,8 +481,8 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
         /// The <see cref="bool"/>.
         /// </returns>
         private bool ExistsInDefaultFolders(Backend backend, EntryId[] defaultFolders, IPMFolder folder) {
-            // The check against the default list runs only when that list exists. A folder whose
-            // id is exactly equal to a default entry falls straight through and returns false.
+            // The check against the default list runs only when that list exists; without it, and
+            // for a folder whose id is exactly equal to a default entry, the result is true.
             // Only folders not found by plain equality are tried through the backend comparison
             // and then, optionally, by the tail comparison.
             if (defaultFolders != null && !Array.Exists(defaultFolders, id =>  id.Equals(folder.Id))) {
@@ -487,9 +496,10 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
                 // This could be due to backend issues
                 // some attempt is there to correct the lapse
                 if (DirectFolderCompare) return FolderInDefaultFoldersByDirectCompare(defaultFolders, folder);
+                return false;
             }
 
-            return false;
+            return true;
         }
 
         /// <summary>
@@ -517,7 +527,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
                             ConversionLogger.Log("Found task folder: " + folder.Id);
 
                             // Check if this is an object in the default folders
-                            if (this.ExistsInDefaultFolders(backend, defaultFolders, folder)) {
+                            if (!this.ExistsInDefaultFolders(backend, defaultFolders, folder)) {
                                 ConversionLogger.Log("- Skipping task folder, does not exist in default list");
                                 break;
                             }
@@ -537,7 +547,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
                             ConversionLogger.Log("Found appointment folder: " + folder.Id);
 
                             // Check if this is an object in the default folders
-                            if (this.ExistsInDefaultFolders(backend, defaultFolders, folder)) {
+                            if (!this.ExistsInDefaultFolders(backend, defaultFolders, folder)) {
                                 ConversionLogger.Log("- Skipping appointment folder, does not exist in default list");
                                 break;
                             }
@@ -557,7 +567,7 @@ namespace LorvoNo.Exchange.Synchronizer.Converter.Engine.Mapper {
                             ConversionLogger.Log("Found contact folder: " + folder.Id);
 
                             // Check if this is an object in the default folders
-                            if (this.ExistsInDefaultFolders(backend, defaultFolders, folder)) {
+                            if (!this.ExistsInDefaultFolders(backend, defaultFolders, folder)) {
                                 ConversionLogger.Log("- Skipping contact folder, does not exist in default list");
                                 break;
                             }

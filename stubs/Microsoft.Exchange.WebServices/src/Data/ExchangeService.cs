@@ -396,9 +396,10 @@ namespace Microsoft.Exchange.WebServices.Data
             return response.ConvertedId;
         }
 
-        /// <summary>Converts between EwsId (base64 of mailbox and entry id), HexEntryId and EntryId; the mailbox must be known and open to the caller.</summary>
+        /// <summary>Converts between EwsId (base64 of mailbox and entry id), HexEntryId and EntryId; the mailbox must be known and open to the caller. An empty list is refused.</summary>
         public ServiceResponseCollection<ConvertIdResponse> ConvertIds(IEnumerable<AlternateIdBase> ids, IdFormat destinationFormat)
         {
+            if (!ids.Any()) throw new ArgumentException("The collection is empty.", "ids");
             return Request("ConvertId", user => new ServiceResponseCollection<ConvertIdResponse>(ids.Cast<AlternateId>().Select(id =>
             {
                 try
