@@ -1,6 +1,10 @@
 using System;
 using System.Data.Odbc;
 using System.Linq;
+using CalbeNia.DAL;
+using CalbeNia.DAL.Interface;
+using CalbeNia.DAL.Odbc;
+using LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects;
 using LorvoNo.Connector.Agents.SuperOffice.DAL.Business;
 using Xunit;
 
@@ -54,6 +58,23 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.Tests
         {
             Assert.Throws<OdbcException>(() => new DataProvider().OpenODBC(CrmDatabase.Dsn, CrmDatabase.User, "wrong", CrmDatabase.Schema));
             Assert.Throws<OdbcException>(() => new DataProvider().OpenODBC("NoSuchDsn", CrmDatabase.User, CrmDatabase.Password, CrmDatabase.Schema));
+        }
+
+        [Fact]
+        public void ACommandWhoseRetryIsDeclinedThrowsItsError()
+        {
+            var command = new OdbcCommandEx((c, ex, retryable) => false, new OdbcCommand("SELECT 1"));
+            Assert.Throws<InvalidOperationException>(() => command.ExecuteNonQuery());
+            Assert.Throws<InvalidOperationException>(() => command.ExecuteReader());
+        }
+
+        [Fact]
+        public void AKeySetThroughTheAccessorIsTheRowsId()
+        {
+            ITransferObject word = new FreetextwordsTransferObject();
+            ((IPrimaryKeyAccessor)word).SetID(new PrimaryKey(new PrimaryKeyValue(0, typeof(int), () => 42, value => { })));
+            Assert.Equal(42, word.GetObject()[0]);
+            Assert.Equal(42, ((IPrimaryKeyAccessor)word).GetID().Values[0]);
         }
 
         [Fact]

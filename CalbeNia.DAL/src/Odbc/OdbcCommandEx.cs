@@ -1,6 +1,7 @@
 using System;
 using System.Data.Odbc;
 using System.Data;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using CalbeNia.DAL.DataDictionary;
 using DataColumn = CalbeNia.DAL.DataDictionary.DataColumn;
@@ -203,6 +204,7 @@ namespace CalbeNia.DAL.Odbc
         {
             // The number of attempts is read from RetryTimes at each check, so a change to the
             // static value affects loops that are already running.
+            Exception error = null;
             for (int attempt = 0; attempt < RetryTimes; attempt++)
             {
                 try
@@ -214,6 +216,7 @@ namespace CalbeNia.DAL.Odbc
                     // The handler decides whether to retry. When no handler is set,
                     // HandleConnectionError rethrows, so the error reaches the caller on the first
                     // attempt.
+                    error = ex;
                     if (!HandleConnectionError(ex, true))
                         break;
                 }
@@ -223,9 +226,9 @@ namespace CalbeNia.DAL.Odbc
                 Thread.Sleep(random.Next(750, RetryInterval));
             }
 
-            // Running out of attempts, or a handler that refuses to retry, yields the default
-            // value: null for scalar and reader, 0 for non-query. This happens without an
-            // exception.
+            // Running out of attempts, or a handler that refuses to retry, throws the last error.
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
             return default(TModel);
         }
 
@@ -247,7 +250,7 @@ namespace CalbeNia.DAL.Odbc
         /// <returns></returns>
         public OdbcDataReaderEx ExecuteReader()
         {
-            // A failed reader open returns null, so callers must expect a null OdbcDataReaderEx.
+            // A reader that cannot be opened throws the last error of its attempts.
             return ExecuteCommand<OdbcDataReaderEx>(() => new OdbcDataReaderEx(this, command.ExecuteReader()));
         }
 
@@ -257,7 +260,7 @@ namespace CalbeNia.DAL.Odbc
         /// <returns>Number of affected rows</returns>
         public int ExecuteNonQuery()
         {
-            // Zero is returned both when no row was affected and when every retry failed.
+            // Zero means no row was affected; a command whose attempts all failed throws.
             return ExecuteCommand<int>(command.ExecuteNonQuery);
         }
 
