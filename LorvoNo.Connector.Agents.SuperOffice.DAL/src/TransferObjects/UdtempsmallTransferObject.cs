@@ -5,6 +5,7 @@ using CalbeNia.DAL.Exceptions;
 namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 {
   /// <summary>
+  /// This object represents the properties and methods of a Udtempsmall.
   /// This is a transfer object class. It is used for transfering data into and out of
   /// the data repository (e.g. a database).
   /// </summary>
@@ -20,12 +21,16 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
     /// <summary>
     /// Single-column primary key. The constructor's key delegates read and write this field, and it
     /// always occupies index 0 in GetObject and SetObject.
+    /// Fields are protected so the Udtempsmall business class can expose them; the transfer
+    /// object itself carries data only.
     /// </summary>
     protected int udtempSmallId;
     
     /// <summary>
     /// Despite the name, these sixty fields are 32-bit int?, not long. Values coming in must be
     /// boxed ints, and indexes 1 to 60 carry them in order.
+    /// The sixty long fields are typed int?, so a null column stays null here and is not read
+    /// back as zero.
     /// </summary>
     protected int? long01;
     protected int? long02;
@@ -90,6 +95,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
     /// <summary>
     /// Forty text fields that map to indexes 61 to 100. Null means no value and is sent out as
     /// DBNull.
+    /// String fields have no initializer and stay null until set; only GetDefault gives them
+    /// empty strings.
     /// </summary>
     protected string string01;
     protected string string02;
@@ -133,6 +140,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
     protected string string40;
     /// <summary>
     /// Ten nullable double fields that map to indexes 101 to 110, the end of the row.
+    /// Double fields are nullable like the long fields, so a missing value stays distinct from
+    /// 0.0.
     /// </summary>
     protected double? double01;
     protected double? double02;
@@ -183,10 +192,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
     /// <param name="key">New primary key.</param>
     void CalbeNia.DAL.Interface.IPrimaryKeyAccessor.SetID(PrimaryKey key)
     {
-      // Replaces the key object without touching udtempSmallId. Afterwards, reads and writes
-      // through the key only reach this field if the new key was built with delegates bound to it.
-      // GetObject still sends udtempSmallId as index 0 in either case.
-      _primaryKey = key;
+      // Writes the new key's values into udtempSmallId through the key bound to it, so GetObject
+      // sends them as index 0.
+      _primaryKey.Values = key.Values;
     }
 
     /// <summary>

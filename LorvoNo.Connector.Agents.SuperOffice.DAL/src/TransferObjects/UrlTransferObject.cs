@@ -1,6 +1,7 @@
 namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 {
     /// <summary>
+    /// This object represents the properties and methods of a Url.
     /// Row object for a web link. GetObject and SetObject share one fixed column order, so adding
     /// or moving a field means changing both arrays at the same index.
     /// </summary>
@@ -8,12 +9,19 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
     public class UrlTransferObject : CalbeNia.DAL.Interface.ITransferObject, CalbeNia.DAL.Interface.IPrimaryKeyAccessor
     {
         protected CalbeNia.DAL.PrimaryKey _primaryKey;
+        /// <summary>
+        /// Only the urlId, type, rank, audit and count fields are non-nullable; the link ids are
+        /// int? and may be absent.
+        /// </summary>
         protected int urlId;
         protected int? contactId;
         protected int? personId;
         protected int? projectId;
         protected int? reservedId1;
         protected int? reservedId2;
+        /// <summary>
+        /// Type and rank are short, so values outside the Int16 range cannot be held here.
+        /// </summary>
         protected short type;
         protected string description;
         protected string urlAddress;
@@ -43,7 +51,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
         void CalbeNia.DAL.Interface.IPrimaryKeyAccessor.SetID(CalbeNia.DAL.PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         object[] CalbeNia.DAL.Interface.ITransferObject.GetObject()

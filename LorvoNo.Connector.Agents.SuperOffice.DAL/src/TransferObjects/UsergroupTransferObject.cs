@@ -1,12 +1,17 @@
 namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 {
     /// <summary>
+    /// This object represents the properties and methods of a Usergroup.
     /// Row object for a user group with eleven columns, written and read in the same index order.
     /// </summary>
     [System.Serializable]
     public class UsergroupTransferObject : CalbeNia.DAL.Interface.ITransferObject, CalbeNia.DAL.Interface.IPrimaryKeyAccessor
     {
         protected CalbeNia.DAL.PrimaryKey _primaryKey;
+        /// <summary>
+        /// Rank, deleted and type are short? here, unlike Url, where the same names are
+        /// non-nullable.
+        /// </summary>
         protected int userGroupId;
         protected string name;
         protected short? rank;
@@ -36,7 +41,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
         void CalbeNia.DAL.Interface.IPrimaryKeyAccessor.SetID(CalbeNia.DAL.PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         object[] CalbeNia.DAL.Interface.ITransferObject.GetObject()

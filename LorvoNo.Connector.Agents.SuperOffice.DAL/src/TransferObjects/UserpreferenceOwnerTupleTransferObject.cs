@@ -2,6 +2,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 {
     /// <summary>
     /// Single-column row holding just an owner id, used for results where only owners are read.
+    /// DataObject marks the class for design-time data binding; it holds only an owner id.
     /// </summary>
     [System.ComponentModel.DataObject]
     [System.Serializable]

@@ -1,6 +1,7 @@
 namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 {
     /// <summary>
+    /// This object represents the properties and methods of a Userpreference.
     /// Row object for one user preference. Column order is shared by GetObject and both SetObject
     /// branches.
     /// </summary>
@@ -8,6 +9,10 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
     public class UserpreferenceTransferObject : CalbeNia.DAL.Interface.ITransferObject, CalbeNia.DAL.Interface.IPrimaryKeyAccessor
     {
         protected CalbeNia.DAL.PrimaryKey _primaryKey;
+        /// <summary>
+        /// Deflevel and maxlevel are short and non-nullable; ownerId is a plain int, so an unset
+        /// owner reads as 0.
+        /// </summary>
         protected int userpreferenceId;
         protected short deflevel;
         protected short maxlevel;
@@ -38,7 +43,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
         void CalbeNia.DAL.Interface.IPrimaryKeyAccessor.SetID(CalbeNia.DAL.PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         object[] CalbeNia.DAL.Interface.ITransferObject.GetObject()

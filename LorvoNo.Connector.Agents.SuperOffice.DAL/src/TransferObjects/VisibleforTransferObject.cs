@@ -1,6 +1,7 @@
 namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 {
     /// <summary>
+    /// This object represents the properties and methods of a Visiblefor.
     /// Row object for a visibility rule with sixteen columns. GetObject and SetObject must keep the
     /// same index for each field.
     /// </summary>
@@ -8,6 +9,10 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
     public class VisibleforTransferObject : CalbeNia.DAL.Interface.ITransferObject, CalbeNia.DAL.Interface.IPrimaryKeyAccessor
     {
         protected CalbeNia.DAL.PrimaryKey _primaryKey;
+        /// <summary>
+        /// ForAll, forGroupId and forAssocId are non-nullable ints, so an unset value reads as 0,
+        /// not null.
+        /// </summary>
         protected int visibleForId;
         protected short tableId;
         protected int recordId;
@@ -15,6 +20,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         protected int forGroupId;
         protected int forAssocId;
         protected string encryptedCheck;
+        /// <summary>
+        /// These four link ids are nullable, unlike recordId, which is always an int.
+        /// </summary>
         protected int? appointmentId;
         protected int? saleId;
         protected int? saleHistId;
@@ -41,7 +49,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
         void CalbeNia.DAL.Interface.IPrimaryKeyAccessor.SetID(CalbeNia.DAL.PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         object[] CalbeNia.DAL.Interface.ITransferObject.GetObject()
