@@ -115,9 +115,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         /// <param name="key"></param>
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            // The new key replaces the closure-bound one. After this call, key writes reach
-            // addressId only if the supplied key is bound to it.
-            _primaryKey = key;
+            // The given key's values are written through the closure-bound key, so they reach
+            // addressId.
+            _primaryKey.Values = key.Values;
         }
 
         /// <summary>

@@ -72,7 +72,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         /// <param name="key"></param>
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         /// <summary>

@@ -77,8 +77,7 @@ new PrimaryKeyValue(0, typeof(int), delegate(){return appointmentId; }, delegate
 		}
 
 		/// <summary>
-		/// Returns the delegate-backed key built in the constructor until SetID swaps in another
-		/// instance.
+		/// Returns the delegate-backed key built in the constructor.
 		/// </summary>
 		PrimaryKey IPrimaryKeyAccessor.GetID()
 		{
@@ -86,12 +85,12 @@ new PrimaryKeyValue(0, typeof(int), delegate(){return appointmentId; }, delegate
 		}
 
 		/// <summary>
-		/// Replaces the key object itself. A key supplied here is not tied to appointmentId unless
-		/// its own delegates target this field.
+		/// Writes the values of the key supplied here into appointmentId through this object's own
+		/// key.
 		/// </summary>
 		void IPrimaryKeyAccessor.SetID(PrimaryKey key)
 		{
-			_primaryKey = key;
+			_primaryKey.Values = key.Values;
 		}
 
 		/// <summary>

@@ -60,7 +60,7 @@ new PrimaryKeyValue(0, typeof(int), delegate(){return associateId; }, delegate(o
 		}
 
 		/// <summary>
-		/// Returns the constructor's key until SetID replaces the instance.
+		/// Returns the constructor's key.
 		/// </summary>
 		PrimaryKey IPrimaryKeyAccessor.GetID()
 		{
@@ -68,11 +68,11 @@ new PrimaryKeyValue(0, typeof(int), delegate(){return associateId; }, delegate(o
 		}
 
 		/// <summary>
-		/// Replaces the key object. Its delegates decide whether associateId stays linked.
+		/// Writes the given key's values into associateId through this object's key.
 		/// </summary>
 		void IPrimaryKeyAccessor.SetID(PrimaryKey key)
 		{
-			_primaryKey = key;
+			_primaryKey.Values = key.Values;
 		}
 
 		/// <summary>

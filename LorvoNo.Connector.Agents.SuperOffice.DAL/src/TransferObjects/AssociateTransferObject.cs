@@ -64,12 +64,12 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 		}
 
 		/// <summary>
-		/// Replaces the whole key object. A key passed in here keeps its own delegates, so after
-		/// this call changes to associateId are seen only if that key was built over this instance.
+		/// Writes the values of a key passed in here into associateId through this object's own
+		/// key, which stays bound to the field.
 		/// </summary>
 		void IPrimaryKeyAccessor.SetID(PrimaryKey key)
 		{
-			_primaryKey = key;
+			_primaryKey.Values = key.Values;
 		}
 
 		#endregion

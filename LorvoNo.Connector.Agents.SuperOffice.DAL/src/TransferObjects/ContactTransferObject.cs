@@ -79,12 +79,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 			return this._primaryKey; 
 		}
 		/// <summary>
-		/// Replacing the key leaves the old delegates behind; a key set here is not tied to
-		/// contactId unless the caller builds it that way.
+		/// The values of a key set here are written into contactId through this object's own key.
 		/// </summary>
 		void CalbeNia.DAL.Interface.IPrimaryKeyAccessor.SetID(PrimaryKey key) 
 		{
-			this._primaryKey = key; 
+			this._primaryKey.Values = key.Values; 
 		}
 		#endregion
 

@@ -75,7 +75,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 		}
 		void CalbeNia.DAL.Interface.IPrimaryKeyAccessor.SetID(PrimaryKey key) 
 		{
-			this._primaryKey = key; 
+			this._primaryKey.Values = key.Values; 
 		}
 		#endregion
 

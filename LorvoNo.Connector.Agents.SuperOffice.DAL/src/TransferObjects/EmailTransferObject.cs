@@ -69,9 +69,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            // Replaces the delegate-backed key; after this the key no longer reads or writes
-            // emailId unless the given key was built that way.
-            this._primaryKey = key;
+            // The given key's values are written through the delegate-backed key into emailId.
+            this._primaryKey.Values = key.Values;
         }
 
         object[] ITransferObject.GetObject()

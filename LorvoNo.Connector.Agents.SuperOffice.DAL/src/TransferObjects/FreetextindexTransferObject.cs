@@ -43,7 +43,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            this._primaryKey = key;
+            this._primaryKey.Values = key.Values;
         }
 
         /// <summary>

@@ -88,11 +88,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects {
         }
 
         /// <summary>
-        /// Replacing the key swaps out the delegates bound to personId, so after this call the key
-        /// no longer tracks this object's field unless the new key was built the same way.
+        /// The new key's values are written through the delegates bound to personId, so the key
+        /// keeps tracking this object's field.
         /// </summary>
         void IPrimaryKeyAccessor.SetID(PrimaryKey key) {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         /// <summary>

@@ -10,8 +10,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 	{
 		#region Attribute declaration
 		/// <summary>
-		/// Replaced wholesale by SetID; the delegates built in the constructor read and write
-		/// projectId, so a key passed to SetID no longer needs to be bound to this field.
+		/// The delegates built in the constructor read and write projectId; SetID writes the values
+		/// of the key passed to it through them.
 		/// </summary>
 		protected PrimaryKey _primaryKey;
 		protected int projectId;
@@ -61,7 +61,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
 		void IPrimaryKeyAccessor.SetID(PrimaryKey key)
 		{
-			_primaryKey = key;
+			_primaryKey.Values = key.Values;
 		}
 		#endregion
 

@@ -39,9 +39,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 		
 		void IPrimaryKeyAccessor.SetID(PrimaryKey key)
 		{
-			// This replaces the whole key object. A key passed in here is tied to the fields only
-			// if its own delegates point at them.
-			_primaryKey = key;
+			// The values of a key passed in here are written into the fields through this
+			// object's key.
+			_primaryKey.Values = key.Values;
 		}
 		/// <summary>
 		/// Column order here must match the indexes that SetObject reads. Changing one without the
@@ -132,7 +132,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 		
 		void IPrimaryKeyAccessor.SetID(PrimaryKey key)
 		{
-			_primaryKey = key;
+			_primaryKey.Values = key.Values;
 		}
 		/// <summary>
 		/// Thirteen columns. The appointment columns begin at index 9, and SetObject must read the
@@ -222,7 +222,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 		
 		void IPrimaryKeyAccessor.SetID(PrimaryKey key)
 		{
-			_primaryKey = key;
+			_primaryKey.Values = key.Values;
 		}
 		object[] ITransferObject.GetObject()
 		{
@@ -302,7 +302,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 		
 		void IPrimaryKeyAccessor.SetID(PrimaryKey key)
 		{
-			_primaryKey = key;
+			_primaryKey.Values = key.Values;
 		}
 		object[] ITransferObject.GetObject()
 		{
@@ -389,7 +389,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 		
 		void IPrimaryKeyAccessor.SetID(PrimaryKey key)
 		{
-			_primaryKey = key;
+			_primaryKey.Values = key.Values;
 		}
 		object[] ITransferObject.GetObject()
 		{
@@ -474,7 +474,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 		
 		void IPrimaryKeyAccessor.SetID(PrimaryKey key)
 		{
-			_primaryKey = key;
+			_primaryKey.Values = key.Values;
 		}
 		object[] ITransferObject.GetObject()
 		{

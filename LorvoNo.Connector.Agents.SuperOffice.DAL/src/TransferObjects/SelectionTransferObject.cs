@@ -107,12 +107,12 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         }
 
         /// <summary>
-        /// Replaces the whole key object. A key passed in here is not tied to selectionId unless
-        /// the caller built it around this instance's field.
+        /// Writes the values of a key passed in here into selectionId through this object's own
+        /// key.
         /// </summary>
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         /// <summary>

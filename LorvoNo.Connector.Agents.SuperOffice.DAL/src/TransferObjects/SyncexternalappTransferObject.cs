@@ -96,12 +96,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         }
 
         /// <summary>
-        /// Swaps the key object. A key passed in is not linked to syncexternalappId unless it was
-        /// built around it.
+        /// Writes the values of a key passed in into syncexternalappId through this object's key.
         /// </summary>
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         /// <summary>

@@ -61,7 +61,7 @@ public class SyncsoappTransferObject : ITransferObject,IPrimaryKeyAccessor
 	
 	void IPrimaryKeyAccessor.SetID(PrimaryKey key)
     {
-        _primaryKey = key;
+        _primaryKey.Values = key.Values;
     }
 
     /// <summary>

@@ -51,7 +51,7 @@ public class SyncsocontactTransferObject : ITransferObject,IPrimaryKeyAccessor
 	
 	void IPrimaryKeyAccessor.SetID(PrimaryKey key)
     {
-        _primaryKey = key;
+        _primaryKey.Values = key.Values;
     }
 
     /// <summary>

@@ -57,7 +57,7 @@ public class SyncsotaskTransferObject : ITransferObject,IPrimaryKeyAccessor
 	
 	void IPrimaryKeyAccessor.SetID(PrimaryKey key)
     {
-        _primaryKey = key;
+        _primaryKey.Values = key.Values;
     }
 
     /// <summary>

@@ -17,7 +17,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
     {
         /// <summary>
         /// The key object wraps delegates that read and write syncusersId, so the key always
-        /// reflects this field until SetID swaps it for another instance.
+        /// reflects this field.
         /// </summary>
         protected PrimaryKey _primaryKey;		
         /// <summary>
@@ -82,10 +82,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 		
         PrimaryKey IPrimaryKeyAccessor.GetID() {return this._primaryKey;}
         /// <summary>
-        /// This replaces the whole key object. The new key's accessors are only bound to
-        /// syncusersId if the caller built them that way.
+        /// The given key's values are written into syncusersId through this object's key.
         /// </summary>
-        void IPrimaryKeyAccessor.SetID(PrimaryKey key) { this._primaryKey = key;}				
+        void IPrimaryKeyAccessor.SetID(PrimaryKey key) { this._primaryKey.Values = key.Values;}				
 
         /// <summary>
         /// Slot order is the contract shared with SetObject and the mapper. There are 28 slots,

@@ -12,7 +12,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
   {
     /// <summary>
     /// Built in the constructor from delegates over syncusersId, so reading or writing the key goes
-    /// straight to that field until SetID replaces it.
+    /// straight to that field.
     /// </summary>
     protected PrimaryKey _primaryKey;
     protected int syncusersId;
@@ -59,11 +59,10 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
       return _primaryKey;
     }
     /// <summary>
-    /// Replaces the delegate-backed key; after this, changing syncusersId no longer moves the key
-    /// returned by GetID.
+    /// Writes the given key's values through the delegate-backed key into syncusersId.
     /// </summary>
     void IPrimaryKeyAccessor.SetID(PrimaryKey key) {
-      _primaryKey = key;
+      _primaryKey.Values = key.Values;
     }
     /// <summary>
     /// Slot 0 is the key and is sent as is; every other slot turns a null field into DBNull.Value

@@ -21,7 +21,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
       return _primaryKey;
     }
     void IPrimaryKeyAccessor.SetID(PrimaryKey key) {
-      _primaryKey = key;
+      _primaryKey.Values = key.Values;
     }
     object[] ITransferObject.GetObject() {
       return new object[] {

@@ -98,7 +98,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         #region IPrimaryKeyAccessor Members
 
         /// <summary>
-        /// Returns the constructor-built key unless SetID has since replaced it.
+        /// Returns the constructor-built key.
         /// </summary>
         PrimaryKey IPrimaryKeyAccessor.GetID()
         {
@@ -106,12 +106,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         }
 
         /// <summary>
-        /// A replacing key keeps its own delegates, so tZLocationId is no longer reached through
-        /// the key unless the new key's delegates point at it.
+        /// The new key's values reach tZLocationId through this object's key.
         /// </summary>
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         #endregion

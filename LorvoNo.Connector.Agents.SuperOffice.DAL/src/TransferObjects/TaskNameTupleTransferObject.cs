@@ -27,7 +27,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
       return _primaryKey;
     }
     void IPrimaryKeyAccessor.SetID(PrimaryKey key) {
-      _primaryKey = key;
+      _primaryKey.Values = key.Values;
     }
     /// <summary>
     /// name is passed through without DBNull mapping, so a null name goes out as a plain null

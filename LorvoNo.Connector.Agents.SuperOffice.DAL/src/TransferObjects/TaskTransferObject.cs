@@ -43,7 +43,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
       return _primaryKey;
     }
     void IPrimaryKeyAccessor.SetID(PrimaryKey key) {
-      _primaryKey = key;
+      _primaryKey.Values = key.Values;
     }
     /// <summary>
     /// Non-nullable fields (name, recordType, registered and updated stamps, updatedCount) go out

@@ -36,7 +36,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
       return _primaryKey;
     }
     void IPrimaryKeyAccessor.SetID(PrimaryKey key) {
-      _primaryKey = key;
+      _primaryKey.Values = key.Values;
     }
     /// <summary>
     /// The four audit fields and updatedCount are non-nullable and always sent as values; type,

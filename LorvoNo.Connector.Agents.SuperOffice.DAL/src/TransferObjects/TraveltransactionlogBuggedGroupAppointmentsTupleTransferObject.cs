@@ -46,7 +46,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
       return _primaryKey;
     }
     void IPrimaryKeyAccessor.SetID(PrimaryKey key) {
-      _primaryKey = key;
+      _primaryKey.Values = key.Values;
     }
     /// <summary>
     /// Eleven slots: the log columns in slots 0 to 8, then appointmentId and

@@ -41,9 +41,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            // The replacement key keeps its own accessors, so after this call the key may no
-            // longer be tied to traveltransactionlogId.
-            _primaryKey = key;
+            // The given key's values are written through this object's key, which stays tied to
+            // traveltransactionlogId.
+            _primaryKey.Values = key.Values;
         }
 
         object[] ITransferObject.GetObject()

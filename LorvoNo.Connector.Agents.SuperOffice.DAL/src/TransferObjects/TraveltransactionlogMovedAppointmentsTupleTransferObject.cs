@@ -41,7 +41,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         object[] ITransferObject.GetObject()

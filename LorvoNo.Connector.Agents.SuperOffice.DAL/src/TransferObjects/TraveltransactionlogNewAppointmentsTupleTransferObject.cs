@@ -45,8 +45,8 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            // A replacement key brings its own accessors and may no longer update the two fields.
-            _primaryKey = key;
+            // The given key's values are written into the two fields through this object's key.
+            _primaryKey.Values = key.Values;
         }
 
         object[] ITransferObject.GetObject()

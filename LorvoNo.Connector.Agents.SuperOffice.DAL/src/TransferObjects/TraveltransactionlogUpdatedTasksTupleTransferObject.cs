@@ -87,7 +87,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         #region IPrimaryKeyAccessor Members
 
         /// <summary>
-        /// Returns the same PrimaryKey instance built in the constructor unless SetID replaced it.
+        /// Returns the same PrimaryKey instance built in the constructor.
         /// </summary>
         PrimaryKey IPrimaryKeyAccessor.GetID()
         {
@@ -95,13 +95,12 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         }
 
         /// <summary>
-        /// Replacing the key drops the delegates bound to this object's fields; a key whose
-        /// delegates point elsewhere no longer reads or writes traveltransactionlogId and
-        /// appointmentId.
+        /// The given key's values are written through the delegates bound to this object's fields,
+        /// traveltransactionlogId and appointmentId.
         /// </summary>
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         #endregion

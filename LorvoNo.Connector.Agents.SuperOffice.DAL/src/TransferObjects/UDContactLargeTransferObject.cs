@@ -74,7 +74,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         #region IPrimaryKeyAccessor Members
 
         /// <summary>
-        /// Returns the key built in the constructor unless SetID has replaced it.
+        /// Returns the key built in the constructor.
         /// </summary>
         PrimaryKey IPrimaryKeyAccessor.GetID()
         {
@@ -82,12 +82,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         }
 
         /// <summary>
-        /// After this call the key's delegates are whatever the given key carries, not necessarily
-        /// bound to udcontactLargeId.
+        /// The given key's values are written into udcontactLargeId through this object's key.
         /// </summary>
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         #endregion

@@ -11,7 +11,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects {
     /// </summary>
     public class UdcontactsmallTransferObject : ITransferObject, IPrimaryKeyAccessor {
         /// <summary>
-        /// Built in the constructor and never null unless SetID is given null.
+        /// Built in the constructor and never null.
         /// </summary>
         protected PrimaryKey _primaryKey;
         /// <summary>
@@ -151,20 +151,18 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects {
         }
     
         /// <summary>
-        /// Returns whatever key object is current. Until SetID is called, that is the one built in
-        /// the constructor and bound to udcontactSmallId.
+        /// Returns the key built in the constructor and bound to udcontactSmallId.
         /// </summary>
         PrimaryKey IPrimaryKeyAccessor.GetID() {
             return _primaryKey;
         }
     
         /// <summary>
-        /// Replaces the key object as a whole and does not write udcontactSmallId. After this call,
-        /// GetID returns the key passed in, and GetObject still writes the field's own value to
-        /// slot 0. The two agree only if the caller keeps them in step.
+        /// Writes the values of the key passed in into udcontactSmallId through this object's key,
+        /// so GetObject writes them to slot 0.
         /// </summary>
         void IPrimaryKeyAccessor.SetID(PrimaryKey key) {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         object[] ITransferObject.GetObject() {

@@ -77,12 +77,11 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         }
 
         /// <summary>
-        /// After SetID the delegates of the supplied key decide whether uDefFieldId is still
-        /// linked. A key built for another object no longer updates this one.
+        /// The supplied key's values are written into uDefFieldId through this object's key.
         /// </summary>
         void CalbeNia.DAL.Interface.IPrimaryKeyAccessor.SetID(CalbeNia.DAL.PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         #endregion

@@ -47,7 +47,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
         void CalbeNia.DAL.Interface.IPrimaryKeyAccessor.SetID(CalbeNia.DAL.PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
 
         #endregion

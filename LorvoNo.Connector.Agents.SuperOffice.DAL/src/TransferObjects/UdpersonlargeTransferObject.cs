@@ -23,8 +23,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         public UdpersonlargeTransferObject() : base()
         {
             // The key reads and writes udpersonLargeId through closures, so setting the key value
-            // changes the field and the reverse. SetID replaces this object, after which the new
-            // key is no longer tied to the field.
+            // changes the field and the reverse. SetID writes a given key's values through it.
             _primaryKey = new PrimaryKey(new[] { new PrimaryKeyValue(0, typeof(int), () => udpersonLargeId, (value) => udpersonLargeId = (int)value) });
         }
         PrimaryKey IPrimaryKeyAccessor.GetID()
@@ -33,7 +32,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
         }
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
         object[] ITransferObject.GetObject()
         {

@@ -167,11 +167,10 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
 		void IPrimaryKeyAccessor.SetID(PrimaryKey key)
 		{
-			// This replaces the whole key object. The key built in the constructor, which is tied
-			// to udpersonSmallId, is dropped. After this call, GetID returns the key that was
-			// passed in, and changes made through it reach udpersonSmallId only if that key's own
-			// accessors do so. SetObject and GetObject still use the field directly.
-			_primaryKey = key;
+			// The values of the key passed in are written through the key built in the
+			// constructor, which is tied to udpersonSmallId. SetObject and GetObject still use the
+			// field directly.
+			_primaryKey.Values = key.Values;
 		}
 
 		/// <summary>

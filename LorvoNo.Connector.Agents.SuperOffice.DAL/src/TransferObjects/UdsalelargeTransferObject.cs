@@ -33,10 +33,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects {
         #region Interface Accessor methods
         CalbeNia.DAL.PrimaryKey CalbeNia.DAL.Interface.IPrimaryKeyAccessor.GetID() { return _primaryKey; }
         /// <summary>
-        /// Replacing the key detaches it from udsalelargeId; later changes to the field no longer
-        /// show through this key.
+        /// Writes the given key's values into udsalelargeId through this object's key.
         /// </summary>
-        void CalbeNia.DAL.Interface.IPrimaryKeyAccessor.SetID(CalbeNia.DAL.PrimaryKey key) { _primaryKey = key; }
+        void CalbeNia.DAL.Interface.IPrimaryKeyAccessor.SetID(CalbeNia.DAL.PrimaryKey key) { _primaryKey.Values = key.Values; }
         /// <summary>
         /// Column order is fixed: index 0 is the id, 1 to 9 are string41 to string49. SetObject
         /// reads the same positions, so both must change together.

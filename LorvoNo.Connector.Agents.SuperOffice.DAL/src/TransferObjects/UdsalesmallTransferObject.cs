@@ -443,13 +443,12 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
             return _primaryKey;
         }
         /// <summary>
-        /// SetID replaces the key object outright. A key built elsewhere has delegates that do not
-        /// point at this instance's udsalesmallId, so after this call the key and the field can
-        /// drift apart. Keep that in mind when reading one and expecting the other.
+        /// SetID writes the values of a key built elsewhere through this object's key, so they
+        /// reach this instance's udsalesmallId and the key and the field stay together.
         /// </summary>
         void CalbeNia.DAL.Interface.IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            _primaryKey = key;
+            _primaryKey.Values = key.Values;
         }
         #endregion IPrimaryKeyAccessor
         

@@ -28,7 +28,7 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
         /// <summary>
         /// The key is not a copy of udtempLargeId: its getter and setter delegates read and write
-        /// the field live, so the key and the field always agree until SetID swaps in another key.
+        /// the field live, so the key and the field always agree.
         /// </summary>
         public UdtemplargeTransferObject()
         {
@@ -46,9 +46,9 @@ namespace LorvoNo.Connector.Agents.SuperOffice.DAL.TransferObjects
 
         void IPrimaryKeyAccessor.SetID(PrimaryKey key)
         {
-            // A key passed here is not bound to udtempLargeId, so after this call key changes and
-            // field changes no longer reach each other.
-            _primaryKey = key;
+            // The values of a key passed here are written into udtempLargeId through this
+            // object's key.
+            _primaryKey.Values = key.Values;
         }
 
         #endregion
