@@ -26,6 +26,9 @@ namespace CalbeNia.Http
         public virtual void Start()
         {
             running = true;
+            // A thread that ran once can't start again, so a restart after Stop gets a new one.
+            if (listenerThread.ThreadState != ThreadState.Unstarted)
+                listenerThread = new Thread(ListenerHandler) { IsBackground = true };
             listenerThread.Start();
         }
 

@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using CalbeNia.Http;
+using CalbeNia.Http.Authentication;
 using Xunit;
 
 namespace CalbeNia.Http.Tests
@@ -82,10 +83,11 @@ namespace CalbeNia.Http.Tests
         }
 
         [Fact]
-        public void StopClosesTheListener()
+        public void StopClosesTheListenerAndStartOpensItAgain()
         {
             int port = FreePort();
             var server = new HttpServer(port);
+            server.Request += (s, request) => { var response = new Response(200); response.SetResponseStream("again"); response.Send(request); };
             server.Start();
             server.Stop();
             System.Threading.Thread.Sleep(200);
@@ -94,6 +96,40 @@ namespace CalbeNia.Http.Tests
             var again = new TcpListener(IPAddress.Any, port);
             again.Start();
             again.Stop();
+
+            server.Start();
+            System.Net.HttpStatusCode status;
+            Assert.Equal("again", Post(port, "Data=x", out status));
+            server.Stop();
+        }
+
+        [Fact]
+        public void DigestAuthenticationAcceptsTheAccountsDigestOnly()
+        {
+            int port = FreePort();
+            var server = new HttpServer(port);
+            var digest = new HttpDigestAuthentication();
+            digest.Accounts.Add(new HttpAuthenticationAccount("anna", "pw"));
+            server.Request += (s, request) =>
+            {
+                if (!digest.Authenticate(request)) return;
+                var response = new Response(200);
+                response.SetResponseStream("welcome");
+                response.Send(request);
+            };
+            server.Start();
+
+            foreach (var password in new[] { "pw", "wrong" })
+            {
+                var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + port + "/dts");
+                request.Credentials = new NetworkCredential("anna", password);
+                HttpWebResponse response;
+                try { response = (HttpWebResponse)request.GetResponse(); }
+                catch (WebException ex) { response = (HttpWebResponse)ex.Response; }
+                using (response)
+                    Assert.Equal(password == "pw" ? System.Net.HttpStatusCode.OK : System.Net.HttpStatusCode.Unauthorized, response.StatusCode);
+            }
+            server.Stop();
         }
     }
 }
