@@ -402,10 +402,10 @@ namespace LorvoNo.Connector.Exchange.ExchangeWebServices.Messages
 
         public DateTime BirthDay
         { 
-            // A missing birthday reads as DateTime.MinValue. Setting that value back writes
-            // MinValue, not "no birthday".
+            // A missing birthday reads as DateTime.MinValue, and setting that value back leaves
+            // the contact with no birthday.
             get { return ContactItem.Birthday ?? default(DateTime); }
-            set { ContactItem.Birthday = value; }
+            set { ContactItem.Birthday = value == default(DateTime) ? (DateTime?)null : value; }
         }
 
         public ExchangeWebServiceContactMessage(
